@@ -1,0 +1,10 @@
+using DeviceFramework.CommonTypes;
+using DeviceFramework.Data;
+
+namespace RalteRen
+{
+    public partial class RalteRenApi
+    {
+
+    }
+}
