@@ -3408,6 +3408,19 @@ namespace NorlaZa
     /// <summary>
     /// EventArgs for the "Result" event
     /// </summary>
+    public class MessageEventArgs : EventArgs
+    {
+        /// <summary>
+        /// The message text
+        /// </summary>
+        public string Message { get; private set; }
+
+        public MessageEventArgs(string message)
+        {
+            Message = message;
+        }
+    }
+
     public class ResultEventArgs : EventArgs
     {
         /// <summary>
