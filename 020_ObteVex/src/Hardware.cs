@@ -535,28 +535,28 @@ namespace ObteVex
         public DeviceCapabilitiesReply GetDeviceCapabilities()
         {
             // define capabilities per INI file
-            DeviceCapabilitiesReply.DeviceCaps._credit			= GetIniOptionState("PaymentTypes", "Credit", OptionState.Required);
-            DeviceCapabilitiesReply.DeviceCaps._debit 			= GetIniOptionState("PaymentTypes", "Debit", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._gift	 		= GetIniOptionState("PaymentTypes", "Gift", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._loyalty 		= GetIniOptionState("PaymentTypes", "Loyalty", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._checks	 		= GetIniOptionState("PaymentTypes", "Checks", OptionState.Optional);
+            DeviceCapabilitiesReply.DeviceCaps._credit			= GetIniOptionState("PaymentTypes", "Credit", OptionState.AlwaysOn);
+            DeviceCapabilitiesReply.DeviceCaps._debit 			= GetIniOptionState("PaymentTypes", "Debit", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._gift	 		= GetIniOptionState("PaymentTypes", "Gift", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._loyalty 		= GetIniOptionState("PaymentTypes", "Loyalty", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._checks	 		= GetIniOptionState("PaymentTypes", "Checks", OptionState.Enabled);
 
-            DeviceCapabilitiesReply.DeviceCaps._keyed			= GetIniOptionState("EntryTypes", "Keyed", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._swiped			= GetIniOptionState("EntryTypes", "Swiped", OptionState.Supported);
-            DeviceCapabilitiesReply.DeviceCaps._emv 			= GetIniOptionState("EntryTypes", "EMV", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._PIN	 			= GetIniOptionState("EntryTypes", "PIN", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._contactlessmsr 	= GetIniOptionState("EntryTypes", "ContactlessMSR", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._contactlessemv 	= GetIniOptionState("EntryTypes", "ContactlessEMV", OptionState.Unsupported);
+            DeviceCapabilitiesReply.DeviceCaps._keyed			= GetIniOptionState("EntryTypes", "Keyed", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._swiped			= GetIniOptionState("EntryTypes", "Swiped", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._emv 			= GetIniOptionState("EntryTypes", "EMV", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._PIN	 			= GetIniOptionState("EntryTypes", "PIN", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._contactlessmsr 	= GetIniOptionState("EntryTypes", "ContactlessMSR", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._contactlessemv 	= GetIniOptionState("EntryTypes", "ContactlessEMV", OptionState.NotSupported);
 
-            DeviceCapabilitiesReply.DeviceCaps._surcharge 		= GetIniOptionState("TransactionFlow", "Surcharge", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._tip 			= GetIniOptionState("TransactionFlow", "Tip", OptionState.Optional);
-            DeviceCapabilitiesReply.DeviceCaps._cashback 		= GetIniOptionState("TransactionFlow", "CashBack", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._tax 			= GetIniOptionState("TransactionFlow", "Tax", OptionState.Optional);
-            DeviceCapabilitiesReply.DeviceCaps._signature 		= GetIniOptionState("TransactionFlow", "Signature", OptionState.Unsupported);
-            DeviceCapabilitiesReply.DeviceCaps._receipt 		= GetIniOptionState("TransactionFlow", "Receipt", OptionState.Optional);
-            DeviceCapabilitiesReply.DeviceCaps._customform 		= GetIniOptionState("TransactionFlow", "CustomForm", OptionState.Optional);
-            DeviceCapabilitiesReply.DeviceCaps._customprompt	= GetIniOptionState("TransactionFlow", "CustomPrompt", OptionState.Optional);
-            DeviceCapabilitiesReply.DeviceCaps._customsignature	= GetIniOptionState("TransactionFlow", "CustomSignature", OptionState.Optional);
+            DeviceCapabilitiesReply.DeviceCaps._surcharge 		= GetIniOptionState("TransactionFlow", "Surcharge", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._tip 			= GetIniOptionState("TransactionFlow", "Tip", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._cashback 		= GetIniOptionState("TransactionFlow", "CashBack", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._tax 			= GetIniOptionState("TransactionFlow", "Tax", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._signature 		= GetIniOptionState("TransactionFlow", "Signature", OptionState.NotSupported);
+            DeviceCapabilitiesReply.DeviceCaps._receipt 		= GetIniOptionState("TransactionFlow", "Receipt", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._customform 		= GetIniOptionState("TransactionFlow", "CustomForm", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._customprompt	= GetIniOptionState("TransactionFlow", "CustomPrompt", OptionState.Enabled);
+            DeviceCapabilitiesReply.DeviceCaps._customsignature	= GetIniOptionState("TransactionFlow", "CustomSignature", OptionState.Enabled);
             
             // Encryption field will always be "None" if it is missing from INI file
             DeviceCapabilitiesReply.DeviceCaps._carddata		= this.Ini != null ? this.Ini.GetProfileString("Encryption", "CardData", "None") : "None";

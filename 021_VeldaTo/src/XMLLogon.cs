@@ -3,8 +3,6 @@ using System.IO;
 using NorlaZa;
 using System.Threading;
 
-public delegate void delLog(string message, bool calledFromExe);
-
 namespace VeldaTo
 {
  public class cXMLLogon

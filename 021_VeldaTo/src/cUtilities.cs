@@ -15,7 +15,7 @@ using System.IO;
 //--------------------------------
 namespace VeldaTo
 {
-	public static class cUtilities
+	public static partial class cUtilities
 	{
 		public static cHttpPostReply HttpPost(string url, string postData, int timeout)
 		{
@@ -560,7 +560,7 @@ namespace VeldaTo
 				return dflt;
 		}
 
-		public static bool safe_str_to_bool(string s, bool dflt)
+		public static bool safe_str_to_bool(string s, bool dflt = false)
 		{
 			// The pipes bound each token, so only whole words match: "YES" matches but "ES" does
 			// not. For example, " t " gives "|T|" and returns true.

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using TaldeTo.Transact;
+using static TaldeTo.Transact;
 using NorlaZa;
 
 namespace VeldaTo {
@@ -173,7 +173,7 @@ namespace VeldaTo {
         /// fields it would fill keep their current values. Call Clear first when reusing an
         /// instance, because several fields are set only on some paths.
         /// </summary>
-        public void FromProcessTransaction( ProcessTransactionRequest req, ProcessTransactionReply reply, bool receiptPrinted, bool signatureCaptured, Double receiptThreshold ) {
+        public void FromProcessTransaction( ProcessTransactionRequest req, ProcessTransactionReply reply, bool receiptPrinted = false, bool signatureCaptured = false, Double receiptThreshold = 0 ) {
             if( req != null ) {
                 transtype               = req.transtype;
 
@@ -189,7 +189,7 @@ namespace VeldaTo {
                     {
                         pindebit = "No";
                     }
-                    entrymode               = Converters.FromEnumToString(EntryMode.Scanned);
+                    entrymode               = Converters.FromEnumToString(EntryMode.Swiped);
                 } else {
                     // Without track data, keyed becomes "Yes" only when a card number or gateid is
                     // present. Otherwise it keeps its earlier value, but entrymode is still Keyed.
@@ -276,28 +276,28 @@ namespace VeldaTo {
                 returncheckservicecharge = reply.returncheckservicecharge;
 
                 // Only an approved reply ("Y", in any case) can need a signature or receipt.
-                // Declined or unknown replies get NotRequired for both.
+                // Declined or unknown replies get NotNeeded for both.
                 if( approved.ToUpper() == "Y" ) {
                     // A captured signature wins over the threshold, and a printed receipt wins in
                     // the same way below.
                     if( signatureCaptured ) {
-                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.Signed);
+                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.Captured);
                     } else if( canPrompt ) {
-                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.Required);
+                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.Needed);
                     } else {
-                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.NotRequired);
+                        signaturestatus         = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                     }
 
                     if( receiptPrinted ) {
-                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.PrintedAsCustomerCopy);
+                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.Printed);
                     } else if( receiptPrintable ) {
-                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.Required);
+                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.Needed);
                     } else {
-                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.NotRequired);
+                        receiptstatus                   = Converters.FromEnumToString(ReceiptStatus.NotNeeded);
                     }
                 } else {
-                    signaturestatus = Converters.FromEnumToString(SignatureStatus.NotRequired);
-                    receiptstatus   = Converters.FromEnumToString(ReceiptStatus.NotRequired);
+                    signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
+                    receiptstatus   = Converters.FromEnumToString(ReceiptStatus.NotNeeded);
                 }
             }
         }
@@ -306,7 +306,7 @@ namespace VeldaTo {
         /// Fills the record from a card-device request and reply. Entry mode, keyed, PIN debit and
         /// first6 come from the device reply, not from the request.
         /// </summary>
-        public void FromHardwareProcessTransaction(DeviceTransactionRequest req, DeviceTransactionReply reply, Boolean receiptPrinted, Double receiptThreshold) {
+        public void FromHardwareProcessTransaction(DeviceTransactionRequest req, DeviceTransactionReply reply, Boolean receiptPrinted = false, Double receiptThreshold = 0) {
             if( req != null ) {
                 transtype               = req.transtype;
 
@@ -373,14 +373,14 @@ namespace VeldaTo {
 
                     if( approved.ToUpper() == "Y" ) {
                         if( receiptPrinted ) {
-                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.PrintedAsCustomerCopy);
+                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.Printed);
                         } else if( receiptPrintable ) {
-                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.Required);
+                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.Needed);
                         } else {
-                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.NotRequired);
+                            receiptstatus           = Converters.FromEnumToString(ReceiptStatus.NotNeeded);
                         }
                     } else {
-                        receiptstatus   = Converters.FromEnumToString(ReceiptStatus.NotRequired);
+                        receiptstatus   = Converters.FromEnumToString(ReceiptStatus.NotNeeded);
                     }
                 }
             }
