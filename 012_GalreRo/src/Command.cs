@@ -1,5 +1,5 @@
-using HALInterface;
-using TaldeTo.Transact;
+using static GalreRo.HALInterface;
+using static TaldeTo.Transact;
 using NorlaZa;
 using System;
 using System.Text;
@@ -29,7 +29,7 @@ namespace GalreRo
         /// Turns a decimal amount into minor units as hex bytes, each followed by "h". For "12.34":
         /// 1234 is 4D2, padded to 04D2, giving "04hD2h". A blank amount becomes "00h".
         /// </summary>
-        private string HexAmount(string amt)
+        internal string HexAmount(string amt)
         {
             string r = string.Empty;
             if (string.IsNullOrWhiteSpace(amt)) amt = "0";
@@ -52,7 +52,7 @@ namespace GalreRo
         /// <summary>
         /// Writes each character's code as a hex byte, so "C30" becomes "43h33h30h".
         /// </summary>
-        private string CmdHeaderFormat(string cmd)
+        internal string CmdHeaderFormat(string cmd)
         {
             string r = string.Empty;
             for (int i = 0; i < cmd.Length; i++)
@@ -85,7 +85,7 @@ namespace GalreRo
         /// each wrapped by CmdFormat. The field order below is the frame layout, so do not reorder
         /// it.
         /// </summary>
-        private string CreateC30Message(scd915DLLBase.scd915EMVInitialize initCMD)
+        internal string CreateC30Message(scd915DLLBase.scd915EMVInitialize initCMD)
         {
 
             string s = string.Empty;
@@ -123,7 +123,7 @@ namespace GalreRo
         /// becomes "C1h01h00h" and "04hD2h" becomes "C1h02h04hD2h". The count is the length divided
         /// by 3, so every byte must be exactly "XXh".
         /// </summary>
-        private string CmdFormat(string textval)
+        internal string CmdFormat(string textval)
         {
             // base on data length return structure
             if (textval.Length == 1)
@@ -209,7 +209,7 @@ namespace GalreRo
         #endregion
 
         #region remove card command
-        private string CreateRemoveMessage()
+        internal string CreateRemoveMessage()
         {
             //eClearDataAppTransactionCompleteCommand
             return "49h30h32h30h"; // s I 0 2 00
@@ -257,7 +257,7 @@ namespace GalreRo
             var commandResponse = mbase.SendAndWaitForCardData(s20Message, String.Empty, out buf);
 
             // A transmit failure returns at once, before the reply buffer is examined.
-            if (commandResponse != msgBase.xmitResult.success)
+            if (commandResponse == scd915DLLBase.scd915ErrorType.NO_USER_INPUT)
             {
                 processTransactionReply.response = "Error";
                 processTransactionReply.responsecode = "2";

@@ -370,7 +370,7 @@ namespace GalreRo
 
             _clientLogCallback.Invoke(">>>>>>>> Sending " + formCommandAsHexString.GetValue(formCommand));
             scd915DLLBase.scd915ErrorType returnType = S.sph.SendNoWait((String)formCommandAsString.GetValue(formCommand), null);
-            if ((!returnType.Equals(scd915DLLBase.scd915ErrorType.OK)))
+            if ((!returnType.Equals(scd915DLLBase.scd915ErrorType.SUCCESS)))
             {
                 CommandError(formCommandName, returnType);
                 return false;
@@ -441,7 +441,7 @@ namespace GalreRo
                     _clientLogCallback.Invoke(">>>>>>>> Sending " + formCommandAsHexString.GetValue(formCommand));
                     Byte[] response;
                     scd915DLLBase.scd915ErrorType returnType = S.mbase.SendAndWaitForData((String)formCommandAsString.GetValue(formCommand), String.Empty, out response);
-                    if ((!returnType.Equals(scd915DLLBase.scd915ErrorType.OK)))
+                    if ((!returnType.Equals(scd915DLLBase.scd915ErrorType.SUCCESS)))
                     {
                         CommandError(formCommandName, returnType);
                         return false;

@@ -143,7 +143,7 @@ namespace GalreRo
             // The INI values below are read from the section named by deviceMake, and the form
             // names from the "Forms" section. Missing keys fall back to the defaults given in each
             // call.
-            ini = new IniFile(req.configfile);
+            ini = new IniFile(req.configfile ?? toReturn.deviceMake + ".ini");
 
             string configStr;
             // configStr is used only in the port-open error text. A null connectiontype throws
@@ -615,9 +615,14 @@ namespace GalreRo
         {
             DeviceDataReply reply = new DeviceDataReply();
             s.mbase.debug = debug;
-            // A null xml invokes no callback at all, and neither does a list whose commands all
-            // succeed, so the caller gets no reply in those cases.
-            if (xml != null)
+            if (xml == null)
+            {
+                reply.response = "Error";
+                reply.responsecode = "2";
+                reply.description = "Error, No XML";
+                responseCallback?.Invoke(reply);
+            }
+            else
             {
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.XmlResolver = null;
@@ -697,6 +702,10 @@ namespace GalreRo
                                     return;
                                 }
                             }
+                            reply.response = "Success";
+                            reply.responsecode = "0";
+                            reply.description = "OK";
+                            responseCallback?.Invoke(reply);
                         }
                         else
                         {
@@ -739,6 +748,7 @@ namespace GalreRo
         public void DeviceDownload(Byte[] data, Action<DeviceDataReply> responseCallback, Action<string> statusCallback)
         {
             s.mbase.debug = debug;
+            responseCallback?.Invoke(new DeviceDataReply { response = "Error", responsecode = "2", description = "Unsupported" });
         }
 
         public DeviceResetReply Reset()

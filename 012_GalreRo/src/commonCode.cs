@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using HALInterface;
+using static GalreRo.HALInterface;
 using NorlaZa;
 using System.Diagnostics;
 using System.Threading.Tasks;
@@ -441,19 +441,19 @@ namespace GalreRo
                 }
             }
 
-            // Filled means the signature was captured and sent. Exists_Not_Sent means a signature
-            // was needed but not sent. NotCaptured means none was needed.
+            // Captured means the signature was captured and sent. Needed means a signature
+            // was needed but not sent. NotNeeded means none was needed.
             if (signatureApproved)
             {
-                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.Filled);
+                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.Captured);
             }
             else if (signatureCaptured)
             {
-                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.Exists_Not_Sent);
+                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.Needed);
             }
             else
             {
-                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.NotCaptured);
+                trans.xactReplyToClient.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.NotNeeded);
             }
             mbase.scd915AppTransactionReplyCallback(trans.xactReplyToClient);
             return result;

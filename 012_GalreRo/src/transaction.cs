@@ -1,4 +1,4 @@
-using HALInterface;
+using static GalreRo.HALInterface;
 using NorlaZa;
 using System;
 using System.Collections.Generic;
@@ -2141,20 +2141,20 @@ namespace GalreRo
                     switch (mglobals.posEntryMode)
                     {
                         case "01":
-                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.MANUAL);
+                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.Keyed);
                             reply.keyed = "Yes";
                             break;
                         case "02":
-                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.SWIPE);
+                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.Swiped);
                             break;
                         case "05":
-                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.CHIP);
+                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.ChipRead);
                             break;
                         case "07":
-                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.CTLS);
+                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.ContactlessChip);
                             break;
                         case "91":
-                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.FALLBACKSWIP);
+                            reply.entrymode = Converters.FromEnumToString(NorlaZa.EntryMode.FallbackSwiped);
                             break;
                         default:
                             reply.entrymode = "Unknown";

@@ -171,6 +171,14 @@ namespace TaldeTo.Devices
         }
 
         /// <summary>
+        /// The setter of a string property, as BuildSetter&lt;DeviceConfiguration, string&gt;.
+        /// </summary>
+        protected static Action<DeviceConfiguration, string> BuildSetter(MethodInfo method)
+        {
+            return BuildSetter<DeviceConfiguration, string>(method);
+        }
+
+        /// <summary>
         /// Links a device parameter index to the name, getter and setter of one property.
         /// </summary>
         internal class Property

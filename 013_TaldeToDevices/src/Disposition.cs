@@ -34,5 +34,14 @@ namespace TaldeTo.Devices
         ///   original command.
         /// </summary>
         VoiceReferral = 'V',
+        /// <summary>
+        /// Outcomes kept by the POS side: approved with a signature to capture, card entry to be
+        /// redone, and the EMV approval status sent back to the chip (verified, online, offline).
+        /// </summary>
+        ApprovedSign = 'S',
+        DoCardEntry = 'R',
+        Verified = 'Y',
+        Online = 'O',
+        Offline = 'F',
     }
 }

@@ -1598,6 +1598,7 @@ namespace TaldeTo
             public string emvtags { get; set; }
             public int gateid { get; set; }
             public string encryption_type { get; set; }
+            public string transtype { get; set; }
             
             public GetBINCountRequest()
             {
@@ -1615,6 +1616,7 @@ namespace TaldeTo
                 emvtags = "";
                 gateid = 0;
                 encryption_type = "";
+                transtype = "";
             }
 
             public string Serialize()
@@ -1627,7 +1629,8 @@ namespace TaldeTo
                     and(defaulted(nameof(cardnumber), UrlEncode(cardnumber), "")) +
                     and(defaulted(nameof(trackdata), UrlEncode(trackdata), "")) +
                     and(defaulted(nameof(emvtags), UrlEncode(emvtags), "")) +
-                    and(defaulted(nameof(encryption_type), UrlEncode(encryption_type), ""));
+                    and(defaulted(nameof(encryption_type), UrlEncode(encryption_type), "")) +
+                    and(defaulted(nameof(transtype), UrlEncode(transtype), ""));
                     
                 return parameters(data);
             }

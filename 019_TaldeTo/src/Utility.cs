@@ -1160,6 +1160,17 @@ namespace TaldeTo
             return dflt;
         }
 
+        /// <summary>
+        /// Parses an amount and rounds it to the given number of decimal places; blank or
+        /// unparsable text gives dflt.
+        /// </summary>
+        public static decimal safe_str_to_decimal(string s, decimal dflt, int decimalPlaces)
+        {
+            decimal d;
+            if (!string.IsNullOrWhiteSpace(s) && decimal.TryParse(s, out d)) { return Math.Round(d, decimalPlaces, MidpointRounding.AwayFromZero); }
+            return dflt;
+        }
+
         private static string DecimalPlaceNoRounding(double d, int decimalPlaces = 2)
         {
             // Truncates toward zero instead of rounding, e.g. 12.349 -> 1234.9 -> 1234 -> 12.34,

@@ -336,6 +336,10 @@ namespace TaldeTo
             public bool skip_surcharge_binlookup;
             public string sitetype;
             public bool level3indicator;
+            /// <summary>Surcharging is on for the site (the gateway's surcharge_active flag).</summary>
+            public bool surcharge_active;
+            /// <summary>The site runs cash advances instead of sales (the gateway's cashadvance_enabled flag).</summary>
+            public bool cashadvance_enabled;
             public bool conveniencefee_enabled;
             public string conveniencefee_settings;
             public string conveniencefee_receiptlabel;
@@ -386,6 +390,8 @@ namespace TaldeTo
                 // "S" is the default site type whenever no reply has been parsed.
                 sitetype = "S";
                 level3indicator = false;
+                surcharge_active = false;
+                cashadvance_enabled = false;
                 conveniencefee_enabled = false;
                 // The default holds seven "N" characters. The reply value replaces it as-is
                 // without any length check.
@@ -434,6 +440,8 @@ namespace TaldeTo
                 // returns for a missing tag. They do not fall back to the defaults set in Clear.
                 sitetype = Utility.XMLExtract(xml, "sitetype");
                 level3indicator = Utility.safe_str_to_bool(Utility.XMLExtract(xml, "level3indicator"), false);
+                surcharge_active = Utility.safe_str_to_bool(Utility.XMLExtract(xml, "surcharge_active"), false);
+                cashadvance_enabled = Utility.safe_str_to_bool(Utility.XMLExtract(xml, "cashadvance_enabled"), false);
                 conveniencefee_enabled = Utility.safe_str_to_bool(Utility.XMLExtract(xml, "conveniencefee_enabled"), false);
                 conveniencefee_settings = Utility.XMLExtract(xml, "conveniencefee_settings");
                 conveniencefee_receiptlabel = Utility.XMLExtract(xml, "conveniencefee_receiptlabel");

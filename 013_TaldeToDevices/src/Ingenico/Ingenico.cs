@@ -394,7 +394,7 @@ namespace TaldeTo.Devices.Ingenico
                 string paramValue;
                 foreach (ValueParameter parameter in parameters)
                 {
-                    paramValue = _rba.GetParam(parameter.ParameterId, out eRC);
+                    paramValue = _rba.GetParam((PARAMETER_ID)parameter.ParameterId, out eRC);
                     // A missing parameter does not throw. The method returns
                     // MESSAGE_PARAMETER_NOT_FOUND at once: entries before it are filled, and every
                     // later entry keeps the Value it was created with. Any other failure throws.
@@ -519,6 +519,22 @@ namespace TaldeTo.Devices.Ingenico
                         parameters = new List<ValueParameter>(2);
                         parameters.Add(new ValueParameter() { ParameterId = ParameterId.AlphaInputRESExitType });
                         parameters.Add(new ValueParameter() { ParameterId = ParameterId.AlphaInputRESInputData });
+                        eRC = GetParameterValues(parameters);
+
+                        response = new List<KeyValuePair<string, string>>();
+                        foreach (ValueParameter parameter in parameters)
+                        {
+                            response.Add(new KeyValuePair<string, string>(parameter.ParameterId.ToString(), parameter.Value));
+                        }
+                        _clientCallback((CommandId)msgId, response, null, false);
+                        break;
+                    }
+                case CommandId.GetVariable:
+                    {
+                        parameters = new List<ValueParameter>(3);
+                        parameters.Add(new ValueParameter() { ParameterId = ParameterId.GetVariableRESStatus });
+                        parameters.Add(new ValueParameter() { ParameterId = ParameterId.GetVariableRESVariableId });
+                        parameters.Add(new ValueParameter() { ParameterId = ParameterId.GetVariableRESVariableData });
                         eRC = GetParameterValues(parameters);
 
                         response = new List<KeyValuePair<string, string>>();

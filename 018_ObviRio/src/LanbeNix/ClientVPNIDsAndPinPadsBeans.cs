@@ -118,7 +118,7 @@ namespace LanbeNix
 
         public String AsXML()
         {
-            return HTTPLib.xml("request", HTTPLib.xml("", vpnid, false), false);
+            return HTTPLib.xml("request", HTTPLib.xml("vpn_id", vpnid, false), false);
         }
 
     }
@@ -288,8 +288,8 @@ namespace LanbeNix
             cfg_emvRefundEnabled = "0";
             cfg_swipeEnabled = "1";
             cfg_contactlessMode = "None";
-            cfg_emvMerchantDecision = ((int)PayAPIEmvMerchantDecision.KEEP_LCL_OPTIONS).ToString();
-            cfg_emvConnectivityStatus = ((int)PayAPIEmvConnectivityStatus.ONLINE).ToString();
+            cfg_emvMerchantDecision = ((int)NorlaZa.MerchantDecision.RequestChipApproval).ToString();
+            cfg_emvConnectivityStatus = ((int)NorlaZa.ProcessingConnectivityStatus.OnlineProcessingAvailable).ToString();
             cfg_swipeReceiptThreshold = "0.00";
             cfg_NOCVM_SignatureThreshold = "50.00";
             cfg_cvv2prompt = "1";

@@ -4,7 +4,6 @@ using System;
 using System.Net;
 using System.Collections.Generic;
 using System.IO;
-using POSVPNLib;
 
 namespace LanbeNix    //2.0.2 required because of the new Start/Update(2)/LineItem(3)/End XMLDeviceForm Transactions which rely on the new EMV driver, also sysbedded the POSVPN library
 {

@@ -405,7 +405,7 @@ namespace ObviRio
         /// </summary>
         private void ReturnResponse(DeviceTransactionStatusReply statusReply, TransactionContext txnContext)
         {
-            var result = statusReply.ConvertPropertiesTo<DeviceTransactionReply>();
+            var result = statusReply.ConvertPropertiesTo<DeviceTransactionReply, DeviceTransactionStatusReply>();
 
             this.WriteLog("StatusCheckTask: resultCallback.InvokeAsTask.");
             txnContext.ResultCallback.InvokeAsTask(result);
