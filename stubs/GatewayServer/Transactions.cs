@@ -1,0 +1,427 @@
+// Stand-in for the gateway's transaction services (transact.asmx, the card-level .asp calls) and
+// its reports (reports.asmx): see the rules at the top of Gateway.cs.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+
+namespace GatewayServer
+{
+    public partial class Gateway
+    {
+        private class Row : Dictionary<string, string>
+        {
+            public Row() : base(StringComparer.OrdinalIgnoreCase) { }
+            public string V(string key) => TryGetValue(key, out string v) ? v ?? "" : "";
+        }
+
+        private readonly List<Row> transactions = new List<Row>();
+        private readonly List<Row> closedBatches = new List<Row>();
+        private readonly Dictionary<int, int> openBatch = new Dictionary<int, int>();
+        private readonly Dictionary<string, decimal> giftBalances = new Dictionary<string, decimal>();
+        private readonly Dictionary<string, string> cardIds = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> checkIds = new Dictionary<string, string>();
+        private int nextGateId = 100001;
+
+        /// <summary>Tags of a transaction row in reports, in order.</summary>
+        private static readonly string[] RowTags =
+        {
+            "gateid", "transactiondate", "transtype", "processor", "siteid", "batchno", "approved", "cardtype", "cardpresent", "proc_code",
+            "cardid", "cardnumber", "amount", "authcode", "cvv2reply", "avsreply", "checkid", "checkno", "routeno", "accountnumber",
+            "trackindicator", "voided", "requestingip", "remoteip", "firstname", "lastname", "address", "city", "state", "zip", "country",
+            "phone", "email", "proc_response", "clerkname", "po", "salestax", "salestaxtype", "tip", "clienttransref", "giftbalance",
+            "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "merchantdescriptor",
+            "merchantdescriptorcity", "merchantdescriptorstate", "recurid"
+        };
+
+        private static string RowXml(Row t, string element) =>
+            "<" + element + ">" + string.Concat(RowTags.Select(tag => X(tag, t.V(tag)))) + "</" + element + ">";
+
+        private static string Mask(string number) => number.Length <= 4 ? number : new string('*', number.Length - 4) + number.Substring(number.Length - 4);
+
+        private static string CardType(string pan) =>
+            pan.StartsWith("4") ? "VISA" : pan.StartsWith("5") || pan.StartsWith("2") ? "MC" : pan.StartsWith("34") || pan.StartsWith("37") ? "AMEX" :
+            pan.StartsWith("36") || pan.StartsWith("38") ? "DINERS" : pan.StartsWith("35") ? "JCB" : pan.StartsWith("6") ? "DISC" : "";
+
+        /// <summary>The card number from cardnumber, else from track data, else from an earlier card token.</summary>
+        private string Pan(string cardnumber, string trackdata, string token = "")
+        {
+            string pan = Regex.Replace(cardnumber ?? "", "[^0-9]", "");
+            if (pan.Length == 0) pan = Regex.Match(trackdata ?? "", "[0-9]{13,19}").Value;
+            if (pan.Length == 0 && token.Length > 0) pan = cardIds.Where(c => "TK" + c.Value == token).Select(c => c.Key).FirstOrDefault() ?? "";
+            return pan;
+        }
+
+        private static string Id(Dictionary<string, string> ids, string key)
+        {
+            if (!ids.TryGetValue(key, out string id)) ids[key] = id = (ids.Count + 501).ToString();
+            return id;
+        }
+
+        private IEnumerable<Row> Visible(XElement user)
+        {
+            var clients = Clients(user).Select(c => (string)c.Attribute("clientid")).ToList();
+            return transactions.Where(t => clients.Contains(t.V("clientid")));
+        }
+
+        private Row Find(XElement user, int gateid) => Visible(user).FirstOrDefault(t => t.V("gateid") == gateid.ToString());
+
+        private static bool Counted(Row t) => (t.V("approved") == "Y" || t.V("approved") == "B") && t.V("voided") != "Yes";
+
+        private static decimal Net(IEnumerable<Row> rows) =>
+            rows.Where(Counted).Sum(t => t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" ? D(t.V("amount")) : t.V("transtype") == "CREDIT" ? -D(t.V("amount")) : 0m);
+
+        private int OpenBatchNo(int siteid) => openBatch.TryGetValue(siteid, out int b) ? b : openBatch[siteid] = 1;
+
+        #region transact.asmx
+
+        private string ProcessTransaction(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            string req = F(form, "XMLData");
+            int siteid = I(Tag(req, "siteid"));
+            XElement site = Site(user, siteid > 0 ? siteid : I(Attr(user, "defaultsiteid")));
+            if (site == null) return Error(path, "Site " + siteid + " is not available to this user");
+            string clientid = Attr(site.Parent, "clientid");
+            if (I(Tag(req, "clientid")) > 0 && Tag(req, "clientid") != clientid) return Error(path, "Client " + Tag(req, "clientid") + " is not the site's client");
+            return Transact(path, user, site, req);
+        }
+
+        /// <summary>Runs one transaction request (the XML of a request element) for a site; also used by the recurring run.</summary>
+        private string Transact(string path, XElement user, XElement site, string req)
+        {
+            string type = Tag(req, "transtype").ToUpperInvariant();
+            if (type == "") type = "SALE";
+            if (type == "RETURN" || type == "REFUND") type = "CREDIT";
+            if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
+
+            int gateid = I(Tag(req, "gateid"));
+            Row orig = gateid > 0 ? Find(user, gateid) : null;
+            if ((type == "VOID" || type == "UPDATE") && orig == null) return Error(path, "Transaction " + gateid + " not found");
+            if (orig != null && orig.V("siteid") != Attr(site, "siteid")) return Error(path, "Transaction " + gateid + " belongs to another site");
+
+            if (type == "UPDATE")
+            {
+                foreach (string tag in new[] { "amount", "salestax", "salestaxtype", "po", "surcharge", "conveniencefee", "comment", "company" })
+                    if (Tag(req, tag) != "") orig[tag] = Tag(req, tag);
+                if (Tag(req, "gratuity") != "") orig["tip"] = Tag(req, "gratuity");
+                if (Tag(req, "client_transref") != "") orig["clienttransref"] = Tag(req, "client_transref");
+                return Ok(path, X("gateid", orig.V("gateid")) + X("approved", orig.V("approved")) + X("authcode", orig.V("authcode")) + X("approvedamt", orig.V("amount")));
+            }
+            if (type == "VOID" && orig.V("voided") == "Yes") return Error(path, "Transaction " + gateid + " is already voided");
+
+            var t = new Row { ["transtype"] = type, ["siteid"] = Attr(site, "siteid"), ["clientid"] = Attr(site.Parent, "clientid"), ["processor"] = "STANDIN" };
+            string[] copied = { "firstname", "lastname", "address", "city", "state", "zip", "country", "phone", "email", "clerkname", "po", "salestax",
+                                "salestaxtype", "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "cardpresent", "recurid" };
+            foreach (string tag in copied) t[tag] = Tag(req, tag);
+            t["firstname"] = Tag(req, "first_name");
+            t["lastname"] = Tag(req, "last_name");
+            t["tip"] = Tag(req, "gratuity");
+            t["clienttransref"] = Tag(req, "client_transref");
+            t["requestingip"] = Tag(req, "clientip");
+
+            string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
+            string account = Tag(req, "accountno");
+            if (pan == "" && account == "" && orig != null) { pan = orig.V("_pan"); account = orig.V("_account"); }
+            var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
+            if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
+            if (orig != null && t.V("lastname") == "") { t["firstname"] = orig.V("firstname"); t["lastname"] = orig.V("lastname"); }
+            if (pan == "" && account == "") return Error(path, "No card or account data");
+
+            string kind = pan != "" ? Kind(pan) : "Check";
+            if (pan != "")
+            {
+                t["_pan"] = pan; t["cardnumber"] = Mask(pan); t["cardtype"] = kind == "Gift" ? "GIFT" : CardType(pan);
+                t["cardid"] = Id(cardIds, pan); t["trackindicator"] = Tag(req, "trackdata") != "" ? "Y" : "N";
+            }
+            else
+            {
+                t["_account"] = account; t["accountnumber"] = Mask(account); t["routeno"] = Tag(req, "routeno");
+                t["checkno"] = Tag(req, "checkno"); t["checkid"] = Id(checkIds, account); t["cardtype"] = "CHECK";
+            }
+
+            decimal amount = type == "VOID" ? D(orig.V("amount")) : D(Tag(req, "amount"));
+            if (type != "BALANCE" && amount <= 0) return Error(path, "Invalid amount");
+            if (type == "FORCE" && Tag(req, "authcode") == "" && orig == null) return Error(path, "A FORCE needs an authcode");
+            if ((type == "BALANCE" || type == "ACTIVATE") && kind != "Gift") return Error(path, "Not a gift card");
+
+            int id = nextGateId++;
+            t["gateid"] = id.ToString();
+            t["transactiondate"] = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+            t["batchno"] = OpenBatchNo(I(t["siteid"])).ToString();
+            t["amount"] = Money(amount);
+
+            string approved = kind == "Business" ? "B" : "Y", message = "APPROVED";
+            decimal approvedAmt = amount;
+            string number = pan != "" ? pan : account;
+            if (type == "VOID") { }
+            else if (number.EndsWith("0002")) { approved = "N"; message = "DECLINED"; }
+            else if (amount > 9999.99m) { approved = "N"; message = "EXCEEDS LIMIT"; }
+
+            string bal = "";
+            if (kind == "Gift" && approved != "N")
+            {
+                giftBalances.TryGetValue(pan, out decimal balance);
+                if (type == "ACTIVATE" || type == "CREDIT") balance += amount;
+                else if (type == "VOID") balance += orig.V("transtype") == "CREDIT" || orig.V("transtype") == "ACTIVATE" ? -amount : amount;
+                else if (type == "SALE" || type == "AUTH" || type == "FORCE")
+                {
+                    if (balance >= amount) balance -= amount;
+                    else if (Yes(Tag(req, "allow_partial")) && balance > 0) { approvedAmt = balance; balance = 0; message = "PARTIAL APPROVAL"; }
+                    else { approved = "N"; message = "INSUFFICIENT FUNDS"; }
+                }
+                if (approved != "N") giftBalances[pan] = balance;
+                bal = Money(balance);
+                t["giftbalance"] = bal;
+            }
+            if (type == "BALANCE") approvedAmt = 0;
+
+            t["approved"] = approved;
+            t["proc_response"] = message;
+            t["proc_code"] = approved == "N" ? "05" : "00";
+            t["authcode"] = approved == "N" ? "" : type == "FORCE" && Tag(req, "authcode") != "" ? Tag(req, "authcode") : "A" + (id % 100000).ToString("00000");
+            t["cvv2reply"] = Tag(req, "cvv2") != "" ? "M" : "";
+            t["avsreply"] = Tag(req, "zip") != "" ? "Y" : "";
+            if (approved != "N") t["amount"] = Money(approvedAmt);
+            if (type == "VOID" && approved != "N") orig["voided"] = "Yes";
+            if (type == "FORCE" && orig != null) orig["_captured"] = "Yes";
+            transactions.Add(t);
+
+            string emv = Tag(req, "emvtags") == "" ? "" : "8A02" + (approved == "N" ? "3035" : "3030");
+            string block = X("authcode", t["authcode"]) + X("approved", approved) + X("cvv2reply", t["cvv2reply"]) + X("avsreply", t["avsreply"]) +
+                           X("gateid", id) + X("corporatecardindicator", kind == "Business" ? "Y" : "N") + X("invoiceno", t["clienttransref"]) +
+                           X("firstname", t["firstname"]) + X("lastname", t["lastname"]) + X("cardtype", t["cardtype"]) +
+                           X("last4", number.Length >= 4 ? number.Substring(number.Length - 4) : number) +
+                           X("expmonth", Tag(req, "expmonth")) + X("expyear", Tag(req, "expyear")) +
+                           X("processor_token", pan != "" ? "TK" + t["cardid"] : "") + X("approvedamt", approved == "N" ? "" : Money(approvedAmt)) +
+                           X("bal", bal) + X("emvreplytags", emv);
+            return Reply("SUCCESS", approved == "N" ? "2" : "0", message, path, block);
+        }
+
+        private string CloseBatch(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            XElement site = Site(user, I(F(form, "siteid")));
+            if (site == null) return Error(path, "Site " + F(form, "siteid") + " is not available to this user");
+            int siteid = I(F(form, "siteid")), batchno = OpenBatchNo(siteid);
+            if (F(form, "batchnumber") != "" && I(F(form, "batchnumber")) != batchno) return Error(path, "Batch " + F(form, "batchnumber") + " is not the open batch");
+            var rows = transactions.Where(t => t.V("siteid") == siteid.ToString() && t.V("batchno") == batchno.ToString() && t.V("_closed") == "").ToList();
+            rows.ForEach(t => t["_closed"] = (closedBatches.Count + 1).ToString());
+            var counted = rows.Where(t => Counted(t) && (t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" || t.V("transtype") == "CREDIT")).ToList();
+            var batch = new Row
+            {
+                ["ID"] = (closedBatches.Count + 1).ToString(), ["BatchDate"] = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                ["MerchantID"] = Attr(site, "merchantid"), ["BatchNumber"] = batchno.ToString(), ["RecordCount"] = counted.Count.ToString(),
+                ["Amount"] = Money(Net(rows)), ["SalesCount"] = counted.Count(t => t.V("transtype") != "CREDIT").ToString(),
+                ["SalesAmount"] = Money(Net(counted.Where(t => t.V("transtype") != "CREDIT"))),
+                ["RefundCount"] = counted.Count(t => t.V("transtype") == "CREDIT").ToString(),
+                ["RefundAmount"] = Money(-Net(counted.Where(t => t.V("transtype") == "CREDIT"))),
+                ["ResponseCode"] = "A", ["ResponseText"] = "ACCEPTED", ["ErrorCodes"] = "", ["ErrorData"] = "", ["_siteid"] = siteid.ToString()
+            };
+            closedBatches.Add(batch);
+            openBatch[siteid] = batchno + 1;
+            return Ok(path, BatchXml(batch, "BatchRecord"), "Batch " + batchno + " closed");
+        }
+
+        private static string BatchXml(Row b, string element) =>
+            "<" + element + ">" + string.Concat(b.Where(kv => !kv.Key.StartsWith("_")).Select(kv => X(kv.Key, kv.Value))) + "</" + element + ">";
+
+        #endregion
+
+        #region Card-level services
+
+        private string Completion(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            Row t = Find(user, I(F(form, "gateid")));
+            if (t == null) return Error(path, "Transaction " + F(form, "gateid") + " not found");
+            t["_completion"] = F(form, "emvtags");
+            return Ok(path, X("gateid", t.V("gateid")), "Completion recorded");
+        }
+
+        /// <summary>The site and card number of a card-level request; null site when refused.</summary>
+        private XElement CardRequest(NameValueCollection form, out string pan)
+        {
+            pan = "";
+            XElement user = User(form);
+            if (user == null) return null;
+            int siteid = I(F(form, "siteid"));
+            XElement site = Site(user, siteid > 0 ? siteid : I(Attr(user, "defaultsiteid")));
+            Row earlier = I(F(form, "gateid")) > 0 ? Find(user, I(F(form, "gateid"))) : null;
+            pan = Pan(F(form, "cardnumber"), F(form, "trackdata"));
+            if (pan == "" && earlier != null) pan = earlier.V("_pan");
+            return site;
+        }
+
+        private string Surcharge(string path, NameValueCollection form)
+        {
+            XElement site = CardRequest(form, out string pan);
+            if (site == null) return Error(path, "Invalid username, password or site");
+            decimal amount = D(F(form, "amount"));
+            string kind = Kind(pan), type = F(form, "transtype").ToUpperInvariant();
+            bool applies = Yes(Attr(site, "surcharge_active")) && pan != "" && (kind == "Credit" || kind == "Business")
+                           && (type == "" || type == "SALE" || type == "AUTH" || type == "FORCE");
+            decimal pct = applies ? D(CardType(pan) == "AMEX" && Attr(site, "amex_percentage") != "" ? Attr(site, "amex_percentage") : Attr(site, "surcharge_percentage")) : 0m;
+            decimal surcharge = Math.Round(amount * pct / 100m, 2, MidpointRounding.AwayFromZero);
+            string message = applies ? "A " + Money(pct) + "% surcharge of " + Money(surcharge) + " applies" : "No surcharge applies";
+            return Ok(path, X("amount", Money(amount)) + X("surcharge", Money(surcharge)) + X("surcharge_message", message));
+        }
+
+        private string ConvenienceFee(string path, NameValueCollection form)
+        {
+            XElement site = CardRequest(form, out string pan);
+            if (site == null) return Error(path, "Invalid username, password or site");
+            bool applies = Yes(Attr(site, "conveniencefee_enabled"));
+            decimal fee = applies ? D(Attr(site, "conveniencefee_amount")) : 0m;
+            string label = Attr(site, "conveniencefee_receiptlabel") == "" ? "Convenience Fee:" : Attr(site, "conveniencefee_receiptlabel");
+            return Ok(path, X("amount", Money(D(F(form, "amount")))) + X("conveniencefee", Money(fee)) +
+                            X("conveniencefee_message", applies ? "A convenience fee of " + Money(fee) + " applies" : "No convenience fee applies") +
+                            X("conveniencefee_receiptlabel", label));
+        }
+
+        private string BinCount(string path, NameValueCollection form)
+        {
+            XElement site = CardRequest(form, out string pan);
+            if (site == null) return Error(path, "Invalid username, password or site");
+            if (pan == "") return Error(path, "No card data");
+            var kinds = Kinds(pan).DefaultIfEmpty("Credit").ToList();
+            string counts = string.Concat(new[] { "Debit", "Check", "Credit", "Prepaid", "Business", "International", "Gift", "EBT", "Health", "WIC" }
+                .Select(k => X(k + "Count", kinds.Count(x => x == k))));
+            return Ok(path, X("message", "BIN " + pan.Substring(0, Math.Min(6, pan.Length)) + ": " + string.Join(", ", kinds)) + X("NRecords", kinds.Count) + counts);
+        }
+
+        private string HealthCard(string path, NameValueCollection form)
+        {
+            XElement site = CardRequest(form, out string pan);
+            if (site == null) return Error(path, "Invalid username, password or site");
+            if (pan == "") return Error(path, "No card data");
+            bool health = Kinds(pan).Contains("Health");
+            return Ok(path, X("message", health ? "Health card" : "Not a health card") + X("NRecords", Kinds(pan).Count()) + X("HealthCard", health ? "Yes" : "No"));
+        }
+
+        #endregion
+
+        #region reports.asmx
+
+        /// <summary>Transactions of the user's clients, of one site unless siteid is 0, within the form's dates.</summary>
+        private IEnumerable<Row> Ranged(XElement user, NameValueCollection form)
+        {
+            DateTime start = Date(F(form, "startdate")) ?? DateTime.MinValue, end = Date(F(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
+            int siteid = I(F(form, "siteid")), clientid = I(F(form, "clientid"));
+            return Visible(user).Where(t => (siteid == 0 || t.V("siteid") == siteid.ToString()) && (clientid == 0 || t.V("clientid") == clientid.ToString()))
+                .Where(t => { DateTime d = Date(t.V("transactiondate")).Value; return d >= start && d < end; });
+        }
+
+        private string Search(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            string s = F(form, "searchxml");
+            var rows = Ranged(user, new NameValueCollection(form) { ["siteid"] = Tag(s, "siteid"), ["clientid"] = Tag(s, "clientid") });
+            foreach (string tag in new[] { "gateid", "transtype", "approved", "clienttransref", "cardid", "recurid", "state", "zip" })
+            {
+                string want = Tag(s, tag);
+                if (want != "" && want != "0") rows = rows.Where(t => string.Equals(t.V(tag), want, StringComparison.OrdinalIgnoreCase));
+            }
+            foreach (string tag in new[] { "firstname", "lastname", "city", "company", "email" })
+            {
+                string want = Tag(s, tag);
+                if (want != "") rows = rows.Where(t => t.V(tag).IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0);
+            }
+            if (Tag(s, "server") != "") rows = rows.Where(t => string.Equals(t.V("clerkname"), Tag(s, "server"), StringComparison.OrdinalIgnoreCase));
+            if (Tag(s, "amount") != "") rows = rows.Where(t => D(t.V("amount")) == D(Tag(s, "amount")));
+            string digits = Regex.Replace(Tag(s, "cardnumber") + Tag(s, "cardpart"), "[^0-9]", "");
+            if (digits.Length >= 4) rows = rows.Where(t => (t.V("_pan") + t.V("_account")).EndsWith(digits.Substring(digits.Length - 4)));
+            if (Yes(Tag(s, "hide_voids"))) rows = rows.Where(t => t.V("voided") != "Yes" && t.V("transtype") != "VOID");
+            var list = rows.ToList();
+            if (Tag(s, "reverseorder") == "1") list.Reverse();
+            if (I(F(form, "maxrecords")) > 0) list = list.Take(I(F(form, "maxrecords"))).ToList();
+            if (F(form, "recordcountonly") == "true") return Ok(path, "<Transactions>" + X("recordcount", list.Count) + "</Transactions>");
+            return Ok(path, "<Transactions>" + string.Concat(list.Select(t => RowXml(t, "Transaction"))) + "</Transactions>");
+        }
+
+        private string Details(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            Row t = Find(user, I(F(form, "gateid")));
+            return t == null ? Error(path, "Transaction " + F(form, "gateid") + " not found") : Ok(path, RowXml(t, "Transaction"));
+        }
+
+        private string OpenBatch(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null || Site(user, I(F(form, "siteid"))) == null) return Error(path, "Invalid username, password or site");
+            string siteid = F(form, "siteid"), batchno = OpenBatchNo(I(siteid)).ToString();
+            var rows = transactions.Where(t => t.V("siteid") == siteid && t.V("batchno") == batchno && t.V("_closed") == "");
+            return Ok(path, "<openbatchreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</openbatchreport>");
+        }
+
+        private string OpenAuths(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            var rows = Ranged(user, form).Where(t => t.V("transtype") == "AUTH" && Counted(t) && t.V("_captured") == "");
+            return Ok(path, "<openauthreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</openauthreport>");
+        }
+
+        private string ClosedBatchTransactions(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            int siteid = I(F(form, "siteid"));
+            var rows = Visible(user).Where(t => t.V("_closed") == F(form, "batchid") && (siteid == 0 || t.V("siteid") == siteid.ToString()));
+            return Ok(path, "<closebatchreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</closebatchreport>");
+        }
+
+        private IEnumerable<Row> Batches(XElement user, NameValueCollection form)
+        {
+            DateTime start = Date(F(form, "startdate")) ?? DateTime.MinValue, end = Date(F(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
+            var sites = Sites(user).Select(s => (string)s.Attribute("siteid")).ToList();
+            int siteid = I(F(form, "siteid"));
+            return closedBatches.Where(b => sites.Contains(b.V("_siteid")) && (siteid == 0 || b.V("_siteid") == siteid.ToString()))
+                .Where(b => { DateTime d = Date(b.V("BatchDate")).Value; return d >= start && d < end && I(b.V("ID")) > I(F(form, "previousbatchid")); });
+        }
+
+        private string BatchHistory(string path, NameValueCollection form, string list, string element)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            return Ok(path, "<" + list + ">" + string.Concat(Batches(user, form).Select(b => BatchXml(b, element))) + "</" + list + ">");
+        }
+
+        private string BatchSummary(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            var b = Batches(user, form).ToList();
+            return Ok(path, X("batches", b.Count) + X("recordcount", b.Sum(x => I(x.V("RecordCount")))) + X("amount", Money(b.Sum(x => D(x.V("Amount"))))));
+        }
+
+        private string DailySummary(string path, NameValueCollection form)
+        {
+            XElement user = User(form);
+            if (user == null) return Error(path, "Invalid username or password");
+            var rows = Ranged(user, form).Where(Counted).ToList();
+            Func<Func<Row, bool>, string> net = pick => Money(Net(rows.Where(pick)));
+            return Ok(path, X("totaltransactions", rows.Count) + X("salesamount", Money(Net(rows.Where(t => t.V("transtype") != "CREDIT")))) +
+                X("creditamount", Money(-Net(rows.Where(t => t.V("transtype") == "CREDIT")))) + X("netamount", Money(Net(rows))) +
+                X("netvisa", net(t => t.V("cardtype") == "VISA")) + X("netmastercard", net(t => t.V("cardtype") == "MC")) +
+                X("netamex", net(t => t.V("cardtype") == "AMEX")) + X("netdiscover", net(t => t.V("cardtype") == "DISC")) +
+                X("netdiners", net(t => t.V("cardtype") == "DINERS")) + X("netjcb", net(t => t.V("cardtype") == "JCB")) +
+                X("netpindebit", net(t => Kind(t.V("_pan")) == "Debit" && t.V("_pan") != "")) +
+                X("netpaperchecks", net(t => t.V("cardtype") == "CHECK" && t.V("checkno") != "")) +
+                X("netelectronicchecks", net(t => t.V("cardtype") == "CHECK" && t.V("checkno") == "")) +
+                X("netgiftcards", net(t => t.V("cardtype") == "GIFT")));
+        }
+
+        #endregion
+    }
+}
