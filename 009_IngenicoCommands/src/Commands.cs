@@ -108,7 +108,7 @@ namespace IngenicoCommands
         public void Reboot()
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.RESETTERM);
+            cmd_ids.Add(CommandId.Reboot);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>());
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -152,15 +152,15 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.CARDREADERCMD);
+            cmd_ids.Add(CommandId.CardRead);
 
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>() 
             { 
-                new ValueParameter{ ParameterId = ParameterId.READERCMDTYPE, Value = "1"},
-                new ValueParameter{ ParameterId = ParameterId.MAGSTRIPEREADER, Value = msr.HasValue ? (msr.Value ? "1" : "0") : "2"},
-                new ValueParameter{ ParameterId = ParameterId.CONTACTLESSREADER, Value = contactless.HasValue ? (contactless.Value ? "1" : "0") : "2"},
-                new ValueParameter{ ParameterId = ParameterId.SMARTCARDREADER, Value = smc.HasValue ? (smc.Value ? "1" : "0") : "2"} 
+                new ValueParameter{ ParameterId = ParameterId.CardReadREQParseFlag, Value = "1"},
+                new ValueParameter{ ParameterId = ParameterId.CardReadREQMSRFlag, Value = msr.HasValue ? (msr.Value ? "1" : "0") : "2"},
+                new ValueParameter{ ParameterId = ParameterId.CardReadREQContactlessFlag, Value = contactless.HasValue ? (contactless.Value ? "1" : "0") : "2"},
+                new ValueParameter{ ParameterId = ParameterId.CardReadREQSMCFlag, Value = smc.HasValue ? (smc.Value ? "1" : "0") : "2"} 
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -183,11 +183,11 @@ namespace IngenicoCommands
             }
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.PREDIALSETUP);
+            cmd_ids.Add(CommandId.CardStatus);
 
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.ALLOWEDPAYMENTTYPES, Value = allowedPaymentsString});
+            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.CardStatusREQEnablePaymentArray, Value = allowedPaymentsString});
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -203,18 +203,18 @@ namespace IngenicoCommands
         public void Online()
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.BEGINSESSION);
+            cmd_ids.Add(CommandId.Online);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.FORMAT, Value = "0000"},
-                new ValueParameter{ ParameterId = ParameterId.PROTOCOL, Value = "0000"}
+                new ValueParameter{ ParameterId = ParameterId.OnlineREQAppId, Value = "0000"},
+                new ValueParameter{ ParameterId = ParameterId.OnlineREQParamId, Value = "0000"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.GENERALRESPONSE
+            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.OnlineRESAppId
                         }, new ValueParameter {
-                            ParameterId = ParameterId.STATUS
+                            ParameterId = ParameterId.OnlineRESParamId
                         } });
 
             _ingenico.Execute(cmd_ids, request, null, response);
@@ -228,11 +228,11 @@ namespace IngenicoCommands
         public void Offline()
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.ENDSESSION);
+            cmd_ids.Add(CommandId.Offline);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.REQUESTEDACTION, Value = "0000"}
+                new ValueParameter{ ParameterId = ParameterId.OfflineREQReasonCode, Value = "0000"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -244,18 +244,18 @@ namespace IngenicoCommands
         public void Status()
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.STATUSINQUIRY);
+            cmd_ids.Add(CommandId.Status);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.SINQUIRYINFONEEDED, Value = "01"}
+                new ValueParameter{ ParameterId = ParameterId.StatusREQGetCurrentFormName, Value = "01"}
             });
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>()   { new ValueParameter { ParameterId = ParameterId.CURRENTDEVICESTATE
+            response.Add((int)0, new List<ValueParameter>()   { new ValueParameter { ParameterId = ParameterId.StatusRESStatusIndicator
                         }, new ValueParameter {
-                            ParameterId = ParameterId.APPLICATIONFILESTATUS
+                            ParameterId = ParameterId.StatusRESCurrentDisplayText
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CURRENTDEVICE
+                            ParameterId = ParameterId.StatusRESCurrentFormName
                         }
                     });
             _ingenico.Execute(cmd_ids, request, null, response);
@@ -269,11 +269,11 @@ namespace IngenicoCommands
             if (!_online)
                 throw new ApplicationException("Device must be ONLINE.");
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.DISPLAYCLEARSCREEN);
+            cmd_ids.Add(CommandId.HardReset);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.RESETCURRENTMENUDEVICE, Value = "1"}
+                new ValueParameter{ ParameterId = ParameterId.HardResetREQClearLineDisplay, Value = "1"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -288,11 +288,11 @@ namespace IngenicoCommands
         public void SoftReset(ResetType resetType)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.DEVICERESET);
+            cmd_ids.Add(CommandId.SoftReset);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.RESETTYPE, Value =( (int)resetType).ToString()}
+                new ValueParameter{ ParameterId = ParameterId.SoftResetREQResetType, Value =( (int)resetType).ToString()}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -312,23 +312,23 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.EMVTRANSINITIATION);
+            cmd_ids.Add(CommandId.EMVTransactionInitiation);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.EMVTRANSFUNCTION, Value = "00"},
-                new ValueParameter{ ParameterId = ParameterId.EMVPRESCRIPT, Value = "0"},
-                new ValueParameter{ ParameterId = ParameterId.EMVPINBYPASS, Value = "0"},
-                new ValueParameter{ ParameterId = ParameterId.EMVSTATUSSTEPS, Value = emvStatusSteps},
-                new ValueParameter{ ParameterId = ParameterId.EMVSUSPENDSTEPS, Value = emvSuspendSteps}
+                new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQStatus, Value = "00"},
+                new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQCurrentPacketNbr, Value = "0"},
+                new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQPacketType, Value = "0"},
+                new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQUpdateStepList, Value = emvStatusSteps},
+                new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQSuspendStepList, Value = emvSuspendSteps}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.GENERALRESPONSEEMVINIT
+            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVInitiationRESStatus
                         }, new ValueParameter {
-                            ParameterId = ParameterId.STATUSEMVINIT
+                            ParameterId = ParameterId.EMVInitiationRESCurrentPacketNbr
                         }, new ValueParameter {
-                            ParameterId = ParameterId.NUMBEROFTRANSACTIONSAVED
+                            ParameterId = ParameterId.EMVInitiationRESPacketType
                         } });
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -344,89 +344,89 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.EMVTRANSSTATUS);
+            cmd_ids.Add(CommandId.EMVStatus);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter{ ParameterId = ParameterId.EMVTRANSFUNCTIONSTATUS, Value = "00"},
-                new ValueParameter{ ParameterId = ParameterId.EMVPRESCRIPTSTATUS, Value = "0"},
-                new ValueParameter{ ParameterId = ParameterId.EMVPINBYPASSSTATUS, Value = "0"},
-                new ValueParameter{ ParameterId = ParameterId.EMVSTATUSSTEPSSTATUS, Value = emvStatusSteps},
-                new ValueParameter{ ParameterId = ParameterId.EMVSUSPENDSTEPSSTATUS, Value = emvSuspendSteps}
+                new ValueParameter{ ParameterId = ParameterId.EMVStatusREQStatus, Value = "00"},
+                new ValueParameter{ ParameterId = ParameterId.EMVStatusREQCurrentPacketNbr, Value = "0"},
+                new ValueParameter{ ParameterId = ParameterId.EMVStatusREQPacketType, Value = "0"},
+                new ValueParameter{ ParameterId = ParameterId.EMVStatusREQUpdateStepList, Value = emvStatusSteps},
+                new ValueParameter{ ParameterId = ParameterId.EMVStatusREQSuspendStepList, Value = emvSuspendSteps}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.GENERALRESPONSEEMVSTATUS
+            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVStatusRESStatus
                         }, new ValueParameter {
-                            ParameterId = ParameterId.STATUSEMVSTATUS
+                            ParameterId = ParameterId.EMVStatusRESCurrentPacketNbr
                         }, new ValueParameter {
-                            ParameterId = ParameterId.NUMBEROFTRANSACTIONSAVEDEMVSTATUS
+                            ParameterId = ParameterId.EMVStatusRESPacketType
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSSTARTED
+                            ParameterId = ParameterId.EMVStatusRESTransactionCode
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSDONE
+                            ParameterId = ParameterId.EMVStatusRESF1ChipCard
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSRCDREAD
+                            ParameterId = ParameterId.EMVStatusRESF2EMVStarted
                         }, new ValueParameter {
-                            ParameterId = ParameterId.RANDOMPINBYPASS
+                            ParameterId = ParameterId.EMVStatusRESF3EMVCompleted
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSAMOUNTEMVSTATUS
+                            ParameterId = ParameterId.EMVStatusRESF4LanguageSelected
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CARDHOLDERNAME
+                            ParameterId = ParameterId.EMVStatusRESF5AppSelected
                         }, new ValueParameter {
-                            ParameterId = ParameterId.APPLICATIONLABEL
+                            ParameterId = ParameterId.EMVStatusRESF6AppConfirmed
                         }, new ValueParameter {
-                            ParameterId = ParameterId.APPLICATIONNAME
+                            ParameterId = ParameterId.EMVStatusRESF7RewardReqReceived
                         }, new ValueParameter {
-                            ParameterId = ParameterId.OPERATORPIN
+                            ParameterId = ParameterId.EMVStatusRESF8PaymentTypeReceived
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSACTIONNO
+                            ParameterId = ParameterId.EMVStatusRESF9AmountConfirmed
                         }, new ValueParameter {
-                            ParameterId = ParameterId.SEQUENCENO
+                            ParameterId = ParameterId.EMVStatusRESF10LastPinTry
                         }, new ValueParameter {
-                            ParameterId = ParameterId.EPSEUDOPAN1
+                            ParameterId = ParameterId.EMVStatusRESF11OfflinePinEntered
                         }, new ValueParameter {
-                            ParameterId = ParameterId.EPSEUDOPAN2
+                            ParameterId = ParameterId.EMVStatusRESF12AccountTypeSelected
                         }, new ValueParameter {
-                            ParameterId = ParameterId.READCARDDATA
+                            ParameterId = ParameterId.EMVStatusRESF13AuthReqSent
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CRYPTOGRAMTYPE
+                            ParameterId = ParameterId.EMVStatusRESF14AuthResReceived
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CRYPTOGRAMCHARAC
+                            ParameterId = ParameterId.EMVStatusRESF15ConfirmationResSent
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TERMVERIFRESULT
+                            ParameterId = ParameterId.EMVStatusRESF16TransactionCancelled
                         }, new ValueParameter {
-                            ParameterId = ParameterId.SUSPENDSTEP
+                            ParameterId = ParameterId.EMVStatusRESF17CardCannotRead
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CHOSENAMOUNT
+                            ParameterId = ParameterId.EMVStatusRESF18CardOrAppBlocked
                         }, new ValueParameter {
-                            ParameterId = ParameterId.TRANSACTIONRECEIPTNAME
+                            ParameterId = ParameterId.EMVStatusRESF19ErrorDetected
                         }, new ValueParameter {
-                            ParameterId = ParameterId.FINANCIALINSTITUTION
+                            ParameterId = ParameterId.EMVStatusRESF20PrematureCardRemoval
                         }, new ValueParameter {
-                            ParameterId = ParameterId.LANGUAGE1
+                            ParameterId = ParameterId.EMVStatusRESF21CardNotSupported
                         }, new ValueParameter {
-                            ParameterId = ParameterId.LANGUAGE2
+                            ParameterId = ParameterId.EMVStatusRESF22MACVerification
                         }, new ValueParameter {
-                            ParameterId = ParameterId.LANGUAGE3
+                            ParameterId = ParameterId.EMVStatusRESF23PostConfirmStartToWait
                         }, new ValueParameter {
-                            ParameterId = ParameterId.SERVERTIMEOUT
+                            ParameterId = ParameterId.EMVStatusRESF24SignatureRequest
                         }, new ValueParameter {
-                            ParameterId = ParameterId.ISSUERACTIONCODEDEFAULT
+                            ParameterId = ParameterId.EMVStatusRESF25TransactionPreparationSent
                         }, new ValueParameter {
-                            ParameterId = ParameterId.ISSUERACTIONCODEDENIAL
+                            ParameterId = ParameterId.EMVStatusRESF26EMVFlowSuspended
                         }, new ValueParameter {
-                            ParameterId = ParameterId.ISSUERACTIONCODEONLINE
+                            ParameterId = ParameterId.EMVStatusRESF27OnlinePinRequested
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CVM
+                            ParameterId = ParameterId.EMVStatusRESF28CurrentEMVStep
                         }, new ValueParameter {
-                            ParameterId = ParameterId.OFFLINEPIN
+                            ParameterId = ParameterId.EMVStatusRESF29Reserved
                         }, new ValueParameter {
-                            ParameterId = ParameterId.CVMRESULT
+                            ParameterId = ParameterId.EMVStatusRESF30Reserved
                         }, new ValueParameter {
-                            ParameterId = ParameterId.IAPPLIACTIONCRYPTOGRAM
+                            ParameterId = ParameterId.EMVStatusRESF31EMVCashback
                         }, new ValueParameter {
-                            ParameterId = ParameterId.ACQUIRERID
+                            ParameterId = ParameterId.EMVStatusRESF32ContactlessStaus
                         }
                     });
 
@@ -445,21 +445,21 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.PAYMENTMENU);
+            cmd_ids.Add(CommandId.PaymentType);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PAYTMENUMENUINDEX, Value = 0.ToString() });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.DEFAULTSALETRANSTYPE, Value = paymentType.ToString() });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PaymentTypeREQForceType, Value = 0.ToString() });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PaymentTypeREQType, Value = paymentType.ToString() });
             if (amount != null)
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PARTIALAMOUNT, Value = amount.Remove(amount.Length - 3, 1) });//Amounts must be sent without dot or comma.
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PaymentTypeREQAmount, Value = amount.Remove(amount.Length - 3, 1) });//Amounts must be sent without dot or comma.
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.GENERALRESPONSEPAYMENTMENU
+            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.PaymentTypeRESForceType
                         }, new ValueParameter {
-                            ParameterId = ParameterId.STATUSPAYMENTMENU
+                            ParameterId = ParameterId.PaymentTypeRESType
                         }, new ValueParameter {
-                            ParameterId = ParameterId.PAYTMENUMENUINDEXRESPONSE
+                            ParameterId = ParameterId.PaymentTypeRESAmount
                         } });
 
             _ingenico.Execute(cmd_ids, request, null, response);
@@ -472,9 +472,9 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.PAYMENTTYPE);
+            cmd_ids.Add(CommandId.TransactionType);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.PAYMENTTYPE, Value = transactionType } });
+            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.TransactionTypeREQTransactionType, Value = transactionType } });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() { });
@@ -492,9 +492,9 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.AMOUNT);
+            cmd_ids.Add(CommandId.Amount);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.TRANSAMOUNT, Value = amount.Remove(amount.Length - 3, 1) } });//Amounts must be sent without dot or comma.
+            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.AmountREQAmount, Value = amount.Remove(amount.Length - 3, 1) } });//Amounts must be sent without dot or comma.
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() { });
@@ -513,12 +513,12 @@ namespace IngenicoCommands
         public void SignatureRequest(string promptIndex, string formName)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.GETSIGNATURE);
+            cmd_ids.Add(CommandId.Signature);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>() 
             {
-                new ValueParameter{ ParameterId = ParameterId.SIGPROMPTINDEX, Value = promptIndex},
-                new ValueParameter{ ParameterId = ParameterId.FORMNAME, Value = formName}
+                new ValueParameter{ ParameterId = ParameterId.SignatureREQPromptIndex, Value = promptIndex},
+                new ValueParameter{ ParameterId = ParameterId.SignatureREQFormName, Value = formName}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -537,14 +537,14 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.EMVGETDATA);
+            cmd_ids.Add(CommandId.EMVTerminalCapabilities);
 
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>() 
             {
-                new ValueParameter{ ParameterId = ParameterId.EMVTAGTYPE, Value = "00"},
-                new ValueParameter{ ParameterId = ParameterId.EMVTAGMETHOD, Value = "0"},
-                new ValueParameter{ ParameterId = ParameterId.EMVALLTAGSEXCEPT, Value = "0"}
+                new ValueParameter{ ParameterId = ParameterId.EMVTerminalCapabilitiesREQStatus, Value = "00"},
+                new ValueParameter{ ParameterId = ParameterId.EMVTerminalCapabilitiesREQCurrentPacketNbr, Value = "0"},
+                new ValueParameter{ ParameterId = ParameterId.EMVTerminalCapabilitiesREQPacketType, Value = "0"}
             });
 
             Dictionary<int, List<Tag>> add_request = new Dictionary<int, List<Tag>>();
@@ -559,15 +559,15 @@ namespace IngenicoCommands
         public void ApplicationId()
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.APPLICATIONID);
+            cmd_ids.Add(CommandId.ApplicationId);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             request.Add((int)0, new List<ValueParameter>() { });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>()
             {
-                new ValueParameter() {ParameterId = ParameterId.DEVICEID}, 
-                new ValueParameter() {ParameterId = ParameterId.SERIALNO}
+                new ValueParameter() {ParameterId = ParameterId.ApplicationIdRESApplicationName}, 
+                new ValueParameter() {ParameterId = ParameterId.ApplicationIdRESApplicationVersion}
             });
 
             _ingenico.Execute(cmd_ids, request, null, response);
@@ -583,21 +583,21 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.MANUALCARDDATAENTRY);
+            cmd_ids.Add(CommandId.Account);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PAN, Value = account });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TRACK1SEPKANJI, Value = new string((char)0x1C, 1) });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EXPIRATIONDATE, Value = expirationDate });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQAccountNumber, Value = account });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQCVVSeparator, Value = new string((char)0x1C, 1) });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQExpDate, Value = expirationDate });
             if (discretionaryData != null && discretionaryData.Length > 0)
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.DISCRETIONARYDATA, Value = discretionaryData });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.CVV, Value = cvv });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQDiscretionaryData, Value = discretionaryData });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQCVVNumber, Value = cvv });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>()
             { 
-                new ValueParameter{ ParameterId = ParameterId.EMVPANSEQUENCENO}
+                new ValueParameter{ ParameterId = ParameterId.AccountRESStatus}
             });
 
             _ingenico.Execute(cmd_ids, request, null, response);
@@ -614,23 +614,23 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.TAGMODIFYADD);
+            cmd_ids.Add(CommandId.EMVSetTagData);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVTAGETYPEMODIFY, Value = "00" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVTAGMETHODMODIFY, Value = "0" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVALLTAGSEXCEPTMODIFY, Value = "0" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.OPERATIONTYPE, Value = commandType});
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQStatus, Value = "00" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQCurrentPacketNbr, Value = "0" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQPacketType, Value = "0" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQCommandType, Value = commandType});
             foreach (string tagId in tagIds)
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.APPLICATIONTAGIDS, Value = tagId });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQTagList, Value = tagId });
             request.Add((int)0, ValueParameters);
             
             {
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() { 
-                new ValueParameter {ParameterId = ParameterId.GENERALRESPONSECONTACTLESS},
-                new ValueParameter {ParameterId = ParameterId.STATUSCONTACTLESS},
-                new ValueParameter {ParameterId = ParameterId.EMVMODIFIEDTAGLIST}
+                new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESStatus},
+                new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESCurrentPacketNbr},
+                new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESPacketType}
             });
             _ingenico.Execute(cmd_ids, request, null, response);
             }
@@ -646,26 +646,26 @@ namespace IngenicoCommands
                 throw new ApplicationException("Device must be ONLINE.");
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.TAGGET);
+            cmd_ids.Add(CommandId.EMVGetTagData);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVTAGETYPEGET, Value = "00" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVTAGMETHODGET, Value = "0" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVALLTAGSEXCEPTGET, Value = "0" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.OPERATIONTYPEGET, Value = commandType });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVTAGIDGET, Value = tagId });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQStatus, Value = "00" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQCurrentPacketNbr, Value = "0" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQPacketType, Value = "0" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQCommandType, Value = commandType });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQTagList, Value = tagId });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() {
-                new ValueParameter {ParameterId = ParameterId.GENERALRESPONSEGET},
-                new ValueParameter {ParameterId = ParameterId.STATUSGET},
-                new ValueParameter {ParameterId = ParameterId.NBRTAGRETRIEVED},
-                new ValueParameter {ParameterId = ParameterId.EMVTAGVALUE}
+                new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESStatus},
+                new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESCurrentPacketNbr},
+                new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESPacketType},
+                new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESEMVTag}
             });
             _ingenico.Execute(cmd_ids, request, null, response);
 
-            return response[0].FirstOrDefault(x => x.ParameterId == ParameterId.EMVTAGVALUE).Value;
+            return response[0].FirstOrDefault(x => x.ParameterId == ParameterId.EMVGetTagDAtaRESEMVTag).Value;
         }
 
         /// <summary>
@@ -675,16 +675,16 @@ namespace IngenicoCommands
         public void NumericInputRequest(string dispayCharacter, int minInputLength, int maxInputLength, string prompt,string formatSpecifier, string formName)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.NUMERICINPUTREQUEST);
+            cmd_ids.Add(CommandId.NumericInput);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.DISPLAYCHARACTERS, Value = dispayCharacter });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MININPUTLENGTH, Value = minInputLength.ToString("D2") });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MAXINPUTLENGTH, Value = maxInputLength.ToString("D2") });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.INPUTDISPLAY, Value = prompt });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQDisplayChar, Value = dispayCharacter });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQMinInputLength, Value = minInputLength.ToString("D2") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQMaxInputLength, Value = maxInputLength.ToString("D2") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQPromptIndex, Value = prompt });
             if (!String.IsNullOrWhiteSpace(formatSpecifier))
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMATSPECIFIER, Value = formatSpecifier });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMNAMENUMERIC, Value = formName });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQFormatSpecifier, Value = formatSpecifier });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQFormSpecificIndex, Value = formName });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -701,15 +701,15 @@ namespace IngenicoCommands
         public void FormEntryRequest(string formName, string textElement, string prompt)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.MENUFORMENTRYREQUEST);
+            cmd_ids.Add(CommandId.FormEntry);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMNAMEMF, Value = formName });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQFormNumber, Value = formName });
             if (textElement != null && prompt != null)
             {
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTTYPE, Value = "T" });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTID, Value = textElement });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTDATA, Value = prompt });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQTypeOfElement, Value = "T" });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQTextElementId, Value = textElement });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQPromptIdx, Value = prompt });
             }
             request.Add((int)0, ValueParameters);
 
@@ -726,22 +726,22 @@ namespace IngenicoCommands
         public void FormEntryRequest(string formName, FormElementType[] elementType, string[] elementId, string[] value, string[] buttonId, string[] buttonState)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.MENUFORMENTRYREQUEST);
+            cmd_ids.Add(CommandId.FormEntry);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMNAMEMF, Value = formName });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQFormNumber, Value = formName });
             for (int i = 0; i < elementType.Length; i++)
             {
                 // Each FormElementType value is sent as the one character whose code is the enum's
                 // integer value.
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTTYPE, Value = new string((char)(int)elementType[i], 1) });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTID, Value = elementId[i] });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.ELEMENTDATA, Value = value[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQTypeOfElement, Value = new string((char)(int)elementType[i], 1) });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQTextElementId, Value = elementId[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQPromptIdx, Value = value[i] });
             }
             for (int i = 0; i < buttonId.Length; i++)
             {
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.BUTTONID, Value = buttonId[i] });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.BUTTONSTATE, Value = buttonState[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQButtonId, Value = buttonId[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQButtonState, Value = buttonState[i] });
             }
             request.Add((int)0, ValueParameters);
 
@@ -757,14 +757,14 @@ namespace IngenicoCommands
         public void TermsAndConditions(bool signatureOnRequest, int textNumber, int signaturePromptIdx, string formName)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.TERMSANDCONDTNREQUEST);
+            cmd_ids.Add(CommandId.TermsAndConditions);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TXTYPEMF, Value = signatureOnRequest ? "1" : "0" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TXTNUMBEREMF, Value = textNumber.ToString() });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQSignatureOnAccept, Value = signatureOnRequest ? "1" : "0" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQTextNumber, Value = textNumber.ToString() });
             if (signatureOnRequest)
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SIGNPROMPTINDEXEMF, Value = signaturePromptIdx.ToString() });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMNAMEEMF, Value = formName });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQSignaturePromptIdx, Value = signaturePromptIdx.ToString() });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQFormInfo, Value = formName });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -779,16 +779,16 @@ namespace IngenicoCommands
         public void AlphaInputRequest(string dispayCharacter, int minInputLength, int maxInputLength, string prompt, string formatSpecifier, string formName)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.ALPHAINPUTREQUEST);
+            cmd_ids.Add(CommandId.AlphaInput);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.DISPLAYCHARACTERSFI, Value = dispayCharacter });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MININPUTLENGTHFI, Value = minInputLength.ToString("D2") });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MAXINPUTLENGTHFI, Value = maxInputLength.ToString("D2") });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.INPUTDISPLAYFI, Value = prompt });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQDisplayChar, Value = dispayCharacter });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQMinInputLength, Value = minInputLength.ToString("D2") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQMaxInputLength, Value = maxInputLength.ToString("D2") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQPromptIndex, Value = prompt });
             if (!String.IsNullOrWhiteSpace(formatSpecifier))
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMATSPECIFIERFI, Value = formatSpecifier });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FORMNAMEFIRT, Value = formName });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQFormatSpecifier, Value = formatSpecifier });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQFormSpecificId, Value = formName });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -805,14 +805,14 @@ namespace IngenicoCommands
         public void UpdateFormElement(FormElementType[] formElementType, string[] elementId, string[] elementData)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.DISPLAYFORMUPDATE);
+            cmd_ids.Add(CommandId.UpdateFormElement);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
             for (int i = 0; i < formElementType.Length; i++)
             {
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UDPATEELEMENTYPE, Value = new string((char)(int)formElementType[i], 1) });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UDPATEELEMENTID, Value = elementId[i] });
-                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UDPATEELEMENTDATA, Value = elementData[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UpdateFormElementREQElementTypeToChange, Value = new string((char)(int)formElementType[i], 1) });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UpdateFormElementREQIdOfFieldToChange, Value = elementId[i] });
+                ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UpdateFormElementREQNewFieldData, Value = elementData[i] });
 
             }
             request.Add((int)0, ValueParameters);
@@ -832,7 +832,7 @@ namespace IngenicoCommands
         {
             switch (c)
             {
-                case CommandId.ENDSESSION:
+                case CommandId.Offline:
                     this._online = false;
                     break;
 
@@ -851,31 +851,31 @@ namespace IngenicoCommands
         public void AuthorizationResponse(Disposition disposition, string dispositionText, List<KeyValuePair<string, string>> request, List<KeyValuePair<string, string>> response)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.AUTHORIZATIONRESPONSE);
+            cmd_ids.Add(CommandId.Authorization);
             Dictionary<int, List<ValueParameter>> request_values = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
 
             ValueParameters.Add(new ValueParameter()
             {
-                ParameterId = ParameterId.PINPADSERIALNUMBER,
+                ParameterId = ParameterId.AuthorizationRESPinPadSerialNumber,
                 Value = request.Where(x => x.Key.Equals("AuthorizationREQPinPadSerialNumber")).First().Value
             });
             ValueParameters.Add(new ValueParameter()
             {
-                ParameterId = ParameterId.PINPADTRANSACTIONNO,
+                ParameterId = ParameterId.AuthorizationRESPOSTransactionNumber,
                 Value = request.Where(x => x.Key.Equals("AuthorizationREQPOSTransactionNumber")).First().Value
             });
             ValueParameters.Add(new ValueParameter()
             {
-                ParameterId = ParameterId.AUTHORIZATIONTUPR,
-                Value = disposition == Disposition.APPROVED ? "A?" : "E?"
+                ParameterId = ParameterId.AuthorizationRESResponseCode,
+                Value = disposition == Disposition.Approved ? "A?" : "E?"
             });
             // A missing or empty AuthCode is sent as six spaces, so the field keeps a fixed width.
             var auth_merchCus = response.Where(x => x.Key.Equals("AuthCode"));
             if (auth_merchCus.Count() == 0)
                 ValueParameters.Add(new ValueParameter()
                 {
-                    ParameterId = ParameterId.AUTHORIZATIONAUTHCODE,
+                    ParameterId = ParameterId.AuthorizationRESApprovalCode,
                     Value = "      "
                 });
             else
@@ -883,7 +883,7 @@ namespace IngenicoCommands
                 string auth = response.Where(x => x.Key.Equals("AuthCode")).First().Value;
                 ValueParameters.Add(new ValueParameter()
                 {
-                    ParameterId = ParameterId.AUTHORIZATIONAUTHCODE,
+                    ParameterId = ParameterId.AuthorizationRESApprovalCode,
                     Value = auth.Length == 0 ? "      " : auth
                 });
             }
@@ -891,12 +891,12 @@ namespace IngenicoCommands
             DateTime now = DateTime.Now;
             ValueParameters.Add(new ValueParameter()
             {
-                ParameterId = ParameterId.AUTHORIZATIONLOCALDATE,
+                ParameterId = ParameterId.AuthorizationRESTodaysDate,
                 Value = now.ToString("yyMMdd")
             });
             ValueParameters.Add(new ValueParameter()
             {
-                ParameterId = ParameterId.AUTHORIZATIONMESSAGETEXT,
+                ParameterId = ParameterId.AuthorizationRESPromptIndexNumber,
                 Value = dispositionText
             });
 
@@ -917,13 +917,13 @@ namespace IngenicoCommands
         {
 
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.EMVAUTORIZATIONRESPONSE);
+            cmd_ids.Add(CommandId.EMVAuthorizationResponse);
             Dictionary<int, List<ValueParameter>> request_values = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
 
-            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.RAUTHORIZATIONTYPE, Value = "00" });
-            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.RAUTHORIZATIONMETHOD, Value = "0" });
-            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.RALLTAGSEXCEPT, Value = "0" });
+            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.EMVAuthorizationResponseRESStatus, Value = "00" });
+            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.EMVAuthorizationResponseRESCurrentPacketNbr, Value = "0" });
+            ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.EMVAuthorizationResponseRESPacketType, Value = "0" });
 
             request_values.Add((int)0, ValueParameters);
 
@@ -931,7 +931,7 @@ namespace IngenicoCommands
             List<Tag> TagParmeters = GetTagList(disposition, response);
 
             // Both DECLINED and ERROR add the single-byte tag 4100.
-            if (disposition == Disposition.DECLINED || disposition == Disposition.ERROR)
+            if (disposition == Disposition.Declined || disposition == Disposition.Error)
             {
                 byte[] actionCode = new byte[] { 48 };
                 TagParmeters.Add(new Tag(4100, actionCode));
@@ -943,17 +943,17 @@ namespace IngenicoCommands
                 byte[] approvalStatus = new byte[] { 0x31, 0x30 };
                 TagParmeters.Add(new Tag(4113, approvalStatus));
             }
-            else if (disposition == Disposition.VERIFIED)
+            else if (disposition == Disposition.Verified)
             {
                 byte[] approvalStatus = new byte[] { 0x30, 0x31 };
                 TagParmeters.Add(new Tag(4113, approvalStatus));
             }
-            else if (disposition == Disposition.ONLINE)
+            else if (disposition == Disposition.Online)
             {
                 byte[] approvalStatus = new byte[] { 0x35, 0x35 };
                 TagParmeters.Add(new Tag(4113, approvalStatus));
             }
-            else if (disposition == Disposition.OFFLINE)
+            else if (disposition == Disposition.Offline)
             {
                 byte[] approvalStatus = new byte[] { 0x30, 0x35 };
                 TagParmeters.Add(new Tag(4113, approvalStatus));
@@ -1030,9 +1030,9 @@ namespace IngenicoCommands
             if (!cardTypeFound)
             {
                 byte[] tagValue = new byte[2];
-                if (disposition == Disposition.APPROVED)
+                if (disposition == Disposition.Approved)
                     tagValue = new byte[] { 0x30, 0x30 };
-                else if (disposition == Disposition.DECLINED)
+                else if (disposition == Disposition.Declined)
                     tagValue = new byte[] { 0x5a, 0x33 };
                 else
                     tagValue = new byte[] { 0x30, 0x35 };
@@ -1061,17 +1061,17 @@ namespace IngenicoCommands
         public Dictionary<string, string> GetKeys(VariableId variableId)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.STARTREADVARIABLE);
+            cmd_ids.Add(CommandId.GetVariable);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.VARIABLENUMBER, Value = ((int)variableId).ToString("D6") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.GetVariableREQVariableId, Value = ((int)variableId).ToString("D6") });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() { 
-                new ValueParameter{ ParameterId = ParameterId.VARIABLEDATAREQHANDLE},
-                new ValueParameter{ ParameterId = ParameterId.VARIABLETOTALLENGTH},
-                new ValueParameter{ ParameterId = ParameterId.VARIABLESIZE} ,
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESStatus},
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableId},
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableData} ,
             });
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -1090,10 +1090,10 @@ namespace IngenicoCommands
         /// </summary>
         public Dictionary<string, string> GetSignature()
         {
-            List<ValueParameter> values = GetVariable(VariableId.Get_SIGNATURE_DATA_BLOCK_CNT);
+            List<ValueParameter> values = GetVariable(VariableId.SIGNATURE_BYTES);
             StringBuilder signature = new StringBuilder(int.Parse(values[2].Value));
 
-            values = GetVariable(VariableId.Get_SIGNATURE_IMAGE_BLOCK_CNT);
+            values = GetVariable(VariableId.SIGNATURE_BLOCKS);
             int count = int.Parse(values[2].Value);
             for (int i = 0; i < count; i++)
             {
@@ -1112,12 +1112,12 @@ namespace IngenicoCommands
         public void SetVariable(int variableId, string data)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.EMVWRTID);
+            cmd_ids.Add(CommandId.SetVariable);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.RESPONSERETURNED, Value = "1" });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.VARIABLENUMBERWIID, Value = variableId.ToString("D6") });
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.DATAVALUE, Value = data });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQResponseType, Value = "1" });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQVariableId, Value = variableId.ToString("D6") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQVariableData, Value = data });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
@@ -1138,17 +1138,17 @@ namespace IngenicoCommands
         public List<ValueParameter> GetVariable(int variableId)
         {
             List<CommandId> cmd_ids = new List<CommandId>();
-            cmd_ids.Add(CommandId.STARTREADVARIABLE);
+            cmd_ids.Add(CommandId.GetVariable);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
-            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.VARIABLENUMBER, Value = variableId.ToString("D6") });
+            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.GetVariableREQVariableId, Value = variableId.ToString("D6") });
             request.Add((int)0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
             response.Add((int)0, new List<ValueParameter>() { 
-                new ValueParameter{ ParameterId = ParameterId.VARIABLEDATAREQHANDLE},
-                new ValueParameter{ ParameterId = ParameterId.VARIABLETOTALLENGTH},
-                new ValueParameter{ ParameterId = ParameterId.VARIABLESIZE} ,
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESStatus},
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableId},
+                new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableData} ,
             });
             _ingenico.Execute(cmd_ids, request, null, response);
             return response[0];
@@ -1257,17 +1257,17 @@ namespace IngenicoCommands
                     total += read;
 
                     List<CommandId> cmd_ids = new List<CommandId>();
-                    cmd_ids.Add(CommandId.EMVLOADFILE);
+                    cmd_ids.Add(CommandId.FileWrite);
                     Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
                     List<ValueParameter> ValueParameters = new List<ValueParameter>();
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MESSAGEINDEX, Value = index.ToString("D") });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.APPLICATIONID, Value = appId });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.MESSAGENUMBER, Value = idx.ToString("D2") });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVAPPLICATIONSTATUS, Value = "0000" });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVASIS, Value = asIsToString });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVDLOCATION, Value = location });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVFILENAME, Value = fileName });
-                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FILEDATABLOCK, Value = toDownload });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQSegmentNumber, Value = index.ToString("D") });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQRecordType, Value = appId });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQReserved, Value = idx.ToString("D2") });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQEncodingFormat, Value = "0000" });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQUnpackFlag, Value = asIsToString });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQFastDownload, Value = location });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQFileName, Value = fileName });
+                    ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQFileData, Value = toDownload });
 
                     request.Add((int)0, ValueParameters);
 
@@ -1285,8 +1285,8 @@ namespace IngenicoCommands
                         }
                         else
                         {
-                            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.STATUSISEMV });
-                            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.GENERALRESPONSEISEMV });
+                            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteRESStatus });
+                            ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteRESFileLength });
                         }
                         
                     }

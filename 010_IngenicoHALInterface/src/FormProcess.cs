@@ -128,7 +128,7 @@ namespace IngenicoHALInterface
         {
             if (formLineItemRequest.ClearDisplay)
             {
-                _commands.SoftReset(TaldeTo.Devices.ResetType.ClearScreen);
+                _commands.SoftReset(TaldeTo.Devices.ResetType.ClearLineItemDisplay);
             }
 
             foreach (NorlaZa.FormLineItem item in formLineItemRequest.LineItems)
@@ -144,7 +144,7 @@ namespace IngenicoHALInterface
         /// </summary>
         internal void End()
         {
-            _commands.SoftReset(TaldeTo.Devices.ResetType.ClearScreen);
+            _commands.SoftReset(TaldeTo.Devices.ResetType.ClearLineItemDisplay);
             _commands.ClientCallback = null;
             _commands = null;
         }
@@ -170,7 +170,7 @@ namespace IngenicoHALInterface
             {
                 foreach (NorlaZa.FormPrompt prompt in req.Prompts)
                 {
-                    textElementType.Add(TaldeTo.Devices.FormElementType.Text);
+                    textElementType.Add(TaldeTo.Devices.FormElementType.TextField);
                     textElementId.Add(prompt.Id);
                     textElementValue.Add(prompt.Text);
                 }
@@ -219,7 +219,7 @@ namespace IngenicoHALInterface
                 NorlaZa.DeviceFormReply   formReply = new NorlaZa.DeviceFormReply();
                 switch (c)
                 {
-                    case TaldeTo.Devices.CommandId.ExpectingFormInput: 
+                    case TaldeTo.Devices.CommandId.FormEntry: 
                         LogCallback(c, parameters, tags, isDeviceBound);
                         foreach (var pair in parameters)
                         {
@@ -269,7 +269,7 @@ namespace IngenicoHALInterface
                         ClientFormCallback(formReply);
                     break;
 
-                    case TaldeTo.Devices.CommandId.ExpectingNumericInput: 
+                    case TaldeTo.Devices.CommandId.NumericInput: 
                         LogCallback(c, parameters, tags, isDeviceBound);
                         foreach (var pair in parameters)
                         {
@@ -311,7 +311,7 @@ namespace IngenicoHALInterface
 
                         ClientFormCallback(formReply);
                     break;
-                    case TaldeTo.Devices.CommandId.ExpectingAlphaInput: 
+                    case TaldeTo.Devices.CommandId.AlphaInput: 
                         LogCallback(c, parameters, tags, isDeviceBound);
                         foreach (var pair in parameters)
                         {
@@ -348,7 +348,7 @@ namespace IngenicoHALInterface
 
                         ClientFormCallback(formReply);
                     break;
-                    case TaldeTo.Devices.CommandId.ExpectingTCResponse: 
+                    case TaldeTo.Devices.CommandId.TermsAndConditions: 
                         LogCallback(c, parameters, tags, isDeviceBound);
                         foreach (var pair in parameters)
                         {
@@ -390,7 +390,7 @@ namespace IngenicoHALInterface
                         // with the device being sent Offline.
                         _commands.Offline();
                         break;
-                    case TaldeTo.Devices.CommandId.ExpectingSignatureRecord:
+                    case TaldeTo.Devices.CommandId.Signature:
                         LogCallback(c, parameters, tags, isDeviceBound);
                         List<KeyValuePair<String, String>> keyValuePairList;
                         // Only the first pair returned by GetSignature is used as the signature.

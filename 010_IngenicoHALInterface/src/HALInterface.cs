@@ -153,11 +153,11 @@ namespace IngenicoHALInterface
                 // parity and flow settings below are not applied.
                 if (req.autodetect == "1" || req.autodetect.ToLower() == "yes")
                 {
-                    serialSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Enabled;
+                    serialSettings.AutoDetect = TaldeTo.Devices.AutoDetect.On;
                 }
                 else
                 {
-                    serialSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Disabled;
+                    serialSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Off;
                     // These numeric values are cast straight to the enums and are not checked
                     // here.
                     serialSettings.BaudRate = (TaldeTo.Devices.BaudRate)req.baudrate;
@@ -183,11 +183,11 @@ namespace IngenicoHALInterface
                 var usbSettings = new USBInterface();
                 if (req.autodetect == "1" || req.autodetect.ToLower() == "yes")
                 {
-                    usbSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Enabled;
+                    usbSettings.AutoDetect = TaldeTo.Devices.AutoDetect.On;
                 }
                 else
                 {
-                    usbSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Disabled;
+                    usbSettings.AutoDetect = TaldeTo.Devices.AutoDetect.Off;
                 }
                 // The IDs are parsed as hex, so "0B00" becomes 2816. This runs outside the try, so
                 // a bad hex string throws to the caller instead of producing an Error reply.

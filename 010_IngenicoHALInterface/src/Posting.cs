@@ -225,7 +225,7 @@ namespace IngenicoHALInterface
 				result.Add(new KeyValuePair<string, string>("Exception", exceptionSB.ToString()));
 				// The exception report goes to the terminal first through callbackInvoke, and then
 				// callbackFinal finishes the transaction.
-				callbackInvoke(CommandId.CommandClass, result, null, false);
+				callbackInvoke(CommandId.AuthorizationError, result, null, false);
 				callbackFinal(transactionState, status, result);
 				return;
 			}
@@ -234,7 +234,7 @@ namespace IngenicoHALInterface
 			status = (List<KeyValuePair<string, string>>)((object[])t.AsyncState)[1];
 			paymentData = (List<KeyValuePair<string, string>>)t.Result;
 
-			callbackInvoke(CommandId.ProcessTransactionResponse, paymentData, null, false);
+			callbackInvoke(CommandId.AuthorizationResult, paymentData, null, false);
 
 			// A blank ApprovedAmt means nothing was approved, so the amount is set to 0.00 and no
 			// partial is flagged.
@@ -271,7 +271,7 @@ namespace IngenicoHALInterface
 
 			if (paymentData.Where(x => x.Key.Equals("Response")).First().Value.Equals("Success", StringComparison.InvariantCultureIgnoreCase))
 			{
-				transactionState.DispositionOnline = Disposition.CompleteTransaction;
+				transactionState.DispositionOnline = Disposition.Approved;
 				transactionState.DispositionText = "Approved $" + transactionState.ApprovedAmount.ToString("F2", CultureInfo.InvariantCulture);
 			}
 			else
@@ -283,7 +283,7 @@ namespace IngenicoHALInterface
 				// description matching both becomes CommunicationError, not VoiceReferral.
 				if (responseDescription.Contains("TIMEOUT") || responseDescription.Contains("TIMEDOUT") || responseDescription.Contains("TIMED OUT") || responseDescription.Contains("UNABLE TO CONNECT") || responseDescription.Contains("COMMUNICATION"))
 				{
-					transactionState.DispositionOnline = Disposition.CommunicationError;
+					transactionState.DispositionOnline = Disposition.UnableToConnect;
 				}
 				else if (responseDescription.Contains("CALL"))
 				{
@@ -292,7 +292,7 @@ namespace IngenicoHALInterface
 				}
 				else
 				{
-					transactionState.DispositionOnline = Disposition.TransactionCancelled;
+					transactionState.DispositionOnline = Disposition.Declined;
 				}
 			}
 
@@ -407,7 +407,7 @@ namespace IngenicoHALInterface
 				status = (List<KeyValuePair<string, string>>)((object[])t.AsyncState)[1];
 				paymentData = new List<KeyValuePair<string, string>>();
 				paymentData.Add(new KeyValuePair<string, string>("Exception", exceptionSB.ToString()));
-				callbackInvoke(CommandId.CommandClass, paymentData, null, false);	// Create a generic reply to inform Terminal there was an exception thrown
+				callbackInvoke(CommandId.AuthorizationError, paymentData, null, false);	// Create a generic reply to inform Terminal there was an exception thrown
 				transactionState.DispositionOnline = Disposition.DoCardEntry;
 				callbackFinal(transactionState, status, paymentData);
 				return;
@@ -418,7 +418,7 @@ namespace IngenicoHALInterface
 			paymentData = (List<KeyValuePair<string, string>>)t.Result;
 			
 			// The tags variable is always null at this point.
-			callbackInvoke(CommandId.ProcessEMVTransactionResponse, paymentData, tags, false);
+			callbackInvoke(CommandId.EMVAuthorizationResult, paymentData, tags, false);
 
 			if (paymentData.Where(x => x.Key.Equals("Response")).First().Value.Equals("Success", StringComparison.InvariantCultureIgnoreCase))
 			{
@@ -442,7 +442,7 @@ namespace IngenicoHALInterface
 					transactionState.ApprovedCashback = transactionState.Cashback;
 				}
 
-				transactionState.DispositionOnline = Disposition.CompleteTransaction;
+				transactionState.DispositionOnline = Disposition.Approved;
 			}
 			else
 			{
@@ -452,7 +452,7 @@ namespace IngenicoHALInterface
 				// referral.
 				if (responseDescription.Contains("TIMEOUT") || responseDescription.Contains("TIMEDOUT") || responseDescription.Contains("TIMED OUT") || responseDescription.Contains("UNABLE TO CONNECT") || responseDescription.Contains("COMMUNICATION"))
 				{
-					transactionState.DispositionOnline = Disposition.CommunicationError;
+					transactionState.DispositionOnline = Disposition.UnableToConnect;
 				}
 				else if (responseDescription.Contains("CALL"))
 				{
@@ -464,23 +464,23 @@ namespace IngenicoHALInterface
 					// touching BadPINCount.
 					if (responseDescription.Contains("EXCEED"))
 					{
-						transactionState.DispositionOnline = Disposition.PinAttemptsExceeded;
+						transactionState.DispositionOnline = Disposition.PINTryExceeded;
 					}
 					else
 					{
-						transactionState.DispositionOnline = Disposition.EnterPIN;
+						transactionState.DispositionOnline = Disposition.BadPIN;
 						// The counter is incremented before the comparison, so the attempt that
 						// reaches MAX_BAD_PIN_COUNT cancels instead of prompting again. With a
 						// limit of 3, the third bad PIN cancels the transaction.
 						if (++transactionState.BadPINCount >= TransactionState.MAX_BAD_PIN_COUNT)
 						{
-							transactionState.DispositionOnline = Disposition.TransactionCancelled;
+							transactionState.DispositionOnline = Disposition.Declined;
 						}
 					}
 				}
 				else
 				{
-					transactionState.DispositionOnline = Disposition.TransactionCancelled;
+					transactionState.DispositionOnline = Disposition.Declined;
 					// A decline whose description names no timeout, referral or PIN is still
 					// checked for a reply tag 8A of "55". That value gives the cardholder another
 					// PIN attempt while BadPINCount stays under MAX_BAD_PIN_COUNT. First() throws
@@ -489,7 +489,7 @@ namespace IngenicoHALInterface
 					{
 						if (++transactionState.BadPINCount < TransactionState.MAX_BAD_PIN_COUNT)
 						{
-							transactionState.DispositionOnline = Disposition.EnterPIN;
+							transactionState.DispositionOnline = Disposition.BadPIN;
 						}
 						else
 						{
@@ -530,7 +530,7 @@ namespace IngenicoHALInterface
 			{
 				gatewayRequest.emvmode = "TimeoutReversal";
 			}
-			else if (transactionState.ReceivedEMVAuthorizationRequest && transactionState.DispositionOnline == Disposition.CompleteTransaction)
+			else if (transactionState.ReceivedEMVAuthorizationRequest && transactionState.DispositionOnline == Disposition.Approved)
 			{
 				gatewayRequest.emvmode = "OfflineChip";
 			}
@@ -543,7 +543,7 @@ namespace IngenicoHALInterface
 			// present are appended.
 			if (String.IsNullOrWhiteSpace(transactionState.GatewayReply.gateid))
 			{
-				gatewayRequest.emvtags = transactionState.Tag9F02 + transactionState.Tag57;
+				gatewayRequest.emvtags = transactionState.Tag9F02 + "" + transactionState.Tag57;
 				if (transactionState.TagFF21 != null)
 				{
 					gatewayRequest.emvtags += transactionState.TagFF21;
@@ -665,7 +665,7 @@ namespace IngenicoHALInterface
 				transactionState = (TransactionState)((object[])t.AsyncState)[0];
 				paymentData = new List<KeyValuePair<string, string>>();
 				paymentData.Add(new KeyValuePair<string, string>("Exception", exceptionSB.ToString()));
-				callbackInvoke(CommandId.CommandClass, paymentData, null, false);	// Create a generic reply to inform Terminal there was an exception thrown
+				callbackInvoke(CommandId.AuthorizationError, paymentData, null, false);	// Create a generic reply to inform Terminal there was an exception thrown
 				callbackFinal(transactionState, paymentData);
 				return;
 			}
@@ -673,7 +673,7 @@ namespace IngenicoHALInterface
 			transactionState = (TransactionState)((object[])t.AsyncState)[0];
 			paymentData = (List<KeyValuePair<string, string>>)t.Result;
 
-			callbackInvoke(CommandId.ProcessEMVTransactionResponse, paymentData, null, false);
+			callbackInvoke(CommandId.EMVAuthorizationResult, paymentData, null, false);
 			callbackFinal(transactionState, paymentData);
 		}
 
@@ -760,7 +760,7 @@ namespace IngenicoHALInterface
 			{
 				// The terminal always receives a StoreImageResponse, whether the upload succeeded
 				// or failed.
-				callback(CommandId.StoreImageResponse, data, null, false);
+				callback(CommandId.SignatureUploadResult, data, null, false);
 			}
 		}
 

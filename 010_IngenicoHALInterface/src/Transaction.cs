@@ -10,10 +10,10 @@ using System.Threading.Tasks;
 using IngenicoCommands;
 
 using TaldeTo.Devices;
-using TaldeTo.Transact;
+using static TaldeTo.Transact;
 using NorlaZa;
 
-namespace IngenicoHALInterface
+namespace IngenicoHALInterface.Transactions
 {
     internal partial class Transaction
     {
@@ -552,7 +552,7 @@ namespace IngenicoHALInterface
                         _transactionState.Configuration.cfg_emvEnabled.Equals("1")
                        )
                     {
-                        string serviceCode = ((Parameter)_commands.GetVariable(VariableId.VariableId_ServiceCode)[2]).Value;
+                        string serviceCode = ((Parameter)_commands.GetVariable(VariableId.Service_Code)[2]).Value;
                         // A service code starting with 2 or 6 marks a chip card under the magnetic
                         // stripe service code convention, so the customer is prompted to insert
                         // the card instead.
@@ -657,7 +657,7 @@ namespace IngenicoHALInterface
                         int startIndex = -1;
                         int endIndex = -1;
                         token = kvp.Value;
-                        if (c == CommandId.AuthorizationRequest)
+                        if (c == CommandId.AuthorizationResult)
                         {
                             if ((startIndex = kvp.Value.IndexOf("%3ctrackdata%3e")) > -1)
                             {
@@ -689,7 +689,7 @@ namespace IngenicoHALInterface
                                 }
                             }
                         }
-                        else if (c == CommandId.EMVUnsolicitedInput)
+                        else if (c == CommandId.EMVAuthorizationResult)
                         {
                             // For unsolicited EMV input, only the EMV tag block is masked. Other
                             // command ids log the send buffer unmasked.
@@ -824,7 +824,7 @@ namespace IngenicoHALInterface
                     _transactionState.IsConfirmingSurcharge = true;
                     FormElementType[] formEntryPrompt =
                     {
-                        FormElementType.OneLineDisplay
+                        FormElementType.TextField
                     };
 
                     string[] fieldTypes =
@@ -874,7 +874,7 @@ namespace IngenicoHALInterface
                                     _transactionState.IsConfirmingSurcharge = true;
                                     FormElementType[] formEntryPrompt =
                                     {
-                               FormElementType.OneLineDisplay
+                               FormElementType.TextField
                                 };
 
                                     string[] fieldTypes =
@@ -901,7 +901,7 @@ namespace IngenicoHALInterface
                                     _transactionState.Reply.response = "Error";
                                     _transactionState.Reply.responsecode = "2";
                                     _transactionState.Reply.description = "Returned 'Surcharge' is NOT a valid decimal number.";
-                                    _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                                    _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                                     _transactionState.Done = true;
                                     _transactionState.Continue();
                                 }
@@ -911,7 +911,7 @@ namespace IngenicoHALInterface
                                 _transactionState.Reply.response = "Error";
                                 _transactionState.Reply.responsecode = "2";
                                 _transactionState.Reply.description = "Returned 'amount' is NOT a valid decimal number.";
-                                _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                                _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                                 _transactionState.Done = true;
                                 _transactionState.Continue();
                             }
@@ -930,7 +930,7 @@ namespace IngenicoHALInterface
                             _transactionState.Reply.response = "Error";
                             _transactionState.Reply.responsecode = "2";
                             _transactionState.Reply.description = surchargeReply.description;
-                            _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                            _transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                             _transactionState.Done = true;
                             _transactionState.Continue();
 
@@ -1050,7 +1050,7 @@ namespace IngenicoHALInterface
             transactionState.Reply.pindebit = transactionState.PaymentType.Equals("A") ? "Yes" : "No";
 
             // set to partial because we don't want to print until customer completes sig
-            transactionState.Reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.Partial);
+            transactionState.Reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.Needed);
 
             // Gift cards ask for a signature only on a successful sale-like transaction. Every
             // other gift outcome finishes here without one.
@@ -1072,7 +1072,7 @@ namespace IngenicoHALInterface
                  )
                 {
                     // gift card
-                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                     transactionState.Done = true;
                     transactionState.Continue();
                 }
@@ -1084,7 +1084,7 @@ namespace IngenicoHALInterface
             // if the payment type is EBT or food stamps then exit
             else if ((transactionState.PaymentType.Equals("C") || transactionState.PaymentType.Equals("D")))
             {
-                transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                 transactionState.Done = true;
                 transactionState.Continue();
             }
@@ -1116,11 +1116,11 @@ namespace IngenicoHALInterface
                             StringComparison.InvariantCultureIgnoreCase) ||
                              transactionState.Reply.pindebit.Equals("Yes"))
                     {
-                        transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                        transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                     }
                     else
                     {
-                        transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.Verified);
+                        transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.Needed);
                     }
                     transactionState.Done = true;
                     transactionState.Continue();
@@ -1175,7 +1175,7 @@ namespace IngenicoHALInterface
             transactionState.Reply.surcharge = transactionState.Surcharge.ToString("F2", CultureInfo.InvariantCulture) + "   " + transactionState.SurchargeMessage;
             transactionState.Reply.bal = transactionState.GatewayReply.bal;
 
-            transactionState.Reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.Partial);
+            transactionState.Reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.Needed);
 
             _commands.GetCaracteristics();
 
@@ -1190,11 +1190,11 @@ namespace IngenicoHALInterface
             {
                 if (!transactionState.Reply.response.Equals("SUCCESS", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotSigned);
+                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.NotNeeded);
                 }
                 else
                 {
-                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.Verified);
+                    transactionState.Reply.signaturestatus = Converters.FromEnumToString(SignatureStatus.Needed);
                 }
                 // Continue is signalled here only for card dispositions. In the online case, the
                 // flow that sent the response to the device resumes the transaction.
@@ -1360,7 +1360,7 @@ namespace IngenicoHALInterface
                             dispositionMsg += " - Declined online";
                             break;
 
-                        case Disposition.DeclinedReferral:
+                        case Disposition.VoiceReferral:
                             dispositionMsg += " - Declined online - Voice Referral";
                             break;
 
@@ -1369,7 +1369,7 @@ namespace IngenicoHALInterface
                             dispositionMsg += "\r\nUnable to post";
                             break;
 
-                        case Disposition.Unable:
+                        case Disposition.UnableToConnect:
                             dispositionMsg += " - Unable to connect to gateway";
                             dispositionMsg += "\r\nUnable to post";
                             break;
@@ -1415,7 +1415,7 @@ namespace IngenicoHALInterface
                             dispositionMsg = "Declined (EMV)";
                             break;
 
-                        case Disposition.DeclinedReferral:
+                        case Disposition.VoiceReferral:
                             dispositionMsg = "Declined (EMV) - Voice Referral";
                             break;
 
@@ -1423,7 +1423,7 @@ namespace IngenicoHALInterface
                             dispositionMsg = "Declined (EMV) - Error connecting to gateway";
                             break;
 
-                        case Disposition.Unable:
+                        case Disposition.UnableToConnect:
                             dispositionMsg = "Declined (EMV) - Unable to connect to gateway";
                             break;
 
@@ -1445,7 +1445,7 @@ namespace IngenicoHALInterface
                         dispositionMsg = "Declined (MSR)";
                         break;
 
-                    case Disposition.DeclinedReferral:
+                    case Disposition.VoiceReferral:
                         dispositionMsg = "Declined (MSR) - Voice Referral";
                         break;
 
@@ -1453,7 +1453,7 @@ namespace IngenicoHALInterface
                         dispositionMsg = "Declined (MSR) - Error connecting to gateway";
                         break;
 
-                    case Disposition.Unable:
+                    case Disposition.UnableToConnect:
                         dispositionMsg = "Declined (MSR) - Unable to connect to gateway";
                         break;
 

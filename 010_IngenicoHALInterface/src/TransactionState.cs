@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Net;
 using NorlaZa;
-using TaldeTo.Transact;
+using static TaldeTo.Transact;
 using TaldeTo.Devices;
-using TaldeTo.Images;
+using static TaldeTo.Images;
 
 namespace IngenicoHALInterface 
 { 

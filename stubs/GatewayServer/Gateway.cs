@@ -6,9 +6,9 @@
 // Rules:
 // - Every call signs in with username and password of a user in the data file; a client or site
 //   that is not the user's is refused. Refusals and bad requests are <response>ERROR</response>
-//   with no gateid.
+//   with no gateid. A chip card's number is read from tag 5A of emvtags.
 // - SALE, AUTH, FORCE and CREDIT get a new gateid. A card or account number ending in 0002 is
-//   declined (approved N); an amount over 9999.99 is declined; a card whose BIN kind is Business
+//   declined (approved N, response ERROR with its gateid); an amount over 9999.99 is declined; a card whose BIN kind is Business
 //   is approved B, any other approval is Y. FORCE needs an authcode. A Gift card is charged
 //   against the balance that ACTIVATE loaded (BALANCE reads it), partially when allow_partial is
 //   Yes. VOID and UPDATE find the earlier gateid of the same client; a void marks it voided.

@@ -127,6 +127,7 @@ namespace GatewayServer
 
             string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
             string account = Tag(req, "accountno");
+            if (pan == "") { var emvPan = Regex.Match(Tag(req, "emvtags"), "5A0[0-9A-F]([0-9]{12,19})"); if (emvPan.Success) pan = emvPan.Groups[1].Value; }
             if (pan == "" && account == "" && orig != null) { pan = orig.V("_pan"); account = orig.V("_account"); }
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
             if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
@@ -200,7 +201,7 @@ namespace GatewayServer
                            X("expmonth", Tag(req, "expmonth")) + X("expyear", Tag(req, "expyear")) +
                            X("processor_token", pan != "" ? "TK" + t["cardid"] : "") + X("approvedamt", approved == "N" ? "" : Money(approvedAmt)) +
                            X("bal", bal) + X("emvreplytags", emv);
-            return Reply("SUCCESS", approved == "N" ? "2" : "0", message, path, block);
+            return Reply(approved == "N" ? "ERROR" : "SUCCESS", approved == "N" ? "2" : "0", message, path, block);
         }
 
         private string CloseBatch(string path, NameValueCollection form)

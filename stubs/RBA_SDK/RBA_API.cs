@@ -11,7 +11,7 @@ namespace RBA_SDK
     public delegate void NotifyHandler();
     public delegate void PinpadHandler(MESSAGE_ID msgId);
 
-    public static class RBA_API
+    public static partial class RBA_API
     {
         private static bool _initialized;
         internal static NotifyHandler Connected;

@@ -173,6 +173,17 @@ namespace RBA_SDK
                             _link.Raise(MESSAGE_ID.FORM_ENTRY, new Frame().Put(PARAMETER_ID.FORM_ENTRY_RES_EXIT_TYPE, "0")
                                 .Put(PARAMETER_ID.FORM_ENTRY_RES_KEY_ID, buttons.Count > 0 ? buttons[0] : "Y"), CARD_DELAY);
                         break;
+                    case MESSAGE_ID.UPDATE_FORM_ELEMENT:
+                        // Buttons are shown ("S") by updating the form; the customer presses the
+                        // first one shown.
+                        List<string> types = All(req, (PARAMETER_ID)284), ids = All(req, (PARAMETER_ID)285), shown = All(req, (PARAMETER_ID)286);
+                        for (int i = 0; i < types.Count && i < ids.Count && i < shown.Count; i++)
+                            if (types[i] == "B" && shown[i] == "S")
+                            {
+                                _link.Raise(MESSAGE_ID.FORM_ENTRY, new Frame().Put(PARAMETER_ID.FORM_ENTRY_RES_EXIT_TYPE, "0").Put(PARAMETER_ID.FORM_ENTRY_RES_KEY_ID, ids[i]), CARD_DELAY);
+                                break;
+                            }
+                        break;
                     case MESSAGE_ID.NUMERIC_INPUT:
                     case MESSAGE_ID.ALPHA_INPUT:
                         // The customer keys the shortest entry the prompt accepts, "1" repeated.
@@ -282,6 +293,14 @@ namespace RBA_SDK
             SetVariable(0x131, "0");
             Frame f = new Frame();
             string[] fields = { "00", "000000000001", "0001", "01", "000", "840", "00000", "000", "01", "12345678", "0001", source, swipeInfo, "", "", "", "", "" };
+            if (_paymentType == "A")
+            {
+                // Debit: the customer enters a PIN, sent as an encrypted block with its key serial
+                // number (key set, device id, counter).
+                _atc++;
+                string block = BitConverter.ToString(Cryptogram("PIN")).Replace("-", "");
+                Array.Copy(new[] { "04", block, "FFFF987654", "3210E0", _atc.ToString("X5") }, 0, fields, 13, 5);
+            }
             for (int i = 0; i < fields.Length; i++)
                 f.Put((int)PARAMETER_ID.AUTHORIZATION_REQ_ACQUIRING_BANK + i, fields[i]);
             f.Put(PARAMETER_ID.AUTHORIZATION_REQ_TRANSACTION_AMOUNT, _amount);
@@ -339,7 +358,7 @@ namespace RBA_SDK
             Frame f = ChipTags(new Frame().Put(PARAMETER_ID.EMV_AUTHORIZATION_CONFIRMATION_STATUS, "0").Put(456, "01").Put(457, "0"))
                 .Tag(0x8A, arc).Tag(0x95, Hex("0000008000")).Tag(0x9F26, Cryptogram(approved ? "TC" : "AAC"))
                 .Tag(0x9F27, new byte[] { (byte)(approved ? 0x40 : 0x00) });
-            _link.Raise(MESSAGE_ID.EMV_AUTHORIZATION_CONFIRMATION, f, 0);
+            _link.Raise(MESSAGE_ID.EMV_AUTHORIZATION_CONFIRMATION, f, CARD_DELAY / 2);   // the card computes its cryptogram
             if (approved)
                 CaptureSignature();
         }
