@@ -169,13 +169,18 @@ namespace GalreRo
             dll.reader95Response = mglobals.TVR;
         }
 
-        /// <summary>Builds ";PAN=YYMM...?" from tag 57 (track 2 equivalent, 'D' separator).</summary>
+        /// <summary>
+        /// Builds ";PAN=YYMM...?" from tag 57 (track 2 equivalent, 'D' separator) and keeps it in the
+        /// card buffer in the pad's "00" track layout, where the gateway request reads chip tracks.
+        /// </summary>
         private void ReadCardFromTags()
         {
             string t2 = GetTag("57").TrimEnd('F');
             if (t2 != string.Empty)
             {
                 mbase.track2Flag = ";" + t2.Replace('D', '=') + "?";
+                sph.msgBufferPrivateCard = sph.StrToBA("00" + mbase.track2Flag + "\x1c\x1c\x1c", false);
+                mglobals.bufferCountPrivateCard = sph.msgBufferPrivateCard.Length;
                 int eq = t2.IndexOf('D');
                 if (eq > 0 && t2.Length >= eq + 8) trans.serviceCode = t2.Substring(eq + 5, 3);
             }
@@ -220,7 +225,6 @@ namespace GalreRo
                 ctlessTransType = req.transtype.ToUpper() == "CREDIT" ? "CREDIT" : "SALE"
             };
             scd915DLLBase.scd915ErrorType st;
-            mglobals.bufferCountPrivateEMV = 0;
             byte[] reply = Exchange(command.CreateC30Message(init), out st);
             if (st == scd915DLLBase.scd915ErrorType.CANCELLED)
                 return mbase.scd915AppTransactionSendCancelCallback();

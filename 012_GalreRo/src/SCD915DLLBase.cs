@@ -491,7 +491,7 @@ namespace GalreRo
                 return stat;
 
             // parse data or timeout returned
-            byte[] bData = mbase.GetBufferData();
+            byte[] bData = mbase.GetExistingBufferData();
             if (bData == null)
                 return scd915ErrorType.MESSAGE_TIMEOUT;
 

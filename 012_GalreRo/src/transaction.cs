@@ -1452,7 +1452,7 @@ namespace GalreRo
                 return deviceStatus;
             }
 
-            byte[] data2 = mbase.GetBufferData();
+            byte[] data2 = mbase.GetExistingBufferData();
             if (data2 == null)
             {
                 if (mbase.cancelled)
@@ -1798,9 +1798,9 @@ namespace GalreRo
                 transRequest.gateid = req.gateid;
             }
 
-            // The gateway amount is the request amount plus the whole-unit cash back. Example:
-            // 20.00 with 40 cash back is sent as 60.00.
-            transRequest.amount = (amount_d + (decimal)cashbackAmount).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+            // The gateway amount is the request amount, which the cash-back prompt has already
+            // raised by the cash back: 20.00 with 40 cash back is sent as 60.00.
+            transRequest.amount = amount_d.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             transRequest.postype = req.postype;
 
             if (!string.IsNullOrEmpty(req.emvmode) && req.emvmode.Equals("FallbackMSR", System.StringComparison.InvariantCultureIgnoreCase))

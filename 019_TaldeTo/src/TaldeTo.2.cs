@@ -53,6 +53,8 @@ namespace TaldeTo
             // Parts already created get the new setting pushed to them; parts created later take
             // none from here.
             set {
+                // The parts hand the value back to this parent, so an unchanged value stops here.
+                if (_usePreconfigProxy == value) return;
                 _usePreconfigProxy = value;
                 if (_Login != null) _Login.UsePreconfigProxy = _usePreconfigProxy;
                 if (_Transact != null) _Transact.UsePreconfigProxy = _usePreconfigProxy;

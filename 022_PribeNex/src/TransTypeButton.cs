@@ -35,10 +35,10 @@ namespace PribeNex
                                 Boolean visible,
                                 Boolean enabled,
                                 Boolean selected,
-                                dlgOnSelect onselect,
-                                dlgOnSubmit onsubmit,
-                                dlgOnClear onclear,
-                                dlgOnCancel oncancel)
+                                dlgOnSelect onselect = null,
+                                dlgOnSubmit onsubmit = null,
+                                dlgOnClear onclear = null,
+                                dlgOnCancel oncancel = null)
         {
             this.ButtonText = button_text;
             this.TransTypeButton = transtype_button;

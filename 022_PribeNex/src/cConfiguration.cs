@@ -183,6 +183,8 @@ namespace PribeNex
 		public static string posvpn_vpnid { get; set; }
 		public static string posvpn_pinpaddefinition { get; set; }
 		public static string posvpn_illegalcharacters { get; set; }
+		/// <summary>The relay's base URL (ending in '/'); blank keeps the relay client's own choice.</summary>
+		public static string posvpn_url { get; set; }
 
 		public static bool autosubmit { get; set; }
 
@@ -434,6 +436,7 @@ namespace PribeNex
 			posvpn_username = "";
 			posvpn_password = "";
 			posvpn_illegalcharacters = "";
+			posvpn_url = "";
 		}
 
 		/// <summary>
@@ -717,7 +720,8 @@ namespace PribeNex
 				cUtilities.xml("POSVPNPinpadDefinition", posvpn_pinpaddefinition) + "\r\n" +
 				cUtilities.xml("POSVPNUserName", posvpn_username) + "\r\n" +
 				cUtilities.xml("POSVPNPassword", posvpn_password) + "\r\n" +
-				cUtilities.xml("POSVPNIllegalCharacters", posvpn_illegalcharacters) + "\r\n";
+				cUtilities.xml("POSVPNIllegalCharacters", posvpn_illegalcharacters) + "\r\n" +
+				cUtilities.xml("POSVPNURL", posvpn_url) + "\r\n";
 		}
 
 		/// <summary>
@@ -781,20 +785,20 @@ namespace PribeNex
 			var fileProcessing = "\r\n" + ToXML_FileProcessing();
 			var search = "\r\n" + ToXML_Search();
 
-			var tempStr = cUtilities.xml("Form", form, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("TaldeTo", taldeto, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("General", general, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("Merchant", merchant, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("PinPad", pinpad, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("PinPadReboot", pinpadReboot, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("Magswipe", magswipe, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("CheckReader", checkReader, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("ReceiptPrinter", receiptPrinter, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("POSVPN", posvpn, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("FileProcessing", fileProcessing, 1, 1) + "\r\n";
-			tempStr += cUtilities.xml("Search", search, 1, 1) + "\r\n";
+			var tempStr = cUtilities.xml("Form", form, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("TaldeTo", taldeto, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("General", general, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("Merchant", merchant, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("PinPad", pinpad, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("PinPadReboot", pinpadReboot, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("Magswipe", magswipe, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("CheckReader", checkReader, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("ReceiptPrinter", receiptPrinter, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("POSVPN", posvpn, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("FileProcessing", fileProcessing, 1, 1, false) + "\r\n";
+			tempStr += cUtilities.xml("Search", search, 1, 1, false) + "\r\n";
 			// The root element is built with 0, 0, while each section uses 1, 1.
-			return cUtilities.xml("Settings", "\r\n" + tempStr, 0, 0);
+			return cUtilities.xml("Settings", "\r\n" + tempStr, 0, 0, false);
 		}
 
 		#endregion
@@ -1124,6 +1128,7 @@ namespace PribeNex
 			posvpn_username = cUtilities.XMLExtract(xml, "POSVPNUserName");
 			posvpn_password = cUtilities.XMLExtract(xml, "POSVPNPassword");
 			posvpn_illegalcharacters = cUtilities.XMLExtract(xml, "POSVPNIllegalCharacters");
+			posvpn_url = cUtilities.XMLExtract(strPOPVPN_Access_XML, "POSVPNURL");
 		}
 		
 		/// <summary>

@@ -20,40 +20,24 @@ namespace PribeNex
 			Global.ProgramDescription = "This program is a complete credit card management system for your Merchant Account on the TaldeTo Payment Gateway.";
 
 			// Generic forms
-			Global.Available_Forms.Add("frmAbout".ToUpper(),typeof(frmAbout));
 			// Keys are upper-cased, so lookups must upper-case the name too; adding the same key
 			// twice throws.
 			Global.Available_Forms.Add("frmLogin".ToUpper(),typeof(frmLogin));
-			Global.Available_Forms.Add("frmMajorError".ToUpper(),typeof(frmMajorError));
 			Global.Available_Forms.Add("frmRecentTrx".ToUpper(),typeof(frmRecentTrx));
-			Global.Available_Forms.Add("frmPleaseWait".ToUpper(), typeof(frmPleaseWait));
 
 			// forms specific to program being customized
 			Global.Available_Forms.Add("frmPointOfSale".ToUpper(),typeof(frmPointOfSale));
-			Global.Available_Forms.Add("frmTransactionDetails".ToUpper(),typeof(frmTransactionDetails));
-			Global.Available_Forms.Add("frmEmailReceipt".ToUpper(),typeof(frmEmailReceipt));
 			Global.Available_Forms.Add("frmReceipt".ToUpper(),typeof(frmReceipt));
-			Global.Available_Forms.Add("frmSetupGeneral".ToUpper(),typeof(frmSetupGeneral));
+			Global.Available_Forms.Add("frmSetupGeneral".ToUpper(),typeof(frmDepricatedSetup));
 			Global.Available_Forms.Add("frmSetupTransaction".ToUpper(),typeof(frmSetupTransaction));
 			Global.Available_Forms.Add("frmSetupReaders".ToUpper(),typeof(frmSetupReaders));
 			// The key frmSETUPPINPAD maps to frmSetupPinpad2, so the key and the type name differ.
 			Global.Available_Forms.Add("frmSetupPinpad".ToUpper(),typeof(frmSetupPinpad2));
-            Global.Available_Forms.Add("frmSetupReceiptPrinter".ToUpper(), typeof(frmSetupReceiptPrinter));
             Global.Available_Forms.Add("frmSetupPOSVPN".ToUpper(),typeof(frmSetupPOSVPN));
 			Global.Available_Forms.Add("frmSetupFileProc".ToUpper(),typeof(frmSetupFileProc));
 			Global.Available_Forms.Add("frmSecurity".ToUpper(),typeof(frmSecurity));
-			Global.Available_Forms.Add("frmHelp".ToUpper(),typeof(frmHelp));
-			Global.Available_Forms.Add("frmUpdates".ToUpper(),typeof(frmUpdates));
-			Global.Available_Forms.Add("frmRecurCustomers".ToUpper(), typeof(frmRecurCustomers));
 			Global.Available_Forms.Add("frmRecurTrans".ToUpper(), typeof(frmRecurTrans));
-			Global.Available_Forms.Add("frmRecurRules".ToUpper(), typeof(frmRecurRules));
 
-			// quickbooks
-			Global.Available_Forms.Add("frmQBSalesReceipts".ToUpper(), typeof(frmQBSalesReceipts));
-			Global.Available_Forms.Add("frmQBInvoices".ToUpper(),typeof(frmQBInvoices));
-			Global.Available_Forms.Add("frmQBSelectCompany".ToUpper(),typeof(frmQBSelectCompany));
-			Global.Available_Forms.Add("frmQBMapPayments".ToUpper(), typeof(frmQBMapPayments));
-			Global.Available_Forms.Add("frmQBOptions".ToUpper(), typeof(frmQBOptions));
 
             // pinpad reboot
             Global.Available_Forms.Add("frmSetupPinpadReboot".ToUpper(), typeof(frmSetupPinpadReboot));

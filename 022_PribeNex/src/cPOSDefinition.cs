@@ -72,6 +72,24 @@ namespace PribeNex
         public const string TransTypeCaption_CreditCardTipEdit = "TipEdit";
         public const string TransTypeCaption_CreditCardCashAdvance = "CashAdvance";
 
+        // Captions as the screen compares them, whatever the payment method.
+        public const string PaymentTypeCaption_Checks = PaymentMethodCaption_Check;
+        public const string TransTypeCaption_Sale = TransTypeCaption_CreditCardSale;
+        public const string TransTypeCaption_Auth = TransTypeCaption_CreditCardAuth;
+        public const string TransTypeCaption_Force = TransTypeCaption_CreditCardForce;
+        public const string TransTypeCaption_Void = TransTypeCaption_CreditCardVoid;
+        public const string TransTypeCaption_Credit = TransTypeCaption_CreditCardCredit;
+        public const string TransTypeCaption_TipEdit = TransTypeCaption_CreditCardTipEdit;
+        public const string TransTypeCaption_CashAdvance = TransTypeCaption_CreditCardCashAdvance;
+        /// <summary>The gift card "Add" button, sent as a credit.</summary>
+        public const string TransTypeCaption_CreditAdd = "Add";
+        // Pinpad-side transaction types.
+        public const string TransTypeCaption_SignaturePOS = "SignaturePOS";
+        public const string TransTypeCaption_QuickChip = "QuickChip";
+        public const string TransTypeCaption_ForcePOS = "ForcePOS";
+        public const string TransTypeCaption_VoidPOS = "VoidPOS";
+        public const string TransTypeCaption_VoidReversalPOS = "VoidReversalPOS";
+
         public static List<string> CreditCardTransTypes(cGlobal global)
         {
             List<string> result = new List<string>();

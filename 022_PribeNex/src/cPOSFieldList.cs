@@ -1,20 +1,14 @@
 using System.Collections.Generic;
-using Org.Mentalis.Security.Ssl;
 using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography;
-using SSLREdit;
 using System.Web;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using TaldeTo;
 using NorlaZa;
-using SlimCDPC2PCLib;
 using LanbeNix;
-using SlimCDPPCALib;
-using SlimCDPPCAPlusLib;
-using SlimCDRBALib;
 using VelriDor;
 namespace PribeNex
 {

@@ -1,22 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Org.Mentalis.Security.Ssl;
 using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography;
-using SSLREdit;
 using System.Web;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using TaldeTo;
 using NorlaZa;
-using SlimCDPC2PCLib;
 using LanbeNix;
-using SlimCDPPCALib;
-using SlimCDPPCAPlusLib;
-using SlimCDRBALib;
 namespace PribeNex
 {
     /// <summary>
@@ -374,6 +368,7 @@ namespace PribeNex
                 // Test mode is chosen only by the transaction URL containing one of these gateway
                 // host names.
                 posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example"));
+                posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 
                 string posVPNPinpadDefinition = cConfiguration.posvpn_pinpaddefinition;
 
@@ -391,7 +386,7 @@ namespace PribeNex
                         request.DLLclass = global.PinPadType2DLLClass(cConfiguration.pinpad_type);
                         request.port = cUtilities.safe_str_to_int(global.PinPadType2Port(cConfiguration.pinpad_type), 0);
  
-                        DeviceConnectReply reply = posvpn.ConnectTest(request, 0);
+                        DeviceConnectTestReply reply = posvpn.ConnectTest(request, 0);
 
                         return (reply.response.ToUpper() == "SUCCESS");
 
@@ -454,6 +449,7 @@ namespace PribeNex
                 request.vpn_username = posvpncreds.Username;
                 request.vpn_password = posvpncreds.Password;
                 posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example"));
+                posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 
                 string posVPNPinpadDefinition = cConfiguration.posvpn_pinpaddefinition;
 

@@ -196,7 +196,7 @@ namespace PribeNex
             if (anything_changed())
             {
                 var tmpchoices = new List<string>() { "Yes", "No", "Cancel" };
-                var tmpAns = Augusta.FlatDialog.Choice("Save your changes?", tmpchoices, "Confirmation");
+                var tmpAns = PribeNex.FlatDialog.Choice("Save your changes?", tmpchoices, "Confirmation");
                 //--
                 if (tmpAns == 0)
                 { this.Global.Previous_Embedded_Form_Name = next_embedded_formname; btnSave_Click(btnSave, null); ChangedFields.Clear(); }

@@ -211,7 +211,7 @@ namespace PribeNex
                 {
                     txtAmount.Focus();
                 }
-                clientside_validate(txtAmount);
+                clientside_validate(txtAmount, EventArgs.Empty);
 
             }
             finally

@@ -424,7 +424,7 @@ namespace PribeNex
                 !string.IsNullOrWhiteSpace(req.extraChargeOther) || !string.IsNullOrWhiteSpace(req.prestigiousindicator) || !string.IsNullOrWhiteSpace(req.customercode) ||
                 !string.IsNullOrWhiteSpace(req.nonroomcharge))
             {
-                FileProcessingHotel = new CSharp.BareForms.cHotelInfo();
+                FileProcessingHotel = new cHotelInfo();
                 // STANDARD HOTEL
                 FileProcessingHotel.FolioNumber = req.folionumber ;
                 FileProcessingHotel.RoomRate = req.roomrate;

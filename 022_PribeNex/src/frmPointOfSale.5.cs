@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Equin.ApplicationFramework;
 using ObviRio;
 using LanbeNix;
 using NorlaZa;
@@ -72,6 +71,7 @@ namespace PribeNex
 						// case of either test host name in that URL switches the remote service to
 						// test.
 						posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.taldeto.com") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.taldeto.com"));
+						posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 						posvpn.Debug = cConfiguration.TaldeTo_Debug;
 						GetClientVPNIDsAndPinPadsReply reply = posvpn.GetClientVPNIDsAndPinPads(request, 0);
 
@@ -308,6 +308,7 @@ namespace PribeNex
 								frmStatus.POSVPN = posvpn;
 								frmStatus.btnCheck.Visible = false;
 								posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.taldeto.com") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.taldeto.com"));
+								posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 								posvpn.Proxy = Global.GetProxy();
 								posvpn.UsePreconfigProxy = false;
 

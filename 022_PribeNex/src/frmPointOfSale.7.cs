@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using VeldaTo;
 using TaldeTo;
-using TaldeTo.Transact;
+using static TaldeTo.Transact;
 using NorlaZa;
 using ObviRio;
 using cXMLAnswer = VeldaTo.cXMLAnswer;

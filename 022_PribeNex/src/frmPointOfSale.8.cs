@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using NorlaZa;
 using System.Data.Common;
-using Mag;
 using ObteVex;
 using VelriDor;
 using TaldeTo;
@@ -12,18 +11,10 @@ using TalsaNex;
 using System.Net;
 using System.Globalization;
 using Augusta;
-using TaldeToPosAPI;
 namespace PribeNex
 {
 	public partial class frmPointOfSale : frmEmbeddableForm
 	{
-		public cPaymentMethodButtonSet PaymentMethodButtonSet;
-
-		public bool txtDriversLicenseFocused = false;
-		public bool incalc = false;
-		public bool KeyedTransactionMode = false;
-		public string MagStripe;
-		public double Original_ConvenienceFee = 0.0;
 		private void GiftCard_OnCancel()
 		{
 			CreditCard_OnCancel();

@@ -6,14 +6,9 @@ using System.Linq;
 using System.Windows.Forms;
 using LanbeNix;
 using ObteVex;
-using ObteVex.CTO;
-using ObteVex.Enums;
-using ObteVex.GlobalObjects;
-using TaldeToSxml;
 using NorlaZa;
 using Augusta;
 
-using GlobalObjects = ObteVex.GlobalObjects;
 
 namespace PribeNex
 {
@@ -455,7 +450,7 @@ namespace PribeNex
         /// strings must match the set captions given in the constructor. Only the transaction
         /// buttons of the set at index paymentmethod are toggled.
         /// </summary>
-        public void Apply_Button_Rules(cPaymentMethodButtonSet paymentmethodbuttonset, int paymentmethod)
+        public void Apply_Button_Rules(cPaymentMethodButtonSet paymentmethodbuttonset, int paymentmethod = 0)
         {
             List<string> paymentmethods = cPOSDefinition.PaymentMethods(this.Global);
 

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Globalization;
 using TaldeTo;
-using MiscUtil;
-using TaldeToUtilities;
 
 namespace PribeNex
 {

@@ -378,6 +378,7 @@ namespace PribeNex
                 // Test mode is chosen from the transaction URL alone. Any URL that contains one of
                 // the two test host names turns it on.
                 posvpn.Test = cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example");
+                posvpn.VPNURLOverride = cConfiguration.posvpn_url;
                 posvpn.Debug = cConfiguration.TaldeTo_Debug;
                 LanbeNix.GetClientVPNIDsAndPinPadsReply GetVPNIDs_res = posvpn.GetClientVPNIDsAndPinPads(clientVPNIDs_req);
                 // A failed lookup is announced but does not stop here. The empty-list check below
@@ -609,6 +610,7 @@ namespace PribeNex
                             frmStatus.POSVPN = posvpn;
                             frmStatus.btnCheck.Visible = false;
                             posvpn.Test = cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example");
+                            posvpn.VPNURLOverride = cConfiguration.posvpn_url;
                             posvpn.Proxy = Global.GetProxy();
                             posvpn.UsePreconfigProxy = false;
                             #region Process Transaction

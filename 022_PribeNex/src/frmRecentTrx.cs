@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.ComponentModel;
 using Equin.ApplicationFramework;
-using AutoMapper;
 
 namespace PribeNex {
   public partial class frmRecentTrx : PribeNex.frmEmbeddableForm {
@@ -339,12 +338,11 @@ namespace PribeNex {
         string recordCount = SearchTransactionsReply.recordcount;
 
         if (!isGettingRecordCount) {
-          // AutoMapper copies the gateway transaction's like-named properties onto cSearchResult.
-          Mapper.CreateMap<TaldeTo.Reports.Transaction, cSearchResult>();
 
           foreach (var trans in SearchTransactionsReply.transactions) {
             countRecords++;
-            cSearchResult resultTransaction = Mapper.Map<TaldeTo.Reports.Transaction, cSearchResult>(trans);
+            // The generated mapper copies the gateway transaction's like-named properties onto cSearchResult.
+            cSearchResult resultTransaction = trans.ToSearchResult();
             resultTransaction.siteName = Global.Sites.Values.Where(x => x.siteid == resultTransaction.siteid).FirstOrDefault().sitename;
             list.Add(resultTransaction);
             // The last gate id of the page is the starting point for the next request.

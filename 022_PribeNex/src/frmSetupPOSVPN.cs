@@ -124,6 +124,7 @@ namespace PribeNex {
             // Test mode is on whenever the transaction URL, compared case-insensitively, differs
             // from this one value.
             POSVPN.Test = (cConfiguration.TaldeTo_Trans_URL.ToUpper() != "HTTPS://TRANS.PAYGATEWAY.EXAMPLE");
+            POSVPN.VPNURLOverride = cConfiguration.posvpn_url;
             var reply = POSVPN.ConnectTest(request);
             // The reply's description is the message body and its response code the dialog
             // caption.
@@ -144,6 +145,7 @@ namespace PribeNex {
             request.DLLclass = "INGENICO";
             request.port = 12000;
             POSVPN.Test = (cConfiguration.TaldeTo_Trans_URL.ToUpper() != "HTTPS://TRANS.PAYGATEWAY.EXAMPLE");
+            POSVPN.VPNURLOverride = cConfiguration.posvpn_url;
             var reply = POSVPN.Reset(request);
             MessageBox.Show(reply.description, reply.response);
         }
@@ -162,6 +164,7 @@ namespace PribeNex {
             request.DLLclass = "INGENICO";
             request.port = 12000;
             POSVPN.Test = (cConfiguration.TaldeTo_Trans_URL.ToUpper() != "HTTPS://TRANS.PAYGATEWAY.EXAMPLE");
+            POSVPN.VPNURLOverride = cConfiguration.posvpn_url;
             var reply = POSVPN.Reboot(request);
             MessageBox.Show(reply.description, reply.response);
         }

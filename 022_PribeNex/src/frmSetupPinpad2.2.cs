@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using NorlaZa;
-using ObteVexLib;            
 using LanbeNix;
 using System.Drawing;
-using TaldeToAppAPI;
 
 namespace PribeNex
 {
@@ -551,7 +549,7 @@ namespace PribeNex
 			}
 
 			// Every successful save leaves this screen for nextFormName.
-			Global.ShowForm((int)Global.FormTypeEnum.NewConfiguration, nextFormName);
+			Global.ShowForm((int)cGlobal.FormTypeEnum.NewConfiguration, nextFormName);
 		}
 
 
@@ -699,6 +697,7 @@ namespace PribeNex
                 DeviceRequest.vpn_username = posvpncred.Username;
                 DeviceRequest.vpn_password = posvpncred.Password;
                 myPOSVPN.Test = In_Test_Mode();
+                myPOSVPN.VPNURLOverride = cConfiguration.posvpn_url;
                 myPOSVPN.Debug = cConfiguration.TaldeTo_Debug;
                 myPOSVPN.Proxy = Global.GetProxy();
 				myPOSVPN.UsePreconfigProxy = false;
@@ -784,6 +783,7 @@ namespace PribeNex
                 DeviceRequest.vpn_username = posvpncred.Username;
                 DeviceRequest.vpn_password = posvpncred.Password;
                 myPOSVPN.Test = In_Test_Mode();
+                myPOSVPN.VPNURLOverride = cConfiguration.posvpn_url;
                 myPOSVPN.Proxy = Global.GetProxy();
 				myPOSVPN.UsePreconfigProxy = false;
                 if (this.cmbPinPadDefinitions.SelectedIndex > -1)
@@ -866,6 +866,7 @@ namespace PribeNex
                 DeviceRequest.vpn_username = posvpncred.Username;
                 DeviceRequest.vpn_password = posvpncred.Password;
                 myPOSVPN.Test = In_Test_Mode();
+                myPOSVPN.VPNURLOverride = cConfiguration.posvpn_url;
                 myPOSVPN.Proxy = Global.GetProxy();
 				myPOSVPN.UsePreconfigProxy = false;
                 if (this.cmbPinPadDefinitions.SelectedIndex > -1)
@@ -947,7 +948,7 @@ namespace PribeNex
         private void btnCancel_Click(object sender, EventArgs e)
         {
             ChangedFields.Clear();
-            Global.ShowForm((int)Global.FormTypeEnum.Setup, nextFormName);
+            Global.ShowForm((int)cGlobal.FormTypeEnum.Setup, nextFormName);
         }
 
         /// <summary>

@@ -555,6 +555,7 @@ namespace PribeNex
 
                 POSVPNGetClientVPNIDsRequest Request = new POSVPNGetClientVPNIDsRequest(c.Username, c.Password);
                 ElleLio.Test = In_Test_Mode();
+                ElleLio.VPNURLOverride = cConfiguration.posvpn_url;
                 GetClientVPNIDsAndPinPadsReply Reply = ElleLio.GetClientVPNIDsAndPinPads(Request, 0);
                 if (Reply.response.ToUpper() != "SUCCESS")
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using NorlaZa;
-using SCDCoreTypeLib;
 using TaldeTo;
 using System.Collections.Generic;
 using System.Linq;

@@ -222,7 +222,7 @@ namespace PribeNex
 
             try
             {
-                cUtilities.Save(false);
+                cUtilities.Save("", false);
             }
             catch (Exception e2)
             {

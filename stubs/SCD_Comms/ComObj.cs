@@ -148,6 +148,7 @@ namespace SCD_Comms
         /// <summary>Looks the MAC address up in the system's ARP table; "" when it is not there.</summary>
         public string GetIPFromMAC(string mac, int port)
         {
+            if (string.IsNullOrEmpty(mac)) return "";
             string want = mac.Replace(":", "").Replace("-", "").ToLowerInvariant();
             string table;
             try

@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using NorlaZa;
+using ObteVex;
+using Xunit;
+
+namespace PribeNex.Tests.LorviRo
+{
+    /// <summary>
+    /// The "Ingenico RBA" driver (LorviRo) as the program runs it: through ObteVex.Hardware, which
+    /// loads it from TaldeToDeviceAssembly.config, on the RBA_SDK stand-in terminal and the gateway
+    /// stand-in.
+    /// </summary>
+    [Collection("Ingenico terminal")]
+    public class LorviRoHardwareTests : IDisposable, IClassFixture<LorviRoHardwareTests.GatewayFixture>
+    {
+        private const string DEVICE = "Ingenico RBA";
+        private readonly Hardware _hardware = new Hardware();
+        private readonly ConcurrentQueue<string> _log = new ConcurrentQueue<string>();
+
+        public class GatewayFixture : IDisposable
+        {
+            public readonly GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
+            public GatewayFixture() { Gateway.Start(); }
+            public void Dispose() { Gateway.Dispose(); }
+        }
+
+        public LorviRoHardwareTests(GatewayFixture gateway)
+        {
+            _hardware.DeviceInitialize(gateway.Gateway.BaseUrl, gateway.Gateway.BaseUrl, _log.Enqueue);
+            RBA_SDK.StandInCustomer.Card = "swipe";
+        }
+
+        public void Dispose()
+        {
+            _hardware.Disconnect();
+        }
+
+        private DeviceConnectReply Connect(string connectionType = "")
+        {
+            return _hardware.Connect(new DeviceConnectRequest { DLLclass = DEVICE, configfile = "IngenicoRBA.ini", connectiontype = connectionType });
+        }
+
+        private static DeviceTransactionRequest Sale(string amount = "10.00")
+        {
+            return new DeviceTransactionRequest { username = "clerk", password = "Clerk#2024", clientid = 1001, siteid = 2001, transtype = "SALE", amount = amount };
+        }
+
+        private static DeviceTransactionConfig Card()
+        {
+            return new DeviceTransactionConfig { cfg_emvEnabled = "1", cfg_swipeEnabled = "1", cfg_signature = "1", cfg_requireEncryption = "0" };
+        }
+
+        [Fact]
+        public void ConnectsOverSerialUsbAndTcpIpAndDisconnects()
+        {
+            DeviceConnectReply reply = Connect();
+            Assert.True(reply.response == "Success", reply.description);
+            Assert.Equal("INGENICO", reply.deviceMake);
+            Assert.Equal("Success", _hardware.Disconnect().response);
+            Assert.Equal("Success", Connect("USB").response);
+            _hardware.Disconnect();
+            Assert.Equal("Success", Connect("TCPIP").response);
+        }
+
+        [Fact]
+        public void SwipedSaleIsApprovedAndItsSignatureUploaded()
+        {
+            Connect();
+            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale());
+
+            Assert.True(reply.response == "SUCCESS", reply.description);
+            Assert.Equal("Swiped", reply.entrymode);
+            Assert.Equal("10.00", reply.approvedamt);
+            Assert.Equal("Captured", reply.signaturestatus);
+        }
+
+        [Fact]
+        public void TipChosenOnTheTerminalIsAddedToTheAuthorizedAmount()
+        {
+            Connect();
+            DeviceTransactionConfig config = Card();
+            config.cfg_tip = "1";
+            DeviceTransactionReply reply = _hardware.ProcessTransaction(config, Sale());
+
+            // The first tip key is 15% (terminal user variable "%|15|18|20").
+            Assert.True(reply.response == "SUCCESS", reply.description);
+            Assert.Equal("11.50", reply.approvedamt);
+        }
+
+        [Fact]
+        public void DeclinedSwipeAsksNoSignature()
+        {
+            Connect();
+            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("10000.00"));
+
+            Assert.Equal("N", reply.approved);
+            Assert.Equal("NotNeeded", reply.signaturestatus);
+            Assert.Contains(_log, l => l.Contains("==> AuthorizationRequest") && l.Contains("P239_AUTH_RESPONSE_CODE=E?"));
+            Assert.DoesNotContain(_log, l => l.Contains("==> SignatureRequest"));
+        }
+
+        [Fact]
+        public void ChipSaleIsApprovedByTheHostAndTheCardWithSignature()
+        {
+            RBA_SDK.StandInCustomer.Card = "chip";
+            Connect();
+            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("12.34"));
+
+            Assert.True(reply.response == "SUCCESS", reply.description);
+            Assert.Equal("Chip Read", reply.entrymode);
+            Assert.Equal("12.34", reply.approvedamt);
+            Assert.Equal("Captured", reply.signaturestatus);
+        }
+
+        [Fact]
+        public void KeyedSaleIsApproved()
+        {
+            Connect();
+            DeviceTransactionReply reply = _hardware.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_signature = "1", cfg_requireEncryption = "0" }, Sale());
+
+            Assert.True(reply.response == "SUCCESS", reply.description);
+            Assert.Equal("Keyed", reply.entrymode);
+        }
+
+        [Fact]
+        public void CancelWhileWaitingForTheCard()
+        {
+            RBA_SDK.StandInCustomer.Card = "none";
+            Connect();
+            var replies = new BlockingCollection<DeviceTransactionReply>();
+            _hardware.ProcessTransaction(Card(), Sale(), replies.Add, s => { });
+            WaitFor(() => _log.Any(l => l.Contains("CardReaders")));
+
+            _hardware.TransactionCancel();
+
+            Assert.True(replies.TryTake(out DeviceTransactionReply reply, 5000));
+            Assert.Equal("Fail", reply.response);
+            Assert.Equal("Cancelled by attendant", reply.description);
+        }
+
+        [Fact]
+        public void PassThroughStatusAnswersWithTheTerminalStatus()
+        {
+            Connect();
+            string status = null;
+            var answered = new ManualResetEvent(false);
+
+            Assert.Equal("Success", _hardware.SendPassThroughCommand("11.01", s => { status = s; answered.Set(); }));
+
+            Assert.True(answered.WaitOne(5000));
+            Assert.StartsWith("11.", status);
+        }
+
+        [Fact]
+        public void ResetAndReboot()
+        {
+            Connect();
+            Assert.Equal("Success", _hardware.Reset().response);
+            Assert.Equal("Rebooting", _hardware.Reboot().description);
+            Assert.Equal("Success", Connect().response);
+        }
+
+        [Fact]
+        public void ConfigureWritesTheDfsSettingsAndDownloadUploadsTheEmvFile()
+        {
+            Connect();
+            var status = new System.Collections.Generic.List<string>();
+            DeviceDataReply reply = _hardware.Configure("<Settings><Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config></Ingenico></Settings>");
+            Assert.Equal("Items configured: Config", reply.description);
+            WaitFor(() => _log.Any(l => l.Contains("ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2")));
+            Assert.Contains(_log, l => l.Contains("<== ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2"));
+
+            reply = _hardware.Download(System.Text.Encoding.UTF8.GetBytes("<Settings><Ingenico><Contactless>&lt;emv&gt;cless&lt;/emv&gt;</Contactless></Ingenico></Settings>"));
+            Assert.Equal("Items configured: Contactless - Rebooted device", reply.description);
+            WaitFor(() => _log.Any(l => l.Contains("<== FileWrite")));
+            Assert.Contains(_log, l => l.Contains("<== FileWrite") && l.Contains("FILE_WRITE_RES_STATUS=0"));
+            Assert.Equal("No configuration data found", _hardware.Configure("<Settings><Ingenico><Config> </Config></Ingenico></Settings>").description);
+        }
+
+        [Fact]
+        public void FormWithButtonsReportsTheButtonPressedAndTheLineItemsShow()
+        {
+            Connect();
+            var replies = new BlockingCollection<DeviceFormReplyBase>();
+            _hardware.ProcessFormStart(new DeviceFormRequest
+            {
+                FormName = "CUSTOM.K3Z",
+                Inputs = new FormInput[0],
+                Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "Join our club?" } },
+                Buttons = new[] { new FormButton { Id = "BYES", Text = "Yes", Visible = true } }
+            }, replies.Add);
+
+            Assert.True(replies.TryTake(out DeviceFormReplyBase form, 5000));
+            DeviceFormReply reply = Assert.IsType<DeviceFormReply>(form);
+            Assert.True(reply.response == "Success", reply.description);
+            Assert.Equal("BYES", reply.ButtonStates[0].Id);
+
+            _hardware.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0, Text = "Coffee 2.50" } } }, replies.Add);
+            _hardware.ProcessFormEnd(replies.Add);
+            Assert.False(replies.TryTake(out form, 1500), form?.response + " " + form?.description);
+            Assert.Contains(_log, l => l.Contains("==> SetVariableRequest") && l.Contains("P183_VARIABLE_INDEX=000111") && l.Contains("Coffee 2.50"));
+        }
+
+        [Fact]
+        public void FormInputsReturnWhatTheCustomerEnteredOrSigned()
+        {
+            Connect();
+            var replies = new BlockingCollection<DeviceFormReplyBase>();
+            _hardware.ProcessFormStart(new DeviceFormRequest
+            {
+                FormName = "NUMERIC.K3Z",
+                Inputs = new[] { new FormInput { Id = "ZIP", IsNumeric = true, CharacterMask = '*', MinLength = 5, MaxLength = 5 } },
+                Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "Zip code" } }
+            }, replies.Add);
+            Assert.True(replies.TryTake(out DeviceFormReplyBase form, 5000));
+            DeviceFormReply reply = Assert.IsType<DeviceFormReply>(form);
+            Assert.True(reply.response == "Success", reply.description);
+            Assert.Equal("11111", reply.InputStates[0].Text);
+
+            _hardware.ProcessFormStart(new DeviceFormRequest
+            {
+                FormName = "SIGN.K3Z",
+                Inputs = new[] { new FormInput { Id = "SIG", IsSignature = true } },
+                Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "" } }
+            }, replies.Add);
+            Assert.True(replies.TryTake(out form, 5000));
+            reply = Assert.IsType<DeviceFormReply>(form);
+            Assert.True(reply.response == "Success", reply.description);
+            Assert.False(string.IsNullOrEmpty(reply.Signature));
+
+            _hardware.ProcessFormStart(new DeviceFormRequest
+            {
+                FormName = "ALPHA.K3Z",
+                Inputs = new[] { new FormInput { Id = "NAME", IsAlphaNumeric = true, CharacterMask = 'A', MinLength = 2, MaxLength = 20 } },
+                Prompts = new FormPrompt[0]
+            }, replies.Add);
+            Assert.True(replies.TryTake(out form, 5000));
+            Assert.Equal("11", Assert.IsType<DeviceFormReply>(form).InputStates[0].Text);
+
+            _hardware.ProcessFormStart(new DeviceFormRequest { FormName = "TC.K3Z", Inputs = new[] { new FormInput { Id = "TC", IsTC = true, TCFile = "1" } } }, replies.Add);
+            Assert.True(replies.TryTake(out form, 5000));
+            reply = Assert.IsType<DeviceFormReply>(form);
+            Assert.True(reply.response == "Success", reply.description);
+            Assert.Equal(1, reply.ExitCode);
+        }
+
+        [Fact]
+        public void DeferredAmountIsWaitedForAndAuthorized()
+        {
+            Connect();
+            var replies = new BlockingCollection<DeviceTransactionReply>();
+            var status = new ConcurrentQueue<string>();
+            DeviceTransactionConfig config = Card();
+            config.cfg_deferredAmount = "1";
+            _hardware.ProcessTransaction(config, Sale("0.00"), replies.Add, status.Enqueue);
+            WaitFor(() => status.Any(s => s.EndsWith("Waiting for Cashier")));
+
+            _hardware.DeviceSetDeferredAmount(new DeviceDeferredAmountRequest { amount = "15.00" });
+
+            Assert.True(replies.TryTake(out DeviceTransactionReply reply, 10000));
+            Assert.True(reply.response == "SUCCESS", reply.description);
+            Assert.Equal("15.00", reply.approvedamt);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < until)
+            {
+                Thread.Sleep(20);
+            }
+        }
+    }
+}
