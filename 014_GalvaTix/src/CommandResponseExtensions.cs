@@ -16,21 +16,21 @@ namespace GalvaTix
                    deviceResponse.MessageID == RBA_SDK.MESSAGE_ID.DISPLAY_INPUT_ON_SCREEN &&
                    deviceResponse.ResponseParameterList != null &&
                    deviceResponse.ResponseParameterList.Any(parameter =>
-                       parameter.ParameterId == RBA_SDK.PARAMETER_ID.CONTROL_REPEAT_STRUCTURE_SIZE);
+                       parameter.ParameterId == RBA_SDK.PARAMETER_ID.P132_SIGNATURE_IMAGE);
         }
 
         public static bool IsGetSignatureSizeVariableResponse(
             this RaldaRio.Commands.Command deviceResponse)
         {
             return IsGetVariableOfTypeResponse(deviceResponse,
-                RaldaRio.VariableId.TOT_SIZE_OF_SIGNATURE);
+                RaldaRio.VariableId.SIGNATURE_BYTES);
         }
 
         public static bool IsGetSignatureBlocksVariableResponse(
             this RaldaRio.Commands.Command deviceResponse)
         {
             return IsGetVariableOfTypeResponse(deviceResponse,
-                RaldaRio.VariableId.TOT_NB_BLOCK);
+                RaldaRio.VariableId.SIGNATURE_BLOCKS);
         }
 
         private static bool IsGetVariableOfTypeResponse(
@@ -80,8 +80,8 @@ namespace GalvaTix
             // not an integer, and relies on BLOCK_1 through BLOCK_10 being contiguous enum values.
             RaldaRio.VariableId variableId = (RaldaRio.VariableId)
                 GetResponseParameterValueInt(deviceResponse, RBA_SDK.PARAMETER_ID.VARIABLE_ID);
-            return variableId >= RaldaRio.VariableId.BLOCK_1 &&
-                   variableId <= RaldaRio.VariableId.BLOCK_10;
+            return variableId >= RaldaRio.VariableId.SIGNATURE_BLOCK_1 &&
+                   variableId <= RaldaRio.VariableId.SIGNATURE_BLOCK_10;
         }
 
         public static int GetResponseParameterValueInt(
@@ -134,7 +134,7 @@ namespace GalvaTix
                 if (string.IsNullOrEmpty(parameter.Value)) continue;
                 switch (parameter.ParameterId)
                 {
-                    case RBA_SDK.PARAMETER_ID.VALIDATION_BUTTON_ID:
+                    case RBA_SDK.PARAMETER_ID.P164_FORM_ACTION_BUTTON_IDENTIFIER:
                         result.Add(new NorlaZa.FormButtonState { Id = parameter.Value });
                         continue;
                     case RBA_SDK.PARAMETER_ID.CANCEL_BUTTON_ID:

@@ -120,7 +120,7 @@ namespace GalvaTix
                 throw new NotSupportedException();
             }
 
-            var promptsValuesForRequest = GetElementsData(request.Prompts, FormElementType.Prompt);
+            var promptsValuesForRequest = GetElementsData(request.Prompts, FormElementType.TextField);
             var buttonValuesForRequest = GetElementsData(request.Buttons, FormElementType.Button);
             var buttonVisibilityForRequest = GetElementsVisibility(request.Buttons, FormElementType.Button);
 
@@ -139,7 +139,7 @@ namespace GalvaTix
             // A forms soft reset clears the display before the new lines are written.
             if (formLineItemRequest.ClearDisplay)
             {
-                CmdManager.EnqueueRequest(new SoftReset(ResetType.Forms));
+                CmdManager.EnqueueRequest(new SoftReset(ResetType.ClearLineItemDisplay));
             }
 
             foreach (var formLineItem in formLineItemRequest.LineItems)
@@ -153,7 +153,7 @@ namespace GalvaTix
 
         public void End()
         {
-            CmdManager.EnqueueRequest(new SoftReset(ResetType.Forms));
+            CmdManager.EnqueueRequest(new SoftReset(ResetType.ClearLineItemDisplay));
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace GalvaTix
         /// </summary>
         private void DisplayFormWithoutInputs(DeviceFormRequest request)
         {
-            var promptsValuesForRequest = GetElementsData(request.Prompts, FormElementType.Prompt);
+            var promptsValuesForRequest = GetElementsData(request.Prompts, FormElementType.TextField);
             var buttonValuesForRequest = GetElementsData(request.Buttons, FormElementType.Button);
             var checkBoxesForRequest = GetCheckBoxesStates(request.CheckBoxes);
 
@@ -282,13 +282,13 @@ namespace GalvaTix
                     break;
                 case MESSAGE_ID.ALPHA_INPUT_ACK:
                     {
-                        var reply = GetReplyBasedOnInputResponse(deviceResponse, ParameterId.AlphaInputExitType, ParameterId.AlphaText);
+                        var reply = GetReplyBasedOnInputResponse(deviceResponse, ParameterId.P180_SUPPLEMENTARY_DATA, ParameterId.P181_ALPHA_INPUT);
                         ReplyToClient(reply);
                     }
                     break;
                 case MESSAGE_ID.NUMERIC_INPUT_ACK:
                     {
-                        var reply = GetReplyBasedOnInputResponse(deviceResponse, ParameterId.NumericInputExitType, ParameterId.NumDisplayText);
+                        var reply = GetReplyBasedOnInputResponse(deviceResponse, ParameterId.P140_SUPPLEMENTARY_DATA, ParameterId.P141_NUMERIC_INPUT);
                         ReplyToClient(reply);
                     }
                     break;
@@ -301,8 +301,8 @@ namespace GalvaTix
                         CmdManager.EnqueueRequest(new Offline(CommandDirection.HostToDevice));
                     }
                     break;
-                case MESSAGE_ID.WRITE_FORM_ACK:
-                case MESSAGE_ID.GET_SIGNATURE_ACK:
+                case MESSAGE_ID.DISPLAY_INPUT_ON_SCREEN:
+                case MESSAGE_ID.GET_VARIABLE:
                     {
                         if (CaptureSignature != null)
                         {
@@ -324,7 +324,7 @@ namespace GalvaTix
 
         private DeviceFormReply GetReplyBasedOnFormEntryResponse(Command deviceResponse)
         {
-            string exitType = deviceResponse.GetResponseParameterValue(ParameterId.ExitType);
+            string exitType = deviceResponse.GetResponseParameterValue(ParameterId.P161_ACTION);
             // Only exit type "0" counts as success. Button states are returned either way.
             if (exitType != "0")
             {
@@ -350,12 +350,12 @@ namespace GalvaTix
 
         private DeviceFormReply GetReplyBasedOnTermAndCondResponse(Command deviceResponse)
         {
-            string exitType = deviceResponse.GetResponseParameterValue(ParameterId.TcExitType);
+            string exitType = deviceResponse.GetResponseParameterValue(ParameterId.P169_SIGNATURE_BLOCK_NUMBER);
             byte exitCode;
 
             // A missing or out-of-range button value, for example "256", throws here instead of
             // producing a reply. The exception reaches the response callback.
-            if (!byte.TryParse(deviceResponse.GetResponseParameterValue(ParameterId.TcButton), NumberStyles.Integer, CultureInfo.InvariantCulture, out exitCode))
+            if (!byte.TryParse(deviceResponse.GetResponseParameterValue(ParameterId.P170_SIGNATURE_DATA_BLOCK), NumberStyles.Integer, CultureInfo.InvariantCulture, out exitCode))
             {
                 throw new ApplicationException("Unable to parse the exit code to byte");
             }

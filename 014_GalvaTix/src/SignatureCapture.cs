@@ -52,12 +52,12 @@ namespace GalvaTix
 
         private void RequestSignatureSize()
         {
-            CmdManager.EnqueueRequest(new RaldaRio.Commands.SignatureData(RaldaRio.VariableId.SIGNATURE_SIZE));
+            CmdManager.EnqueueRequest(new RaldaRio.Commands.SignatureData(RaldaRio.VariableId.SIGNATURE_BYTES));
         }
 
         private void RequestSignatureBlocksCount()
         {
-            CmdManager.EnqueueRequest(new RaldaRio.Commands.SignatureData(RaldaRio.VariableId.SIGNATURE_BLOCKS_COUNT));
+            CmdManager.EnqueueRequest(new RaldaRio.Commands.SignatureData(RaldaRio.VariableId.SIGNATURE_BLOCKS));
         }
 
         private void RequestSignatureBlock(int blockIndex)
@@ -76,7 +76,7 @@ namespace GalvaTix
         {
             if (deviceResponse.IsSignatureReadyResponse())
             {
-                string signatureStatusCode = deviceResponse.GetResponseParameterValue(PARAMETER_ID.E_SIGNATURE_STATUS);
+                string signatureStatusCode = deviceResponse.GetResponseParameterValue(PARAMETER_ID.P131_SUPPLEMENTARY_DATA);
                 // Status "0" continues to the size request, "1" reports the signature at once, and
                 // any other code ends capture with an error.
                 switch (signatureStatusCode)
@@ -109,7 +109,7 @@ namespace GalvaTix
             else if (deviceResponse.IsSignatureBlockResponse())
             {
                 // Variable ids for blocks are offset by 700, so id 703 becomes block index 3.
-                int blockIndex = deviceResponse.GetResponseParameterValueInt(PARAMETER_ID.E_VARIABLE_ID) - 700;
+                int blockIndex = deviceResponse.GetResponseParameterValueInt(PARAMETER_ID.VARIABLE_ID) - 700;
                 if (blockIndex >= TotalBlocks)
                 {
                     throw new ArgumentOutOfRangeException(string.Format("The index value of the signature block '{0}' is out of range", blockIndex));

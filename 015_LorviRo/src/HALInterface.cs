@@ -513,7 +513,7 @@ namespace LorviRo
                 try
                 {
                     this._cmdMgr = cmdMgr = new CommandManager(this.WriteLog, Logger.IsEnabled || Ingenico.IsVS);
-                    cmdMgr.Connect(commSettings: commSettings, secureTunnel: true, posVpnId: req.vpn_id);
+                    cmdMgr.Connect(commSettings: commSettings, checkRBAVersion: true, identity: req.vpn_id);
                     if (!cmdMgr.Connected)
                     {
                         reply.response = "Fail";
@@ -1138,7 +1138,7 @@ namespace LorviRo
                     return;
                 }
 
-                if (this._cmdMgr.IsIUP)
+                if (this._cmdMgr != null && this._cmdMgr.IsIUP)
                 {
                     if (cfg.cfg_manualEnabled.Equals("yes", StringComparison.OrdinalIgnoreCase)
                         || cfg.cfg_manualEnabled.Equals("1", StringComparison.OrdinalIgnoreCase))
@@ -1318,8 +1318,8 @@ namespace LorviRo
 
                 try
                 {
-                    Status status = new Status(throwExceptionIfNotDone: false,
-                        responseCallback: obj =>
+                    Status status = new Status(includeFormName: false,
+                        callback: obj =>
                         {
                             Status s = obj as Status;
                             string arqc = s != null
@@ -1337,7 +1337,7 @@ namespace LorviRo
                                 catch (Exception e)
                                 {
                                     this.WriteLog(message: "Error. The response callback provided to passthrough (11.x) command threw an exception: "
-                                                           + $"{e.GetType().Name}: {e.ToString().Replace(value: "\r", newValue: "\\r").Replace(value: "\n", newValue: "\\n")}");
+                                                           + $"{e.GetType().Name}: {e.ToString().Replace(oldValue: "\r", newValue: "\\r").Replace(oldValue: "\n", newValue: "\\n")}");
                                 }
                             });
                         });
@@ -1573,7 +1573,16 @@ namespace LorviRo
                             if (statusCallback != null)
                                 statusCallback(obj: "Configuring DFS parameters");
 
-                            // DFS: Done.
+                            CommandManager cmdMgr = ConnectedCommandManager();
+                            DFS_Item dfs = new DFS_Item(cmdMgr.RBAVersion.Version);
+                            dfs.Update(XElement.Parse(config.Value).Elements("dfs").SelectMany(g => g.Elements().Select(p => new DFSParameter
+                            {
+                                Group = int.Parse(g.Attribute("index").Value, CultureInfo.InvariantCulture).ToString("D4", CultureInfo.InvariantCulture),
+                                Index = int.Parse(p.Attribute("index").Value, CultureInfo.InvariantCulture).ToString("D4", CultureInfo.InvariantCulture),
+                                Value = p.Value
+                            })).ToList());
+                            dfs.Write(cmdMgr, true);
+                            cmdMgr.EnqueueRequest(new Offline(CommandDirection.ToDevice));
                             items = "Config";
                             if (statusCallback != null)
                                 statusCallback(obj: "Success");
@@ -1584,7 +1593,7 @@ namespace LorviRo
                             if (statusCallback != null)
                                 statusCallback(obj: "Uploading EMVCONTACT.XML");
 
-                            // EMV Contact: Done.
+                            ConnectedCommandManager().EnqueueRequest(new FileWrite(@"\HOST\EMVCONTACT.XML", "0", contact.Value));
                             items += string.IsNullOrWhiteSpace(items) ? "Contact" : ", Contact";
                             if (statusCallback != null)
                                 statusCallback(obj: "Success");
@@ -1597,7 +1606,7 @@ namespace LorviRo
                             if (statusCallback != null)
                                 statusCallback(obj: "Uploading EMVCLESS.XML");
 
-                            // EMV Contactless: Done.
+                            ConnectedCommandManager().EnqueueRequest(new FileWrite(Constants.EMVClessFileName, "0", contactless.Value));
                             items += string.IsNullOrWhiteSpace(items) ? "Contactless" : ", Contactless";
                             if (statusCallback != null)
                                 statusCallback(obj: "Success");
@@ -1609,6 +1618,10 @@ namespace LorviRo
                             && statusCallback != null)
                         {
                             statusCallback(obj: "Rebooting device");
+                        }
+                        if (reboot)
+                        {
+                            ConnectedCommandManager().EnqueueRequest(new RaldaRio.Commands.Reboot());
                         }
 
                         response.response = "Success";
@@ -1640,6 +1653,16 @@ namespace LorviRo
             {
                 this.WriteLog(message: $"HALInterface.DeviceConfigure: Finished.");
             }
+        }
+
+        private CommandManager ConnectedCommandManager()
+        {
+            CommandManager cmdMgr = this._cmdMgr;
+            if (cmdMgr == null || !cmdMgr.Connected)
+            {
+                throw new InvalidOperationException("Not connected.");
+            }
+            return cmdMgr;
         }
 
         /// <summary>
@@ -1705,8 +1728,8 @@ namespace LorviRo
 
                 try
                 {
-                    cmdMgr.EnqueueRequest(new SoftReset(reset: ResetType.ApplicationInterface));
-                    cmdMgr.EnqueueRequest(new SoftReset(reset: ResetType.ApplicationImmediately));
+                    cmdMgr.EnqueueRequest(new SoftReset(resetType: ResetType.Hard));
+                    cmdMgr.EnqueueRequest(new SoftReset(resetType: ResetType.StopAction));
 
                     // Previously, the client had to call to 'DeviceTransactionCancel()' to terminate a transaction.
                     // Now, the cancel is forced: just in case.
@@ -1845,14 +1868,14 @@ namespace LorviRo
                 cmdMgr.Dispose();
                 this._cmdMgr = null;
 
-                var reply = new DeviceRebootReply
+                var rebooting = new DeviceRebootReply
                 {
                     response = "Success",
                     responsecode = "0",
                     description = "Rebooting"
                 };
-                response = reply;
-                return reply;
+                response = rebooting;
+                return rebooting;
             }
             catch (Exception e)
             {

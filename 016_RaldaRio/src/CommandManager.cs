@@ -1222,6 +1222,14 @@ namespace RaldaRio
                         cmd = new NumericInputRequest();
                         GetCommandResponse(cmd);
                         break;
+                    case MESSAGE_ID.M27_ALPHA_INPUT_REQUEST:
+                        cmd = new AlphaInputRequest();
+                        GetCommandResponse(cmd);
+                        break;
+                    case MESSAGE_ID.M25_TERMS_AND_CONDITIONS_REQUEST:
+                        cmd = new TermsAndConditionsRequest();
+                        GetCommandResponse(cmd);
+                        break;
                     case MESSAGE_ID.MSGID_MSR_READ:
                         cmd = new CardReadRequest();
                         GetCommandResponse(cmd);

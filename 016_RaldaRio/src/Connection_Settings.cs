@@ -1,4 +1,4 @@
-using Ingenico;
+using static RaldaRio.Ingenico;
 using RBA_SDK;
 using System;
 using System.Collections.Generic;
@@ -392,9 +392,9 @@ namespace RaldaRio
         /// </summary>
         public bool ReestablishConnection()
         {
-            if (ConnectionSettings.HasValue)
+            if (ConnectionSettings != null)
             {
-                return TryConnect(ConnectionSettings.Value, false);
+                return TryConnect(ConnectionSettings, false);
             }
 
             return false;
@@ -509,7 +509,7 @@ namespace RaldaRio
             _commandManager.Execute(versionCommand);
 
             // First throws if the response has no application version parameter.
-            string rbaVersion = versionCommand.ResponseParameterList.First(x => x.ParameterId == ParameterId.VARPRM_APPLICATION_VERSION).Value;
+            string rbaVersion = versionCommand.ResponseParameterList.First(x => x.ParameterId == PARAMETER_ID.P143_APPLICATION_VERSION_NUMBER).Value;
 
             RBAVersion = new RuntimeVersion()
             {
@@ -798,7 +798,7 @@ namespace RaldaRio
         internal Boolean IsICM { get; private set; }
         internal Boolean IsIUP { get; private set; }
         internal Boolean IsCombinedReader { get; private set; }
-        private SETTINGS_COMMUNICATION? ConnectionSettings { get; set; }
+        private SETTINGS_COMMUNICATION ConnectionSettings { get; set; }
         private bool IsConnected => _commandManager._rba.GetConnectionStatus() == CONNECTION_STATUS.CONNECTED;
         private String ConnectionMutexName { get; set; }
         private Mutex ConnectionMutex { get; set; }

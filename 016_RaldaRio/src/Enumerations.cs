@@ -13,7 +13,13 @@ namespace RaldaRio
         ToDevice,
         FromDevice, 
         ToService,
-        FromService
+        FromService,
+        // Other names the callers use for the same directions.
+        LogOnly = Message,
+        HostToDevice = ToDevice,
+        ABtoCP = ToDevice,
+        Asynchronous = ToDevice,
+        TRMtoHost = FromDevice
     }
 
     public enum BaudRate
@@ -35,6 +41,7 @@ namespace RaldaRio
         None,
         Odd,
         Even,
+        NoParity = None,
     };
 
     public enum StopBits
@@ -47,7 +54,8 @@ namespace RaldaRio
     {
         None,
         XonXoff,
-        Hardware
+        Hardware,
+        NoFlow = None
     };
 
     /// <summary>
@@ -63,7 +71,9 @@ namespace RaldaRio
     public enum AutoDetect
     {
         Off,
-        On
+        On,
+        No = Off,
+        Yes = On
     };
 
     public enum BeepTone
@@ -109,7 +119,8 @@ namespace RaldaRio
     {
         Save,
         Restore,
-        Clear
+        Clear,
+        Idle
     };
 
     /// <summary>
@@ -173,7 +184,9 @@ namespace RaldaRio
         PINTryExceeded = 6,
         VoiceReferral = 7,
         UnableToConnect = 8,
-        Error = 99
+        Error = 99,
+        OfflineDecline = 100,
+        IgnoredByPolicy = 101
     };
 
     /// <summary>

@@ -16,6 +16,7 @@ namespace RaldaRio
         USER_VARIABLE_2 = 2,
         USER_VARIABLE_3 = 3,
         USER_VARIABLE_4 = 4,
+        DeviceSystemInitialized = 5,
 
         //
         // Display layout.

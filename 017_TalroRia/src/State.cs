@@ -6,7 +6,7 @@ using System.Threading;
 using RaldaRio;
 using RaldaRio.Commands;
 using TaldeTo;
-using TaldeTo.Transact;
+using static TaldeTo.Transact;
 using NorlaZa;
 
 namespace TalroRia
@@ -127,7 +127,7 @@ namespace TalroRia
         /// </summary>
         public bool IsEMV
         {
-            get { return (CardSource == CardSource.EMV_Insert_Read); }
+            get { return (CardSource == CardSource.EMV); }
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace TalroRia
         /// </summary>
         public bool IsEMVCless
         {
-            get { return (CardSource == CardSource.EMV_Contactless); }
+            get { return (CardSource == CardSource.EMV_CLESS); }
         }
 
         public EMVStatus EMVStatus { get; set; }
@@ -474,9 +474,9 @@ namespace TalroRia
             UploadSignatureRequest.password = GatewayRequest.password;
             UploadSignatureRequest.siteid = GatewayRequest.siteid;
 
-            CardSource = CardSource.Unknown;
-            DispositionHost = Disposition.Undefined;
-            DispositionCard = Disposition.Undefined;
+            CardSource = CardSource.UNKNOWN;
+            DispositionHost = Disposition.UNKNOWN;
+            DispositionCard = Disposition.UNKNOWN;
 
             // Each yes/no setting accepts "Yes" in any case or "1"; anything else leaves the flag
             // false. A null setting throws.

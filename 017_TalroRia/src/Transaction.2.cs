@@ -131,7 +131,7 @@ namespace TalroRia
                         replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'0', (byte)'0' }));
                         break;
 
-                    case Disposition.Host_Unavailable:
+                    case Disposition.UnableToConnect:
 
                         replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'Z', (byte)'3' }));
                         break;
@@ -259,12 +259,12 @@ namespace TalroRia
             switch (state.CardSource)
             {
                 case CardSource.EMV:
-                    reply.entrymode = Converters.FromEnumToString(EntryMode.Chip);
+                    reply.entrymode = Converters.FromEnumToString(EntryMode.ChipRead);
                     reply.keyed = "no";
                     break;
 
-                case CardSource.Manual:
-                    reply.entrymode = Converters.FromEnumToString(EntryMode.Manual);
+                case CardSource.MANUAL_ENTRY:
+                    reply.entrymode = Converters.FromEnumToString(EntryMode.Keyed);
                     reply.keyed = "no";
                     break;
             }
@@ -285,7 +285,7 @@ namespace TalroRia
                 throw new ApplicationException("The method Converters.FromEnumToString has failed to convert SignatureStatus", ex);
             }
 
-            reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.ReceiptSent);
+            reply.receiptstatus = Converters.FromEnumToString(ReceiptStatus.Needed);
 
             // This path ends the transaction here and marks it posted, so neither the quick-chip
             // message nor the EMV authorization response is sent.
@@ -313,7 +313,7 @@ namespace TalroRia
                     // An approval goes to SignatureCapture only when the status is exactly
                     // SignatureCaptured. SigCaptureDeviceAvailable and NoSignatureCaptured both
                     // end the transaction.
-                    transition = state.SignatureStatus != NorlaZa.SignatureStatus.SignatureCaptured ?
+                    transition = state.SignatureStatus != NorlaZa.SignatureStatus.Captured ?
                         new StateMachine.Data { NextStep = "End", NextStepData = null } :
                         new StateMachine.Data { NextStep = "SignatureCapture", NextStepData = null };   // TaldeTo object model for saving signature.
 
@@ -334,12 +334,12 @@ namespace TalroRia
 
                     switch (state.DispositionHost)
                     {
-                        case Disposition.Voice_Referral:
+                        case Disposition.VoiceReferral:
 
                             message = "Declined - Voice Referral";
                             break;
 
-                        case Disposition.Host_Unavailable:
+                        case Disposition.UnableToConnect:
 
                             message = "Declined - Host Unavailable";
                             break;
@@ -379,7 +379,7 @@ namespace TalroRia
             {
                 state.EMVResponseSent = true;
 
-                if (state.DispositionHost == Disposition.Host_Unavailable)
+                if (state.DispositionHost == Disposition.UnableToConnect)
                 {
                     // When the host is unavailable, there is a short pause before the response is
                     // queued.
@@ -404,9 +404,9 @@ namespace TalroRia
         private static SignatureStatus GetSignatureStatus(CommandManager commandManager, State state)
         {
             if (state.DispositionHost != Disposition.Approved)
-                return SignatureStatus.NoSignatureCaptured;
+                return SignatureStatus.NotNeeded;
 
-            SignatureStatus status = SignatureStatus.NoSignatureCaptured;
+            SignatureStatus status = SignatureStatus.NotNeeded;
 
             switch (state.CardSource)
             {
@@ -419,21 +419,21 @@ namespace TalroRia
                         // stored, no signature is required.
                         var tag = state.EMVAuthorizationRequest.FirstOrDefault(t => t != null && t.TagId.IsEqual("1002", StringComparison.Ordinal));
 
-                        status = tag == null ? SignatureStatus.SignatureCaptured :
-                            state.ForceSignature ? SignatureStatus.SignatureCaptured :
-                            tag.Value.IsEqual("1", StringComparison.Ordinal) ? SignatureStatus.SignatureCaptured :
-                                SignatureStatus.NoSignatureCaptured;
+                        status = tag == null ? SignatureStatus.Captured :
+                            state.ForceSignature ? SignatureStatus.Captured :
+                            tag.Value.IsEqual("1", StringComparison.Ordinal) ? SignatureStatus.Captured :
+                                SignatureStatus.NotNeeded;
                     }
 
                     break;
 
-                case CardSource.Manual:
+                case CardSource.MANUAL_ENTRY:
 
                     // A manual entry needs a signature only when one is forced or the CVM asks for
                     // a signature.
-                    status = state.ForceSignature ? SignatureStatus.SignatureCaptured :
-                        state.CVM.IsSignature ? SignatureStatus.SignatureCaptured :
-                            SignatureStatus.NoSignatureCaptured;
+                    status = state.ForceSignature ? SignatureStatus.Captured :
+                        state.CVM.IsSignature ? SignatureStatus.Captured :
+                            SignatureStatus.NotNeeded;
 
                     break;
 
@@ -445,18 +445,18 @@ namespace TalroRia
                     {
                         var tag = state.EMVAuthorizationConfirmationResponse.FirstOrDefault(t => t != null && t.TagId.IsEqual("1002", StringComparison.Ordinal));
 
-                        status = tag == null ? SignatureStatus.SignatureCaptured :
-                            tag.Value.IsEqual("1", StringComparison.Ordinal) ? SignatureStatus.SignatureCaptured :
-                                SignatureStatus.NoSignatureCaptured;
+                        status = tag == null ? SignatureStatus.Captured :
+                            tag.Value.IsEqual("1", StringComparison.Ordinal) ? SignatureStatus.Captured :
+                                SignatureStatus.NotNeeded;
                     }
 
                     break;
             }
 
-            if (state.SignatureStatus == SignatureStatus.SignatureCaptured)
+            if (state.SignatureStatus == SignatureStatus.Captured)
             {
                 if (commandManager.IsIPP || commandManager.IsICM || commandManager.IsIUP)
-                    return SignatureStatus.SigCaptureDeviceAvailable;
+                    return SignatureStatus.Needed;
             }
 
             return status;
@@ -505,7 +505,7 @@ namespace TalroRia
                 description.Contains("COMMUNICATION") ||
                 description.Contains("RESOLVED"))
             {
-                state.DispositionHost = Disposition.Host_Unavailable;
+                state.DispositionHost = Disposition.UnableToConnect;
                 replyEmvTags.Add(new EMVTag(0x1004, new[] { (byte)'0' }));
                 return;
             }
@@ -514,7 +514,7 @@ namespace TalroRia
             // checked before the PIN rules.
             if (description.Contains("CALL"))
             {
-                state.DispositionHost = Disposition.Voice_Referral;
+                state.DispositionHost = Disposition.VoiceReferral;
                 replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'1' }));
                 return;
             }
@@ -523,7 +523,7 @@ namespace TalroRia
             {
                 if (description.Contains("EXCEED"))
                 {
-                    state.DispositionHost = Disposition.Declined_PIN_Retry_Exceeded;
+                    state.DispositionHost = Disposition.PINTryExceeded;
                     replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'5' }));
                     return;
                 }
@@ -538,12 +538,12 @@ namespace TalroRia
                 // are cleared.
                 if (++state.BadPINCount >= 3)
                 {
-                    state.DispositionHost = Disposition.Declined_PIN_Retry_Exceeded;
+                    state.DispositionHost = Disposition.PINTryExceeded;
                     replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'5' }));
                     return;
                 }
 
-                state.DispositionHost = Disposition.Request_Another_Card;
+                state.DispositionHost = Disposition.BadPIN;
                 if (state.GatewayRequest != null)
                     state.GatewayRequest.emvtags = null;
                 replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'5', (byte)'5' }));
@@ -558,12 +558,12 @@ namespace TalroRia
             {
                 if (++state.BadPINCount >= 3)
                 {
-                    state.DispositionHost = Disposition.Declined_PIN_Retry_Exceeded;
+                    state.DispositionHost = Disposition.PINTryExceeded;
                     replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'5' }));
                     return;
                 }
 
-                state.DispositionHost = Disposition.Request_Another_Card;
+                state.DispositionHost = Disposition.BadPIN;
                 if (state.GatewayRequest != null)
                     state.GatewayRequest.emvtags = null;
                 replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'5', (byte)'5' }));
@@ -625,7 +625,7 @@ namespace TalroRia
             if (svcEx == null)
                 return;
 
-            state.DispositionHost = Disposition.Service_Error;
+            state.DispositionHost = Disposition.Error;
 
             commandManager.EnqueueRequest(
                 new FormEntryRequest("MSG.K3Z", "PROMPTLINE1", "An ERROR occurred while authorizing", false));
@@ -757,7 +757,7 @@ namespace TalroRia
 
             // The state machine moves to EMVAuthorizationRequest for chip cards, and for manual
             // entry only outside quick chip mode. Otherwise NextStep is left unchanged.
-            if ((state.CardSource == CardSource.Manual && state.DoQuickChip == false) || state.CardSource == CardSource.EMV)
+            if ((state.CardSource == CardSource.MANUAL_ENTRY && state.DoQuickChip == false) || state.CardSource == CardSource.EMV)
             {
                 //Step change to EMVAuthorizationRequest
                 state.NextStep = new StateMachine.Data { NextStep = "EMVAuthorizationRequest", NextStepData = null };

@@ -7,6 +7,7 @@ using RaldaRio.Commands;
 using RaldaRio.Configuration;
 using System.Globalization;
 using System.Linq;
+using CardStructure = TaldeTo.Devices.CardStructure;
 
 
 namespace TalroRia
@@ -166,7 +167,7 @@ namespace TalroRia
 
             // The display is reset before the line variables are queued, so the commands run in
             // that order on the terminal.
-            command = new SoftReset(ResetType.Display);
+            command = new SoftReset(ResetType.ClearLineItemDisplay);
             _cmdMgr.EnqueueRequest(command);
 
 
@@ -194,19 +195,19 @@ namespace TalroRia
                 string acqType;
                 switch (_state.CardSource)
                 {
-                    case CardSource.KeyedEntry:
+                    case CardSource.MANUAL_ENTRY:
                         acqType = "Keyed Entry";
                         break;
                     case CardSource.MSR:
                         acqType = "MSR";
                         break;
-                    case CardSource.EMVContact:
+                    case CardSource.EMV:
                         acqType = "EMV" + ((_state.DoQuickChip) ? " QuickChip" : "");
                         break;
-                    case CardSource.ContactlessMSD:
+                    case CardSource.CLESS:
                         acqType = "MSD CLESS";
                         break;
-                    case CardSource.ContactlessEMV:
+                    case CardSource.EMV_CLESS:
                         acqType = "EMV CLESS";
                         break;
                     default:
@@ -225,7 +226,7 @@ namespace TalroRia
                     case PaymentType.EBTCash:
                         acqType += " (EBT cash):  ";
                         break;
-                    case PaymentType.EBTFood:
+                    case PaymentType.EBTFoodstamps:
                         acqType += " (EBT food):  ";
                         break;
                     case PaymentType.Gift:
@@ -237,7 +238,7 @@ namespace TalroRia
                     case PaymentType.PayPal:
                         acqType += " (PayPal):  ";
                         break;
-                    case PaymentType.Store:
+                    case PaymentType.StoreCharge:
                         acqType += " (Store card):  ";
                         break;
                     default:

@@ -117,7 +117,7 @@ namespace TalroRia
             string track = null;
             // For swiped and keyed cards track 3 wins over track 2, and track 2 over track 1;
             // track 1 is used even when it is empty.
-            if (_state.CardSource == CardSource.Swiped || _state.CardSource == CardSource.ManuallyEntered)
+            if (_state.CardSource == CardSource.MSR || _state.CardSource == CardSource.MANUAL_ENTRY)
             {
                 if (!string.IsNullOrEmpty(_state.Track3))
                 {
@@ -179,7 +179,7 @@ namespace TalroRia
             }
             else
             {
-                _state.SignatureStatus = NorlaZa.SignatureStatus.SignatureNotCaptured;
+                _state.SignatureStatus = NorlaZa.SignatureStatus.NotNeeded;
                 _state.Reply.signaturestatus = NorlaZa.Converters.FromEnumToString(_state.SignatureStatus);
 
                 _state.NextStep = new StateMachine.Data() { NextStep = "End" };
@@ -236,11 +236,11 @@ namespace TalroRia
                 else if (_state.EMVStatus.CurrentStep.Equals("H"))
                 {
                     _cmdMgr.EnqueueRequest(new DeviceState(StateManagement.Idle));
-                    _cmdMgr.EnqueueRequest(new EMVSetTagData(EMVCommandType.CancelThenHoldCard, null));
+                    _cmdMgr.EnqueueRequest(new EMVSetTagData(EMVCommandType.C, null));
                 }
                 else
                 {
-                    _cmdMgr.EnqueueRequest(new SoftReset(ResetType.EMVStatus));
+                    _cmdMgr.EnqueueRequest(new SoftReset(ResetType.StopAction));
                 }
             }
 
@@ -292,7 +292,7 @@ namespace TalroRia
             SendStatus("Processing ... Offline Chip Declined Service");
 
             // Chip also waits for "CardStatus"; contactless waits only for the service result.
-            if (_state.CardSource == CardSource.Chip)
+            if (_state.CardSource == CardSource.EMV)
             {
                 _multipleEventWait = new MultipleEventWait(new string[] { "EMVOfflineChipDeclinedSvcResult", "CardStatus" });
             }
@@ -437,7 +437,7 @@ namespace TalroRia
 
             // An offline-declined refund builds its tags from the track-2 data because there is no
             // authorisation request; 9F6E is kept only when it holds a device type.
-            if (_state.TransactionType == TransactionType.Refund &&
+            if (_state.TransactionType == TransactionType.Return &&
                      _state.DispositionCard == Disposition.OfflineDecline)
             {
                 _state.GatewayRequest.emvmode = "OfflineChip";
@@ -473,7 +473,7 @@ namespace TalroRia
             {
                 // A contactless EMV refund is also sent as "OfflineChip", but it keeps the normal
                 // tag path below.
-                if (_state.TransactionType == TransactionType.Refund && _state.CardSource == CardSource.ContactlessEMV)
+                if (_state.TransactionType == TransactionType.Return && _state.CardSource == CardSource.EMV_CLESS)
                 {
                     _state.GatewayRequest.emvmode = "OfflineChip";
                 }
@@ -531,7 +531,7 @@ namespace TalroRia
             }
 
             //Override some values for CL/QC if CL/QC
-            if (_state.CardSource == CardSource.ContactlessEMV)
+            if (_state.CardSource == CardSource.EMV_CLESS)
             {
                 _state.GatewayRequest.contactless = "yes";
             }
@@ -564,7 +564,7 @@ namespace TalroRia
             _state.GatewayRequest.surcharge = _state.Surcharge.ToString("F2", CultureInfo.InvariantCulture);
             _state.GatewayRequest.gratuity = (_state.Tip + _state.AdditionalTip).ToString("F2", CultureInfo.InvariantCulture);
 
-            if (_state.CardSource == CardSource.Contactless)
+            if (_state.CardSource == CardSource.CLESS)
             {
                 _state.GatewayRequest.emvmode = "ContactlessMSD";
 
@@ -587,7 +587,7 @@ namespace TalroRia
                     }
                 }
             }
-            else if (_state.CardSource != CardSource.ManuallyEntered)
+            else if (_state.CardSource != CardSource.MANUAL_ENTRY)
             {
                 if (_state.ServiceCode != null)
                 {
@@ -661,10 +661,10 @@ namespace TalroRia
                     // once per request.
                     _state.GatewayRequest.industry_specifics.Add("ebt", _ctx.TransactionConfiguration.cfg_EBT);
                     break;
-                case PaymentType.EBTFoodstampCash:
+                case PaymentType.EBTFoodstamps:
                     _state.GatewayRequest.industry_specifics.Add("ebt", "FS");
                     break;
-                case PaymentType.GiftCard:
+                case PaymentType.Gift:
                     _state.GatewayRequest.cardtype = "GC";
                     break;
             }
@@ -675,7 +675,7 @@ namespace TalroRia
                 _state.GatewayRequest.encryption_type = "TDES";
                 _state.GatewayRequest.trackdata = _state.Track3;
             }
-            else if (_state.CardSource == CardSource.ManuallyEntered)
+            else if (_state.CardSource == CardSource.MANUAL_ENTRY)
             {
                 _state.GatewayRequest.cardnumber = _state.Pan;
                 // ExpirationDate is read as YYMM: the first two characters are the year and the
@@ -686,7 +686,7 @@ namespace TalroRia
             }
             else
             {
-                if (_state.CardSource == CardSource.Contactless)
+                if (_state.CardSource == CardSource.CLESS)
                 {
                     _state.GatewayRequest.contactless = "yes";
                 }

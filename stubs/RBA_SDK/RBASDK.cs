@@ -50,9 +50,29 @@ namespace RBA_SDK
 
             public void Dispose() { _link.Shutdown(); }
 
-            public ERROR_ID SetParam(PARAMETER_ID id, string value) { return _link.SetParam(Wire(id), value); }
+            public ERROR_ID SetParam(PARAMETER_ID id, string value) { return IsFormElement(id) ? FormElement(id, value) : _link.SetParam(Wire(id), value); }
             public ERROR_ID SetParam(PARAMETER_ID id, byte[] value) { return SetParam(id, Latin1.GetString(value)); }
-            public ERROR_ID AddParam(PARAMETER_ID id, string value) { return _link.AddParam(Wire(id), value); }
+            public ERROR_ID AddParam(PARAMETER_ID id, string value) { return IsFormElement(id) ? FormElement(id, value) : _link.AddParam(Wire(id), value); }
+
+            /// <summary>
+            /// A form's elements come as type, identifier, value; the terminal takes the button
+            /// identifiers as the buttons the customer can press.
+            /// </summary>
+            private readonly System.Threading.ThreadLocal<string> _elementType = new System.Threading.ThreadLocal<string>();
+
+            private static bool IsFormElement(PARAMETER_ID id)
+            {
+                return id == PARAMETER_ID.P156_ELEMENT_TYPE || id == PARAMETER_ID.P157_ELEMENT_IDENTIFIER;
+            }
+
+            private ERROR_ID FormElement(PARAMETER_ID id, string value)
+            {
+                if (id == PARAMETER_ID.P156_ELEMENT_TYPE)
+                    _elementType.Value = value;
+                else if (_elementType.Value == "B")
+                    return _link.AddParam(PARAMETER_ID.FORM_ENTRY_REQ_BUTTON_ID, value);
+                return ERROR_ID.SUCCESS;
+            }
             public ERROR_ID AddParam(PARAMETER_ID id, byte[] value) { return AddParam(id, Latin1.GetString(value)); }
             public ERROR_ID AddTagParam(MESSAGE_ID msgId, int tagId, byte[] data) { return _link.AddTagParam(msgId, tagId, data); }
             public ERROR_ID AddTagParam(MESSAGE_ID msgId, int tagId, string data) { return _link.AddTagParam(msgId, tagId, Latin1.GetBytes(data ?? "")); }
@@ -99,6 +119,18 @@ namespace RBA_SDK
                 { PARAMETER_ID.P247_TRACK2_DATA, PARAMETER_ID.AUTHORIZATION_REQ_MAG_SWIPE_INFO },
                 { PARAMETER_ID.P255_AMOUNT, PARAMETER_ID.AUTHORIZATION_REQ_TRANSACTION_AMOUNT },
                 { PARAMETER_ID.emvSuspendSteps, (PARAMETER_ID)391 },
+                { PARAMETER_ID.currentEMVStep, PARAMETER_ID.EMV_STATUS_RES_F28_CURRENT_EMV_STEP },
+                { PARAMETER_ID.P155_FORM_NAME, PARAMETER_ID.FORM_ENTRY_REQ_FORM_NUMBER },
+                { PARAMETER_ID.P161_ACTION, PARAMETER_ID.FORM_ENTRY_RES_EXIT_TYPE },
+                { PARAMETER_ID.P164_FORM_ACTION_BUTTON_IDENTIFIER, PARAMETER_ID.FORM_ENTRY_RES_KEY_ID },
+                { PARAMETER_ID.P135_ENTER_MIN_LENGTH, PARAMETER_ID.NUMERIC_INPUT_REQ_MIN_INPUT_LENGTH },
+                { PARAMETER_ID.P140_SUPPLEMENTARY_DATA, PARAMETER_ID.NUMERIC_INPUT_RES_EXIT_TYPE },
+                { PARAMETER_ID.P141_NUMERIC_INPUT, PARAMETER_ID.NUMERIC_INPUT_RES_INPUT_DATA },
+                { PARAMETER_ID.P175_ENTRY_MIN_LENGTH, PARAMETER_ID.ALPHA_INPUT_REQ_MIN_INPUT_LENGTH },
+                { PARAMETER_ID.P180_SUPPLEMENTARY_DATA, PARAMETER_ID.ALPHA_INPUT_RES_EXIT_TYPE },
+                { PARAMETER_ID.P181_ALPHA_INPUT, PARAMETER_ID.ALPHA_INPUT_RES_INPUT_DATA },
+                { PARAMETER_ID.P169_SIGNATURE_BLOCK_NUMBER, PARAMETER_ID.TERMS_AND_CONDITIONS_RES_SIGNATURE_ON_ACCEPT },
+                { PARAMETER_ID.P170_SIGNATURE_DATA_BLOCK, PARAMETER_ID.TERMS_AND_CONDITIONS_RES_KEY_PRESSED },
             };
 
             /// <summary>

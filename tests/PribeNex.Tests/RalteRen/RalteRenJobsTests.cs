@@ -24,13 +24,15 @@ namespace PribeNex.Tests.RalteRenParts
         }
 
         [Fact]
-        public void SwipeSaleIsApproved()
+        public void SwipeSaleIsApprovedWithItsSignatureCaptured()
         {
+            terminal.Model = "iSC250";
             Connect();
             var reply = hw.ProcessTransaction(SaleConfig(), Sale());
             Assert.True(reply.approved == "Y", reply.description);
             Assert.Equal("0010", reply.last4);
             Assert.Equal("Swiped", reply.entrymode);
+            Assert.Equal("Captured", reply.signaturestatus);
             Assert.Equal(1234, terminal.AmountCents);
             Assert.True(terminal.WasReceived("23."));
         }

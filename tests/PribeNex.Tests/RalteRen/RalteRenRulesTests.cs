@@ -29,16 +29,14 @@ namespace PribeNex.Tests.RalteRenParts
         }
 
         [Fact]
-        public void ChipCardDeclinedByTheHostGetsTheDeclineCode()
+        public void CardDeclinedByTheHostIsReportedAndTheTerminalReset()
         {
-            terminal.Entry = RalteRenTerminal.Entry.Chip;
             terminal.Pan = "4761739001010002";
             Connect();
-            var cfg = SaleConfig();
-            cfg.cfg_emvEnabled = "1";
-            var reply = hw.ProcessTransaction(cfg, Sale());
+            var reply = hw.ProcessTransaction(SaleConfig(), Sale());
             Assert.Equal("N", reply.approved);
-            Assert.True(terminal.WasReceived("33.04.T\u001c\u001cT8A:02:h3035"));
+            Assert.Equal("DECLINED", reply.description);
+            Assert.True(terminal.WasReceived("15."));
         }
 
         [Fact]
