@@ -11,6 +11,8 @@ namespace RalteRen
         CancelledByAttendant,
         CardRemoved,
         Timeout,
-        Error
+        Error,
+        None,
+        ApplicationBlocked
     }
 }

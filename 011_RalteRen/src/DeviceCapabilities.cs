@@ -1,5 +1,5 @@
 using DeviceFramework;
-using DeviceFramework.TransConfig;
+using static DeviceFramework.TransConfig;
 
 namespace RalteRen
 {

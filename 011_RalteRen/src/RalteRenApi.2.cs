@@ -13,7 +13,6 @@ namespace RalteRen
 	using DeviceFramework.CommonTypes;
 	using DeviceFramework.Data;
 	using DeviceFramework.Logging;
-	using DeviceFramework.Transport;
 
 	using HalInterface;
 
@@ -76,21 +75,21 @@ namespace RalteRen
 				StatusCode statusCode = GetStatusCode(response, "P33_01_RES_STATUS");
 				if (statusCode != StatusCode.Ok)
 				{
-					throw new ResultException(CommandStatusType.Failed, $"Failed to obtain the status. Code: {statusCode}");
+					throw new ResultException(CommandStatusType.Rejected, $"Failed to obtain the status. Code: {statusCode}");
 				}
 
 				// Only the raw chip card field is returned as the card status string; mustExist
 				// makes a missing field throw, which the catch turns into an Error result.
-				string responseValue = response.RootNode.GetVariableNodeValueRef<string>("P33_01_RES_F1_CHIP_CARD", mustExist: true, ensureHasValue: false);
-				command.AddResponse(responseValue, isFinalized: true);
-				command.SetFinalized(CommandStatusType.Ok);
+				string responseValue = response.RootNode.GetVariableNodeValueRef<string>("P33_01_RES_F1_CHIP_CARD", isRequired: true, isNotNull: false);
+				command.AddResponse(responseValue, noEvent: true);
+				command.SetFinalized(CommandStatusType.Completed);
 			}
 			catch (Exception exception)
 			{
 				// Exceptions that are not ResultException become Error results carrying only the
 				// message. When the command could not be unboxed there is nothing to finalize, so
 				// the error is only logged.
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -154,7 +153,7 @@ namespace RalteRen
 				StatusCode statusCode = GetStatusCode(response, "P33_01_RES_STATUS");
 				if (statusCode != StatusCode.Ok)
 				{
-					throw new ResultException(CommandStatusType.Failed, $"Failed to obtain the status. Code: {statusCode}");
+					throw new ResultException(CommandStatusType.Rejected, $"Failed to obtain the status. Code: {statusCode}");
 				}
 
 				TemplateNode statusSummary = response.RootNode;
@@ -162,13 +161,13 @@ namespace RalteRen
 				{
 					Result = ResultType.Completed,
 					CardStatus = ParseEnum<CardStatusType>(statusSummary, "P33_01_RES_F1_CHIP_CARD"),
-					TransactionStep = ParseEnum<SybenoTransactionStep>(statusSummary, "P33_01_RES_F28_CURRENT_EMV_STEP")
-				}, isFinalized: true);
-				command.SetFinalized(CommandStatusType.Ok);
+					TransactionStep = ParseEnum<IngenicoTransactionStep>(statusSummary, "P33_01_RES_F28_CURRENT_EMV_STEP")
+				}, noEvent: true);
+				command.SetFinalized(CommandStatusType.Completed);
 			}
 			catch (Exception exception)
 			{
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -224,15 +223,15 @@ namespace RalteRen
 				StatusCode statusCode = GetStatusCode(response, "P33_01_RES_STATUS");
 				if (statusCode != StatusCode.Ok)
 				{
-					throw new ResultException(CommandStatusType.Failed, $"Failed to obtain the status. Code: {statusCode}");
+					throw new ResultException(CommandStatusType.Rejected, $"Failed to obtain the status. Code: {statusCode}");
 				}
 
-				command.AddResponse(this.ParseTerminalStateMessage(response), isFinalized: true);
-				command.SetFinalized(CommandStatusType.Ok);
+				command.AddResponse(this.ParseTerminalStateMessage(response), noEvent: true);
+				command.SetFinalized(CommandStatusType.Completed);
 			}
 			catch (Exception exception)
 			{
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -266,7 +265,7 @@ namespace RalteRen
 			{
 				TransactionCode = GetTransactionCode(statusSummary, "P33_01_RES_TRANSACTION_CODE"),
 				CardStatus = ParseEnum<CardStatusType>(statusSummary, "P33_01_RES_F1_CHIP_CARD"),
-				IsEmvStarted = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F2_EMV_STARTED", mustExist: true, ensureHasValue: false) == "S",
+				IsEmvStarted = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F2_EMV_STARTED", isRequired: true, isNotNull: false) == "S",
 				EmvCompletion = ParseEnum<EmvCompletionType>(statusSummary, "P33_01_RES_F3_EMV_COMPLETED"),
 				LanguageSelectionType = ParseEnum<SelectionType>(statusSummary, "P33_01_RES_F4_LANGUAGE_SELECTED"),
 				AppSelectionType = ParseEnum<SelectionType>(statusSummary, "P33_01_RES_F5_APP_SELECTED"),
@@ -274,25 +273,25 @@ namespace RalteRen
 				RewardsMessage = ParseEnum<MessageStatusType>(statusSummary, "P33_01_RES_F7_REWARD_REQ_RECEIVED"),
 				PaymentTypeMessage = ParseEnum<MessageStatusType>(statusSummary, "P33_01_RES_F8_PAYMENT_TYPE_RECEIVED"),
 				AmountConfirmation = ParseEnum<ConfirmationType>(statusSummary, "P33_01_RES_F9_AMOUNT_CONFIRMED"),
-				IsLastPinTry = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F10_LAST_PIN_TRY", mustExist: true, ensureHasValue: false) == "L",
+				IsLastPinTry = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F10_LAST_PIN_TRY", isRequired: true, isNotNull: false) == "L",
 				OfflinePinEntry = ParseEnum<PinEntryStatusType>(statusSummary, "P33_01_RES_F11_OFFLINE_PIN_ENTERED"),
 				AccountType = ParseEnum<AccountType>(statusSummary, "P33_01_RES_F12_ACCOUNT_TYPE_SELECTED"),
 				AuthRequest = ParseEnum<SendStatusType>(statusSummary, "P33_01_RES_F13_AUTH_REQ_SENT"),
 				AuthResponse = ParseEnum<AuthResponseType>(statusSummary, "P33_01_RES_F14_AUTH_RES_RECEIVED"),
 				ConfirmationResponse = ParseEnum<SendStatusType>(statusSummary, "P33_01_RES_F15_CONFIRMATION_RES_SENT"),
-				IsTransactionCancelled = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F16_TRANSACTION_CANCELLED", mustExist: true, ensureHasValue: false) == "C",
+				IsTransactionCancelled = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F16_TRANSACTION_CANCELLED", isRequired: true, isNotNull: false) == "C",
 				CardData = ParseEnum<CardDataType>(statusSummary, "P33_01_RES_F17_CARD_CANNOT_READ"),
 				CardBlock = ParseEnum<CardBlockType>(statusSummary, "P33_01_RES_F18_CARD_OR_APP_BLOCKED"),
 				DetectedError = ParseEnum<DetectedErrorType>(statusSummary, "P33_01_RES_F19_ERROR_DETECTED"),
-				IsPrematureCardRemoval = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F20_PREMATURE_CARD_REMOVAL", mustExist: true, ensureHasValue: false) == "R",
-				IsCardNotSupported = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F21_CARD_NOT_SUPPORTED", mustExist: true, ensureHasValue: false) == "N",
+				IsPrematureCardRemoval = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F20_PREMATURE_CARD_REMOVAL", isRequired: true, isNotNull: false) == "R",
+				IsCardNotSupported = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F21_CARD_NOT_SUPPORTED", isRequired: true, isNotNull: false) == "N",
 				MacVerification = ParseEnum<MacVerificationType>(statusSummary, "P33_01_RES_F22_MAC_VERIFICATION"),
-				IsPostConfirmationWaitStarted = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F23_POST_CONFIRM_START_TO_WAIT", mustExist: true, ensureHasValue: false) == "S",
+				IsPostConfirmationWaitStarted = statusSummary.GetVariableNodeValueRef<string>("P33_01_RES_F23_POST_CONFIRM_START_TO_WAIT", isRequired: true, isNotNull: false) == "S",
 				SignatureRequestStatus = ParseEnum<SignatureRequestStatus>(statusSummary, "P33_01_RES_F24_SIGNATURE_REQUEST"),
 				TransactionPreparationResponse = ParseEnum<SendStatusType>(statusSummary, "P33_01_RES_F25_TRANSACTION_PREPARATION_SENT"),
 				SuspendStatus = ParseEnum<SuspendType>(statusSummary, "P33_01_RES_F26_EMV_FLOW_SUSPENDED"),
 				OnlinePinStatus = ParseEnum<OnlinePinStatus>(statusSummary, "P33_01_RES_F27_ONLINE_PIN_REQUESTED"),
-				SybenoTransactionStep = ParseEnum<SybenoTransactionStep>(statusSummary, "P33_01_RES_F28_CURRENT_EMV_STEP"),
+				IngenicoTransactionStep = ParseEnum<IngenicoTransactionStep>(statusSummary, "P33_01_RES_F28_CURRENT_EMV_STEP"),
 				CashbackStatus = ParseEnum<CashbackStatus>(statusSummary, "P33_01_RES_F31_EMV_CASHBACK"),
 				ContactlessStatus = ParseEnum<ContactlessStatus>(statusSummary, "P33_01_RES_F32_CONTACTLESS_STATUS"),
 				ContactlessError = ParseEnum<ContactlessErrorType>(statusSummary, "P33_01_RES_F33_CONTACTLESS_ERROR")
@@ -346,15 +345,15 @@ namespace RalteRen
 				MessageTemplate rsp = CommandUtility.GetLastResponseMessageTemplate(command);
 				if (rsp.Id != command.Name)
 				{
-					throw new ResultException(CommandStatusType.ProtocolError, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
+					throw new ResultException(CommandStatusType.InvalidResponse, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
 				}
 
-				string responseCode = rsp.RootNode.GetVariableNodeValueRef<string>("P20_RES_STATUS", mustExist: true, ensureHasValue: false);
+				string responseCode = rsp.RootNode.GetVariableNodeValueRef<string>("P20_RES_STATUS", isRequired: true, isNotNull: false);
 
 				// Success needs both status "0" and a block count that parses as an
 				// invariant-culture integer; a "0" status with non-numeric data falls into the
 				// failure branch and is reported as "Unknown error".
-				if (responseCode == "0" && int.TryParse(rsp.RootNode.GetVariableNodeValueRef<string>("P20_RES_DATA", mustExist: true, ensureHasValue: false), NumberStyles.Integer, CultureInfo.InvariantCulture, out int numBlocksSii))
+				if (responseCode == "0" && int.TryParse(rsp.RootNode.GetVariableNodeValueRef<string>("P20_RES_DATA", isRequired: true, isNotNull: false), NumberStyles.Integer, CultureInfo.InvariantCulture, out int numBlocksSii))
 				{
 					GetSignatureBlocksResponse response = new GetSignatureBlocksResponse
 					{
@@ -362,24 +361,24 @@ namespace RalteRen
 						SignatureBlocksCount = numBlocksSii
 					};
 
-					command.AddResponse(response, isFinalized: true);
-					command.SetFinalized(CommandStatusType.Ok);
+					command.AddResponse(response, noEvent: true);
+					command.SetFinalized(CommandStatusType.Completed);
 				}
 				else
 				{
 					ResultType result = new ResultType
 					{
-						Code = CommandStatusType.Failed,
+						Code = CommandStatusType.Rejected,
 						Message = GetSignatureResultErrorMessage(responseCode)
 					};
 
-					command.AddResponse(new GetSignatureBlocksResponse() { Result = result }, isFinalized: true);
+					command.AddResponse(new GetSignatureBlocksResponse() { Result = result }, noEvent: true);
 					command.SetFinalized(result.Code, result.Message);
 				}
 			}
 			catch (Exception exception)
 			{
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -447,27 +446,27 @@ namespace RalteRen
 				MessageTemplate rsp = CommandUtility.GetLastResponseMessageTemplate(command);
 				if (rsp.Id != command.Name)
 				{
-					throw new ResultException(CommandStatusType.ProtocolError, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
+					throw new ResultException(CommandStatusType.InvalidResponse, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
 				}
 
 				// ensureHasValue is true so that indexing [0] has a character to read; an empty
 				// value would otherwise throw here and be reported through the catch block as an
 				// Error.
-				char result = rsp.RootNode.GetVariableNodeValueRef<string>("P34_RES_RESULT", mustExist: true, ensureHasValue: true)[0];
+				char result = rsp.RootNode.GetVariableNodeValueRef<string>("P34_RES_RESULT", isRequired: true, isNotNull: true)[0];
 				// Both '0' and '1' count as success. Any other code finalizes as Failed with that
 				// code in the message.
 				if (result == '0' || result == '1')
 				{
-					command.SetFinalized(CommandStatusType.Ok);
+					command.SetFinalized(CommandStatusType.Completed);
 				}
 				else
 				{
-					command.SetFinalized(CommandStatusType.Failed, $"Status action failed, code {result}");
+					command.SetFinalized(CommandStatusType.Rejected, $"Status action failed, code {result}");
 				}
 			}
 			catch (Exception exception)
 			{
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -544,12 +543,12 @@ namespace RalteRen
 				MessageTemplate rsp = CommandUtility.GetLastResponseMessageTemplate(command);
 				if (rsp.Id != command.Name)
 				{
-					throw new ResultException(CommandStatusType.ProtocolError, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
+					throw new ResultException(CommandStatusType.InvalidResponse, "The id of the response " + rsp.Id.ToQuoted() + " does not match the name of the command " + command.Name.ToQuoted() + ".");
 				}
 
 				// The result code is read from the P31_REQ_SET_KEY_TYPE node of the response and
 				// mapped to a PinEntryResult; any code not listed maps to UnknownError.
-				PinEntryResult pinEntryResult = GetPinEntryResult(rsp.RootNode.GetVariableNodeValueRef<string>("P31_REQ_SET_KEY_TYPE", mustExist: true, ensureHasValue: true));
+				PinEntryResult pinEntryResult = GetPinEntryResult(rsp.RootNode.GetVariableNodeValueRef<string>("P31_REQ_SET_KEY_TYPE", isRequired: true, isNotNull: true));
 
 				ResultType result;
 				string pinKsn = string.Empty;
@@ -557,7 +556,7 @@ namespace RalteRen
 				switch (pinEntryResult)
 				{
 					case PinEntryResult.PinEntered:
-						string pinData = rsp.RootNode.GetVariableNodeValueRef<string>("P31_RES_PIN_DATA", mustExist: true, ensureHasValue: true);
+						string pinData = rsp.RootNode.GetVariableNodeValueRef<string>("P31_RES_PIN_DATA", isRequired: true, isNotNull: true);
 						// The first 16 characters are the PIN block and anything after them is the
 						// KSN. Data shorter than 16 characters cannot hold a full block and is
 						// reported as a protocol error, while exactly 16 characters gives an empty
@@ -566,7 +565,7 @@ namespace RalteRen
 						{
 							result = new ResultType
 							{
-								Code = CommandStatusType.ProtocolError,
+								Code = CommandStatusType.InvalidResponse,
 								Message = "Device returned invalid PIN data"
 							};
 						}
@@ -594,7 +593,7 @@ namespace RalteRen
 					default:
 						result = new ResultType
 						{
-							Code = CommandStatusType.Failed,
+							Code = CommandStatusType.Rejected,
 							Message = GetPinEntryResponseMessage(pinEntryResult)
 						};
 						break;
@@ -603,12 +602,12 @@ namespace RalteRen
 				// The command itself is always finalized as Ok once a response was parsed; the
 				// outcome of the PIN entry travels in the Result of the EncryptedPinData, not in
 				// the command status.
-				command.AddResponse(new EncryptedPinData() { Result = result, PinKsn = pinKsn, PinBlock = pinBlock }, isFinalized: true);
-				command.SetFinalized(CommandStatusType.Ok);
+				command.AddResponse(new EncryptedPinData() { Result = result, PinKsn = pinKsn, PinBlock = pinBlock }, noEvent: true);
+				command.SetFinalized(CommandStatusType.Completed);
 			}
 			catch (Exception exception)
 			{
-				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.Error, exception.Message);
+				ResultException resultException = exception as ResultException ?? new ResultException(CommandStatusType.InternalFailure, exception.Message);
 				if (command != null)
 				{
 					command.SetFinalized(resultException.Code, resultException.Message);
@@ -698,9 +697,9 @@ namespace RalteRen
 				{
 					// These codes mean no transaction work was done by this call, so no step
 					// handling or terminal reset is attempted.
-					case CommandStatusType.AlreadyRunning:
-					case CommandStatusType.Aborted:
-					case CommandStatusType.InvalidParameters:
+					case CommandStatusType.Processing:
+					case CommandStatusType.Cancelled:
+					case CommandStatusType.InvalidRequest:
 						// Transection is cancelled or already running - nothing to do.
 						return txnResult;
 				}
@@ -710,7 +709,7 @@ namespace RalteRen
 
 				switch (step)
 				{
-					case TransactionStep.BillPayment:
+					case TransactionStep.ConfirmTotal:
 						result = await this.OnConfirmTotalResultAsync(txnData, cardData, txnResult).ConfigureAwait(false);
 						if (result.IsNotCompleted)
 						{
@@ -726,12 +725,12 @@ namespace RalteRen
 						}
 						break;
 
-					case TransactionStep.ManualCapture:
-					case TransactionStep.AmountConfirmationPrompt:
-					case TransactionStep.CurrencyConfirmationPrompt:
-					case TransactionStep.PaymentInstrumentConfirmationPrompt:
-					case TransactionStep.PaymentMethodSelectPrompt:
-					case TransactionStep.SelectPaymentOption:
+					case TransactionStep.AddressEnd:
+					case TransactionStep.GetTipEnd:
+					case TransactionStep.GetCashbackEnd:
+					case TransactionStep.ConfirmSurcharge:
+					case TransactionStep.ConfirmConvenienceFee:
+					case TransactionStep.ZipEnd:
 						result = await this.OnEntryResultAsync(txnData, cardData, txnResult, deviceMessage).ConfigureAwait(false);
 						if (result.IsNotCompleted)
 						{
@@ -743,7 +742,7 @@ namespace RalteRen
 						result = await this.ResetRemoveCardAndDisplayWelcomeAsync(cardData, locale).ConfigureAwait(false);
 						return result.IsNotCompleted ? result : txnResult;
 
-					case TransactionStep.OnlinePinEntry:
+					case TransactionStep.InvalidPin:
 						// The two boolean flags are passed positionally to OnInvalidPinEventAsync.
 						result = await this.OnInvalidPinEventAsync(txnData, cardData, deviceMessage, false, true).ConfigureAwait(false);
 						if (result.IsNotCompleted)
@@ -752,7 +751,7 @@ namespace RalteRen
 						}
 						break;
 
-					case TransactionStep.TransactionCompleted:
+					case TransactionStep.TransactionSequenceEnd:
 						result = await this.OnTransactionSequenceEndAsync(txnData, cardData, deviceMessage).ConfigureAwait(false);
 						if (result.IsNotCompleted)
 						{

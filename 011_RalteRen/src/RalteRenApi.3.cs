@@ -1,10 +1,9 @@
 using DeviceFramework;
 using DeviceFramework.BinaryParser;
 using DeviceFramework.CommonTypes;
-using DeviceFramework.Configuration;
+using static DeviceFramework.Configuration;
 using DeviceFramework.Data;
-using DeviceFramework.Tcp;
-using DeviceFramework.TransConfig;
+using static DeviceFramework.TransConfig;
 using NorlaZa;
 using System;
 using System.Collections.Generic;

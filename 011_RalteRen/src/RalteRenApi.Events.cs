@@ -12,6 +12,7 @@ using DeviceFramework.Logging;
 using HalInterface;
 using NorlaZa;
 using Tlv = DeviceFramework.CommonTypes.Tlv;
+using JetBrains.Annotations;
 
 // ReSharper disable once CheckNamespace
 namespace RalteRen
@@ -22,7 +23,7 @@ namespace RalteRen
         {
             // Only chip (Icc) transactions get the confirm-total finish. A null card or any other
             // entry mode completes at once, with no status update and no prompt.
-            if (cardData == null || cardData.PosEntryMode != CardEntryMode.Icc)
+            if (cardData == null || cardData.PosEntryMode != CardEntryMode.ContactEmv)
                 return ResultType.Completed;
 
             var locale = txnData.SelectedLocale;
@@ -38,7 +39,7 @@ namespace RalteRen
                 confirmStatus = TransactionContext.TotalConfirmStatus;
             }
 
-            if (confirmStatus == ConfirmStatus.Approved)
+            if (confirmStatus == ConfirmStatus.Accepted)
             {
                 // Reset without GO_OFFLINE flag, which should allow EMV application to process outstanding messages with the host before the SLED changes.
                 var result = await SoftResetAsync(SoftResetType.StopActionDoNotDisplayOffline).ConfigureAwait(false);
@@ -68,7 +69,7 @@ namespace RalteRen
             // screen.
             switch (confirmStatus)
             {
-                case ConfirmStatus.Approved:
+                case ConfirmStatus.Accepted:
                     await DelayAfterShowingTxnStatusAsync().ConfigureAwait(false);
                     break;
 
@@ -94,7 +95,7 @@ namespace RalteRen
             // for and the card did not prompt for it. A null amount and a zero amount are treated
             // the same way.
             var cashbackNotSupported = ((TransactionAmounts)txnData).CashbackAmount != null && ((TransactionAmounts)txnData).CashbackAmount != 0 && !cardData.PromptForCashback;
-            var ctlsDeclinedByTerminal = entryMode == CardEntryMode.Ctls && cardData.CardEntryData.CardReadResult == CardReadResultType.Declined;
+            var ctlsDeclinedByTerminal = entryMode == CardEntryMode.ContactlessEmv && cardData.CardEntryData.CardReadResult == CardReadResultType.DeclinedByTerminal;
 
             if (cashbackNotSupported || ctlsDeclinedByTerminal)
             {
@@ -123,7 +124,7 @@ namespace RalteRen
 
             var locale = txnData.SelectedLocale;
 
-            if (cardData.PosEntryMode == CardEntryMode.Icc)
+            if (cardData.PosEntryMode == CardEntryMode.ContactEmv)
             {
                 var cardStatusResponse = await GetCardStatusAsync().ConfigureAwait(false);
                 if (cardStatusResponse.Result.IsNotCompleted)
@@ -146,7 +147,7 @@ namespace RalteRen
                 var locErrorForm = locale.FormSeveralLines;
                 // deviceMessage is marked as possibly null but is used here without a null check.
                 // Only the cashback and contactless-decline paths reach this line.
-                Log.Write("DisplayForm: " + locErrorForm + "; " + deviceMessage.ToLinear().ToQuoted(), LogLevel.Debug);
+                Log.Write("DisplayForm: " + locErrorForm + "; " + deviceMessage.ToLinear().ToQuoted(), LogLevel.Trace);
                 var displayFormResult = await DisplayFormAsync(locErrorForm, false, true, locale, new FormElement(FormElementType.Text, "PROMPTLINE1", deviceMessage)).ConfigureAwait(false);
                 if (displayFormResult.Result.IsNotCompleted)
                 {
@@ -155,7 +156,7 @@ namespace RalteRen
                 }
             }
 
-            if (txnResult.Code == CommandStatusType.Success || ctlsDeclinedByTerminal)
+            if (txnResult.Code == CommandStatusType.Completed || ctlsDeclinedByTerminal)
                 await DelayAfterShowingTxnStatusAsync().ConfigureAwait(false);
 
             return ResultType.Completed;
@@ -172,7 +173,7 @@ namespace RalteRen
             await txnData.StatusUpdate(txnResult.Message).ConfigureAwait(false);
 
             var locStatusEntry = locale.FormSeveralLines;
-            Log.Write("DisplayForm: " + locStatusEntry + "; " + deviceMessage.ToLinear().ToQuoted(), LogLevel.Debug);
+            Log.Write("DisplayForm: " + locStatusEntry + "; " + deviceMessage.ToLinear().ToQuoted(), LogLevel.Trace);
             var displayFormResult = await DisplayFormAsync(locStatusEntry, false, true, locale, new FormElement(FormElementType.Text, "PROMPTLINE1", deviceMessage)).ConfigureAwait(false);
             if (displayFormResult.Result.IsNotCompleted)
             {
@@ -182,7 +183,7 @@ namespace RalteRen
 
             // A null card or any entry mode other than chip skips the removal wait; only the
             // status delay runs.
-            if (cardData == null || cardData.PosEntryMode != CardEntryMode.Icc)
+            if (cardData == null || cardData.PosEntryMode != CardEntryMode.ContactEmv)
             {
                 await DelayAfterShowingTxnStatusAsync().ConfigureAwait(false);
                 return ResultType.Completed;
@@ -230,7 +231,7 @@ namespace RalteRen
                     Log.Write("ResetRemoveCardAndDisplayWelcome: Warning. Offline command failed: " + goOfflineResponse.Result, LogLevel.Error);
             }
 
-            Log.Write("DisplayForm: " + locale.FormWelcome + "; " + locale.Welcome.ToLinear().ToQuoted(), LogLevel.Debug);
+            Log.Write("DisplayForm: " + locale.FormWelcome + "; " + locale.Welcome.ToLinear().ToQuoted(), LogLevel.Trace);
             var displayFormResult = await DisplayFormAsync(locale.FormWelcome, false, true, locale, new FormElement(FormElementType.Text, "PROMPTLINE1", locale.Welcome)).ConfigureAwait(false);
             result = displayFormResult.Result;
             if (result.IsCompleted)
@@ -252,7 +253,7 @@ namespace RalteRen
             // A null cardData does not return here: it goes on to the card-status check, so a chip
             // card of unknown state is still waited for. Only a known non-chip entry mode stops
             // after the reset.
-            if (cardData != null && cardData.PosEntryMode != CardEntryMode.Icc)
+            if (cardData != null && cardData.PosEntryMode != CardEntryMode.ContactEmv)
                 return ResultType.Completed;
 
             var cardStatus = await GetCardStatusAsync().ConfigureAwait(false);
@@ -369,8 +370,8 @@ namespace RalteRen
 
             switch (step)
             {
-                case IngenicoTransactionStep.EmvCardholderPinVerificationStart:
-                case IngenicoTransactionStep.EmvCardholderApplicationSelectionStart:
+                case IngenicoTransactionStep.OfflinePinEntry:
+                case IngenicoTransactionStep.SelectingAid:
                     // Both PIN verification start and application selection start show the
                     // PIN-entry text, always taken from the default locale and not the
                     // transaction's own locale.
@@ -502,7 +503,7 @@ namespace RalteRen
                         break;
 
                     case ReadCardExitType.Timeout:
-                        confirmStatus = ConfirmStatus.TimedOut;
+                        confirmStatus = ConfirmStatus.Timeout;
                         break;
 
                     case ReadCardExitType.ApplicationBlocked:
@@ -568,7 +569,7 @@ namespace RalteRen
                 {
                     // A hard reset is recorded as Approved, and the flow waiting on
                     // AuthRequestOrError is released.
-                    TransactionContext.TotalConfirmStatus = ConfirmStatus.Approved;
+                    TransactionContext.TotalConfirmStatus = ConfirmStatus.Accepted;
                     TransactionContext.AuthRequestOrError.Set();
                 }
             }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using DeviceFramework;
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
+using DeviceFramework.Logging;
 using HalInterface;
 using NorlaZa;
 
@@ -73,7 +74,7 @@ namespace RalteRen
                     // The amount is sent to the terminal again before a retry and before a
                     // fallback read. The cashback is taken out of the total, so a total of 25.00
                     // with 5.00 cashback is sent as 20.00 plus 5.00.
-                    if (badReadOccurred || fallback == FallbackType.Yes)
+                    if (badReadOccurred || fallback == FallbackType.FallbackMSR)
                     {
                         var setAmountResult = await SetAmountAsync(
                             txnData.TotalAmount - (txnData.CashbackAmount ?? 0),
@@ -88,7 +89,7 @@ namespace RalteRen
                     // A fallback read always shows the swipe prompt. Otherwise the prompt depends
                     // on whether the last pass ended with a swiped chip card.
                     var readCardResponse = await ReadCardAsync(
-                        fallback == FallbackType.No
+                        fallback == FallbackType.None
                             ? txnData.GetEntryPrompt(chipCardSwiped, locale)
                             : locale.SwipePrompt,
                         locale.FormCardEntry,
@@ -137,8 +138,8 @@ namespace RalteRen
 
                         // Keyed entry gets no retries. When the attempts run out, the read is
                         // reported as a chip-to-MSR fallback rather than an error.
-                        if (readAttempts <= 0 || entryMode == CardEntryMode.ManualEntry)
-                            return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackFromChipToMSR, locale,
+                        if (readAttempts <= 0 || entryMode == CardEntryMode.Keyed)
+                            return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackMsr, locale,
                                 ResultType.Completed);
 
                         Log.Write("Error. Unable to read the card. Try again.");
@@ -174,7 +175,7 @@ namespace RalteRen
                         }
                         else
                         {
-                            cardReadResult = CardReadResultType.MSR;
+                            cardReadResult = CardReadResultType.Success;
                         }
 
                         if (cardSource == CardSource.Msr
@@ -193,9 +194,9 @@ namespace RalteRen
                                         locale, -1, null)
                                         .ConfigureAwait(false);
 
-                                    return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackMSRToKeyed,
+                                    return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackTech,
                                         locale, badCardResult.IsCompleted
-                                            ? new ResultType { Code = CommandStatusType.CommandError, Message = locale.BadCard }
+                                            ? new ResultType { Code = CommandStatusType.Rejected, Message = locale.BadCard }
                                             : badCardResult);
                                 }
 
@@ -213,9 +214,9 @@ namespace RalteRen
                                         -1, null)
                                         .ConfigureAwait(false);
 
-                                    return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackMSRToKeyed,
+                                    return GetCardEntryResult(readCardResponse, CardReadResultType.FallbackTech,
                                         locale, badCardResult.IsCompleted
-                                            ? new ResultType { Code = CommandStatusType.CommandError, Message = locale.BadCard }
+                                            ? new ResultType { Code = CommandStatusType.Rejected, Message = locale.BadCard }
                                             : badCardResult);
                                 }
 
@@ -233,10 +234,10 @@ namespace RalteRen
 
                                             ctlsMsdAid = ctlsMsdAidDataResult.Value;
                                             if (string.IsNullOrEmpty(ctlsMsdAid) || ctlsMsdAid.Length % 2 != 0
-                                                || !HexExtensions.TryParseHex(ctlsMsdAid, out var binCtlsMsdAid))
+                                                || !ctlsMsdAid.TryParseHex(out var binCtlsMsdAid))
                                             {
                                                 return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale,
-                                                    new ResultType { Code = CommandStatusType.CommandError, Message = "The terminal returned an invalid application id" });
+                                                    new ResultType { Code = CommandStatusType.Rejected, Message = "The terminal returned an invalid application id" });
                                             }
 
                                             TransactionContext.EmvTags = new[] { new Parameter("9F06", binCtlsMsdAid) };
@@ -269,8 +270,8 @@ namespace RalteRen
                                         // reader the swipe data is returned as a chip-to-MSR
                                         // fallback. Otherwise the holder is asked to insert the
                                         // card and the loop reads again.
-                                        if (txnData.IsEmvEnabled && serviceCodeData.Technology == TechnologyType.Emv
-                                            && fallback == FallbackType.No)
+                                        if (txnData.IsEmvEnabled && serviceCodeData.Technology == TechnologyType.Chip
+                                            && fallback == FallbackType.None)
                                         {
                                             if (RalteRenConfig.IsCombinedReader)
                                             {
@@ -280,7 +281,7 @@ namespace RalteRen
                                                     PAN = pan,
                                                     ServiceCode = svcCode,
                                                     CardReadTime = readCardResponse.ResponseTime,
-                                                    CardReadResult = CardReadResultType.FallbackChipToMSR,
+                                                    CardReadResult = CardReadResultType.FallbackMsr,
                                                     PosEntryMode = GetPosEntryModeCode(CardSource.Msr),
                                                     Track1 = readCardResponse.Track1,
                                                     Track2 = readCardResponse.Track2,
@@ -307,7 +308,7 @@ namespace RalteRen
                                         break;
                                 }
 
-                                cardReadResult = CardReadResultType.MSR;
+                                cardReadResult = CardReadResultType.Success;
                             }
 
                             // The PAN has trailing 'F' padding removed, and Track2 gets sentinels
@@ -350,7 +351,7 @@ namespace RalteRen
                             // After a connection error or timeout the terminal cannot be reset, so
                             // the error is returned as it is. Any other failure resets the
                             // terminal, waits for card removal and shows status first.
-                            var anyError = initResult.Code != CommandStatusType.ConnectionError && initResult.Code != CommandStatusType.Timeout
+                            var anyError = initResult.Code != CommandStatusType.ConnectionLost && initResult.Code != CommandStatusType.NoResponse
                                 ? await ResetWaitCardRemovalShowStatusAsync(locale).ConfigureAwait(false)
                                 : initResult;
 
@@ -377,7 +378,7 @@ namespace RalteRen
                     {
                         return new CardEntryResult
                         {
-                            Result = new ResultType { Code = CommandStatusType.ConnectionError, Message = txnData.SelectedLocale.PosDeviceConnectionLost },
+                            Result = new ResultType { Code = CommandStatusType.ConnectionLost, Message = txnData.SelectedLocale.PosDeviceConnectionLost },
                             PosEntryMode = GetPosEntryModeCode(cardSource),
                             CardReadTime = readCardResponse.ResponseTime,
                             Track1 = readCardResponse.Track1,
@@ -387,7 +388,7 @@ namespace RalteRen
                     }
 
                     if (TransactionContext.IsCancellationRequested)
-                        return GetCardEntryResult(readCardResponse, CardReadResultType.Keyed, locale,
+                        return GetCardEntryResult(readCardResponse, CardReadResultType.Success, locale,
                             new ResultType { Code = CommandStatusType.Cancelled, Message = locale.PosTransactionCancelledByAttendant });
 
                     if (cardSource == CardSource.ContactlessEmv)
@@ -402,14 +403,14 @@ namespace RalteRen
                         {
                             return new CardEntryResult
                             {
-                                Result = new ResultType { Code = CommandStatusType.ConnectionError, Message = txnData.SelectedLocale.PosDeviceConnectionLost },
+                                Result = new ResultType { Code = CommandStatusType.ConnectionLost, Message = txnData.SelectedLocale.PosDeviceConnectionLost },
                                 CardReadTime = readCardResponse.ResponseTime
                             };
                         }
                     }
 
                     if (TransactionContext.IsCancellationRequested)
-                        return GetCardEntryResult(readCardResponse, CardReadResultType.Keyed, locale,
+                        return GetCardEntryResult(readCardResponse, CardReadResultType.Success, locale,
                             new ResultType { Code = CommandStatusType.Cancelled, Message = locale.PosTransactionCancelledByAttendant });
 
                     // The callbacks may have set a failing exit type during the EMV flow. In that
@@ -452,7 +453,7 @@ namespace RalteRen
 
                         // A contact chip card that is still inserted must be removed before
                         // returning, unless the failure was the removal itself.
-                        if (entryMode == CardEntryMode.ICC && exitType != ReadCardExitType.CardRemoved)
+                        if (entryMode == CardEntryMode.ContactEmv && exitType != ReadCardExitType.CardRemoved)
                         {
                             var outcome = await WaitForCardRemovalAsync(
                                 false,
@@ -481,13 +482,13 @@ namespace RalteRen
                     // any is missing, a command error is returned.
                     var appIdParam = tags.GetParameter("84");
                     if (appIdParam == null)
-                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.CommandError, Message = "Unable to locate the Selected AID tag 84" });
+                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.Rejected, Message = "Unable to locate the Selected AID tag 84" });
 
                     var trackParameters = GetTrackParameters(tags);
                     if (trackParameters.Pan == null)
-                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.CommandError, Message = "Unable to locate the PAN" });
+                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.Rejected, Message = "Unable to locate the PAN" });
                     if (!trackParameters.ExpiryDate.HasValue)
-                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.CommandError, Message = "Unable to locale the card expiration date" });
+                        return GetCardEntryResult(readCardResponse, default(CardReadResultType), locale, new ResultType { Code = CommandStatusType.Rejected, Message = "Unable to locale the card expiration date" });
 
                     if (cardSource == CardSource.ContactlessEmv)
                     {
@@ -500,7 +501,7 @@ namespace RalteRen
                         // A contactless normal decline is reported as ApdDecline no matter what
                         // the read's exit type was.
                         cardReadResult = o == ContactlessOutcome.NormalDecline
-                            ? CardReadResultType.ApdDecline
+                            ? CardReadResultType.DeclinedByTerminal
                             : GetCardReadResult(readCardResponse.ExitType);
                     }
                     else
@@ -552,7 +553,7 @@ namespace RalteRen
         private static bool IsRemoveCvmResultOnDiscoverContactless(IReadOnlyCollection<Parameter> tags,
             CardEntryMode posEntryMode)
         {
-            if (posEntryMode != CardEntryMode.Contactless)
+            if (posEntryMode != CardEntryMode.ContactlessEmv)
                 return false;
 
             const string wellKnownAppId = "A000000152";

@@ -5,6 +5,8 @@ namespace RalteRen
     /// </summary>
     public enum ReadCardExitType : byte
     {
+        NotSet = 0x00,
+        InProgress = 0x01,
         /// <summary>Successful</summary>
         GoodRead = 0x30,
         /// <summary>Unsuccessful</summary>

@@ -494,7 +494,7 @@ namespace RalteRen
                     return Convert.FromBase64String(data);
 
                 case "hex":
-                    if (!HexExtensions.TryParseHex(data, out bytes))
+                    if (!data.TryParseHex(out bytes))
                     {
                         return null;
                     }

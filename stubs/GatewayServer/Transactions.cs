@@ -127,7 +127,7 @@ namespace GatewayServer
 
             string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
             string account = Tag(req, "accountno");
-            if (pan == "") { var emvPan = Regex.Match(Tag(req, "emvtags"), "5A0[0-9A-F]([0-9]{12,19})"); if (emvPan.Success) pan = emvPan.Groups[1].Value; }
+            if (pan == "") { var emvPan = Regex.Match(Tag(req, "emvtags"), "5A(0[6-9A])([0-9F]+)"); if (emvPan.Success) pan = emvPan.Groups[2].Value.Substring(0, Math.Min(emvPan.Groups[2].Value.Length, Convert.ToInt32(emvPan.Groups[1].Value, 16) * 2)).TrimEnd('F'); }
             if (pan == "" && account == "" && orig != null) { pan = orig.V("_pan"); account = orig.V("_account"); }
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
             if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }

@@ -1,5 +1,4 @@
 using DeviceFramework.CommonTypes;
-using DeviceFramework.Http;
 using System;
 using System.Net;
 

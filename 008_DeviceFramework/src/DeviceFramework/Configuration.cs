@@ -1,6 +1,5 @@
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Logging;
-using DeviceFramework.XmlSerialization;
 using NorlaZa;
 
 namespace DeviceFramework

@@ -746,5 +746,9 @@ namespace DeviceFramework
         public abstract Task<EntryResponse> AddFormListItemsAsync(bool isClearList, params FormListItem[] listItems);
 
         public abstract Task<ResultType> ClearScreenAsync();
+
+        public abstract Task<ResultType> DevicePollingAsync();
+
+        public abstract Task<ResultType> DownloadBytesAsync(string fileName, byte[] fileData, int attempts, CancellationToken ctx);
     }
 }

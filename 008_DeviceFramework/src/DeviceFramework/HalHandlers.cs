@@ -56,6 +56,7 @@ namespace DeviceFramework
         SubmitTransaction,
         InvalidPin,
         InvalidPinLastTry,
+        TransactionSequenceError,
         TransactionSequenceEnd,
         Signature,
         SignatureCancelled,

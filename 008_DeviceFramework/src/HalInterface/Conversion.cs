@@ -1,5 +1,4 @@
-using TaldeTo.Transact;
-using TaldeTo.Numbers;
+using static TaldeTo.Transact;
 using DeviceFramework.CommonTypes;
 using NorlaZa;
 

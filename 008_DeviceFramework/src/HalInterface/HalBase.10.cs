@@ -1,12 +1,9 @@
 using DeviceFramework;
 using DeviceFramework.CommonTypes;
-using DeviceFramework.Config;
 using DeviceFramework.Data;
 using DeviceFramework.Logging;
-using DeviceFramework.Utility;
-using TaldeTo.Data.Helpers;
-using TaldeTo.Reports;
-using TaldeTo.Trans;
+using static DeviceFramework.Utility;
+using static TaldeTo.Reports;
 using NorlaZa;
 using System;
 using System.Collections.Concurrent;

@@ -157,7 +157,7 @@ namespace HalInterface
             // capture one, so the step is skipped.
             if (!isDeviceSupportSignature && UserSignature == null)
             {
-                return Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired);
+                return Response<SignatureStatus>.Success(SignatureStatus.NotNeeded);
             }
             var locale = txnData.SelectedLocale;
             await OnStatusUpdateAsync(locale.PosSignatureEntry).ConfigureAwait(false);
@@ -176,7 +176,7 @@ namespace HalInterface
                 var rest = await DeviceApi.OnTransactionResultAsync(TransactionStep.Signature, result, 
                                                                     GetDeviceErrorMessage(result.Code, locale),
                                                                     txnData).ConfigureAwait(false);
-                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired) 
+                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.NotNeeded) 
                                         : Response<SignatureStatus>.Failure(rest.Message);
             }
             EntryResponse signature = null;
@@ -240,14 +240,14 @@ namespace HalInterface
             // fails.
             if (signature.Result.Code == CommandStatusType.Cancelled)
             {
-                return Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired);
+                return Response<SignatureStatus>.Success(SignatureStatus.NotNeeded);
             }
             if (signature.Result.IsNotCompleted)
             {
                 var rest = await DeviceApi.OnTransactionResultAsync(TransactionStep.Signature, signature.Result, 
                                                                     GetDeviceErrorMessage(signature.Result.Code, locale),
                                                                     txnData).ConfigureAwait(false);
-                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired)
+                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.NotNeeded)
                                         : Response<SignatureStatus>.Failure(rest.Message);
             }
             var cfg = Config.CommConfig;
@@ -282,7 +282,7 @@ namespace HalInterface
                                                                     locale.SignatureError,
                                                                     txnData).ConfigureAwait(false);
                 return rest.IsCompleted
-                           ? Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired)
+                           ? Response<SignatureStatus>.Success(SignatureStatus.NotNeeded)
                            : Response<SignatureStatus>.Failure(rest.Message);
             }
             if (signatureImageReply.responsecode != "0")
@@ -294,10 +294,10 @@ namespace HalInterface
                                                                         signatureImageReply.description),
                                                                     locale.SignatureError,
                                                                     txnData).ConfigureAwait(false);
-                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.SignatureNotRequired) 
+                return rest.IsCompleted ? Response<SignatureStatus>.Success(SignatureStatus.NotNeeded) 
                                         : Response<SignatureStatus>.Failure(rest.Message);
             }
-            return Response<SignatureStatus>.Success(SignatureStatus.SignatureRequired);
+            return Response<SignatureStatus>.Success(SignatureStatus.Captured);
         }
 
         private void FinalizeTransaction()
@@ -374,7 +374,7 @@ namespace HalInterface
                 {
                     signatureResponse = response;
                     responseEvent.Release();
-                    return Utility.CompletedTask;
+                    return DeviceFramework.Utility.CompletedTask;
                 };
                 // The handler runs on the thread pool, and completion is signalled only through
                 // onUserAction. The wait below has no timeout and ends when that callback releases

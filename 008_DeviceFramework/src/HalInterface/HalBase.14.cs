@@ -2,9 +2,8 @@ using DeviceFramework;
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
 using DeviceFramework.Logging;
-using DeviceFramework.XmlSerialization;
-using TaldeTo.Transact;
-using TaldeTo.Reports;
+using static TaldeTo.Transact;
+using static TaldeTo.Reports;
 using NorlaZa;
 using System;
 using System.Linq;
@@ -16,7 +15,7 @@ namespace HalInterface
     {
         #region // PRIVATE METHODS (TRANSACTIONS)
 
-        private async Task<GetTransactionDetailsReply> GetTransactionData(HalTransactionData txnData, int gateId, Locale locale)
+        private async Task<GetTransactionDetailsReply> GetTransactionDataAsync(HalTransactionData txnData, int gateId, Locale locale)
         {
             try
             {

@@ -695,10 +695,5 @@ namespace HalInterface
 
         private SemaphoreSlim DisposalSync { get; set; }
 
-        #region Properties
-
-        protected DeviceFramework.Logging.ILogger Log { get; set; }
-
-        #endregion
     }
 }

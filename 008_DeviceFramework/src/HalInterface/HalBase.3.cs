@@ -27,8 +27,7 @@ namespace HalInterface
         /// </summary>
         private IReadOnlyCollection<ConnectionType> _supportedConnectionTypes = new[]
         {
-            ConnectionType.Lan,
-            ConnectionType.Wifi,
+            ConnectionType.TcpIp,
         };
 
         #region Event: ConnectionCheck

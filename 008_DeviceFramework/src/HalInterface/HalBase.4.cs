@@ -7,7 +7,6 @@ using DeviceFramework;
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
 using DeviceFramework.Logging;
-using IDevice = DeviceFramework.IDevice;
 
 #pragma warning disable 1998
 
@@ -522,7 +521,7 @@ namespace HalInterface
 
                             // The device's reply payload is not inspected; only the completion
                             // state decides whether the run continues.
-                            var cmdResult = await DeviceApi.PassthroughAsync(cmd).ConfigureAwait(false);
+                            var cmdResult = await DeviceApi.PassthroughAsync(cmd, true, true, 1000).ConfigureAwait(false);
 
                             if (cmdResult.Result.IsNotCompleted)
                             {

@@ -29,7 +29,7 @@ namespace HalInterface
             transRequest.readerpresent = deviceConfig.IsMsrReaderPresent ? "yes" : "no";
             transRequest.chipreaderpresent = deviceConfig.IsIccReaderPresent && txnData.IsEmvEnabled ? "yes" : "no";
             transRequest.pinpadpresent = deviceConfig.IsPinPadPresent ? "yes" : "no";
-            transRequest.contactlessreader = txnData.ContactlessMode == ContactlessMode.Disable || !txnData.IsEmvEnabled ? "no" : "yes";
+            transRequest.contactlessreader = txnData.ContactlessMode == ContactlessType.None || !txnData.IsEmvEnabled ? "no" : "yes";
             transRequest.allow_partial = request.allow_partial;
             transRequest.industry_specifics["DeviceFirmware"] = deviceConfig.DeviceFirmwareVersion;
             transRequest.dllversion = "DLL=" + GetAssembly().GetName().Version
@@ -165,7 +165,7 @@ namespace HalInterface
                         if (cvmType.Value == CvmMethodType.Signature && !txnData.IsSignatureEnabled)
                         {
                             // Signature is not permitted for this transaction - tell the host it needs online PIN. (But alas, the host will just ignore such overrides and return PIN needed TVR anyway.)
-                            cvmType = CvmMethodType.Pin;
+                            cvmType = CvmMethodType.PinOnlineEnciphered;
                         }
 
                         // For plaintext offline PIN on a contactless read, "81" is sent in place
@@ -187,7 +187,7 @@ namespace HalInterface
                         // 00 00 12 50. Null cashback gives zero, and a null BCD result becomes an
                         // empty array before padding.
                         newTags.Add(new Parameter("9F03", 
-                            (DataConverters.StringToPackedBcd((txnData.CashbackAmount.GetValueOrDefault() * 100).ToString("0", System.Globalization.CultureInfo.InvariantCulture)).Data ?? new byte[0]).PadLeft(0, 6)));
+                            ((byte[])(DataConverters.StringToPackedBcd((txnData.CashbackAmount.GetValueOrDefault() * 100).ToString("0", System.Globalization.CultureInfo.InvariantCulture)).Data ?? new byte[0])).PadLeft(0, 6)));
                     }
                 }
                 // emvtags is set only when the device sent tags. Without them, the field keeps
@@ -312,29 +312,29 @@ namespace HalInterface
             deviceTxnReply.keyed = "No";
             // Any fallback reports the entry mode as downgraded to MSR, whatever the actual POS
             // entry mode was.
-            if (fallbackType != FallbackType.NoFallback)
+            if (fallbackType != FallbackType.None)
             {
-                deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.DowngradedToMsr);
+                deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.FallbackSwiped);
             }
             else
             {
                 switch (cardData.PosEntryMode)
                 {
                     case CardEntryMode.Keyed:
-                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.Manual);
+                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.Keyed);
                         deviceTxnReply.keyed = "yes";
                         break;
                     case CardEntryMode.Msr:
                         deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.Swiped);
                         break;
                     case CardEntryMode.ContactEmv:
-                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.Inserted);
+                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.ChipRead);
                         break;
                     case CardEntryMode.ContactlessEmv:
-                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.Tapped);
+                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.ContactlessChip);
                         break;
                     case CardEntryMode.ContactlessMsd:
-                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.TappedMsr);
+                        deviceTxnReply.entrymode = NorlaZa.Converters.FromEnumToString(NorlaZa.EntryMode.ContactlessMSR);
                         break;
                     default:
                         deviceTxnReply.entrymode = "Unknown";
@@ -525,7 +525,7 @@ namespace HalInterface
             transRequest.readerpresent = deviceConfig.IsMsrReaderPresent ? "yes" : "no";
             transRequest.chipreaderpresent = deviceConfig.IsIccReaderPresent ? "yes" : "no";
             transRequest.pinpadpresent = deviceConfig.IsPinPadPresent ? "yes" : "no";
-            transRequest.contactlessreader = txnData.ContactlessMode == ContactlessMode.Disable ? "no" : "yes";
+            transRequest.contactlessreader = txnData.ContactlessMode == ContactlessType.None ? "no" : "yes";
 
             transRequest.dllversion = "DLL=" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
                                             + ",XPI=" + deviceConfig.DeviceFirmwareFullVersion
@@ -579,7 +579,7 @@ namespace HalInterface
             }
 
             var deviceTxnReply = transReply.ToDeviceTransactionReply();
-            deviceTxnReply.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.NotSigned);
+            deviceTxnReply.signaturestatus = NorlaZa.Converters.FromEnumToString(NorlaZa.SignatureStatus.Needed);
             deviceTxnReply.pindebit = "No";
             deviceTxnReply.cashback = "0.00";
             deviceTxnReply.surcharge = "0.00";
@@ -635,33 +635,6 @@ namespace HalInterface
 
             return getHealthCardReply.HealthCard;
         }
-        
-        private async Task<TaldeTo.Reports.GetTransactionDetailsReply> GetTransactionDataAsync(HalTransactionData txnData, int gateId, Locale locale){
-            var invoiceBrowsingRequest = new TaldeTo.Reports.GetTransactionDetailsRequest{
-                username = txnData.Request.username,
-                password = txnData.Request.password,
-                siteid = txnData.Request.siteid,
-                gateid = gateId,
-                transid = txnData.TransactionId,
-                clientid = txnData.Request.clientid,
-                encryption_type = string.Empty
-            };
-            var loggedInvoiceBrowsingRequest = (TaldeTo.Reports.GetTransactionDetailsRequest)NorlaZa.Converters.FromDictionaryToObject(NorlaZa.Converters.FromObjectToDictionary(invoiceBrowsingRequest), new TaldeTo.Reports.GetTransactionDetailsRequest());
-            loggedInvoiceBrowsingRequest.password = "***";
-            // This request goes to Trace, not to Log, and only the password is masked.
-            Trace.WriteLine(loggedInvoiceBrowsingRequest.Serialize(), "HalInterface.GetTransactionData: Raw request to the server");
-            var transData = await System.Threading.Tasks.Task.Run(() => Processing.GetTransactionDetails(invoiceBrowsingRequest, Config.TransConfig.SendInvoiceBrowsingTimeout)).ConfigureAwait(false);
-
-            if (transData == null)
-            {
-                throw new ErrorException("2", "Error", "Connection timed out.", CommandStatusType.NoResponse, locale.ConnectionTimeoutError, "U");
-            }
-
-            Trace.WriteLine(transData.recvdata, "HalInterface.GetTransactionData: Raw response from the server");
-
-            return transData;
-        }
-        
         
         private TransactionResult GetTransactionResultFromArc(List<Parameter> hostTags)
         {

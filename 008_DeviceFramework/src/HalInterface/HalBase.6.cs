@@ -98,7 +98,7 @@ namespace HalInterface
                 {
                     Result = firstGenAcResponse.Result,
                     TransactionResult = TransactionResult.Error,
-                    SignatureStatus = SignatureStatus.None,
+                    SignatureStatus = SignatureStatus.NotNeeded,
                     TransactionInitiationResponse = firstGenAcResponse,
                     DeviceMessage = locale.TransactionError
                 };
@@ -159,7 +159,7 @@ namespace HalInterface
                                 Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = "Device not configured with datakeys" },
                                 GateId = gateId,
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.None,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 TransactionInitiationResponse = firstGenAcResponse,
                                 DeviceMessage = locale.TransactionError
                             };
@@ -172,7 +172,7 @@ namespace HalInterface
                                 Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = "Device not configured for encryption" },
                                 GateId = gateId,
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.None,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 TransactionInitiationResponse = firstGenAcResponse,
                                 DeviceMessage = locale.TransactionError
                             };
@@ -184,7 +184,7 @@ namespace HalInterface
                     {
                         Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = ex.Message },
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.None,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         TransactionInitiationResponse = firstGenAcResponse,
                         DeviceMessage = locale.TransactionError
                     };
@@ -197,7 +197,7 @@ namespace HalInterface
                     {
                         Result = result,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.None,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         TransactionInitiationResponse = firstGenAcResponse,
                         DeviceMessage = GetDeviceErrorMessage(result.Code, locale)
                     };
@@ -222,7 +222,7 @@ namespace HalInterface
                             {
                                 Result = acceptPinResponse.Result,
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.None,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 TransactionInitiationResponse = firstGenAcResponse,
                                 DeviceMessage = string.IsNullOrEmpty(acceptPinResponse.DeviceMessage) ? locale.TransactionError : acceptPinResponse.DeviceMessage
                             };
@@ -267,7 +267,7 @@ namespace HalInterface
                         {
                             Result = secondGenAcResponse.Result,
                             TransactionResult = TransactionResult.Error,
-                            SignatureStatus = SignatureStatus.None,
+                            SignatureStatus = SignatureStatus.NotNeeded,
                             GateId = gateId,
                             TransactionInitiationResponse = firstGenAcResponse,
                             TransactionCompletionResponse = secondGenAcResponse,
@@ -303,7 +303,7 @@ namespace HalInterface
                     {
                         Result = new ResultType { Code = CommandStatusType.InvalidResponse, Message = "Device returned invalid CID2 value '" + cid?.ToString() + "'" },
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.None,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId,
                         TransactionInitiationResponse = firstGenAcResponse,
                         TransactionCompletionResponse = secondGenAcResponse,
@@ -327,7 +327,7 @@ namespace HalInterface
                         {
                             Result = new ResultType { Code = CommandStatusType.InvalidResponse, Message = postCompletion.Result.Message },
                             TransactionResult = TransactionResult.Error,
-                            SignatureStatus = SignatureStatus.None,
+                            SignatureStatus = SignatureStatus.NotNeeded,
                             GateId = gateId,
                             TransactionInitiationResponse = firstGenAcResponse,
                             TransactionCompletionResponse = secondGenAcResponse,
@@ -376,7 +376,7 @@ namespace HalInterface
                     {
                         Result = result,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.None,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId,
                         TransactionInitiationResponse = firstGenAcResponse,
                         TransactionCompletionResponse = secondGenAcResponse,
@@ -391,12 +391,12 @@ namespace HalInterface
                 // A signature is needed when the card or the DF6F CVM "1E" asks for one and the
                 // card accepted with TC, or when the PIN was bypassed on a common debit AID and
                 // the processor requires a signature then. Example: SignatureFlag true with CID TC
-                // gives Complete when IsSignatureEnabled, else Required. SignatureFlag true with
-                // AAC gives None.
+                // gives Needed (captured on the device, or on the POS when the device cannot).
+                // SignatureFlag true with AAC gives NotNeeded.
                 var requiredSignature = ((firstGenAcResponse.SignatureFlag || cvmDf6F == "1E") && cid?.IsTC == true)
                                             || (pinBypassOnDebit && Config.ProcessorConfig.IsCommonDebitPinBypassToSignature)
-                                                ? (txnData.IsSignatureEnabled ? SignatureStatus.Complete : SignatureStatus.Required)
-                                                : SignatureStatus.None;
+                                                ? SignatureStatus.Needed
+                                                : SignatureStatus.NotNeeded;
 
                 Log.Write("EmvTransactionSequence: Signature required status: " + requiredSignature.ToString() +
                                                   ", Transaction result: " + transactionResult.ToString() +

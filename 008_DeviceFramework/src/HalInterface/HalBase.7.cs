@@ -6,13 +6,9 @@ using System.Threading.Tasks;
 using DeviceFramework;
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
-using DeviceFramework.Devices;
 using DeviceFramework.Logging;
 using HalInterface;
-using HalInterface.Visa;
 using NorlaZa;
-using DeviceFramework.Folders;
-using DeviceFramework.Image;
 
 namespace HalInterface
 {
@@ -40,8 +36,8 @@ namespace HalInterface
                 return new EncryptedPinData { Result = resultHandler.IsCompleted? resultRead: resultHandler };
             }
 
-            // Bypass eligibility is checked per AID with withCashBackOrRefund set to true.
-            var isPinBypassAllowed = this.Config.ProcessorConfig.IsPinBypassAllowedForAID(cardData.SelectedAid, withCashBackOrRefund: true);
+            // Bypass eligibility is checked per AID with isContact set to true (a swiped or keyed card).
+            var isPinBypassAllowed = this.Config.ProcessorConfig.IsPinBypassAllowedForAID(cardData.SelectedAid, isContact: true);
             string pinEntryPrompt;
             // A remaining count of 1 or less selects the last-try prompt and status.
             if (pinTryRemainder > 1)
@@ -95,7 +91,7 @@ namespace HalInterface
                     // rejection below still applies. A failed tone takes its place.
                     emvTransaction.Result = Config.TransConfig.IsSoundOnTransactionResult
                                             ?
-                                                await DeviceApi.SoundToneAsync(ToneType.Error, delayMs: 0, repeatCount: 1).ConfigureAwait(false)
+                                                await DeviceApi.SoundToneAsync(ToneType.Error, interval: 0, repetitions: 1).ConfigureAwait(false)
                                             :
                                                 ResultType.Completed;
                     emvTransaction.Result =  emvTransaction.Result.IsNotCompleted
@@ -173,7 +169,7 @@ namespace HalInterface
                     {
                         Result = queryResponse,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = sequenceResponse.GateId,
                         DeviceMessage = GetDeviceErrorMessage(queryResponse.Code, txnData.SelectedLocale)
                     };
@@ -206,7 +202,7 @@ namespace HalInterface
                     {
                         if (!isTotalExceedCvmLimit) // no signature
                         {
-                            cardData.CardEntryData.SelectedCvm = CvmMethodType.NoCvmRequired;
+                            cardData.CardEntryData.SelectedCvm = CvmMethodType.NoCvm;
                         }
                         else if (cardData.DetectedCardType == CardType.Credit) // CVM Limit Exceed - Credit
                         {
@@ -214,11 +210,11 @@ namespace HalInterface
                         }
                         else if (cardData.DetectedCardType == CardType.Debit) // CVM Limit Exceed - Debit
                         {
-                            cardData.CardEntryData.SelectedCvm = CvmMethodType.OnlineEnciphedPin;
+                            cardData.CardEntryData.SelectedCvm = CvmMethodType.PinOnlineEnciphered;
                         }
                         else // Others
                         {
-                            cardData.CardEntryData.SelectedCvm = CvmMethodType.NoCvmRequired;
+                            cardData.CardEntryData.SelectedCvm = CvmMethodType.NoCvm;
                         }
                     }
                 }
@@ -249,7 +245,7 @@ namespace HalInterface
                             Result = new ResultType
                             { Code = CommandStatusType.InternalFailure, Message = "Device not configured with datakeys" },
                             TransactionResult = TransactionResult.Error,
-                            SignatureStatus = SignatureStatus.NoneRequired,
+                            SignatureStatus = SignatureStatus.NotNeeded,
                             DeviceMessage = locale.TransactionError,
                         };
                     case "99":
@@ -257,25 +253,25 @@ namespace HalInterface
                         {
                             Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = "Device not configured for encryption" },
                             TransactionResult = TransactionResult.Error,
-                            SignatureStatus = SignatureStatus.NoneRequired,
+                            SignatureStatus = SignatureStatus.NotNeeded,
                             DeviceMessage = locale.TransactionError,
                         };
                 }
                 // A signature is needed only on a successful credit response over the CVM limit.
                 // Otherwise no signature is required.
-                if (serverResponse.response == "Success" && cardData.DetectedCardType == CardType.Credit && isTotalExceedCvmLimit)
+                if (serverResponse.response.Equals("Success", StringComparison.OrdinalIgnoreCase) && cardData.DetectedCardType == CardType.Credit && isTotalExceedCvmLimit)
                 {
                     // Signature is required
                     if (!txnData.IsSignatureEnabled)
                     {
-                        signatureStatus = SignatureStatus.Skipped;
+                        signatureStatus = SignatureStatus.NotNeeded;
                         Log.Write("MsrKeyedTransactionNonDebitSequence: Signature is needed. Signature capture is not supported, capture will be skipped. "
                             + "CVM limit exceeded."
                             , LogLevel.Information);
                     }
                     else
                     {
-                        signatureStatus = SignatureStatus.Required;
+                        signatureStatus = SignatureStatus.Needed;
                         Log.Write("MsrKeyedTransactionNonDebitSequence: Signature is needed. CVM limit exceeded."
                             , LogLevel.Information);
                     }
@@ -285,7 +281,7 @@ namespace HalInterface
                     // Signature not needed
                     Log.Write("MsrKeyedTransactionNonDebitSequence: Signature not needed. CVM limit exceeded: " + isTotalExceedCvmLimit + "."
                         , LogLevel.Information);
-                    signatureStatus = SignatureStatus.NoneRequired;
+                    signatureStatus = SignatureStatus.NotNeeded;
                 }
                 // Send pindebit = no to pos always for credit
                 serverResponse.pindebit = "No";
@@ -297,7 +293,7 @@ namespace HalInterface
                     Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = e.Message },
                     DeviceMessage = locale.TransactionError,
                     TransactionResult = TransactionResult.Error,
-                    SignatureStatus = SignatureStatus.NoneRequired,
+                    SignatureStatus = SignatureStatus.NotNeeded,
                     GateId = gateId
                 };
             }
@@ -316,7 +312,7 @@ namespace HalInterface
                     : new SequenceResponse
                     {
                         Result = response, TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         DeviceMessage = GetDeviceErrorMessage(response.Code, locale)
                     };
         }
@@ -350,13 +346,13 @@ namespace HalInterface
                     signatureStatus = pinSignatureTuple.Item2;
                     if (acceptPinResponse.Result.IsNotCompleted)
                     {
-                        return new SequenceResponse { Result = acceptPinResponse.Result, TransactionResult = TransactionResult.Error, SignatureStatus = SignatureStatus.NoneRequired,
+                        return new SequenceResponse { Result = acceptPinResponse.Result, TransactionResult = TransactionResult.Error, SignatureStatus = SignatureStatus.NotNeeded,
                             DeviceMessage = GetDeviceErrorMessage(acceptPinResponse.Result.Code, locale) };
                     }
                 }
                 else
                 {
-                    signatureStatus = SignatureStatus.NoneRequired;
+                    signatureStatus = SignatureStatus.NotNeeded;
                     Log.Write("MsrKeyedTransactionDebitSequence: The total does not exceed CVM limit. Signature not needed.", LogLevel.Information);
                 }
 
@@ -398,7 +394,7 @@ namespace HalInterface
                             {
                                 Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = "Device not configured with datakeys" },
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.NoneRequired,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 DeviceMessage = locale.TransactionError,
                             };
                         case "99":
@@ -406,7 +402,7 @@ namespace HalInterface
                             {
                                 Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = "Device not configured for encryption" },
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.NoneRequired,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 DeviceMessage = locale.TransactionError,
                             };
                     }
@@ -418,7 +414,7 @@ namespace HalInterface
                         Result = new ResultType { Code = CommandStatusType.InternalFailure, Message = e.Message },
                         DeviceMessage = locale.TransactionError,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId
                     };
                 }
@@ -431,7 +427,7 @@ namespace HalInterface
                     {
                         Result = response,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         DeviceMessage = GetDeviceErrorMessage(response.Code, locale)
                     };
                 }
@@ -462,16 +458,16 @@ namespace HalInterface
                         Result = new ResultType { Code = CommandStatusType.Rejected, Message = locale.PosPinInvalid },
                         DeviceMessage = locale.InvalidPinDecline,
                         DeviceTransactionReply = serverResponse,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId,
                         TransactionResult = transactionResult
                     };
                 }
                 Log.Write("MsrKeyedTransactionDebitSequence: Invalid PIN entered. Try reminder " + pinTryRemainder + ".", LogLevel.Information);
-                // The invalid-PIN result is shown on the device with autoContinue false. If that
+                // The invalid-PIN result is shown on the device (emvFlowBypassedToCapturePin false). If that
                 // step fails, the sequence ends as an error instead of prompting again.
                 var resultHandler = await DeviceApi.ProcessTransactionResultAsync(txnData, cardData,
-                                            transactionResult, locale.InvalidPin, autoContinue: false, serverResponse, hostTags)
+                                            transactionResult, locale.InvalidPin, emvFlowBypassedToCapturePin: false, serverResponse, hostTags)
                                         .ConfigureAwait(false);
                 if (resultHandler.IsNotCompleted)
                 {
@@ -479,7 +475,7 @@ namespace HalInterface
                     {
                         Result = resultHandler,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NoneRequired,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId,
                         DeviceMessage = GetDeviceErrorMessage(resultHandler.Code, locale)
                     };
@@ -510,7 +506,7 @@ namespace HalInterface
                         Result =
                             new ResultType { Code = CommandStatusType.InternalFailure, Message = locale.PosTransactionError }
                     },
-                    SignatureStatus.NoneRequired);
+                    SignatureStatus.NotNeeded);
             }
             if (acceptPinResponse.Result.IsNotCompleted)
             {
@@ -520,17 +516,17 @@ namespace HalInterface
                                 ? new ResultType { Code = CommandStatusType.NoResponse, Message = locale.PinEntryTimeout }
                                 : acceptPinResponse.Result
                 };
-                return Tuple.Create(result, SignatureStatus.NoneRequired);
+                return Tuple.Create(result, SignatureStatus.NotNeeded);
             }
             // Bypass counts only when configuration allows it for MSR. In that case the PIN step
             // is replaced by a signature.
             if (acceptPinResponse.IsPinBypassed && Config.ProcessorConfig.IsPinBypassAllowedForMsr)
             {
                 Log.Write("MsrKeyedTransactionSequence: PIN bypassed on Debit. Signature is needed.", LogLevel.Information);
-                return Tuple.Create(acceptPinResponse, SignatureStatus.Required);
+                return Tuple.Create(acceptPinResponse, SignatureStatus.Needed);
             }
             Log.Write("MsrKeyedTransactionSequence: PIN captured. Signature not needed.", LogLevel.Information);
-            return Tuple.Create(acceptPinResponse, SignatureStatus.NoneRequired);
+            return Tuple.Create(acceptPinResponse, SignatureStatus.NotNeeded);
         }
     }
 }

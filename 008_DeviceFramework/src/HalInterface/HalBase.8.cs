@@ -10,7 +10,6 @@ using DeviceFramework;
 using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
 using DeviceFramework.Logging;
-using HalInterface.CCTalk;
 using NorlaZa;
 using static DeviceFramework.CommonTypes.CommandParameters;
 
@@ -23,8 +22,6 @@ namespace HalInterface
     /// </summary>
     public abstract partial class HalBase
     {
-        protected ILogger Log { get; set; }
-
         private async Task<SequenceResponse> CtlsOrQuickChipTransactionSequenceAsync(
             HalTransactionData txnData, CardData cardData)
         {
@@ -55,7 +52,7 @@ namespace HalInterface
                 {
                     Result = cvm.Result,
                     TransactionResult = TransactionResult.Error,
-                    SignatureStatus = SignatureStatus.NotPerformed,
+                    SignatureStatus = SignatureStatus.NotNeeded,
                     DeviceMessage = GetDeviceErrorMessage(cvm.Result.Code, locale)
                 };
             }
@@ -88,8 +85,8 @@ namespace HalInterface
                         var transactionCompletion = await DeviceApi.TransactionCompletionAsync(
                                 txnData, cardData,
                                 transactionResult,
-                                amountAdjustment: 0,
-                                reason: null)
+                                approvedAmount: 0,
+                                hostTags: null)
                             .ConfigureAwait(false);
                         if (transactionCompletion.Result.IsNotCompleted)
                         {
@@ -103,7 +100,7 @@ namespace HalInterface
                                 {
                                     Result = transactionCompletion.Result,
                                     TransactionResult = TransactionResult.Error,
-                                    SignatureStatus = SignatureStatus.NotPerformed,
+                                    SignatureStatus = SignatureStatus.NotNeeded,
                                     GateId = gateId,
                                     TransactionCompletionResponse = transactionCompletion,
                                     DeviceMessage =
@@ -134,7 +131,7 @@ namespace HalInterface
                         {
                             Result = acceptPinResponse.Result,
                             TransactionResult = TransactionResult.Error,
-                            SignatureStatus = SignatureStatus.NotPerformed,
+                            SignatureStatus = SignatureStatus.NotNeeded,
                             DeviceMessage = GetDeviceErrorMessage(acceptPinResponse.Result.Code, locale)
                         };
                     }
@@ -214,7 +211,7 @@ namespace HalInterface
                                     Message = "Device not configured for encryption"
                                 },
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.NotPerformed,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 DeviceMessage = locale.TransactionError
                             };
                         case "98":
@@ -226,7 +223,7 @@ namespace HalInterface
                                     Message = "Device not configured with datakeys"
                                 },
                                 TransactionResult = TransactionResult.Error,
-                                SignatureStatus = SignatureStatus.NotPerformed,
+                                SignatureStatus = SignatureStatus.NotNeeded,
                                 DeviceMessage = locale.TransactionError
                             };
                     }
@@ -242,7 +239,7 @@ namespace HalInterface
                         },
                         DeviceMessage = locale.TransactionError,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NotPerformed,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         EmvFlowBypassedToCapturePin = cvm.CapturePinOutsideEmvFlow,
                         GateId = gateId,
                         HostTags = hostTags
@@ -256,7 +253,7 @@ namespace HalInterface
                     {
                         Result = beginSubmitResult,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NotPerformed,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         DeviceMessage = GetDeviceErrorMessage(beginSubmitResult.Code, locale),
                         HostTags = hostTags
                     };
@@ -293,7 +290,7 @@ namespace HalInterface
                         },
                         DeviceMessage = locale.InvalidPinDecline,
                         DeviceTransactionReply = deviceTransactionReply,
-                        SignatureStatus = SignatureStatus.NotPerformed,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         EmvFlowBypassedToCapturePin = cvm.CapturePinOutsideEmvFlow,
                         GateId = gateId,
                         HostTags = hostTags,
@@ -320,7 +317,7 @@ namespace HalInterface
                     {
                         Result = invalidPinResult,
                         TransactionResult = TransactionResult.Error,
-                        SignatureStatus = SignatureStatus.NotPerformed,
+                        SignatureStatus = SignatureStatus.NotNeeded,
                         GateId = gateId,
                         DeviceMessage = GetDeviceErrorMessage(invalidPinResult.Code, locale),
                         HostTags = hostTags
@@ -341,7 +338,7 @@ namespace HalInterface
             // selected CVM is set to be ignored), or a Common Debit PIN was bypassed and the
             // processor maps that bypass to a signature.
             if (Emv.IsApproved(transactionResult) &&
-                ((cvmSignatureStatus == SignatureStatus.Specified) ||
+                ((cvmSignatureStatus == SignatureStatus.Needed) ||
                  (cardBySelectedCvmValue == "1E" &&
                   (!isCommonDebit || !Config.ProcessorConfig.IsCommonDebitIgnoreSelectedCvm)) ||
                  (pinBypassedOnCommonDebit
@@ -349,14 +346,14 @@ namespace HalInterface
                 !cvm.CapturePinOutsideEmvFlow)
             {
                 // When signatures are disabled for the transaction, a required signature is
-                // reported as Unspecified rather than NotPerformed.
+                // reported as not needed.
                 signatureStatus = txnData.IsSignatureEnabled
-                    ? SignatureStatus.Specified
-                    : SignatureStatus.Unspecified;
+                    ? SignatureStatus.Needed
+                    : SignatureStatus.NotNeeded;
             }
             else
             {
-                signatureStatus = SignatureStatus.NotPerformed;
+                signatureStatus = SignatureStatus.NotNeeded;
             }
 
             Log.Write($"CtlsOrQuickChipTransactionSequence: Signature required status: {signatureStatus}, " +
@@ -402,7 +399,7 @@ namespace HalInterface
                 {
                     Result = processTransactionResult,
                     TransactionResult = TransactionResult.Error,
-                    SignatureStatus = SignatureStatus.NotPerformed,
+                    SignatureStatus = SignatureStatus.NotNeeded,
                     GateId = sequenceResponse.GateId,
                     DeviceMessage = GetDeviceErrorMessage(processTransactionResult.Code, locale),
                     HostTags = hostTags
@@ -467,7 +464,8 @@ namespace HalInterface
                     cardData,
                     pinEntryAttempt,
                     allowBypass,
-                    prompt)
+                    prompt,
+                    locale.EnterPinProcessing)
                 .ConfigureAwait(false);
             // A null reply from the device is turned into an internal failure, so callers can
             // always read Result.
@@ -538,7 +536,7 @@ namespace HalInterface
             ITransactionAmounts txnData, CardData cardData, CID cid1, bool isCommonDebit)
         {
             bool capturePin = false;
-            var signatureStatus = SignatureStatus.NotPerformed;
+            var signatureStatus = SignatureStatus.NotNeeded;
             // An AAC, or no CID at all, means the card declined offline or gave no cryptogram
             // type. No cardholder check is selected in that case.
             if (cid1 == null || cid1.IsAAC)
@@ -628,7 +626,7 @@ namespace HalInterface
                 case CvmMethodType.PinByIccPlainAndSig:
                 case CvmMethodType.PinByIccEncipheredAndSig:
                 case CvmMethodType.Signature:
-                    signatureStatus = SignatureStatus.Specified;
+                    signatureStatus = SignatureStatus.Needed;
                     goto case CvmMethodType.FailCvm;
                 case CvmMethodType.FailCvm:
                 case CvmMethodType.PinByIccPlain:

@@ -420,7 +420,7 @@ namespace HalInterface
                             // get the transaction gateway id that we will need for receipt/signature
                             var gateId = s.GateId;
 
-                            var isCaptureSignature = s.SignatureStatus == SignatureStatus.CaptureSignature;
+                            var isCaptureSignature = s.SignatureStatus == SignatureStatus.Needed;
                             if (isCaptureSignature)
                             {
                                 // #18305: if TotalAmount is less than NoSignatureThreshold skip signature obtaining
@@ -436,7 +436,7 @@ namespace HalInterface
                                 var signatureStatus = await CaptureAndUploadSignatureAsync(txnData, cardData, gateId).ConfigureAwait(false);
                                 if (signatureStatus.IsFailure)
                                 {
-                                    transactionReply.signaturestatus = SignatureStatus.CaptureFailure.FromEnumToString();
+                                    transactionReply.signaturestatus = SignatureStatus.Needed.FromEnumToString();
 
                                     // no need to show message to customer - signature was not uploaded
                                     await FinalizeTxnAsync(replyCallback, transactionReply, locale).ConfigureAwait(false);
@@ -449,7 +449,7 @@ namespace HalInterface
                             }
                             else
                             {
-                                s.SignatureStatus = SignatureStatus.NotRequired;
+                                s.SignatureStatus = SignatureStatus.NotNeeded;
                             }
 
                             Log.Write(isCaptureSignature ? "ProcessTransaction: Signature obtained." : "ProcessTransaction: Signature capture skipped.", LogLevel.Information);
@@ -524,7 +524,7 @@ namespace HalInterface
         async Task<ResultType> GetAndPrintReceiptAsync(HalTransactionData txnData, int gateId)
         {
             // #18804
-            if (txnData.Receipt == ReceiptType.NoReceipt || !Config.DeviceConfig.DeviceCanPrint)
+            if (txnData.Receipt == ReceiptType.DoNotPrint || !Config.DeviceConfig.DeviceCanPrint)
             {
                 return ResultType.Completed;
             }

@@ -297,7 +297,7 @@ namespace HalInterface
                                 else
                                 {
                                     // Request to leave the card and enter it again if invalid pin error is received and MaxPinTry is not reached.
-                                    var triggerEvent = pinTryRemainder == 1 && Config.TransConfig.OnlinePinTryCount != 1 ? TransactionStep.OnlinePinRetryLastTry : TransactionStep.OnlinePinRetry;
+                                    var triggerEvent = pinTryRemainder == 1 && Config.TransConfig.OnlinePinTryCount != 1 ? TransactionStep.InvalidPinLastTry : TransactionStep.InvalidPin;
                                     result = await DeviceApi.OnTransactionEventAsync(triggerEvent, txnData, cardData).ConfigureAwait(false);
                                     if (result.IsNotCompleted)
                                     {
@@ -348,7 +348,7 @@ namespace HalInterface
                             else
                             {
                                 // Request to leave the card and enter it again if invalid pin error is received and MaxPinTry is not reached.
-                                var triggerEvent = pinTryRemainder == 1 && Config.TransConfig.OnlinePinTryCount != 1 ? TransactionStep.OnlinePinRetryLastTry : TransactionStep.OnlinePinRetry;
+                                var triggerEvent = pinTryRemainder == 1 && Config.TransConfig.OnlinePinTryCount != 1 ? TransactionStep.InvalidPinLastTry : TransactionStep.InvalidPin;
                                 result = await DeviceApi.OnTransactionEventAsync(triggerEvent, txnData, cardData).ConfigureAwait(false);
                                 if (result.IsNotCompleted)
                                 {
@@ -410,7 +410,7 @@ namespace HalInterface
                 // An invalid PIN is reported through the retry event so the application can prompt
                 // for the PIN again. All other results use the generic sequence error event.
                 case TransactionResult.InvalidPin:
-                    evnt = TransactionStep.OnlinePinRetry;
+                    evnt = TransactionStep.InvalidPin;
                     break;
                 default:
                     evnt = TransactionStep.TransactionSequenceError;

@@ -1,7 +1,6 @@
 using System;
 using DeviceFramework.BinaryParser;
 using DeviceFramework.Logging;
-using DeviceFramework.TransactionHandler;
 
 namespace DeviceFramework.CommonTypes
 {

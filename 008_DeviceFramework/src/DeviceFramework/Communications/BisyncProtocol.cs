@@ -12,6 +12,7 @@ using DeviceFramework.CommonTypes;
 using DeviceFramework.Data;
 using DeviceFramework.Logging;
 using TaldeTo;
+using DataReceivedEventArgs = DeviceFramework.CommonTypes.DataReceivedEventArgs;
 
 namespace DeviceFramework.Communications
 {

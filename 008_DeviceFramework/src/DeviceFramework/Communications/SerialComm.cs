@@ -39,7 +39,7 @@ namespace DeviceFramework.Communications
 
         public ICommChannel Channel { get; private set; }
 
-        public NorlaZa.ConnectionType ConnectionType => NorlaZa.ConnectionType.SerialRS232;
+        public NorlaZa.ConnectionType ConnectionType => NorlaZa.ConnectionType.Serial;
 
         public event DataReceivedEventHandler DataReceived;
 

@@ -16,6 +16,8 @@ using DeviceFramework.Data;
 using DeviceFramework.Logging;
 using TaldeTo;
 using NorlaZa;
+using DataReceivedEventArgs = DeviceFramework.CommonTypes.DataReceivedEventArgs;
+using DataReceivedEventHandler = DeviceFramework.CommonTypes.DataReceivedEventHandler;
 
 namespace DeviceFramework.Communications
 {
@@ -90,7 +92,7 @@ namespace DeviceFramework.Communications
         public ICommChannel Channel { get; private set; }
 
         /// <summary>Gets the connection type.</summary>
-        public ConnectionType ConnectionType => ConnectionType.Ethernet;
+        public ConnectionType ConnectionType => ConnectionType.TcpIp;
 
         /// <summary>This event is raised when the communication instance has received some data.</summary>
         public event DataReceivedEventHandler DataReceived;
@@ -297,7 +299,7 @@ namespace DeviceFramework.Communications
                     }
 
                     var comm = res.Data;
-                    if (Config.Encryption != EncryptionType.NoEncryption)
+                    if (Config.Encryption != SslProtocols.None)
                     {
                         IResult encryptedConnectionResponse = null;
                         try

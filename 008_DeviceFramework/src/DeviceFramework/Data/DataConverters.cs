@@ -527,7 +527,7 @@ namespace DeviceFramework.Data
 			return true;
 		}
 
-        public static decimal? StringToDecimal(string value, int decimalPoints, string paramName = "", bool isRequired = true)
+        public static decimal? StringToDecimal(this string value, int decimalPoints, string paramName = "", bool isRequired = false)
         {
             if (string.IsNullOrWhiteSpace(value))
             {

@@ -13,6 +13,14 @@ namespace DeviceFramework.Logging
 		{
 			logger?.Write(message, level);
 		}
+
+		/// <summary>
+		/// A record without a level is written as information.
+		/// </summary>
+		public static void Write(this ILogger logger, string message)
+		{
+			logger?.Write(message, LogLevel.Information);
+		}
 	}
 
   public static class DebugLog

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace DeviceFramework.BinaryParser
+{
+    public interface IParserTemplateBuilder
+    {
+        IReadOnlyList<MessageTemplate> GetTemplates(TemplateType tempType, string parentCommandId);
+        bool IsCommandWithResponse(string commandId);
+    }
+}
