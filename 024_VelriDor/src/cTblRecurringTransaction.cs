@@ -23,8 +23,18 @@ namespace VelriDor
 		public string RecurId         { get; set; }
 		public string CardId          { get; set; }
 
-		public cTblRecurringTransaction()
+		/// <summary>
+		/// The row's element that names its card (cardid), or its check in the check rows (checkid).
+		/// </summary>
+		protected readonly string idTag;
+
+		public cTblRecurringTransaction() : this("cardid")
 		{
+		}
+
+		protected cTblRecurringTransaction(string idTag)
+		{
+			this.idTag = idTag;
 			Clear();
 		}
 
@@ -67,7 +77,7 @@ namespace VelriDor
 			S += prefix+"siteid = "+SiteId+Environment.NewLine;
 			S += prefix+"sitename = "+SiteName+Environment.NewLine;
 			S += prefix+"recurid = "+RecurId+Environment.NewLine;
-			S += prefix+"cardid = "+CardId+Environment.NewLine;
+			S += prefix+idTag+" = "+CardId+Environment.NewLine;
 			return S;
 		}
 
@@ -91,7 +101,7 @@ namespace VelriDor
 						Utility.xml("siteid",SiteId,true) +
 						Utility.xml("sitename",SiteName,true) +
 						Utility.xml("recurid",RecurId,true) +
-						Utility.xml("cardid",CardId,true);
+						Utility.xml(idTag,CardId,true);
 			return Utility.xml("tblRecurTrans",r,false);
 		}
 
@@ -112,7 +122,7 @@ namespace VelriDor
 			SiteId          = Utility.XMLExtract(xml,"siteid");
 			SiteName        = Utility.XMLExtract(xml,"sitename");
 			RecurId         = Utility.XMLExtract(xml,"recurid");
-			CardId          = Utility.XMLExtract(xml,"cardid");
+			CardId          = Utility.XMLExtract(xml,idTag);
 		}
 	}
 }
