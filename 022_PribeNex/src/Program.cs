@@ -17,7 +17,12 @@ namespace PribeNex
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             cGlobal global = Start();
+            StartFileProcessing(global);
             global.MainForm.Shown += (s, e) => global.ShowForm(0, global.FirstForm);
+            // A scheduled pinpad reboot is due within five minutes of its time: it is looked for each minute.
+            var rebootTimer = new Timer { Interval = 60000 };
+            rebootTimer.Tick += (s, e) => { rebootTimer.Stop(); cPinpadRebooter.RebootPinpadIfNeeded(PinpadRebootType.scheduled, global); rebootTimer.Start(); };
+            rebootTimer.Start();
             Application.Run(global.MainForm);
         }
 
@@ -37,7 +42,8 @@ namespace PribeNex
 
         /// <summary>
         /// Loads the settings, builds the shared state and the host window, and starts the
-        /// device, the swipe watcher and file processing. The first screen is not yet shown.
+        /// device and the swipe watcher. The first screen is not yet shown; Main then starts
+        /// file processing.
         /// </summary>
         public static cGlobal Start(string configfilename = null)
         {
@@ -62,35 +68,39 @@ namespace PribeNex
             global.taldeTo.statsURL = cConfiguration.TaldeTo_Stats_URL;
             global.taldeTo.debug = cConfiguration.TaldeTo_Debug;
 
-            StartFileProcessing(global);
             cPinpadRebooter.RebootPinpadIfNeeded(PinpadRebootType.scheduled, global);
             return global;
         }
 
         /// <summary>
-        /// File processing runs when an XMLLogon file lies beside the exe and asks for scanning:
-        /// each request file dropped in its scan folder is loaded into the point-of-sale screen.
+        /// File processing runs when an XMLLogon file (XMLLogon.xml beside the exe unless given)
+        /// asks for scanning: each request file dropped in its scan folder is loaded into the
+        /// point-of-sale screen; requests already waiting there are taken at once.
         /// </summary>
-        public static void StartFileProcessing(cGlobal global)
+        public static void StartFileProcessing(cGlobal global, string logonfile = null)
         {
-            string logonfile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XMLLogon.xml");
+            logonfile = logonfile ?? FileProcessing.XMLLogonFilename("", (msg, clear) => cUtilities.Log(msg, clear));
             if (!File.Exists(logonfile)) return;
             global.xmllogon.ReadAttemptMax = cConfiguration.XmlLogonReadAttemptMax;
             global.xmllogon.ReadAttemptDelayInSeconds = cConfiguration.XmlLogonReadAttemptDelayInSeconds;
-            global.xmllogon.Load(logonfile, false);
+            global.xmllogon.Load(logonfile, cConfiguration.DeleteXMLLogonAfterLoad);
             if (!global.xmllogon.Exists || !cUtilities.safe_str_to_bool(global.xmllogon.autoscan, true)) return;
             FileProcessing.ScanFolderPath(global.xmllogon);
-            global.filewatcher = new cTaldeToFileWatcher(logonfile, global.xmllogon, cConfiguration.TaldeTo_Gateway_Username, global.Current_Client_Id,
+            global.filewatcher = new cTaldeToFileWatcher(logonfile, global.xmllogon, global.xmllogon.username, global.xmllogon.clientid,
                 cConfiguration.FileProcessingProtectAgainstSimultaneousFileDrop,
-                (filename, logon, request) => OnFileRequest(global, filename, request), null,
+                (filename, logon, request) => OnFileRequest(global, filename, request), () => cUtilities.Log("File processing request queued"),
                 cConfiguration.RequestReadAttemptMax, cConfiguration.RequestReadAttemptDelayInSeconds,
                 cConfiguration.RequestHundredthSecondsReadAttemptMax, cConfiguration.RequestHundredthSecondsReadAttemptDelay,
                 cConfiguration.MaximumRequestsInQueueSimultaneously, cConfiguration.CreateAnswerFiles,
                 (msg, clear) => cUtilities.Log(msg, clear), cConfiguration.DeleteXMLLogonAfterLoad,
                 msg => global.MainForm.BeginInvoke(new Action(() => FlatDialog.Announcement(msg, "File Processing", 0, 0, 0))));
+            global.filewatcher.Forced_File_Detection();
         }
 
-        /// <summary>A request file from the watcher: it becomes the point-of-sale screen's transaction.</summary>
+        /// <summary>
+        /// A request file from the watcher: it becomes the point-of-sale screen's transaction, at
+        /// once when a user is logged in, else when the login lands on that screen.
+        /// </summary>
         private static void OnFileRequest(cGlobal global, string filename, cXMLRequest request)
         {
             global.MainForm.BeginInvoke(new Action(() =>
@@ -100,7 +110,7 @@ namespace PribeNex
                 global.XMLRequest_Pending = true;
                 global.XMLAnswer = null;
                 global.MainForm.formsize_manager.Normalize();
-                global.ShowForm(0, "frmPointOfSale");
+                if (global.Sites.Count > 0) global.ShowForm(0, "frmPointOfSale");
             }));
         }
     }

@@ -915,7 +915,7 @@ namespace PribeNex
 			pinpad_parity = cUtilities.safe_str_to_char(cUtilities.XMLExtract(strCreditProcessing_XML, "PinPadParity", "N"), 'N');
 			pinpad_ipaddress = cUtilities.XMLExtract(strCreditProcessing_XML, "PinPadIPAddress");
 			pinpad_ipport = cUtilities.XMLExtract(strCreditProcessing_XML, "PinPadIPPort");
-			pinpad_ssl = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strCreditProcessing_XML, "PinPadSSL"), true);
+			pinpad_ssl = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strCreditProcessing_XML, "PinPadSSL"), false);
 			emv_enabled = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strCreditProcessing_XML, "EMVEnabled"), true);
 			emv_on_refund = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strCreditProcessing_XML, "EMVOnRefund"), false);
 			swipe_enabled = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strCreditProcessing_XML, "SwipeEnabled"), true);

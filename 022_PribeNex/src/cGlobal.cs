@@ -335,7 +335,7 @@ namespace PribeNex
         public DeviceConnectRequest pinpad_connect_request()
         {
             DeviceConnectRequest req = new DeviceConnectRequest();
-            req.DLLclass = cConfiguration.pinpad_type;
+            req.DLLclass = cConfiguration.pinpad_device;
             req.configfile = cConfiguration.emv_device_ini_filename;
             req.connectiontype = cConfiguration.pinpad_connection;
             req.commport = cConfiguration.emv_device_comport;
@@ -476,14 +476,18 @@ namespace PribeNex
 
         #region File processing
 
-        /// <summary>Answers the file request in hand and lets the watcher take the next one.</summary>
+        /// <summary>
+        /// Answers the file request in hand (the answer file is the claimed request file with the
+        /// logon's answer extension) and lets the watcher take the next one; a request already
+        /// answered is not answered again.
+        /// </summary>
         public void GenerateFileProcessingReply(cXMLAnswer answer, bool proceed = true)
         {
             if (answer == null) return;
             cUtilities.Log("Generating file processing reply" + (proceed ? "" : " (receipt handling stops here)"));
-            if (filewatcher != null)
+            if (filewatcher != null && XMLRequest_Filename != "")
             {
-                filewatcher.OnResponse(XMLRequest_Filename, answer, XMLRequest_Filename);
+                filewatcher.OnResponse(Path.ChangeExtension(XMLRequest_Filename, xmllogon.outfile_ext), answer, XMLRequest_Filename);
                 filewatcher.TransactionInProcess = false;
             }
             XMLAnswer = answer;

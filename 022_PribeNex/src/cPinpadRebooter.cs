@@ -346,7 +346,7 @@ namespace PribeNex
 
         /// <summary>
         /// Returns true only when the connect reply is "SUCCESS". Through POSVPN the pinpad
-        /// definition must be "vpnid|...". Without a '|' the test fails.
+        /// definition is read as "vpnid|pinpadid", built from the saved VPN id and definition.
         /// </summary>
         private static bool PerformTest(cGlobal global)
         {
@@ -370,7 +370,7 @@ namespace PribeNex
                 posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example"));
                 posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 
-                string posVPNPinpadDefinition = cConfiguration.posvpn_pinpaddefinition;
+                string posVPNPinpadDefinition = cConfiguration.posvpn_vpnid + "|" + cConfiguration.posvpn_pinpaddefinition;
 
                 if (posVPNPinpadDefinition.Contains("|"))
                 {
@@ -451,7 +451,7 @@ namespace PribeNex
                 posvpn.Test = (cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test.gateway.example") || cConfiguration.TaldeTo_Trans_URL.ToLower().Contains("test2.gateway.example"));
                 posvpn.VPNURLOverride = cConfiguration.posvpn_url;
 
-                string posVPNPinpadDefinition = cConfiguration.posvpn_pinpaddefinition;
+                string posVPNPinpadDefinition = cConfiguration.posvpn_vpnid + "|" + cConfiguration.posvpn_pinpaddefinition;
 
                 if (posVPNPinpadDefinition.Contains("|"))
                 {

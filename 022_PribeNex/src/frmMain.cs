@@ -75,11 +75,11 @@ namespace PribeNex
         /// <summary>Puts the new screen in the workspace in place of the current one.</summary>
         public void Embed(frmEmbeddableForm current, frmEmbeddableForm next)
         {
+            bool added = next.Parent != pnlWorkSpace;
             pnlWorkSpace.SuspendLayout();
             if (current != null && current != next)
             {
                 current.Hide();
-                pnlWorkSpace.Controls.Remove(current);
             }
             if (next.Parent != pnlWorkSpace)
             {
@@ -89,8 +89,27 @@ namespace PribeNex
                 pnlWorkSpace.Controls.Add(next);
             }
             next.Show();
+            if (added) ReparentParked(next);
             next.BringToFront();
             pnlWorkSpace.ResumeLayout();
+        }
+
+        /// <summary>
+        /// Under Mono a control whose window is made before its parent's (the screens measure text
+        /// through CreateGraphics in their constructors) is parked under a hidden window, and one
+        /// hidden at that time is never moved back, so it stays unseen when shown later. Once the
+        /// screen is in place each control's window is handed to its parent; on Windows there is
+        /// no such parking and nothing is done.
+        /// </summary>
+        private static void ReparentParked(Control parent)
+        {
+            var setParent = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")?.GetMethod("SetParent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+            if (setParent == null) return;
+            foreach (Control c in parent.Controls)
+            {
+                if (c.IsHandleCreated && parent.IsHandleCreated) setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
+                ReparentParked(c);
+            }
         }
 
         /// <summary>Fills the site chooser from Global.Sites.</summary>

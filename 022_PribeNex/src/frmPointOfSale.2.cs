@@ -472,16 +472,16 @@ namespace PribeNex
                 }
                 else
                 {
-                    // SafelySetTextBox only queues the assignment, so HandleMICRLoad can run
-                    // before txtMICR actually holds newtrack.
+                    // SafelySetTextBox only queues the assignment, so HandleMICRLoad is queued
+                    // after it and reads txtMICR once it holds newtrack.
                     SafelySetTextBox(newtrack, txtMICR);
-                    HandleMICRLoad();
+                    txtMICR.BeginInvoke((MethodInvoker)HandleMICRLoad);
                 }
             }
             else
             {
                 SafelySetTextBox(newtrack, txtMICR);
-                HandleMICRLoad();
+                txtMICR.BeginInvoke((MethodInvoker)HandleMICRLoad);
             }
         }
 

@@ -38,6 +38,9 @@ namespace PribeNex
         private void Check_Balance_OnSelect()
         {
             Check_Render(cPOSDefinition.Check_Balance(Global), "Balance");
+            // The report date is the only field shown and test_to_enable_submit does not weigh it;
+            // process_check refuses a blank one.
+            btnSubmit.Enabled = true;
         }
 
         private void Check_Offline_OnSelect()

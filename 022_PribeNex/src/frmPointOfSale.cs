@@ -283,10 +283,8 @@ namespace PribeNex
             checktransbuttonset.Add(new cTransTypeButton("Auth",     btnTransType02, true, true,false, new dlgOnSelect(Check_Auth_OnSelect), new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
             checktransbuttonset.Add(new cTransTypeButton("Force",    btnTransType03, true, true,false, new dlgOnSelect(Check_Force_OnSelect), new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
             checktransbuttonset.Add(new cTransTypeButton("Void",     btnTransType04, true, true,false, new dlgOnSelect(Check_Void_OnSelect),  new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
-            // Credit and Balance get only a select handler, unlike the other check entries, which
-            // also get submit, clear and cancel handlers.
-            checktransbuttonset.Add(new cTransTypeButton("Credit",   btnTransType05, true, true,false, new dlgOnSelect(Check_Credit_OnSelect)));
-            checktransbuttonset.Add(new cTransTypeButton("Balance",  btnTransType06, true, true,false, new dlgOnSelect(Check_Balance_OnSelect)));
+            checktransbuttonset.Add(new cTransTypeButton("Credit",   btnTransType05, true, true,false, new dlgOnSelect(Check_Credit_OnSelect), new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
+            checktransbuttonset.Add(new cTransTypeButton("Balance",  btnTransType06, true, true,false, new dlgOnSelect(Check_Balance_OnSelect), new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
             checktransbuttonset.Add(new cTransTypeButton("OffLine",  btnTransType07, true, true, false, new dlgOnSelect(Check_Offline_OnSelect), new dlgOnSubmit(Check_OnSubmit), new dlgOnClear(Check_OnClear), new dlgOnCancel(Check_OnCancel)));
 
             // Empty entries fill the unused slots with false flags so that switching from a fuller

@@ -664,9 +664,9 @@ namespace PribeNex
         {
             double convenience_fee_amount = cUtilities.safe_str_to_double(txtConvenienceFeeAmount.Text, 0, 2);
             string transtype = Get_TransType(true);
-            // The fee is worked out on the screen total plus the tip. For example, a total of
-            // 50.00 and a tip of 5.00 give 55.00. Both parse to 0 when blank or not numeric.
-            double amount_without_conveniencefee = cUtilities.safe_str_to_double(lblTotal.Text, 0, 2) + cUtilities.safe_str_to_double(txtTip.Text, 0, 2);
+            // The fee is worked out on the screen total, which already holds the tip (Update_TxtTotal).
+            // It parses to 0 when blank or not numeric.
+            double amount_without_conveniencefee = cUtilities.safe_str_to_double(lblTotal.Text, 0, 2);
 
             bool valid = true;
             string message = "";

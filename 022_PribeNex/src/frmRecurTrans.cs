@@ -41,7 +41,8 @@ namespace PribeNex
         {
             lblTitle.Text = "Recurring " + (Global.Current_Recur_Is_Check ? "check" : "card") + " transactions of ticket " + Global.Gate_Id_for_Recurring;
             lblError.Text = "";
-            cVelriDor velridor = new cVelriDor { TransURL = cConfiguration.TaldeTo_Trans_URL, StatsURL = cConfiguration.TaldeTo_Stats_URL, Proxy = Global.GetProxy(), UsePreconfigProxy = cConfiguration.proxy_preconfig };
+            // VelriDor appends "/recurring/..." to the URL, so a configured trailing slash is dropped.
+            cVelriDor velridor = new cVelriDor { TransURL = cConfiguration.TaldeTo_Trans_URL.TrimEnd('/'), StatsURL = cConfiguration.TaldeTo_Stats_URL.TrimEnd('/'), Proxy = Global.GetProxy(), UsePreconfigProxy = cConfiguration.proxy_preconfig };
             string approved = Global.Current_Recur_Status;
             IList rows;
             string response, description;

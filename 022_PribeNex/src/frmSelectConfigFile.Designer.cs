@@ -156,6 +156,7 @@ namespace PribeNex
             this.btnCancel.TabIndex = 14;
             this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnCancel.Click += btnCancel_Click;
             // 
             // btnSave
             // 

@@ -7,14 +7,16 @@
 // - Every call signs in with username and password of a user in the data file; a client or site
 //   that is not the user's is refused. Refusals and bad requests are <response>ERROR</response>
 //   with no gateid. A chip card's number is read from tag 5A of emvtags.
-// - SALE, AUTH, FORCE and CREDIT get a new gateid. A card or account number ending in 0002 is
+// - SALE, AUTH, FORCE, CREDIT, CASHADVANCE (counted as a sale) and OFFLINE (a check sale taken offline) get a new gateid; a check BALANCE with a reportdate counts and nets that day's checks of the site. A card or account number ending in 0002 is
 //   declined (approved N, response ERROR with its gateid); an amount over 9999.99 is declined; a card whose BIN kind is Business
 //   is approved B, any other approval is Y. FORCE needs an authcode. A Gift card is charged
-//   against the balance that ACTIVATE loaded (BALANCE reads it), partially when allow_partial is
-//   Yes. VOID and UPDATE find the earlier gateid of the same client; a void marks it voided.
+//   against the balance that ACTIVATE, ADD or REPLACE loaded (REDEEM spends it, DEACTIVATE empties
+//   it, BALANCE reads it), partially when allow_partial is Yes. VOID, UPDATE and TIPEDIT (a new tip, the amount moving with it) find the earlier gateid of the same client; a void marks it voided.
 // - A site's surcharge applies to Credit and Business cards when the site has surcharge_active;
 //   its convenience fee when it has conveniencefee_enabled.
 // - Transactions go into the open batch of their site; CloseBatch closes it.
+// - A transaction sent with no clerkname is recorded under the signed-in user's name; a search's
+//   server element matches it.
 // - A new active recurring schedule whose start month is not in the future is billed once at once
 //   (the gateway's nightly run) on the card or check of its ticket.
 // - An unknown path gets HTTP 404 with a plain text body.

@@ -95,9 +95,10 @@ namespace GatewayServer
             XElement site = Sites(user).First(s => Attr(s, "siteid") == t.V("siteid"));
             var lines = new List<string> { Attr(site, "dba"), Attr(site, "address1"), Attr(site, "city") + ", " + Attr(site, "state") + " " + Attr(site, "zip"), "",
                 t.V("transactiondate"), t.V("transtype"), t.V("cardtype") + " " + t.V("cardnumber") + t.V("accountnumber") };
+            // The amount already holds the tip, surcharge and convenience fee (the program and the drivers add them in).
             decimal total = D(t.V("amount"));
             foreach (string extra in new[] { "tip", "cashback", "surcharge", "conveniencefee" })
-                if (D(t.V(extra)) != 0) { lines.Add(extra.ToUpperInvariant() + ": " + Money(D(t.V(extra)))); total += D(t.V(extra)); }
+                if (D(t.V(extra)) != 0) { lines.Add(extra.ToUpperInvariant() + ": " + Money(D(t.V(extra)))); if (extra == "cashback") total += D(t.V(extra)); }
             lines.Add("AMOUNT: " + t.V("amount"));
             lines.Add("TOTAL: " + Money(total));
             lines.Add("AUTH: " + t.V("authcode") + "  GATEID: " + t.V("gateid"));

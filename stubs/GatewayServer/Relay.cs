@@ -196,7 +196,7 @@ namespace GatewayServer
         }
 
         /// <summary>
-        /// The live pinpad behind the request's vpn_id for its VPN sign-in (and device class, when one is given).
+        /// The live pinpad behind the request's vpn_id for its VPN sign-in (and device class or make, when one is given).
         /// </summary>
         private XElement RelayPinpad(XElement connectReq, out string error)
         {
@@ -215,7 +215,8 @@ namespace GatewayServer
                 return null;
             }
             XElement pinpad = vpn.Elements("pinpad").FirstOrDefault(p => Attr(p, "alive") == "1"
-                && (dllclass == "" || string.Equals(Attr(p, "DLLclass"), dllclass, StringComparison.OrdinalIgnoreCase)));
+                && (dllclass == "" || string.Equals(Attr(p, "DLLclass"), dllclass, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(Attr(p, "DLLclass").Split(' ')[0], dllclass, StringComparison.OrdinalIgnoreCase)));
             if (pinpad == null || Attr(vpn, "alive") != "1")
             {
                 error = "PINPAD NOT CONNECTED";

@@ -73,7 +73,7 @@ namespace GatewayServer
         private static bool Counted(Row t) => (t.V("approved") == "Y" || t.V("approved") == "B") && t.V("voided") != "Yes";
 
         private static decimal Net(IEnumerable<Row> rows) =>
-            rows.Where(Counted).Sum(t => t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" ? D(t.V("amount")) : t.V("transtype") == "CREDIT" ? -D(t.V("amount")) : 0m);
+            rows.Where(Counted).Sum(t => t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" || t.V("transtype") == "CASHADVANCE" ? D(t.V("amount")) : t.V("transtype") == "CREDIT" ? -D(t.V("amount")) : 0m);
 
         private int OpenBatchNo(int siteid) => openBatch.TryGetValue(siteid, out int b) ? b : openBatch[siteid] = 1;
 
@@ -98,13 +98,21 @@ namespace GatewayServer
             string type = Tag(req, "transtype").ToUpperInvariant();
             if (type == "") type = "SALE";
             if (type == "RETURN" || type == "REFUND") type = "CREDIT";
-            if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
+            if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE", "CASHADVANCE", "DEACTIVATE", "REDEEM", "ADD", "REPLACE", "TIPEDIT", "OFFLINE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
 
             int gateid = I(Tag(req, "gateid"));
             Row orig = gateid > 0 ? Find(user, gateid) : null;
-            if ((type == "VOID" || type == "UPDATE") && orig == null) return Error(path, "Transaction " + gateid + " not found");
+            if ((type == "VOID" || type == "UPDATE" || type == "TIPEDIT") && orig == null) return Error(path, "Transaction " + gateid + " not found");
             if (orig != null && orig.V("siteid") != Attr(site, "siteid")) return Error(path, "Transaction " + gateid + " belongs to another site");
 
+            if (type == "TIPEDIT")
+            {
+                // Only the tip changes; the amount charged moves with it.
+                decimal tip = D(Tag(req, "gratuity"));
+                orig["amount"] = Money(D(orig.V("amount")) - D(orig.V("tip")) + tip);
+                orig["tip"] = Money(tip);
+                return Ok(path, X("gateid", orig.V("gateid")) + X("approved", orig.V("approved")) + X("authcode", orig.V("authcode")) + X("approvedamt", orig.V("amount")));
+            }
             if (type == "UPDATE")
             {
                 foreach (string tag in new[] { "amount", "salestax", "salestaxtype", "po", "surcharge", "conveniencefee", "comment", "company" })
@@ -119,9 +127,10 @@ namespace GatewayServer
             string[] copied = { "firstname", "lastname", "address", "city", "state", "zip", "country", "phone", "email", "clerkname", "po", "salestax",
                                 "salestaxtype", "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "cardpresent", "recurid" };
             foreach (string tag in copied) t[tag] = Tag(req, tag);
+            if (t.V("clerkname") == "") t["clerkname"] = Attr(user, "username");
             t["firstname"] = Tag(req, "first_name");
             t["lastname"] = Tag(req, "last_name");
-            t["tip"] = Tag(req, "gratuity");
+            t["tip"] = Money(D(Tag(req, "gratuity")));
             t["clienttransref"] = Tag(req, "client_transref");
             t["requestingip"] = Tag(req, "clientip");
 
@@ -132,6 +141,14 @@ namespace GatewayServer
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
             if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
             if (orig != null && t.V("lastname") == "") { t["firstname"] = orig.V("firstname"); t["lastname"] = orig.V("lastname"); }
+            // A check BALANCE (ECC) names no account but a report day (industry_specifics reportdate=CCYYMMDD): the
+            // site's checks of that day are counted and netted into the messages of its ECCresponse.
+            string reportdate = Regex.Match(Tag(req, "industry_specifics"), @"(?:^|\|)reportdate=(\d{8})").Groups[1].Value;
+            if (type == "BALANCE" && pan == "" && account == "" && reportdate != "")
+            {
+                var day = transactions.Where(r => r.V("siteid") == Attr(site, "siteid") && r.V("cardtype") == "CHECK" && r.V("transactiondate").StartsWith(reportdate.Substring(4, 2) + "/" + reportdate.Substring(6, 2) + "/" + reportdate.Substring(0, 4))).ToList();
+                return Ok(path, "<ECCresponse>" + X("message1", day.Count + " checks") + X("message2", "Net " + Money(Net(day))) + X("message3", "Site " + Attr(site, "siteid")) + "</ECCresponse>");
+            }
             if (pan == "" && account == "") return Error(path, "No card or account data");
 
             string kind = pan != "" ? Kind(pan) : "Check";
@@ -147,9 +164,9 @@ namespace GatewayServer
             }
 
             decimal amount = type == "VOID" ? D(orig.V("amount")) : D(Tag(req, "amount"));
-            if (type != "BALANCE" && amount <= 0) return Error(path, "Invalid amount");
+            if (type != "BALANCE" && type != "DEACTIVATE" && amount <= 0) return Error(path, "Invalid amount");
             if (type == "FORCE" && Tag(req, "authcode") == "" && orig == null) return Error(path, "A FORCE needs an authcode");
-            if ((type == "BALANCE" || type == "ACTIVATE") && kind != "Gift") return Error(path, "Not a gift card");
+            if (new[] { "BALANCE", "ACTIVATE", "DEACTIVATE", "REDEEM", "ADD", "REPLACE" }.Contains(type) && kind != "Gift") return Error(path, "Not a gift card");
 
             int id = nextGateId++;
             t["gateid"] = id.ToString();
@@ -168,9 +185,10 @@ namespace GatewayServer
             if (kind == "Gift" && approved != "N")
             {
                 giftBalances.TryGetValue(pan, out decimal balance);
-                if (type == "ACTIVATE" || type == "CREDIT") balance += amount;
+                if (type == "ACTIVATE" || type == "CREDIT" || type == "ADD" || type == "REPLACE") balance += amount;
+                else if (type == "DEACTIVATE") balance = 0;
                 else if (type == "VOID") balance += orig.V("transtype") == "CREDIT" || orig.V("transtype") == "ACTIVATE" ? -amount : amount;
-                else if (type == "SALE" || type == "AUTH" || type == "FORCE")
+                else if (type == "SALE" || type == "AUTH" || type == "FORCE" || type == "REDEEM")
                 {
                     if (balance >= amount) balance -= amount;
                     else if (Yes(Tag(req, "allow_partial")) && balance > 0) { approvedAmt = balance; balance = 0; message = "PARTIAL APPROVAL"; }
@@ -180,7 +198,7 @@ namespace GatewayServer
                 bal = Money(balance);
                 t["giftbalance"] = bal;
             }
-            if (type == "BALANCE") approvedAmt = 0;
+            if (type == "BALANCE" || type == "DEACTIVATE") approvedAmt = 0;
 
             t["approved"] = approved;
             t["proc_response"] = message;
@@ -272,7 +290,8 @@ namespace GatewayServer
             decimal pct = applies ? D(CardType(pan) == "AMEX" && Attr(site, "amex_percentage") != "" ? Attr(site, "amex_percentage") : Attr(site, "surcharge_percentage")) : 0m;
             decimal surcharge = Math.Round(amount * pct / 100m, 2, MidpointRounding.AwayFromZero);
             string message = applies ? "A " + Money(pct) + "% surcharge of " + Money(surcharge) + " applies" : "No surcharge applies";
-            return Ok(path, X("amount", Money(amount)) + X("surcharge", Money(surcharge)) + X("surcharge_message", message));
+            // amount is the total to charge, the surcharge included.
+            return Ok(path, X("amount", Money(amount + surcharge)) + X("surcharge", Money(surcharge)) + X("surcharge_message", message));
         }
 
         private string ConvenienceFee(string path, NameValueCollection form)
@@ -282,7 +301,8 @@ namespace GatewayServer
             bool applies = Yes(Attr(site, "conveniencefee_enabled"));
             decimal fee = applies ? D(Attr(site, "conveniencefee_amount")) : 0m;
             string label = Attr(site, "conveniencefee_receiptlabel") == "" ? "Convenience Fee:" : Attr(site, "conveniencefee_receiptlabel");
-            return Ok(path, X("amount", Money(D(F(form, "amount")))) + X("conveniencefee", Money(fee)) +
+            // amount is the total to charge, the fee included.
+            return Ok(path, X("amount", Money(D(F(form, "amount")) + fee)) + X("conveniencefee", Money(fee)) +
                             X("conveniencefee_message", applies ? "A convenience fee of " + Money(fee) + " applies" : "No convenience fee applies") +
                             X("conveniencefee_receiptlabel", label));
         }
@@ -326,7 +346,12 @@ namespace GatewayServer
             if (user == null) return Error(path, "Invalid username or password");
             string s = F(form, "searchxml");
             var rows = Ranged(user, new NameValueCollection(form) { ["siteid"] = Tag(s, "siteid"), ["clientid"] = Tag(s, "clientid") });
-            foreach (string tag in new[] { "gateid", "transtype", "approved", "clienttransref", "cardid", "recurid", "state", "zip" })
+            // With reverseorder (newest first) a gateid is where a page starts: that ticket and older ones; else it and newer ones.
+            bool reverse = Yes(Tag(s, "reverseorder"));
+            int from = I(Tag(s, "gateid"));
+            if (from > 0) rows = rows.Where(t => reverse ? I(t.V("gateid")) <= from : I(t.V("gateid")) >= from);
+            if (Tag(s, "paymenttype") != "") rows = rows.Where(t => string.Equals(PaymentType(t), Tag(s, "paymenttype"), StringComparison.OrdinalIgnoreCase));
+            foreach (string tag in new[] { "transtype", "approved", "clienttransref", "cardid", "recurid", "state", "zip" })
             {
                 string want = Tag(s, tag);
                 if (want != "" && want != "0") rows = rows.Where(t => string.Equals(t.V(tag), want, StringComparison.OrdinalIgnoreCase));
@@ -342,11 +367,15 @@ namespace GatewayServer
             if (digits.Length >= 4) rows = rows.Where(t => (t.V("_pan") + t.V("_account")).EndsWith(digits.Substring(digits.Length - 4)));
             if (Yes(Tag(s, "hide_voids"))) rows = rows.Where(t => t.V("voided") != "Yes" && t.V("transtype") != "VOID");
             var list = rows.ToList();
-            if (Tag(s, "reverseorder") == "1") list.Reverse();
+            if (reverse) list.Reverse();
             if (I(F(form, "maxrecords")) > 0) list = list.Take(I(F(form, "maxrecords"))).ToList();
             if (F(form, "recordcountonly") == "true") return Ok(path, "<Transactions>" + X("recordcount", list.Count) + "</Transactions>");
             return Ok(path, "<Transactions>" + string.Concat(list.Select(t => RowXml(t, "Transaction"))) + "</Transactions>");
         }
+
+        /// <summary>The payment type a search names a row by: Check, Gift, EBT, Loyalty or Credit.</summary>
+        private string PaymentType(Row t) =>
+            t.V("cardtype") == "CHECK" ? "Check" : new[] { "Gift", "EBT", "Loyalty" }.FirstOrDefault(k => k == Kind(t.V("_pan"))) ?? "Credit";
 
         private string Details(string path, NameValueCollection form)
         {

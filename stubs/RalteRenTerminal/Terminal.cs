@@ -244,7 +244,7 @@ namespace RalteRenTerminal
 
         void Emv(string message)
         {
-            if (message.StartsWith("33.01.")) Send("33.01.00" + FS + "00" + FS + (cardInserted ? "I" : "-"));
+            if (message.StartsWith("33.01.")) Send("33.01.00" + FS + "00" + FS + (cardInserted ? "I" : "-") + string.Concat(Enumerable.Repeat(FS + "-", 30)));   // F1, then F2-F28 and F31-F33 unset
             else if (message.StartsWith("33.02.")) Prepare();
             else if (message.StartsWith("33.04.")) Confirm(Fields(message, 6));
         }

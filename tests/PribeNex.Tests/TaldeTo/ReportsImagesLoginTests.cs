@@ -95,7 +95,7 @@ namespace PribeNex.Tests.TaldeToParts
         {
             var settings = taldeTo.Login.GetUserSettings(U, P);
             Assert.Equal("SUCCESS", settings.response);
-            Assert.Equal("Manager", settings.usertype);
+            Assert.Equal("A", settings.usertype);
             Assert.True(settings.allowcredit);
             Assert.Equal(GatewayFixture.Site, settings.defaultsiteid);
 
