@@ -107,7 +107,7 @@ namespace PribeNex
             if (setParent == null) return;
             foreach (Control c in parent.Controls)
             {
-                if (c.IsHandleCreated && parent.IsHandleCreated) setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
+                if (c.IsHandleCreated) setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
                 ReparentParked(c);
             }
         }

@@ -156,6 +156,8 @@ namespace PribeNex
                 request.version = Global.Program_Version_Number().Trim();
                 request.transtype = Get_TransType(true);
                 request.amount = cUtilities.safe_str_to_amount(lblTotal.Text, cUtilities.safe_str_to_amount(txtAmount.Text, "0.00"));
+                // Loyalty screens take points in place of an amount (test_to_enable_submit counts either).
+                if (CurrentPaymentMethod == ePaymentMethod.Loyalty && txtPoint.Visible) request.amount = cUtilities.safe_str_to_amount(txtPoint.Text, request.amount);
 
                 // A ticket names an earlier transaction; the card then comes from the gateway.
                 if (!string.IsNullOrWhiteSpace(txtTicket.Text))

@@ -10,7 +10,7 @@
 // - SALE, AUTH, FORCE, CREDIT, CASHADVANCE (counted as a sale) and OFFLINE (a check sale taken offline) get a new gateid; a check BALANCE with a reportdate counts and nets that day's checks of the site. A card or account number ending in 0002 is
 //   declined (approved N, response ERROR with its gateid); an amount over 9999.99 is declined; a card whose BIN kind is Business
 //   is approved B, any other approval is Y. FORCE needs an authcode. A Gift card is charged
-//   against the balance that ACTIVATE, ADD or REPLACE loaded (REDEEM spends it, DEACTIVATE empties
+//   against the balance that ACTIVATE, CREDIT (also sent as CREDIT/ADD) or REPLACE loaded (REDEEM spends it, DEACTIVATE empties
 //   it, BALANCE reads it), partially when allow_partial is Yes. VOID, UPDATE and TIPEDIT (a new tip, the amount moving with it) find the earlier gateid of the same client; a void marks it voided.
 // - A site's surcharge applies to Credit and Business cards when the site has surcharge_active;
 //   its convenience fee when it has conveniencefee_enabled.

@@ -97,8 +97,8 @@ namespace GatewayServer
         {
             string type = Tag(req, "transtype").ToUpperInvariant();
             if (type == "") type = "SALE";
-            if (type == "RETURN" || type == "REFUND") type = "CREDIT";
-            if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE", "CASHADVANCE", "DEACTIVATE", "REDEEM", "ADD", "REPLACE", "TIPEDIT", "OFFLINE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
+            if (type == "RETURN" || type == "REFUND" || type == "CREDIT/ADD") type = "CREDIT";
+            if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE", "CASHADVANCE", "DEACTIVATE", "REDEEM", "REPLACE", "TIPEDIT", "OFFLINE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
 
             int gateid = I(Tag(req, "gateid"));
             Row orig = gateid > 0 ? Find(user, gateid) : null;
@@ -141,10 +141,10 @@ namespace GatewayServer
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
             if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
             if (orig != null && t.V("lastname") == "") { t["firstname"] = orig.V("firstname"); t["lastname"] = orig.V("lastname"); }
-            // A check BALANCE (ECC) names no account but a report day (industry_specifics reportdate=CCYYMMDD): the
-            // site's checks of that day are counted and netted into the messages of its ECCresponse.
-            string reportdate = Regex.Match(Tag(req, "industry_specifics"), @"(?:^|\|)reportdate=(\d{8})").Groups[1].Value;
-            if (type == "BALANCE" && pan == "" && account == "" && reportdate != "")
+            // A check BALANCE (ECC) names no account but a report day (its reportdate, CCYYMMDD): the site's checks
+            // of that day are counted and netted into the messages of its ECCresponse.
+            string reportdate = Tag(req, "reportdate");
+            if (type == "BALANCE" && pan == "" && account == "" && reportdate.Length == 8)
             {
                 var day = transactions.Where(r => r.V("siteid") == Attr(site, "siteid") && r.V("cardtype") == "CHECK" && r.V("transactiondate").StartsWith(reportdate.Substring(4, 2) + "/" + reportdate.Substring(6, 2) + "/" + reportdate.Substring(0, 4))).ToList();
                 return Ok(path, "<ECCresponse>" + X("message1", day.Count + " checks") + X("message2", "Net " + Money(Net(day))) + X("message3", "Site " + Attr(site, "siteid")) + "</ECCresponse>");
@@ -166,7 +166,7 @@ namespace GatewayServer
             decimal amount = type == "VOID" ? D(orig.V("amount")) : D(Tag(req, "amount"));
             if (type != "BALANCE" && type != "DEACTIVATE" && amount <= 0) return Error(path, "Invalid amount");
             if (type == "FORCE" && Tag(req, "authcode") == "" && orig == null) return Error(path, "A FORCE needs an authcode");
-            if (new[] { "BALANCE", "ACTIVATE", "DEACTIVATE", "REDEEM", "ADD", "REPLACE" }.Contains(type) && kind != "Gift") return Error(path, "Not a gift card");
+            if (new[] { "BALANCE", "ACTIVATE", "DEACTIVATE", "REDEEM", "REPLACE" }.Contains(type) && kind != "Gift") return Error(path, "Not a gift card");
 
             int id = nextGateId++;
             t["gateid"] = id.ToString();
@@ -185,7 +185,7 @@ namespace GatewayServer
             if (kind == "Gift" && approved != "N")
             {
                 giftBalances.TryGetValue(pan, out decimal balance);
-                if (type == "ACTIVATE" || type == "CREDIT" || type == "ADD" || type == "REPLACE") balance += amount;
+                if (type == "ACTIVATE" || type == "CREDIT" || type == "REPLACE") balance += amount;
                 else if (type == "DEACTIVATE") balance = 0;
                 else if (type == "VOID") balance += orig.V("transtype") == "CREDIT" || orig.V("transtype") == "ACTIVATE" ? -amount : amount;
                 else if (type == "SALE" || type == "AUTH" || type == "FORCE" || type == "REDEEM")
