@@ -452,8 +452,8 @@ namespace PribeNex {
     int totalRecordCount = 0;
 
     /// <summary>
-    /// The first pass is the count. The loop goes on while isDisplayFirstTime is set, and
-    /// ProgressChanged clears it. After that it goes on only while pages come back full (100) and
+    /// The first pass is the count, and the loop always goes on after it (the worker counts its own
+    /// passes; isDisplayFirstTime is cleared on the UI thread at no set time). After that it goes on only while pages come back full (100) and
     /// the running total is under MaxSearchRecords. With a limit of 500, it stops after five full
     /// pages.
     /// </summary>
@@ -461,19 +461,21 @@ namespace PribeNex {
       BackgroundWorker worker = sender as BackgroundWorker;
 
       int iRecordCount;
+      int passes = 0;
       do {
         if (worker.CancellationPending == true) {
           e.Cancel = true;
           break;
         } else {
           iRecordCount = GetNextMaxCountRecords();
+          passes++;
           // The count pass returns 0, so it adds nothing to totalRecordCount.
           totalRecordCount += iRecordCount;
           // The progress value carries the row count of the page, not a percentage.
           worker.ReportProgress(iRecordCount);
         }
 
-      } while (isDisplayFirstTime == true ||
+      } while (passes == 1 ||
                (iRecordCount == maxRecordsToGet && totalRecordCount < Properties.Settings.Default.MaxSearchRecords));
 
 
