@@ -15,45 +15,20 @@ namespace PribeNex.Tests.Ingenico
     /// RBA_SDK stand-in terminal.
     /// </summary>
     [Collection("Ingenico terminal")]
-    public class IngenicoJobTests : IDisposable, IClassFixture<IngenicoJobTests.GatewayFixture>
+    public class IngenicoJobTests : HardwareTest
     {
         private const string DEVICE = "Ingenico RBA-16 (Legacy)";
-        private readonly Hardware _hardware = new Hardware();
-        private readonly ConcurrentQueue<string> _log = new ConcurrentQueue<string>();
 
-        public class GatewayFixture : IDisposable
+        public IngenicoJobTests()
         {
-            public readonly GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-            public GatewayFixture() { Gateway.Start(); }
-            public void Dispose() { Gateway.Dispose(); }
-        }
-
-        public IngenicoJobTests(GatewayFixture gateway)
-        {
-            _hardware.DeviceInitialize(gateway.Gateway.BaseUrl, gateway.Gateway.BaseUrl, _log.Enqueue);
             RBA_SDK.StandInCustomer.Card = "swipe";
-        }
-
-        public void Dispose()
-        {
-            _hardware.Disconnect();
-        }
-
-        private static DeviceTransactionRequest Sale(string amount = "10.00")
-        {
-            return new DeviceTransactionRequest { username = "clerk", password = "Clerk#2024", clientid = 1001, siteid = 2001, transtype = "SALE", amount = amount };
-        }
-
-        private static DeviceTransactionConfig Card()
-        {
-            return new DeviceTransactionConfig { cfg_emvEnabled = "1", cfg_swipeEnabled = "1", cfg_signature = "1", cfg_requireEncryption = "0" };
         }
 
         [Fact]
         public void SwipedSaleIsApprovedAndItsSignatureUploaded()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale());
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.EndsWith("Approved (MSR)", reply.description);
@@ -68,22 +43,22 @@ namespace PribeNex.Tests.Ingenico
         {
             RBA_SDK.StandInCustomer.Card = "chip";
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("12.34"));
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale("12.34"));
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.EndsWith("Approved (EMV)", reply.description);
             Assert.Equal("12.34", reply.approvedamt);
             Assert.Equal("Captured", reply.signaturestatus);
             // Suspended at step H, the amount is sent again and read back from the card.
-            Assert.Contains(_log, l => l.Contains("==> EMVGetTagData:") && l.Contains("EMVGetTagDAtaREQTagList=9F02"));
-            Assert.Contains(_log, l => l.Contains("==> EMVAuthorizationResponse:") && l.Contains("8A=00"));
+            Assert.Contains(log, l => l.Contains("==> EMVGetTagData:") && l.Contains("EMVGetTagDAtaREQTagList=9F02"));
+            Assert.Contains(log, l => l.Contains("==> EMVAuthorizationResponse:") && l.Contains("8A=00"));
         }
 
         [Fact]
         public void KeyedSaleIsApproved()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_signature = "1", cfg_requireEncryption = "0" }, Sale());
+            DeviceTransactionReply reply = hw.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_signature = "1", cfg_requireEncryption = "0" }, Sale());
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.Equal("Keyed", reply.entrymode);
@@ -96,10 +71,10 @@ namespace PribeNex.Tests.Ingenico
             RBA_SDK.StandInCustomer.Card = "none";
             Connect();
             var replies = new BlockingCollection<DeviceTransactionReply>();
-            _hardware.ProcessTransaction(Card(), Sale(), replies.Add, s => { });
-            WaitFor(() => _log.Any(l => l.Contains("==> CardRead:")));
+            hw.ProcessTransaction(Card(), Sale(), replies.Add, s => { });
+            WaitFor(() => log.Any(l => l.Contains("==> CardRead:")));
 
-            DeviceTransactionCancelReply cancel = _hardware.TransactionCancel();
+            DeviceTransactionCancelReply cancel = hw.TransactionCancel();
 
             Assert.Equal("Cancelled", cancel.description);
             Assert.True(replies.TryTake(out DeviceTransactionReply reply, 5000));
@@ -112,11 +87,11 @@ namespace PribeNex.Tests.Ingenico
         {
             Connect();
             // The default configuration: no signature capture, encrypted track data.
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(new DeviceTransactionConfig(), Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(new DeviceTransactionConfig(), Sale());
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.Equal("Needed", reply.signaturestatus);
-            Assert.DoesNotContain(_log, l => l.Contains("<== SignatureUploadResult"));
+            Assert.DoesNotContain(log, l => l.Contains("<== SignatureUploadResult"));
         }
 
         [Fact]
@@ -125,11 +100,11 @@ namespace PribeNex.Tests.Ingenico
             Connect();
             DeviceTransactionConfig config = Card();
             config.cfg_surcharge = "1";
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(config, Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(config, Sale());
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.StartsWith("0.30   A 3.00% surcharge", reply.surcharge);
-            Assert.Contains(_log, l => l.Contains("==> FormEntry:") && l.Contains("Surcharge OK? $0.30"));
+            Assert.Contains(log, l => l.Contains("==> FormEntry:") && l.Contains("Surcharge OK? $0.30"));
         }
 
         [Fact]
@@ -139,29 +114,29 @@ namespace PribeNex.Tests.Ingenico
             DeviceTransactionConfig config = Card();
             config.cfg_credit = "0";
             config.cfg_PINdebit = "1";
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(config, Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(config, Sale());
 
             Assert.Equal("SUCCESS", reply.response);
             Assert.Equal("Yes", reply.pindebit);
             Assert.Equal("NotNeeded", reply.signaturestatus);
-            Assert.Contains(_log, l => l.Contains("==> PaymentType:") && l.Contains("PaymentTypeREQType=A"));
+            Assert.Contains(log, l => l.Contains("==> PaymentType:") && l.Contains("PaymentTypeREQType=A"));
         }
 
         [Fact]
         public void DeclinedSwipeAsksNoSignature()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("10000.00"));
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale("10000.00"));
 
             Assert.Equal("N", reply.approved);
             Assert.EndsWith("Declined (MSR)", reply.description);
             Assert.Equal("NotNeeded", reply.signaturestatus);
-            Assert.Contains(_log, l => l.Contains("==> Authorization:") && l.Contains("AuthorizationRESResponseCode=E?"));
+            Assert.Contains(log, l => l.Contains("==> Authorization:") && l.Contains("AuthorizationRESResponseCode=E?"));
         }
 
         private DeviceConnectReply Connect(string connectionType = null)
         {
-            return _hardware.Connect(new DeviceConnectRequest { DLLclass = DEVICE, configfile = "Ingenico.ini", connectiontype = connectionType ?? "" });
+            return hw.Connect(new DeviceConnectRequest { DLLclass = DEVICE, configfile = "Ingenico.ini", connectiontype = connectionType ?? "" });
         }
 
         [Fact]
@@ -173,14 +148,14 @@ namespace PribeNex.Tests.Ingenico
             Assert.Equal("Connected on COM9", reply.description);
             Assert.Equal("INGENICO", reply.deviceMake);
             Assert.Equal("iSC250", reply.deviceModel);
-            Assert.Equal("Success", _hardware.Disconnect().response);
+            Assert.Equal("Success", hw.Disconnect().response);
         }
 
         [Fact]
         public void ConnectOverUsbAndTcpIpTakesTheIniSettings()
         {
             Assert.Equal("Connected on USB PID 57 VID B00", Connect("USB").description);
-            _hardware.Disconnect();
+            hw.Disconnect();
             Assert.Equal("Connected on 127.0.0.1:12000", Connect("TCPIP").description);
         }
 
@@ -190,7 +165,7 @@ namespace PribeNex.Tests.Ingenico
             Connect();
             var status = new List<string>();
             DeviceDataReply reply = null;
-            _hardware.Configure("<Settings><Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config>"
+            hw.Configure("<Settings><Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config>"
                 + "<Contact>&lt;emv&gt;contact&lt;/emv&gt;</Contact></Ingenico></Settings>", r => reply = r, status.Add);
 
             WaitFor(() => reply != null);
@@ -198,7 +173,7 @@ namespace PribeNex.Tests.Ingenico
             Assert.Equal("Items configured: Config, Contact - Rebooted device", reply.description);
             Assert.Contains("Uploading EMVCONTACT.XML", status);
             // Blank sections count as absent.
-            Assert.Equal("No configuration data found", _hardware.Configure("<Settings><Ingenico><Config> </Config></Ingenico></Settings>").description);
+            Assert.Equal("No configuration data found", hw.Configure("<Settings><Ingenico><Config> </Config></Ingenico></Settings>").description);
         }
 
         [Fact]
@@ -206,7 +181,7 @@ namespace PribeNex.Tests.Ingenico
         {
             Connect();
             DeviceDataReply reply = null;
-            _hardware.Download(Encoding.UTF8.GetBytes("<Settings><Ingenico><Contactless>" + new string('x', 450) + "</Contactless></Ingenico></Settings>"), r => reply = r, s => { });
+            hw.Download(Encoding.UTF8.GetBytes("<Settings><Ingenico><Contactless>" + new string('x', 450) + "</Contactless></Ingenico></Settings>"), r => reply = r, s => { });
 
             WaitFor(() => reply != null);
             Assert.Equal("Items configured: Contactless - Rebooted device", reply.description);
@@ -217,9 +192,9 @@ namespace PribeNex.Tests.Ingenico
         {
             Connect();
 
-            DeviceResetReply reset = _hardware.Reset();
+            DeviceResetReply reset = hw.Reset();
             Assert.Equal("Hard Reset", reset.description);
-            DeviceRebootReply reboot = _hardware.Reboot();
+            DeviceRebootReply reboot = hw.Reboot();
             Assert.Equal("Rebooting", reboot.description);
             // The link is dropped by the reboot; a new connect brings it back.
             Assert.Equal("Success", Connect().response);
@@ -230,7 +205,7 @@ namespace PribeNex.Tests.Ingenico
         {
             Connect();
             var replies = new BlockingCollection<DeviceFormReplyBase>();
-            _hardware.ProcessFormStart(new DeviceFormRequest
+            hw.ProcessFormStart(new DeviceFormRequest
             {
                 FormName = "CUSTOM.K3Z",
                 Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "Join our club?" } },
@@ -243,22 +218,13 @@ namespace PribeNex.Tests.Ingenico
             Assert.Equal("Success", reply.response);
             Assert.Equal("BYES", reply.ButtonStates[0].Id);
 
-            _hardware.ProcessFormUpdate(new DeviceFormRequest { FormName = "CUSTOM.K3Z", Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "Thank you" } } }, replies.Add);
-            WaitFor(() => _log.Any(l => l.Contains("==> UpdateFormElement:") && l.Contains("Thank you")));
-            _hardware.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0x6F, Text = "Coffee 2.50" } } }, replies.Add);
+            hw.ProcessFormUpdate(new DeviceFormRequest { FormName = "CUSTOM.K3Z", Prompts = new[] { new FormPrompt { Id = "PROMPT1", Text = "Thank you" } } }, replies.Add);
+            WaitFor(() => log.Any(l => l.Contains("==> UpdateFormElement:") && l.Contains("Thank you")));
+            hw.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0x6F, Text = "Coffee 2.50" } } }, replies.Add);
             // Hardware runs each form call on its own task: let the line item land before the end.
-            WaitFor(() => _log.Any(l => l.Contains("==> SetVariable:") && l.Contains("Coffee 2.50")));
-            _hardware.ProcessFormEnd(replies.Add);
+            WaitFor(() => log.Any(l => l.Contains("==> SetVariable:") && l.Contains("Coffee 2.50")));
+            hw.ProcessFormEnd(replies.Add);
             Assert.False(replies.TryTake(out form, 1500), form?.response + " " + form?.description);   // no error reply
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime until = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < until)
-            {
-                System.Threading.Thread.Sleep(20);
-            }
         }
     }
 }

@@ -14,43 +14,18 @@ namespace PribeNex.Tests.LorviRo
     /// stand-in.
     /// </summary>
     [Collection("Ingenico terminal")]
-    public class LorviRoHardwareTests : IDisposable, IClassFixture<LorviRoHardwareTests.GatewayFixture>
+    public class LorviRoHardwareTests : HardwareTest
     {
         private const string DEVICE = "Ingenico RBA";
-        private readonly Hardware _hardware = new Hardware();
-        private readonly ConcurrentQueue<string> _log = new ConcurrentQueue<string>();
 
-        public class GatewayFixture : IDisposable
+        public LorviRoHardwareTests()
         {
-            public readonly GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-            public GatewayFixture() { Gateway.Start(); }
-            public void Dispose() { Gateway.Dispose(); }
-        }
-
-        public LorviRoHardwareTests(GatewayFixture gateway)
-        {
-            _hardware.DeviceInitialize(gateway.Gateway.BaseUrl, gateway.Gateway.BaseUrl, _log.Enqueue);
             RBA_SDK.StandInCustomer.Card = "swipe";
-        }
-
-        public void Dispose()
-        {
-            _hardware.Disconnect();
         }
 
         private DeviceConnectReply Connect(string connectionType = "")
         {
-            return _hardware.Connect(new DeviceConnectRequest { DLLclass = DEVICE, configfile = "IngenicoRBA.ini", connectiontype = connectionType });
-        }
-
-        private static DeviceTransactionRequest Sale(string amount = "10.00")
-        {
-            return new DeviceTransactionRequest { username = "clerk", password = "Clerk#2024", clientid = 1001, siteid = 2001, transtype = "SALE", amount = amount };
-        }
-
-        private static DeviceTransactionConfig Card()
-        {
-            return new DeviceTransactionConfig { cfg_emvEnabled = "1", cfg_swipeEnabled = "1", cfg_signature = "1", cfg_requireEncryption = "0" };
+            return hw.Connect(new DeviceConnectRequest { DLLclass = DEVICE, configfile = "IngenicoRBA.ini", connectiontype = connectionType });
         }
 
         [Fact]
@@ -59,9 +34,9 @@ namespace PribeNex.Tests.LorviRo
             DeviceConnectReply reply = Connect();
             Assert.True(reply.response == "Success", reply.description);
             Assert.Equal("INGENICO", reply.deviceMake);
-            Assert.Equal("Success", _hardware.Disconnect().response);
+            Assert.Equal("Success", hw.Disconnect().response);
             Assert.Equal("Success", Connect("USB").response);
-            _hardware.Disconnect();
+            hw.Disconnect();
             Assert.Equal("Success", Connect("TCPIP").response);
         }
 
@@ -69,7 +44,7 @@ namespace PribeNex.Tests.LorviRo
         public void SwipedSaleIsApprovedAndItsSignatureUploaded()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale());
 
             Assert.True(reply.response == "SUCCESS", reply.description);
             Assert.Equal("Swiped", reply.entrymode);
@@ -83,7 +58,7 @@ namespace PribeNex.Tests.LorviRo
             Connect();
             DeviceTransactionConfig config = Card();
             config.cfg_tip = "1";
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(config, Sale());
+            DeviceTransactionReply reply = hw.ProcessTransaction(config, Sale());
 
             // The first tip key is 15% (terminal user variable "%|15|18|20").
             Assert.True(reply.response == "SUCCESS", reply.description);
@@ -94,12 +69,12 @@ namespace PribeNex.Tests.LorviRo
         public void DeclinedSwipeAsksNoSignature()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("10000.00"));
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale("10000.00"));
 
             Assert.Equal("N", reply.approved);
             Assert.Equal("NotNeeded", reply.signaturestatus);
-            Assert.Contains(_log, l => l.Contains("==> AuthorizationRequest") && l.Contains("P239_AUTH_RESPONSE_CODE=E?"));
-            Assert.DoesNotContain(_log, l => l.Contains("==> SignatureRequest"));
+            Assert.Contains(log, l => l.Contains("==> AuthorizationRequest") && l.Contains("P239_AUTH_RESPONSE_CODE=E?"));
+            Assert.DoesNotContain(log, l => l.Contains("==> SignatureRequest"));
         }
 
         [Fact]
@@ -107,7 +82,7 @@ namespace PribeNex.Tests.LorviRo
         {
             RBA_SDK.StandInCustomer.Card = "chip";
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessTransaction(Card(), Sale("12.34"));
+            DeviceTransactionReply reply = hw.ProcessTransaction(Card(), Sale("12.34"));
 
             Assert.True(reply.response == "SUCCESS", reply.description);
             Assert.Equal("Chip Read", reply.entrymode);
@@ -119,7 +94,7 @@ namespace PribeNex.Tests.LorviRo
         public void KeyedSaleIsApproved()
         {
             Connect();
-            DeviceTransactionReply reply = _hardware.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_signature = "1", cfg_requireEncryption = "0" }, Sale());
+            DeviceTransactionReply reply = hw.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_signature = "1", cfg_requireEncryption = "0" }, Sale());
 
             Assert.True(reply.response == "SUCCESS", reply.description);
             Assert.Equal("Keyed", reply.entrymode);
@@ -131,10 +106,10 @@ namespace PribeNex.Tests.LorviRo
             RBA_SDK.StandInCustomer.Card = "none";
             Connect();
             var replies = new BlockingCollection<DeviceTransactionReply>();
-            _hardware.ProcessTransaction(Card(), Sale(), replies.Add, s => { });
-            WaitFor(() => _log.Any(l => l.Contains("CardReaders")));
+            hw.ProcessTransaction(Card(), Sale(), replies.Add, s => { });
+            WaitFor(() => log.Any(l => l.Contains("CardReaders")));
 
-            _hardware.TransactionCancel();
+            hw.TransactionCancel();
 
             Assert.True(replies.TryTake(out DeviceTransactionReply reply, 5000));
             Assert.Equal("Fail", reply.response);
@@ -148,7 +123,7 @@ namespace PribeNex.Tests.LorviRo
             string status = null;
             var answered = new ManualResetEvent(false);
 
-            Assert.Equal("Success", _hardware.SendPassThroughCommand("11.01", s => { status = s; answered.Set(); }));
+            Assert.Equal("Success", hw.SendPassThroughCommand("11.01", s => { status = s; answered.Set(); }));
 
             Assert.True(answered.WaitOne(5000));
             Assert.StartsWith("11.", status);
@@ -158,8 +133,8 @@ namespace PribeNex.Tests.LorviRo
         public void ResetAndReboot()
         {
             Connect();
-            Assert.Equal("Success", _hardware.Reset().response);
-            Assert.Equal("Rebooting", _hardware.Reboot().description);
+            Assert.Equal("Success", hw.Reset().response);
+            Assert.Equal("Rebooting", hw.Reboot().description);
             Assert.Equal("Success", Connect().response);
         }
 
@@ -168,16 +143,16 @@ namespace PribeNex.Tests.LorviRo
         {
             Connect();
             var status = new System.Collections.Generic.List<string>();
-            DeviceDataReply reply = _hardware.Configure("<Settings><Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config></Ingenico></Settings>");
+            DeviceDataReply reply = hw.Configure("<Settings><Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config></Ingenico></Settings>");
             Assert.Equal("Items configured: Config", reply.description);
-            WaitFor(() => _log.Any(l => l.Contains("ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2")));
-            Assert.Contains(_log, l => l.Contains("<== ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2"));
+            WaitFor(() => log.Any(l => l.Contains("ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2")));
+            Assert.Contains(log, l => l.Contains("<== ConfigurationWrite") && l.Contains("CONFIG_WRITE_RES_STATUS=2"));
 
-            reply = _hardware.Download(System.Text.Encoding.UTF8.GetBytes("<Settings><Ingenico><Contactless>&lt;emv&gt;cless&lt;/emv&gt;</Contactless></Ingenico></Settings>"));
+            reply = hw.Download(System.Text.Encoding.UTF8.GetBytes("<Settings><Ingenico><Contactless>&lt;emv&gt;cless&lt;/emv&gt;</Contactless></Ingenico></Settings>"));
             Assert.Equal("Items configured: Contactless - Rebooted device", reply.description);
-            WaitFor(() => _log.Any(l => l.Contains("<== FileWrite")));
-            Assert.Contains(_log, l => l.Contains("<== FileWrite") && l.Contains("FILE_WRITE_RES_STATUS=0"));
-            Assert.Equal("No configuration data found", _hardware.Configure("<Settings><Ingenico><Config> </Config></Ingenico></Settings>").description);
+            WaitFor(() => log.Any(l => l.Contains("<== FileWrite")));
+            Assert.Contains(log, l => l.Contains("<== FileWrite") && l.Contains("FILE_WRITE_RES_STATUS=0"));
+            Assert.Equal("No configuration data found", hw.Configure("<Settings><Ingenico><Config> </Config></Ingenico></Settings>").description);
         }
 
         [Fact]
@@ -185,7 +160,7 @@ namespace PribeNex.Tests.LorviRo
         {
             Connect();
             var replies = new BlockingCollection<DeviceFormReplyBase>();
-            _hardware.ProcessFormStart(new DeviceFormRequest
+            hw.ProcessFormStart(new DeviceFormRequest
             {
                 FormName = "CUSTOM.K3Z",
                 Inputs = new FormInput[0],
@@ -198,10 +173,10 @@ namespace PribeNex.Tests.LorviRo
             Assert.True(reply.response == "Success", reply.description);
             Assert.Equal("BYES", reply.ButtonStates[0].Id);
 
-            _hardware.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0, Text = "Coffee 2.50" } } }, replies.Add);
-            _hardware.ProcessFormEnd(replies.Add);
+            hw.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0, Text = "Coffee 2.50" } } }, replies.Add);
+            hw.ProcessFormEnd(replies.Add);
             Assert.False(replies.TryTake(out form, 1500), form?.response + " " + form?.description);
-            Assert.Contains(_log, l => l.Contains("==> SetVariableRequest") && l.Contains("P183_VARIABLE_INDEX=000111") && l.Contains("Coffee 2.50"));
+            Assert.Contains(log, l => l.Contains("==> SetVariableRequest") && l.Contains("P183_VARIABLE_INDEX=000111") && l.Contains("Coffee 2.50"));
         }
 
         [Fact]
@@ -209,7 +184,7 @@ namespace PribeNex.Tests.LorviRo
         {
             Connect();
             var replies = new BlockingCollection<DeviceFormReplyBase>();
-            _hardware.ProcessFormStart(new DeviceFormRequest
+            hw.ProcessFormStart(new DeviceFormRequest
             {
                 FormName = "NUMERIC.K3Z",
                 Inputs = new[] { new FormInput { Id = "ZIP", IsNumeric = true, CharacterMask = '*', MinLength = 5, MaxLength = 5 } },
@@ -220,7 +195,7 @@ namespace PribeNex.Tests.LorviRo
             Assert.True(reply.response == "Success", reply.description);
             Assert.Equal("11111", reply.InputStates[0].Text);
 
-            _hardware.ProcessFormStart(new DeviceFormRequest
+            hw.ProcessFormStart(new DeviceFormRequest
             {
                 FormName = "SIGN.K3Z",
                 Inputs = new[] { new FormInput { Id = "SIG", IsSignature = true } },
@@ -231,7 +206,7 @@ namespace PribeNex.Tests.LorviRo
             Assert.True(reply.response == "Success", reply.description);
             Assert.False(string.IsNullOrEmpty(reply.Signature));
 
-            _hardware.ProcessFormStart(new DeviceFormRequest
+            hw.ProcessFormStart(new DeviceFormRequest
             {
                 FormName = "ALPHA.K3Z",
                 Inputs = new[] { new FormInput { Id = "NAME", IsAlphaNumeric = true, CharacterMask = 'A', MinLength = 2, MaxLength = 20 } },
@@ -240,7 +215,7 @@ namespace PribeNex.Tests.LorviRo
             Assert.True(replies.TryTake(out form, 5000));
             Assert.Equal("11", Assert.IsType<DeviceFormReply>(form).InputStates[0].Text);
 
-            _hardware.ProcessFormStart(new DeviceFormRequest { FormName = "TC.K3Z", Inputs = new[] { new FormInput { Id = "TC", IsTC = true, TCFile = "1" } } }, replies.Add);
+            hw.ProcessFormStart(new DeviceFormRequest { FormName = "TC.K3Z", Inputs = new[] { new FormInput { Id = "TC", IsTC = true, TCFile = "1" } } }, replies.Add);
             Assert.True(replies.TryTake(out form, 5000));
             reply = Assert.IsType<DeviceFormReply>(form);
             Assert.True(reply.response == "Success", reply.description);
@@ -255,23 +230,14 @@ namespace PribeNex.Tests.LorviRo
             var status = new ConcurrentQueue<string>();
             DeviceTransactionConfig config = Card();
             config.cfg_deferredAmount = "1";
-            _hardware.ProcessTransaction(config, Sale("0.00"), replies.Add, status.Enqueue);
+            hw.ProcessTransaction(config, Sale("0.00"), replies.Add, status.Enqueue);
             WaitFor(() => status.Any(s => s.EndsWith("Waiting for Cashier")));
 
-            _hardware.DeviceSetDeferredAmount(new DeviceDeferredAmountRequest { amount = "15.00" });
+            hw.DeviceSetDeferredAmount(new DeviceDeferredAmountRequest { amount = "15.00" });
 
             Assert.True(replies.TryTake(out DeviceTransactionReply reply, 10000));
             Assert.True(reply.response == "SUCCESS", reply.description);
             Assert.Equal("15.00", reply.approvedamt);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime until = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < until)
-            {
-                Thread.Sleep(20);
-            }
         }
     }
 }
