@@ -243,8 +243,10 @@ namespace GalreRo
             c31Tags = StoreTags(reply);
             ReadTagGlobals();
             ReadCardFromTags();
-            bool contact = GetTag("9F39") != "07";
-            mglobals.posEntryMode = contact ? mglobals.contactMode : mglobals.contactlessMode;
+            // 9F39: 07 a tap, 02 a card swiped at the C30 prompt (its tracks come as tags), else a chip insert
+            string entry = GetTag("9F39");
+            bool contact = entry != mglobals.contactlessMode && entry != mglobals.swipedMode;
+            mglobals.posEntryMode = contact ? mglobals.contactMode : entry;
             mglobals.Contactcard = contact;
 
             // card type: a debit AID from the data lists, otherwise the prompt

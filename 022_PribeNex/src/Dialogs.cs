@@ -145,6 +145,23 @@ namespace PribeNex
                 Hardware.TransactionCancel();
             }
         }
+
+        // GetResults closes and disposes this dialog from inside its own ShowDialog loop; under Mono that loop
+        // never ends once the form is gone, so the dispose waits until ShowDialog has returned.
+        private bool disposeAfterDialog;
+
+        public new DialogResult ShowDialog()
+        {
+            var result = base.ShowDialog();
+            if (disposeAfterDialog) Dispose();
+            return result;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Modal) { disposeAfterDialog = true; return; }
+            base.Dispose(disposing);
+        }
     }
 
     /// <summary>Lodging details of a hotel charge (see Hotel.GetExtraFields).</summary>

@@ -451,8 +451,13 @@ namespace PribeNex
             int copies = Math.Max(cConfiguration.receiptprinter_numcopies, 1);
             using (var doc = new System.Drawing.Printing.PrintDocument())
             {
-                if (!string.IsNullOrWhiteSpace(cConfiguration.receiptprinter_type) && cConfiguration.receiptprinter_type.ToUpper() != "DEFAULT")
-                    doc.PrinterSettings.PrinterName = cConfiguration.receiptprinter_type;
+                // Under Mono, naming a printer throws when there is no printing system (CUPS).
+                try
+                {
+                    if (!string.IsNullOrWhiteSpace(cConfiguration.receiptprinter_type) && cConfiguration.receiptprinter_type.ToUpper() != "DEFAULT")
+                        doc.PrinterSettings.PrinterName = cConfiguration.receiptprinter_type;
+                }
+                catch (Exception ex) { PopupErrorDialog("Printing", "The receipt could not be printed.  " + ex.Message); return; }
                 doc.PrinterSettings.Copies = (short)copies;
                 float size = cConfiguration.receiptprinter_fontsize > 0 ? cConfiguration.receiptprinter_fontsize : 8;
                 using (var font = new Font(string.IsNullOrWhiteSpace(cConfiguration.receiptprinter_font) ? "Courier New" : cConfiguration.receiptprinter_font, size))

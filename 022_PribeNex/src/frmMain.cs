@@ -99,13 +99,14 @@ namespace PribeNex
         /// through CreateGraphics in their constructors) is parked under a hidden window, and one
         /// hidden at that time is never moved back, so it stays unseen when shown later. Once the
         /// screen is in place each control's window is handed to its parent; on Windows there is
-        /// no such parking and nothing is done.
+        /// no such parking and nothing is done. A handed window goes on top of its siblings, so the
+        /// last in the z-order goes first and the front one (index 0) ends on top.
         /// </summary>
         private static void ReparentParked(Control parent)
         {
             var setParent = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")?.GetMethod("SetParent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
             if (setParent == null) return;
-            foreach (Control c in parent.Controls)
+            foreach (Control c in parent.Controls.Cast<Control>().Reverse())
             {
                 if (c.IsHandleCreated) setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
                 ReparentParked(c);

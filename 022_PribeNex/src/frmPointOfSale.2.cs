@@ -365,7 +365,15 @@ namespace PribeNex
                     // exactly once.
                     CheckReader.DataReceived -= CheckReader_DataReceived;
                     CheckReader.DataReceived += CheckReader_DataReceived;
+                    // The port stays open across un-embeds (Disable_CheckReader), so it is opened
+                    // only when it is not open yet.
+                    if (CheckReader.IsOpen)
+                        return;
                     CheckReader.Open();
+                    // Mono's SerialPort holds DataReceived but never raises it; there a watcher
+                    // raises the handler while bytes wait on the open port.
+                    if (Type.GetType("Mono.Runtime") != null)
+                        new Thread(WatchCheckReader) { IsBackground = true }.Start(CheckReader);
                 }
                 catch (Exception ex)
                 {
@@ -383,7 +391,7 @@ namespace PribeNex
             {
                 // The port is closed only when the reader type is configured as empty. With a MICR
                 // reader configured, the port stays open across un-embeds, and Enable_CheckReader
-                // will call Open on it again.
+                // keeps it.
                 if (cConfiguration.checkreader_type == "" && CheckReader != null)
                 {
                     CheckReader.Close();
@@ -393,6 +401,25 @@ namespace PribeNex
             catch (Exception ex)
             {
                 cUtilities.Log("Exception in Disable_CheckReader() : " + ex.Message);
+            }
+        }
+
+        private void WatchCheckReader(object port)
+        {
+            SerialPort reader = (SerialPort)port;
+            try
+            {
+                while (reader.IsOpen)
+                {
+                    if (reader.BytesToRead > 0)
+                        CheckReader_DataReceived(reader, null);
+                    Thread.Sleep(50);
+                }
+            }
+            catch (Exception ex)
+            {
+                // A reader that goes away (unplugged, hung up) ends the watch.
+                cUtilities.Log("Exception in WatchCheckReader() : " + ex.Message);
             }
         }
 

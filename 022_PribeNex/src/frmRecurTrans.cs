@@ -10,11 +10,12 @@ using VelriDor;
 namespace PribeNex
 {
     /// <summary>
-    /// Lists the recurring schedule runs of the transaction chosen in the recent-transactions
-    /// screen (Global.Gate_Id_for_Recurring), card or check as Global.Current_Recur_Is_Check says.
+    /// Shows the recurring schedule of the transaction chosen in the recent-transactions screen
+    /// (Global.Gate_Id_for_Recurring) and lists its runs, card or check as Global.Current_Recur_Is_Check says.
     /// </summary>
     public class frmRecurTrans : frmEmbeddableForm
     {
+        public DataGridView dgvRecurring = new DataGridView { Name = "dgvRecurring", Dock = DockStyle.Top, Height = 72, ReadOnly = true, AllowUserToAddRows = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
         public DataGridView dgvRecurTrans = new DataGridView { Name = "dgvRecurTrans", Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
         public Label lblTitle = new Label { Name = "lblTitle", Dock = DockStyle.Top, Height = 30, TextAlign = ContentAlignment.MiddleLeft };
         public Label lblError = new Label { Name = "lblError", Dock = DockStyle.Bottom, Height = 24, ForeColor = Color.Maroon };
@@ -25,6 +26,7 @@ namespace PribeNex
             Global = global;
             BackColor = Color.White;
             Controls.Add(dgvRecurTrans);
+            Controls.Add(dgvRecurring);
             Controls.Add(lblTitle);
             Controls.Add(lblError);
             Controls.Add(btnClose);
@@ -36,7 +38,7 @@ namespace PribeNex
             LoadRecurTrans();
         }
 
-        /// <summary>Asks the recurring-billing service for the runs; the reply's rows fill the grid.</summary>
+        /// <summary>Asks the recurring-billing service for the runs, whose rows fill the lower grid, then for the schedule.</summary>
         public void LoadRecurTrans()
         {
             lblTitle.Text = "Recurring " + (Global.Current_Recur_Is_Check ? "check" : "card") + " transactions of ticket " + Global.Gate_Id_for_Recurring;
@@ -64,9 +66,27 @@ namespace PribeNex
             {
                 lblError.Text = (response + " " + description).Trim();
                 dgvRecurTrans.DataSource = null;
+                dgvRecurring.DataSource = null;
                 return;
             }
             dgvRecurTrans.DataSource = ToTable(rows);
+            LoadSchedule(velridor, rows.Cast<cTblRecurringTransaction>().Select(r => r.RecurId).FirstOrDefault(id => id != ""));
+        }
+
+        /// <summary>The schedule set up on the ticket itself, else the one its first run names; one row in the upper grid.</summary>
+        private void LoadSchedule(cVelriDor velridor, string runRecurId)
+        {
+            var all = velridor.GetRecurring(new cGetRecurringRequest(Global.Current_Recur_Id, cConfiguration.TaldeTo_Gateway_Username, Global.Current_Client_Id, cConfiguration.TaldeTo_Gateway_Password,
+                Global.Current_Site_Id, "", "", "ALL", "", "", ""));
+            cTblRecurring schedule = all.TbleRecurrings.FirstOrDefault(r => r.Ticket == Global.Gate_Id_for_Recurring.ToString());
+            if (schedule == null && runRecurId != null)
+            {
+                var one = velridor.GetSingleRecurringRecord(new cGetSingleRecurringRecordRequest(runRecurId, cConfiguration.TaldeTo_Gateway_Username, Global.Current_Client_Id, cConfiguration.TaldeTo_Gateway_Password, Global.Current_Site_Id));
+                if (one.count == 1) schedule = one.recurring;
+                else lblError.Text = (one.Response + " " + one.Description).Trim();
+            }
+            if (schedule != null) Global.Current_Recur_Id = schedule.RecurId;
+            dgvRecurring.DataSource = ToTable(schedule == null ? new cTblRecurring[0] : new[] { schedule });
         }
 
         /// <summary>One column per public field or property of the rows.</summary>

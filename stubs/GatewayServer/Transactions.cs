@@ -136,7 +136,7 @@ namespace GatewayServer
 
             string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
             string account = Tag(req, "accountno");
-            if (pan == "") { var emvPan = Regex.Match(Tag(req, "emvtags"), "5A(0[6-9A])([0-9F]+)"); if (emvPan.Success) pan = emvPan.Groups[2].Value.Substring(0, Math.Min(emvPan.Groups[2].Value.Length, Convert.ToInt32(emvPan.Groups[1].Value, 16) * 2)).TrimEnd('F'); }
+            if (pan == "") pan = EmvPan(Tag(req, "emvtags"));
             if (pan == "" && account == "" && orig != null) { pan = orig.V("_pan"); account = orig.V("_account"); }
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
             if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
@@ -275,8 +275,16 @@ namespace GatewayServer
             XElement site = Site(user, siteid > 0 ? siteid : I(Attr(user, "defaultsiteid")));
             Row earlier = I(F(form, "gateid")) > 0 ? Find(user, I(F(form, "gateid"))) : null;
             pan = Pan(F(form, "cardnumber"), F(form, "trackdata"));
+            if (pan == "") pan = EmvPan(F(form, "emvtags"));
             if (pan == "" && earlier != null) pan = earlier.V("_pan");
             return site;
+        }
+
+        /// <summary>A chip card's number: tag 5A of the EMV tags, its padding F dropped.</summary>
+        private static string EmvPan(string tags)
+        {
+            var emvPan = Regex.Match(tags, "5A(0[6-9A])([0-9F]+)");
+            return emvPan.Success ? emvPan.Groups[2].Value.Substring(0, Math.Min(emvPan.Groups[2].Value.Length, Convert.ToInt32(emvPan.Groups[1].Value, 16) * 2)).TrimEnd('F') : "";
         }
 
         private string Surcharge(string path, NameValueCollection form)

@@ -31,8 +31,8 @@ namespace RalteRenTerminal
         public string PinBlock = "1A2B3C4D5E6F7081", Ksn = "FFFF9876543210E00001";
         public string Signature = "10,10;20,20;30,15";
         public string NumericEntry = "0", TextEntry = "12345";   // what the customer keys in (21, 27); null: cancels
-        public bool KeepCardInserted;
-        public int CorruptNext;                // the next frames to the host go out with a wrong LRC          // the customer leaves the chip card in after the transaction
+        public bool KeepCardInserted;          // the customer leaves the chip card in after the transaction
+        public int CorruptNext;                // the next frames to the host go out with a wrong LRC
 
         public readonly List<string> Received = new List<string>();
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
@@ -245,12 +245,13 @@ namespace RalteRenTerminal
         void Emv(string message)
         {
             if (message.StartsWith("33.01.")) Send("33.01.00" + FS + "00" + FS + (cardInserted ? "I" : "-") + string.Concat(Enumerable.Repeat(FS + "-", 30)));   // F1, then F2-F28 and F31-F33 unset
-            else if (message.StartsWith("33.02.")) Prepare();
+            else if (message.StartsWith("33.02.")) Prepare(Fields(message, 6));
             else if (message.StartsWith("33.04.")) Confirm(Fields(message, 6));
         }
 
-        /// <summary>The chip card's data (33.02), then its authorization request with the ARQC (33.03).</summary>
-        void Prepare()
+        /// <summary>The chip card's data (33.02), then its authorization request with the ARQC (33.03). In quick
+        /// chip mode (33.02 mode "LRU") the card's part ends there: no 33.04 follows, the card is taken out.</summary>
+        void Prepare(string[] fields)
         {
             var expiry = Expiry + "31";
             Send("33.02.0" + FS + string.Join(FS.ToString(),
@@ -259,6 +260,7 @@ namespace RalteRenTerminal
                 Tag("9F02", AmountCents.ToString("D12")), Tag("5F2A", "0840"), Tag("9F1A", "0840")));
             Send("33.03.0" + FS + string.Join(FS.ToString(),
                 Tag("9F27", "80"), Tag("9F26", "1122334455667788"), Tag("95", "0000008000"), Tag("9B", "E800"), Tag("9F36", "0001")));
+            if (fields.Length > 1 && fields[1] == "LRU") RemoveCard();
         }
 
         /// <summary>The card's answer to the host's decision (8A "00" approves): a TC or an AAC.</summary>
@@ -269,6 +271,12 @@ namespace RalteRenTerminal
             Send("33.05.0" + FS + string.Join(FS.ToString(),
                 Tag("9F27", approved ? "40" : "00"), Tag("9F26", approved ? "8877665544332211" : "0102030405060708"),
                 Tag("95", "0000008000"), Tag("9B", "F800")));
+            RemoveCard();
+        }
+
+        /// <summary>The card's part is over: the customer takes the chip card out (unless it is left in).</summary>
+        void RemoveCard()
+        {
             if (!KeepCardInserted)
                 removalTimer = new Timer(_ => cardInserted = false, null, 300, Timeout.Infinite);
         }

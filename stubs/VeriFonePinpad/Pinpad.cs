@@ -311,6 +311,14 @@ namespace VeriFonePinpad
         void CardForC30()
         {
             if (Entry == Entry.ChipError) { ChipFrame("C31", "FB"); return; }
+            if (Entry == Entry.Swipe)
+            {
+                // a card swiped while the pad waits for a chip: its tracks as tags, 9F39 02 (magnetic stripe)
+                BuildCardTags(false);
+                tags["9F39"] = Hex("02");
+                ChipFrame("C31", "00", "57", "5A", "5F24", "5F20", "9F39");
+                return;
+            }
             if (Entry != Entry.Chip && Entry != Entry.Tap) { ChipFrame("C31", "02"); return; }
             BuildCardTags(Entry == Entry.Tap);
             ChipFrame("C31", "00", tags.Keys.ToArray());

@@ -53,7 +53,7 @@ namespace PribeNex.Tests.GalreRoParts
             var reply = hw.ProcessTransaction(cfg, Sale());
             Assert.Equal("Y", reply.approved);
             Assert.Equal("Yes", reply.pindebit);
-            Assert.Equal("32.34", reply.approvedamt);
+            Assert.Equal("30.00", reply.approvedamt);
             Assert.True(pad.WasSent("Z62.4761739001010010"));
             Assert.Equal("NotNeeded", reply.signaturestatus);
         }
@@ -134,7 +134,7 @@ namespace PribeNex.Tests.GalreRoParts
             Connect();
             var cfg = SwipeConfig();
             cfg.cfg_contactlessMode = "Tap";
-            var reply = hw.ProcessTransaction(cfg, Sale());
+            var reply = hw.ProcessTransaction(cfg, Sale("12.34"));
             Assert.Equal("Y", reply.approved);
             Assert.Equal("Contactless Chip", reply.entrymode);
             Assert.True(pad.WasSent("S20000\u001c12.34"));

@@ -61,12 +61,7 @@ namespace PribeNex.Tests.GalreRoParts
         public void SetupScreenTestsTheChosenVeriFoneSavesItAndRebootsIt()
         {
             global = Program.Start(config);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "clerk";
-            login.txtPassword.Text = "Clerk#2024";
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global);
             Assert.True(global.ShowForm(0, "frmSetupPinpad"));
             var form = (frmSetupPinpad2)global.Instantiated_Forms["FRMSETUPPINPAD"];
 

@@ -33,7 +33,7 @@ namespace PribeNex.Tests.RalteRenParts
             Assert.Equal("0010", reply.last4);
             Assert.Equal("Swiped", reply.entrymode);
             Assert.Equal("Captured", reply.signaturestatus);
-            Assert.Equal(1234, terminal.AmountCents);
+            Assert.Equal(1000, terminal.AmountCents);
             Assert.True(terminal.WasReceived("23."));
         }
 

@@ -1,71 +1,29 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
-using PribeNex;
 using Xunit;
 
 namespace PribeNex.Tests.RalteRenParts
 {
-    /// <summary>
-    /// The point-of-sale screen with "RalteRen" (TCP, the stand-in terminal) chosen in the program's pin pad settings: the
-    /// clerk enters the amount and presses Submit, the stand-in terminal reads the card, and the result comes
-    /// back to the screen (status on the embedded line).
-    /// </summary>
+    /// <summary>The point-of-sale screen with "RalteRen" (TCP, the stand-in) chosen in the program's pin pad settings.</summary>
     [Collection("DeviceAssembly")]
-    public class RalteRenPosTests : IDisposable
+    public class RalteRenPosTests : PosScreenTest
     {
-        private readonly GatewayServer.Gateway gateway = new GatewayServer.Gateway();
-        private readonly string config;
         private readonly RalteRenTerminal.Terminal terminal = new RalteRenTerminal.Terminal { Entry = RalteRenTerminal.Entry.Chip, Model = "iSC250" };
-        private cGlobal global;
-        private frmPointOfSale pos;
 
         public RalteRenPosTests()
         {
-            gateway.Start(0);
             terminal.Start();
-            config = Path.Combine(Path.GetTempPath(), "PribeNexRalteRenPosTests" + gateway.Port + ".cfg");
-            File.WriteAllText(config, "<Settings><TaldeTo><TransURL>" + gateway.BaseUrl + "/</TransURL><StatsURL>" + gateway.BaseUrl + "/</StatsURL></TaldeTo>"
-                + "<General><Log>N</Log><update_status_mode>L</update_status_mode></General><PinPad><PinPadConnection>TCPIP</PinPadConnection>"
-                + "<PinPadDevice>RalteRen</PinPadDevice><PinPadType>RalteRen.ini</PinPadType><EmvDeviceINIFilename>RalteRen.ini</EmvDeviceINIFilename>"
-                + "<PinPadIPAddress>127.0.0.1</PinPadIPAddress><PinPadIPPort>" + terminal.Port + "</PinPadIPPort><RequireEncryption>N</RequireEncryption></PinPad></Settings>");
         }
 
-        public void Dispose()
+        protected override string PinPadSettings => "<PinPad><PinPadConnection>TCPIP</PinPadConnection>"
+            + "<PinPadDevice>RalteRen</PinPadDevice><PinPadType>RalteRen.ini</PinPadType><EmvDeviceINIFilename>RalteRen.ini</EmvDeviceINIFilename>"
+            + "<PinPadIPAddress>127.0.0.1</PinPadIPAddress><PinPadIPPort>" + terminal.Port + "</PinPadIPPort><RequireEncryption>N</RequireEncryption></PinPad>";
+
+        public override void Dispose()
         {
-            global?.hardware?.Disconnect();
-            global?.MainForm.Dispose();
-            gateway.Stop();
-            File.Delete(config);
+            base.Dispose();
             terminal.Dispose();
         }
-
-        private void StartSale(string amount)
-        {
-            global = Program.Start(config);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "clerk";
-            login.txtPassword.Text = "Clerk#2024";
-            Assert.True(login.Login(), login.lblError.Text);
-            pos = (frmPointOfSale)global.Instantiated_Forms["FRMPOINTOFSALE"];
-            pos.FindTransTypeButtonByText("Sale").PerformClick();
-            pos.txtAmount.Text = amount;
-            pos.test_to_enable_submit();
-        }
-
-        private string ErrorLine => ((Label)typeof(frmPointOfSale).GetField("lblError", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pos)).Text;
-
-        private void Pump(Func<bool> done)
-        {
-            for (int t = 0; t < 20000 && !done(); t += 20) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done(), ErrorLine);
-        }
-
-        private string Receipt => string.Join("\n", global.ReceiptText);
 
         [Fact]
         public void Chip_sale_from_the_screen_is_approved()
@@ -77,6 +35,19 @@ namespace PribeNex.Tests.RalteRenParts
             Pump(() => global.Current_Embedded_Form_Name == "FRMRECEIPT");
             Assert.Contains("APPROVED", Receipt);
             Assert.Contains("AMOUNT: 12.34", Receipt);
+        }
+
+        [Fact]
+        public void Chip_sale_with_the_sites_auto_surcharge_is_approved()
+        {
+            // Site 2001 surcharges automatically: the driver runs the chip card as quick chip (33.02 mode LRU),
+            // with no 33.04, and waits for the card to be taken out before the result comes back.
+            StartSale("10.00");
+            Assert.Equal(0, pos.cmbAutoSurcharge.SelectedIndex);
+            pos.btnSubmit.PerformClick();
+            Pump(() => global.Current_Embedded_Form_Name == "FRMRECEIPT");
+            Assert.Contains("APPROVED", Receipt);
+            Assert.True(terminal.WasReceived("33.02.NO\x1cLRU") && !terminal.WasReceived("33.04."));
         }
     }
 }

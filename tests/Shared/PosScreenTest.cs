@@ -41,16 +41,22 @@ namespace PribeNex.Tests
             File.WriteAllText(config, "<Settings><TaldeTo><TransURL>" + gateway.BaseUrl + "/</TransURL><StatsURL>" + gateway.BaseUrl + "/</StatsURL></TaldeTo>"
                 + "<General><Log>N</Log><update_status_mode>L</update_status_mode></General>" + PinPadSettings + "</Settings>");
             global = Program.Start(config);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "clerk";
-            login.txtPassword.Text = "Clerk#2024";
-            Assert.True(login.Login(), login.lblError.Text);
+            SignIn(global);
             pos = (frmPointOfSale)global.Instantiated_Forms["FRMPOINTOFSALE"];
             pos.FindTransTypeButtonByText("Sale").PerformClick();
             pos.txtAmount.Text = amount;
             pos.test_to_enable_submit();
+        }
+
+        /// <summary>Shows the started program's login screen and signs the user in, as the user would.</summary>
+        public static void SignIn(cGlobal global, string user = "clerk", string password = "Clerk#2024")
+        {
+            global.MainForm.Show();
+            global.ShowForm(0, global.FirstForm);
+            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
+            login.txtUsername.Text = user;
+            login.txtPassword.Text = password;
+            Assert.True(login.Login(), login.lblError.Text);
         }
 
         protected string ErrorLine => ((Label)typeof(frmPointOfSale).GetField("lblError", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pos)).Text;

@@ -57,12 +57,7 @@ namespace PribeNex.Tests.PointOfSale
         private void Start(string user, string password, string siteid = null)
         {
             global = Program.Start(fixture.ConfigFile);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = user;
-            login.txtPassword.Text = password;
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global, user, password);
             pos = (frmPointOfSale)global.Instantiated_Forms["FRMPOINTOFSALE"];
             if (siteid == null) return;
             // As the host window's site chooser does: the site becomes current, then the screen is told.

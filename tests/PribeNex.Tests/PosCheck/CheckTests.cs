@@ -46,12 +46,7 @@ namespace PribeNex.Tests.PosCheck
         {
             this.fixture = fixture;
             global = Program.Start(fixture.ConfigFile);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "manager";
-            login.txtPassword.Text = "Manager#2024";
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global, "manager", "Manager#2024");
             pos = (frmPointOfSale)global.Instantiated_Forms["FRMPOINTOFSALE"];
         }
 

@@ -41,12 +41,7 @@ namespace PribeNex.Tests.Readers
         {
             File.WriteAllText(fixture.ConfigFile, fixture.Settings); // each test starts from the plain settings
             global = Program.Start(fixture.ConfigFile);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "manager";
-            login.txtPassword.Text = "Manager#2024";
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global, "manager", "Manager#2024");
             Assert.True(global.ShowForm(0, "FRMSETUPREADERS"));
             screen = (frmSetupReaders)global.Instantiated_Forms["FRMSETUPREADERS"];
             screen.DelaySpeed = 0;

@@ -46,12 +46,7 @@ namespace PribeNex.Tests.ScreensTrx
         private cGlobal SignIn(string user, string password)
         {
             cGlobal global = Program.Start(fixture.ConfigFile);
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = user;
-            login.txtPassword.Text = password;
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global, user, password);
             return global;
         }
 
@@ -225,7 +220,34 @@ namespace PribeNex.Tests.ScreensTrx
         }
 
         [Fact]
-        public void Print_without_a_printer_tells_the_user_and_closes_the_receipt()
+        public void VPOS_reloads_a_sale_into_the_point_of_sale_screen_where_it_is_voided()
+        {
+            cGlobal global = SignIn("manager", "Manager#2024");
+            try
+            {
+                int gateid = KeyedSale(global, "5.55", "4111111111111111");
+                var trx = OpenRecentTrx(global);
+
+                DoubleClickRow(trx, gateid, "VPOS");
+
+                Assert.Equal("FRMPOINTOFSALE", global.Current_Embedded_Form_Name);
+                var pos = (frmPointOfSale)global.Instantiated_Forms["FRMPOINTOFSALE"];
+                Assert.Equal(new[] { gateid.ToString(), "5.55" }, new[] { pos.txtTicket.Text, pos.txtAmount.Text });
+                pos.FindTransTypeButtonByText("Void").PerformClick();
+                Call(pos, "btnSubmit_Click");
+                var receipt = (frmReceipt)global.Instantiated_Forms["FRMRECEIPT"];
+                Assert.Contains(Find<ListBox>(receipt, "lbxReceipt").Items.Cast<string>(), l => l.Contains("VOID"));
+            }
+            finally
+            {
+                global.MainForm.Dispose();
+            }
+        }
+
+        [Theory]
+        [InlineData("DEFAULT")]
+        [InlineData("Front Counter")]
+        public void Print_without_a_printer_tells_the_user_and_closes_the_receipt(string printer)
         {
             cGlobal global = SignIn("manager", "Manager#2024");
             string type = cConfiguration.receiptprinter_type;
@@ -235,7 +257,7 @@ namespace PribeNex.Tests.ScreensTrx
                 var trx = OpenRecentTrx(global);
                 DoubleClickRow(trx, gateid, "Receipt");
                 var receipt = (frmReceipt)global.Instantiated_Forms["FRMRECEIPT"];
-                cConfiguration.receiptprinter_type = "DEFAULT";
+                cConfiguration.receiptprinter_type = printer;
 
                 var said = Answer(d => d.Close());
                 receipt.btnPrint.PerformClick();
@@ -273,6 +295,8 @@ namespace PribeNex.Tests.ScreensTrx
                 var run = Assert.Single(((System.Data.DataTable)recur.dgvRecurTrans.DataSource).Rows.Cast<System.Data.DataRow>());
                 Assert.Equal("INV-R1", run["Invoice"]);
                 Assert.Equal("Y", run["Approved"]);
+                var schedule = Assert.Single(((System.Data.DataTable)recur.dgvRecurring.DataSource).Rows.Cast<System.Data.DataRow>());
+                Assert.Equal(new object[] { ticket.ToString(), "9.99", "1", run["RecurId"] }, new[] { schedule["Ticket"], schedule["RebillAmt"], schedule["RebillCount"], schedule["RecurId"] });
             }
             finally
             {
