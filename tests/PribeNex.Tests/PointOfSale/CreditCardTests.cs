@@ -4,30 +4,18 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PribeNex;
+using PribeNex.Tests.Start;
 using Xunit;
 
 namespace PribeNex.Tests.PointOfSale
 {
     /// <summary>The gateway stand-in on a free local port and a settings file for a counter with no pinpad or reader.</summary>
-    public sealed class PosFixture : IDisposable
+    public sealed class PosFixture : GatewayFixture
     {
-        public GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-        public string ConfigFile;
-
-        public PosFixture()
+        public PosFixture() : base(
+            "<General><allow_checks>Y</allow_checks><allow_giftcards>Y</allow_giftcards><allow_loyalty>Y</allow_loyalty><Log>N</Log></General>" +
+            "<PinPad><PinPadType>None</PinPadType><PinPadConnection>NONE</PinPadConnection></PinPad><Magswipe><MagSwipeType>None</MagSwipeType></Magswipe>")
         {
-            Gateway.Start(0);
-            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNexPos" + Gateway.Port + ".cfg");
-            File.WriteAllText(ConfigFile,
-                "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
-                "<General><allow_checks>Y</allow_checks><allow_giftcards>Y</allow_giftcards><allow_loyalty>Y</allow_loyalty><Log>N</Log></General>" +
-                "<PinPad><PinPadType>None</PinPadType><PinPadConnection>NONE</PinPadConnection></PinPad><Magswipe><MagSwipeType>None</MagSwipeType></Magswipe></Settings>");
-        }
-
-        public void Dispose()
-        {
-            Gateway.Stop();
-            File.Delete(ConfigFile);
         }
     }
 

@@ -4,30 +4,18 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PribeNex;
+using PribeNex.Tests.Start;
 using Xunit;
 
 namespace PribeNex.Tests.PosCheck
 {
     /// <summary>The gateway stand-in on a free local port and a settings file for a counter with a keyboard check reader.</summary>
-    public sealed class CheckFixture : IDisposable
+    public sealed class CheckFixture : GatewayFixture
     {
-        public GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-        public string ConfigFile;
-
-        public CheckFixture()
+        public CheckFixture() : base(
+            "<General><allow_checks>Y</allow_checks><Log>N</Log></General><PinPad><PinPadType>None</PinPadType><PinPadConnection>NONE</PinPadConnection></PinPad>" +
+            "<Magswipe><MagSwipeType>None</MagSwipeType></Magswipe><CheckReader><CheckReaderType>Keyboard</CheckReaderType></CheckReader>")
         {
-            Gateway.Start(0);
-            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNexCheck" + Gateway.Port + ".cfg");
-            File.WriteAllText(ConfigFile,
-                "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
-                "<General><allow_checks>Y</allow_checks><Log>N</Log></General><PinPad><PinPadType>None</PinPadType><PinPadConnection>NONE</PinPadConnection></PinPad>" +
-                "<Magswipe><MagSwipeType>None</MagSwipeType></Magswipe><CheckReader><CheckReaderType>Keyboard</CheckReaderType></CheckReader></Settings>");
-        }
-
-        public void Dispose()
-        {
-            Gateway.Stop();
-            File.Delete(ConfigFile);
         }
     }
 

@@ -7,19 +7,23 @@ using Xunit;
 
 namespace PribeNex.Tests.Start
 {
-    /// <summary>The gateway stand-in on a free local port, and a settings file pointing at it.</summary>
-    public sealed class GatewayFixture : IDisposable
+    /// <summary>The gateway stand-in on a free local port, and a settings file pointing at it with the given sections.</summary>
+    public class GatewayFixture : IDisposable
     {
         public GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-        public string ConfigFile;
+        public string ConfigFile, Settings;
 
-        public GatewayFixture()
+        public GatewayFixture() : this("<General><Log>N</Log></General><PinPad><PinPadConnection>NONE</PinPadConnection></PinPad>")
+        {
+        }
+
+        protected GatewayFixture(string sections)
         {
             Gateway.Start(0);
-            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNexStart" + Gateway.Port + ".cfg");
-            File.WriteAllText(ConfigFile,
-                "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
-                "<General><Log>N</Log></General><PinPad><PinPadConnection>NONE</PinPadConnection></PinPad></Settings>");
+            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNex" + GetType().Name + Gateway.Port + ".cfg");
+            Settings = "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
+                sections + "</Settings>";
+            File.WriteAllText(ConfigFile, Settings);
         }
 
         public void Dispose()

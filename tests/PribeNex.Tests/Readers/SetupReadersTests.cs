@@ -3,30 +3,18 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using PribeNex;
+using PribeNex.Tests.Start;
 using Xunit;
 
 namespace PribeNex.Tests.Readers
 {
     /// <summary>The gateway stand-in for the login and a settings file of its own, which the readers screen saves into.</summary>
-    public sealed class ReadersFixture : IDisposable
+    public sealed class ReadersFixture : GatewayFixture
     {
-        public GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-        public string ConfigFile, Settings;
-
-        public ReadersFixture()
+        public ReadersFixture() : base(
+            "<General><Log>N</Log></General><PinPad><PinPadConnection>NONE</PinPadConnection></PinPad>" +
+            "<Magswipe><MagSwipeType>None</MagSwipeType></Magswipe><CheckReader><CheckReaderType>None</CheckReaderType></CheckReader>")
         {
-            Gateway.Start(0);
-            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNexReaders" + Gateway.Port + ".cfg");
-            Settings =
-                "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
-                "<General><Log>N</Log></General><PinPad><PinPadConnection>NONE</PinPadConnection></PinPad>" +
-                "<Magswipe><MagSwipeType>None</MagSwipeType></Magswipe><CheckReader><CheckReaderType>None</CheckReaderType></CheckReader></Settings>";
-        }
-
-        public void Dispose()
-        {
-            Gateway.Stop();
-            File.Delete(ConfigFile);
         }
     }
 

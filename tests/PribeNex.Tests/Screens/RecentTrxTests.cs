@@ -6,38 +6,17 @@ using System.Reflection;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
 using PribeNex;
+using PribeNex.Tests.Start;
 using Xunit;
 
 namespace PribeNex.Tests.ScreensTrx
 {
-    /// <summary>The gateway stand-in on a free local port, and a settings file pointing at it.</summary>
-    public sealed class TrxGatewayFixture : IDisposable
-    {
-        public GatewayServer.Gateway Gateway = new GatewayServer.Gateway();
-        public string ConfigFile;
-
-        public TrxGatewayFixture()
-        {
-            Gateway.Start(0);
-            ConfigFile = Path.Combine(Path.GetTempPath(), "PribeNexTrx" + Gateway.Port + ".cfg");
-            File.WriteAllText(ConfigFile,
-                "<Settings><TaldeTo><TransURL>" + Gateway.BaseUrl + "/</TransURL><StatsURL>" + Gateway.BaseUrl + "/</StatsURL></TaldeTo>" +
-                "<General><Log>N</Log></General><PinPad><PinPadConnection>NONE</PinPadConnection></PinPad></Settings>");
-        }
-
-        public void Dispose()
-        {
-            Gateway.Stop();
-            File.Delete(ConfigFile);
-        }
-    }
-
     [Collection("PribeNex screens")]
-    public class RecentTrxTests : IClassFixture<TrxGatewayFixture>
+    public class RecentTrxTests : IClassFixture<GatewayFixture>
     {
-        private readonly TrxGatewayFixture fixture;
+        private readonly GatewayFixture fixture;
 
-        public RecentTrxTests(TrxGatewayFixture fixture)
+        public RecentTrxTests(GatewayFixture fixture)
         {
             this.fixture = fixture;
         }

@@ -6,17 +6,18 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using PribeNex;
 using VeldaTo;
+using PribeNex.Tests.Start;
 using Xunit;
 using static PribeNex.Tests.ScreensTrx.RecentTrxTests;
 
 namespace PribeNex.Tests.ScreensTrx
 {
     [Collection("PribeNex screens")]
-    public class SelectConfigFileTests : IClassFixture<TrxGatewayFixture>
+    public class SelectConfigFileTests : IClassFixture<GatewayFixture>
     {
-        private readonly TrxGatewayFixture fixture;
+        private readonly GatewayFixture fixture;
 
-        public SelectConfigFileTests(TrxGatewayFixture fixture)
+        public SelectConfigFileTests(GatewayFixture fixture)
         {
             this.fixture = fixture;
             // xunit's AppDomain has no entry assembly under Mono, and the screen takes the program's folder from it:
