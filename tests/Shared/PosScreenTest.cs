@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -51,6 +53,7 @@ namespace PribeNex.Tests
         /// <summary>Shows the started program's login screen and signs the user in, as the user would.</summary>
         public static void SignIn(cGlobal global, string user = "clerk", string password = "Clerk#2024")
         {
+            CloseUnansweredDialogs(global);
             global.MainForm.Show();
             global.ShowForm(0, global.FirstForm);
             var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
@@ -58,6 +61,38 @@ namespace PribeNex.Tests
             login.txtPassword.Text = password;
             Assert.True(login.Login(), login.lblError.Text);
         }
+
+        /// <summary>
+        /// A modal dialog that no step of the test answers would hold the whole run: after half a minute it is
+        /// closed, and the test fails with its text when the program's window is disposed.
+        /// </summary>
+        public static void CloseUnansweredDialogs(cGlobal global)
+        {
+            var since = new Dictionary<Form, DateTime>();
+            var unanswered = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 1000 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                {
+                    if (!since.ContainsKey(f)) since[f] = DateTime.Now;
+                    else if (DateTime.Now - since[f] > TimeSpan.FromSeconds(30))
+                    {
+                        unanswered.Add(f.GetType().Name + ": " + string.Join(" ", Texts(f)));
+                        f.Close();
+                    }
+                }
+            };
+            timer.Start();
+            global.MainForm.Disposed += (s, e) =>
+            {
+                timer.Dispose();
+                Assert.True(unanswered.Count == 0, "Unanswered dialog " + string.Join(" | ", unanswered));
+            };
+        }
+
+        private static IEnumerable<string> Texts(Control c) =>
+            new[] { c.Text }.Concat(c.Controls.Cast<Control>().SelectMany(Texts)).Where(t => !string.IsNullOrWhiteSpace(t));
 
         protected string ErrorLine => ((Label)typeof(frmPointOfSale).GetField("lblError", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pos)).Text;
 

@@ -44,6 +44,7 @@ namespace PribeNex.Tests.Setup
         private void Start(string user, string password, Action beforeLogin = null)
         {
             global = Program.Start(settings);
+            PosScreenTest.CloseUnansweredDialogs(global);
             cConfiguration.TerminateTaldeToAfterEachRequest = false;
             global.MainForm.Show();
             global.ShowForm(0, global.FirstForm);
