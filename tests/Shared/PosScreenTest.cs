@@ -50,12 +50,16 @@ namespace PribeNex.Tests
             pos.test_to_enable_submit();
         }
 
-        /// <summary>Shows the started program's login screen and signs the user in, as the user would.</summary>
-        public static void SignIn(cGlobal global, string user = "clerk", string password = "Clerk#2024")
+        /// <summary>
+        /// Shows the started program's login screen and signs the user in, as the user would; beforeLogin runs while
+        /// the login screen is up.
+        /// </summary>
+        public static void SignIn(cGlobal global, string user = "clerk", string password = "Clerk#2024", Action beforeLogin = null)
         {
             CloseUnansweredDialogs(global);
             global.MainForm.Show();
             global.ShowForm(0, global.FirstForm);
+            beforeLogin?.Invoke();
             var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
             login.txtUsername.Text = user;
             login.txtPassword.Text = password;
@@ -66,7 +70,7 @@ namespace PribeNex.Tests
         /// A modal dialog that no step of the test answers would hold the whole run: after half a minute it is
         /// closed, and the test fails with its text when the program's window is disposed.
         /// </summary>
-        public static void CloseUnansweredDialogs(cGlobal global)
+        private static void CloseUnansweredDialogs(cGlobal global)
         {
             var since = new Dictionary<Form, DateTime>();
             var unanswered = new List<string>();

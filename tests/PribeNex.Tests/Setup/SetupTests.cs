@@ -44,15 +44,8 @@ namespace PribeNex.Tests.Setup
         private void Start(string user, string password, Action beforeLogin = null)
         {
             global = Program.Start(settings);
-            PosScreenTest.CloseUnansweredDialogs(global);
             cConfiguration.TerminateTaldeToAfterEachRequest = false;
-            global.MainForm.Show();
-            global.ShowForm(0, global.FirstForm);
-            beforeLogin?.Invoke();
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = user;
-            login.txtPassword.Text = password;
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(global, user, password, beforeLogin);
         }
 
         private T Screen<T>(string name) where T : Form

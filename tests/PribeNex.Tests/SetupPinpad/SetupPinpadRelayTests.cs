@@ -105,12 +105,7 @@ namespace PribeNex.Tests.SetupPinpad
 
         private cGlobal SignIn()
         {
-            Start();
-            global.ShowForm(0, global.FirstForm);
-            var login = (frmLogin)global.Instantiated_Forms["FRMLOGIN"];
-            login.txtUsername.Text = "clerk";
-            login.txtPassword.Text = "Clerk#2024";
-            Assert.True(login.Login(), login.lblError.Text);
+            PosScreenTest.SignIn(Start());
             return global;
         }
 
