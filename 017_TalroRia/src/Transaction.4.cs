@@ -151,6 +151,14 @@ namespace TalroRia
         {
             SendStatus("Processing ... Surcharge Service");
             _state.GatewaySurchargeRequest.amount = _state.TotalAmount.ToString("F2", CultureInfo.InvariantCulture);
+            // The gateway tells the card's kind by its number: a swiped card's track as the health-card
+            // request takes it (3, else 2, else 1), a chip card's track-2 equivalent (FF21 contactless,
+            // else 57, read before step H), a keyed card's number.
+            var tags = _state.EMVTrack2EquivalentData ?? new List<EMVTag>();
+            _state.GatewaySurchargeRequest.trackdata = _state.CardSource == CardSource.MSR
+                ? new[] { _state.Track3, _state.Track2, _state.Track1 }.FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? ""
+                : (tags.FirstOrDefault(x => x.TagId.Equals("FF21")) ?? tags.FirstOrDefault(x => x.TagId.Equals("57")))?.Value ?? "";
+            _state.GatewaySurchargeRequest.cardnumber = _state.CardSource == CardSource.MANUAL_ENTRY ? _state.Pan : "";
             _cmdMgr.EnqueueRequest(new ServiceRequest(Post.GetSurchargeRequest, _ctx.IsDebug, _ctx.TransURL, _ctx.StatsURL,
                                     _ctx.UsePreconfiguredProxy, _ctx.WebProxy, _cmdMgr, _state.GatewaySurchargeRequest));
         }

@@ -20,5 +20,17 @@ namespace PribeNex.Tests.LorviRo
             Assert.Contains("APPROVED", Receipt);
             Assert.Contains("1111", Receipt);
         }
+
+        [Fact]
+        public void Swiped_sale_from_the_screen_is_charged_the_sites_surcharge()
+        {
+            RBA_SDK.StandInCustomer.Card = "swipe";
+            StartSale("31.50");
+            pos.btnSubmit.PerformClick();
+            Pump(() => global.Current_Embedded_Form_Name == "FRMRECEIPT");
+            // Site 2001 surcharges credit cards 3%: the pinpad asks the gateway with the card's track.
+            Assert.Contains("SURCHARGE: 0.95", Receipt);
+            Assert.Contains("TOTAL: 32.45", Receipt);
+        }
     }
 }
