@@ -1,11 +1,13 @@
 // Stand-in for the gateway's image and receipt services (images.asmx, GetSignatureImage.ashx,
 // GetReceiptImage.ashx, getreceipt.asp, sendreceipt.asp): uploaded images are kept per gateid,
-// signatures are redrawn at the size asked for, receipts are written from the stored transaction.
+// signatures are redrawn at the size asked for, receipts are written from the stored transaction
+// (a gift card's balance after it, a loyalty card's points, a check's SEC code).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -101,6 +103,8 @@ namespace GatewayServer
                 if (D(t.V(extra)) != 0) { lines.Add(extra.ToUpperInvariant() + ": " + Money(D(t.V(extra)))); if (extra == "cashback") total += D(t.V(extra)); }
             lines.Add("AMOUNT: " + t.V("amount"));
             lines.Add("TOTAL: " + Money(total));
+            if (t.V("giftbalance") != "") lines.Add(t.V("_loyalty") == "Yes" ? "POINTS: " + D(t.V("giftbalance")).ToString("0.##", CultureInfo.InvariantCulture) : "BALANCE: " + t.V("giftbalance"));
+            if (t.V("achcode") != "") lines.Add("SEC: " + t.V("achcode"));
             lines.Add("AUTH: " + t.V("authcode") + "  GATEID: " + t.V("gateid"));
             lines.Add(t.V("voided") == "Yes" ? "VOIDED" : t.V("proc_response"));
             lines.AddRange(Enumerable.Range(1, 5).Select(n => Attr(user, "messageline" + n)).Where(s => s != ""));

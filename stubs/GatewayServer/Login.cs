@@ -1,5 +1,6 @@
 // Stand-in for the gateway's sign-in services (login.asmx): users, clients and sites come from
-// gateway-data.xml; any other username or password is refused.
+// gateway-data.xml; any other username or password is refused. A site's child elements (its check
+// processor's gti, cgw, gms, ver, ecc or cer) go out as nested blocks of their attributes.
 using System.Collections.Specialized;
 using System.Linq;
 using System.Xml.Linq;
@@ -32,7 +33,8 @@ namespace GatewayServer
             var sites = Sites(user).Where(s => (clientid == 0 || (int)s.Parent.Attribute("clientid") == clientid) && (siteid == 0 || (int)s.Attribute("siteid") == siteid)).ToList();
             if (sites.Count == 0) return Error(path, "No site " + siteid + " of client " + clientid + " for this user");
             return Ok(path, "<sitelist>" + string.Concat(sites.Select(s =>
-                "<Site>" + X("clientid", Attr(s.Parent, "clientid")) + X("clientname", Attr(s.Parent, "company")) + Attrs(s) + "</Site>")) + "</sitelist>");
+                "<Site>" + X("clientid", Attr(s.Parent, "clientid")) + X("clientname", Attr(s.Parent, "company")) + Attrs(s) +
+                string.Concat(s.Elements().Select(b => "<" + b.Name.LocalName + ">" + Attrs(b) + "</" + b.Name.LocalName + ">")) + "</Site>")) + "</sitelist>");
         }
     }
 }

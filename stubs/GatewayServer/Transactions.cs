@@ -125,7 +125,7 @@ namespace GatewayServer
 
             var t = new Row { ["transtype"] = type, ["siteid"] = Attr(site, "siteid"), ["clientid"] = Attr(site.Parent, "clientid"), ["processor"] = "STANDIN" };
             string[] copied = { "firstname", "lastname", "address", "city", "state", "zip", "country", "phone", "email", "clerkname", "po", "salestax",
-                                "salestaxtype", "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "cardpresent", "recurid" };
+                                "salestaxtype", "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "cardpresent", "recurid", "achcode" };
             foreach (string tag in copied) t[tag] = Tag(req, tag);
             if (t.V("clerkname") == "") t["clerkname"] = Attr(user, "username");
             t["firstname"] = Tag(req, "first_name");
@@ -133,6 +133,8 @@ namespace GatewayServer
             t["tip"] = Money(D(Tag(req, "gratuity")));
             t["clienttransref"] = Tag(req, "client_transref");
             t["requestingip"] = Tag(req, "clientip");
+            // A loyalty card (industry cardtype LC) keeps points in the gift balance.
+            t["_loyalty"] = Tag(req, "cardtype") == "LC" ? "Yes" : "";
 
             string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
             string account = Tag(req, "accountno");

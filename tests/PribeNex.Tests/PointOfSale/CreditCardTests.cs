@@ -296,6 +296,23 @@ namespace PribeNex.Tests.PointOfSale
         }
 
         [Fact]
+        public void Gift_card_balance_shows_the_gateways_balance_on_the_receipt()
+        {
+            Start("manager", "Manager#2024");
+            pos.btnGiftCards_Click(null, EventArgs.Empty);
+            Type("Activate", "15.00", "6035000000000027");
+            SubmitToReceipt();
+            BackToPos();
+            pos.btnGiftCards_Click(null, EventArgs.Empty);
+
+            // Without a pinpad Submit wants an amount; a balance inquiry charges none.
+            Type("Balance", "1.00", "6035000000000027");
+            SubmitToReceipt();
+
+            Assert.Contains("BALANCE: 15.00", Receipt);
+        }
+
+        [Fact]
         public void Loyalty_add_and_sale_go_through_the_card_path()
         {
             Start("manager", "Manager#2024");

@@ -137,7 +137,6 @@ namespace PribeNex.Tests.PosCheck
         [Fact]
         public void Check_offline_sale_is_offered_on_cpc_and_recorded()
         {
-            global.Current_Site.checkroute = "CPC";
             Select("Sale");
             pos.FindTransTypeButtonByText("OffLine").PerformClick();
             Assert.Equal("OFFLINE", Call(pos, "Get_TransType", true));
@@ -254,6 +253,23 @@ namespace PribeNex.Tests.PosCheck
             Assert.Equal("WEB", pos.CurrentSecCode);
             SubmitToReceipt();
             Assert.Contains("SALE", Receipt);
+        }
+
+        [Fact]
+        public void Check_sale_on_the_gti_site_sends_the_sec_code_chosen_on_its_button()
+        {
+            // As the host window's site chooser does: the site becomes current, then the screen is told.
+            global.MainForm.SelectSite("2002");
+            pos.OnSiteChanged("2002");
+            Select("Sale");
+            var web = (Button)pos.GetType().GetField("btnSecCode03", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pos);
+            Assert.Equal("WEB", web.Text);
+
+            web.PerformClick();
+            Key("25.00");
+            SubmitToReceipt();
+
+            Assert.Contains("SEC: WEB", Receipt);
         }
 
         [Fact]
