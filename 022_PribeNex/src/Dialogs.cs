@@ -206,10 +206,10 @@ namespace PribeNex
         public frmDialogHotel(cGlobal global, int height, int width, double fontsize) : base(false)
         {
             SizeAndFont("Hotel Information", height, width, fontsize, 620, 520);
-            var months = Enumerable.Range(1, 12).Select(i => i.ToString());
-            var days = Enumerable.Range(1, 31).Select(i => i.ToString());
+            var months = Enumerable.Range(1, 12).Select(i => i.ToString("00"));
+            var days = Enumerable.Range(1, 31).Select(i => i.ToString("00"));
             var years = Enumerable.Range(DateTime.Today.Year - 1, 3).Select(i => i.ToString());
-            var hours = Enumerable.Range(1, 12).Select(i => i.ToString());
+            var hours = Enumerable.Range(1, 12).Select(i => i.ToString("00"));
             var minutes = Enumerable.Range(0, 60).Select(i => i.ToString("00"));
             var ampm = new[] { "AM", "PM" };
             cmbCheckInMonth = Combo(months); cmbCheckInDay = Combo(days); cmbCheckInYear = Combo(years);
@@ -241,7 +241,7 @@ namespace PribeNex
             Row(grid, lblDays, "Days", txtDays);
             Row(grid, lblCustomerCode, "Customer Code", txtCustomerCode);
             Row(grid, lblPrestigiousIndicator, "Prestigious Property", cmbPrestigiousIndicator);
-            Row(grid, lblExtras, "Extra Charges", Line(chkRestaurant, chkMiniBar, chkOther, chkGiftShop, chkTelephone, chkLaundry));
+            Row(grid, lblExtras, "Extra Charges", Line(chkRestaurant, chkMiniBar, chkOther, chkGiftShop, chkTelephone, chkLaundry)).WrapContents = true;
             OkCancel();
         }
     }

@@ -590,7 +590,7 @@ namespace PribeNex
                 result.VisibleFields.Add("lblZipcode");
                 result.VisibleFields.Add("txtZipcode");
                 result.VisibleFields.Add("lblCountry");
-                result.VisibleFields.Add("txtCountry");
+                result.VisibleFields.Add("cmbCountry");
                 result.VisibleFields.Add("lblPhone");
                 result.VisibleFields.Add("txtPhone");
             }

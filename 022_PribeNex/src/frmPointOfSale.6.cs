@@ -458,6 +458,8 @@ namespace PribeNex
 
                     }
 
+                    Global.Transaction_In_Process = false;
+                    cUtilities.Log("Transaction_In_Process Flag : False", false, false);
 
 
                     cUtilities.Log("Handling Receipt Printing", false, false);

@@ -15,6 +15,7 @@
 // - A site's surcharge applies to Credit and Business cards when the site has surcharge_active;
 //   its convenience fee when it has conveniencefee_enabled.
 // - Transactions go into the open batch of their site; CloseBatch closes it.
+// - A receipt shows the check-in and check-out that a lodging sale sent among its industry specifics.
 // - A transaction sent with no clerkname is recorded under the signed-in user's name; a search's
 //   server element matches it.
 // - A new active recurring schedule whose start month is not in the future is billed once at once

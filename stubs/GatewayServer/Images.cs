@@ -1,7 +1,7 @@
 // Stand-in for the gateway's image and receipt services (images.asmx, GetSignatureImage.ashx,
 // GetReceiptImage.ashx, getreceipt.asp, sendreceipt.asp): uploaded images are kept per gateid,
 // signatures are redrawn at the size asked for, receipts are written from the stored transaction
-// (a gift card's balance after it, a loyalty card's points, a check's SEC code).
+// (a gift card's balance after it, a loyalty card's points, a check's SEC code, a lodging sale's stay).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -105,6 +105,9 @@ namespace GatewayServer
             lines.Add("TOTAL: " + Money(total));
             if (t.V("giftbalance") != "") lines.Add(t.V("_loyalty") == "Yes" ? "POINTS: " + D(t.V("giftbalance")).ToString("0.##", CultureInfo.InvariantCulture) : "BALANCE: " + t.V("giftbalance"));
             if (t.V("achcode") != "") lines.Add("SEC: " + t.V("achcode"));
+            foreach (var (end, caption) in new[] { ("CheckIn", "CHECK IN"), ("CheckOut", "CHECK OUT") })
+                if (t.V(end + "Month") != "")
+                    lines.Add(caption + ": " + t.V(end + "Month") + "/" + t.V(end + "Day") + "/" + t.V(end + "Year") + " " + t.V(end + "Hour") + ":" + t.V(end + "Minute") + " " + t.V(end + "AMPM"));
             lines.Add("AUTH: " + t.V("authcode") + "  GATEID: " + t.V("gateid"));
             lines.Add(t.V("voided") == "Yes" ? "VOIDED" : t.V("proc_response"));
             lines.AddRange(Enumerable.Range(1, 5).Select(n => Attr(user, "messageline" + n)).Where(s => s != ""));

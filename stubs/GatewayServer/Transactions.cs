@@ -127,6 +127,9 @@ namespace GatewayServer
             string[] copied = { "firstname", "lastname", "address", "city", "state", "zip", "country", "phone", "email", "clerkname", "po", "salestax",
                                 "salestaxtype", "cashback", "surcharge", "conveniencefee", "checktype", "statecode", "company", "comment", "cardpresent", "recurid", "achcode" };
             foreach (string tag in copied) t[tag] = Tag(req, tag);
+            // A lodging sale's stay, sent among its industry specifics, for its receipt.
+            foreach (string end in new[] { "CheckIn", "CheckOut" })
+                foreach (string part in new[] { "Month", "Day", "Year", "Hour", "Minute", "AMPM" }) t[end + part] = Tag(req, end + part);
             if (t.V("clerkname") == "") t["clerkname"] = Attr(user, "username");
             t["firstname"] = Tag(req, "first_name");
             t["lastname"] = Tag(req, "last_name");

@@ -46,5 +46,27 @@ namespace PribeNex.Tests.GalreRoParts
             Assert.Contains("AMOUNT: 5.67", Receipt);
             Assert.False(pad.WasSent("C32"));     // the swiped card gets no chip verification
         }
+
+        [Fact]
+        public void Scheduled_reboot_falling_due_after_an_approved_sale_reboots_the_pinpad()
+        {
+            StartSale("12.34");
+            pos.btnSubmit.PerformClick();
+            Pump(() => global.Current_Embedded_Form_Name == "FRMRECEIPT");
+
+            // Setup: Pinpad Reboot schedules a reboot for this minute; the program's minute timer looks for it.
+            DateTime now = DateTime.Now;
+            cConfiguration.PinpadScheduledReboot = true;
+            cConfiguration.PinpadScheduledRebootHour = (now.Hour % 12).ToString();
+            cConfiguration.PinpadScheduledRebootMinute = now.Minute.ToString();
+            cConfiguration.PinpadScheduledRebootAMPM = now.Hour >= 12 ? "PM" : "AM";
+            using (var dialogs = new DialogAnswers())
+            {
+                cPinpadRebooter.RebootPinpadIfNeeded(PinpadRebootType.scheduled, global);
+                Assert.Equal(new[] { "countdown" }, dialogs.Seen);
+            }
+            Assert.Contains("XRST", pad.Received);
+            Assert.True(cConfiguration.LastPinpadReboot >= now.AddSeconds(-1));
+        }
     }
 }

@@ -244,7 +244,7 @@ namespace PribeNex.Tests.PointOfSale
         }
 
         [Fact]
-        public void Hotel_site_asks_the_stay_before_the_sale()
+        public void Hotel_site_asks_the_stay_before_the_sale_and_sends_the_stay_it_shows()
         {
             Start("host", "Host#2024", "2202");
             Type("Sale", "180.00", "4111111111111111");
@@ -252,9 +252,22 @@ namespace PribeNex.Tests.PointOfSale
             pos.btnSubmit.PerformClick();
             Assert.Equal("Cancelled during hotel information entry", Field<Label>(pos, "lblError").Text);
 
-            Answer<frmDialogHotel>(d => { d.txtRoomNumber.Text = "214"; d.DialogResult = DialogResult.OK; });
+            string checkIn = null, checkOut = null;
+            Answer<frmDialogHotel>(d =>
+            {
+                checkIn = d.cmbCheckInMonth.Text + "/" + d.cmbCheckInDay.Text + "/" + d.cmbCheckInYear.Text + " " + d.cmbCheckInHour.Text + ":" + d.cmbCheckInMinute.Text + " " + d.cmbCheckInAMPM.Text;
+                checkOut = d.cmbCheckOutMonth.Text + "/" + d.cmbCheckOutDay.Text + "/" + d.cmbCheckOutYear.Text + " " + d.cmbCheckOutHour.Text + ":" + d.cmbCheckOutMinute.Text + " " + d.cmbCheckOutAMPM.Text;
+                d.txtRoomNumber.Text = "214";
+                d.DialogResult = DialogResult.OK;
+            });
+            var stay = new cHotelInfo();
             SubmitToReceipt();
             Assert.Contains("SALE", Receipt);
+            // The dialog shows the stay a new hotel record holds (today, checking out this hour), and that is what is sent.
+            Assert.Equal(stay.CheckInMonth + "/" + stay.CheckInDay + "/" + stay.CheckInYear + " 12:00 AM", checkIn);
+            Assert.StartsWith(stay.CheckOutMonth + "/" + stay.CheckOutDay + "/" + stay.CheckOutYear + " " + stay.CheckOutHour + ":", checkOut);
+            Assert.Contains("CHECK IN: " + checkIn, Receipt);
+            Assert.Contains("CHECK OUT: " + checkOut, Receipt);
         }
 
         [Fact]
