@@ -100,7 +100,8 @@ namespace PribeNex
         /// hidden at that time is never moved back, so it stays unseen when shown later. Once the
         /// screen is in place each control's window is handed to its parent; on Windows there is
         /// no such parking and nothing is done. A handed window goes on top of its siblings, so the
-        /// last in the z-order goes first and the front one (index 0) ends on top.
+        /// last in the z-order goes first and the front one (index 0) ends on top. A control with no
+        /// window yet gets one here, after its parent's, so none is made before its parent's and parked.
         /// </summary>
         private static void ReparentParked(Control parent)
         {
@@ -108,7 +109,7 @@ namespace PribeNex
             if (setParent == null) return;
             foreach (Control c in parent.Controls.Cast<Control>().Reverse())
             {
-                if (c.IsHandleCreated) setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
+                setParent.Invoke(null, new object[] { c.Handle, parent.Handle });
                 ReparentParked(c);
             }
         }

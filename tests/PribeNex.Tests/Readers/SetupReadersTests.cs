@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PribeNex;
 using PribeNex.Tests.Start;
@@ -49,6 +50,27 @@ namespace PribeNex.Tests.Readers
             typeof(frmSetupReaders).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(screen, new object[] { Control<Button>(handler.Replace("_Click", "")), EventArgs.Empty });
 
+        [DllImport("libX11")] private static extern int XGetWindowAttributes(IntPtr display, IntPtr window, int[] attributes);
+        [DllImport("libX11")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+        [DllImport("libX11")] private static extern int XFree(IntPtr data);
+
+        /// <summary>
+        /// Whether the control's X window (its Handle under Mono) is viewable, that is mapped with every window above
+        /// it, and lies inside the screen's window rather than under Mono's hidden parking window.
+        /// </summary>
+        private bool OnScreen(Control control)
+        {
+            var display = (IntPtr)typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+                .GetField("DisplayHandle", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var attributes = new int[34]; // XWindowAttributes (136 bytes on 64 bits); map_state is the int at byte 92
+            XGetWindowAttributes(display, control.Handle, attributes);
+            IntPtr window = control.Handle, root, children;
+            int count;
+            while (window != screen.Handle && XQueryTree(display, window, out root, out window, out children, out count) != 0 && window != root)
+                XFree(children);
+            return attributes[23] == 2 && window == screen.Handle; // 2: IsViewable
+        }
+
         [Fact]
         public void Each_augusta_speed_is_set_on_the_reader_and_read_back()
         {
@@ -57,6 +79,7 @@ namespace PribeNex.Tests.Readers
 
             for (int speed = 1; speed <= 5; speed++)
             {
+                Assert.True(OnScreen(Control<Button>("btnAugustaSpeed" + speed)), "speed button " + speed + " is not on the screen");
                 Click("btnAugustaSpeed" + speed + "_Click");
 
                 Assert.Equal("If inserting cards causes processing errors, try a slower speed", help.Text);
@@ -84,6 +107,7 @@ namespace PribeNex.Tests.Readers
         {
             Control<ComboBox>("cmbMagSwipeType").SelectedItem = "IDTech MiniMag - AES";
             Control<ComboBox>("cmbMicrType").SelectedItem = "USB Serial MICR";
+            Assert.True(OnScreen(Control<ComboBox>("cmbCheckReaderComPort")), "the serial settings are not on the screen");
             Control<ComboBox>("cmbCheckReaderComPort").SelectedItem = "COM3";
             Control<ComboBox>("cmbCheckReaderBaudRate").SelectedItem = "19200";
             Control<ComboBox>("cmbCheckReaderDataBits").SelectedItem = "8";
