@@ -206,6 +206,7 @@ namespace PribeNex
         public frmDialogHotel(cGlobal global, int height, int width, double fontsize) : base(false)
         {
             SizeAndFont("Hotel Information", height, width, fontsize, 620, 520);
+            StartPosition = FormStartPosition.Manual; // Hotel.GetExtraFields places it over its parent
             var months = Enumerable.Range(1, 12).Select(i => i.ToString("00"));
             var days = Enumerable.Range(1, 31).Select(i => i.ToString("00"));
             var years = Enumerable.Range(DateTime.Today.Year - 1, 3).Select(i => i.ToString());

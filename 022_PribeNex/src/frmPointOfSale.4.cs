@@ -40,6 +40,7 @@ namespace PribeNex
                 // more than one code. Otherwise the default code is applied without being shown.
                 if (PaymentMethodButtonSet.TransTypeButtonSets[paymentmethod].ButtonText == cPaymentMethodButtonSet.PMBText_Checks)
                 {
+                    CurrentSecCode = Get_Processor_Default_SecCode();
                     if (Check_Processor_Has_Multiple_SecCodes())
                     {
                         List<string> seccodes = Get_Processor_SecCodes();

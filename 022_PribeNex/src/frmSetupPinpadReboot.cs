@@ -35,6 +35,7 @@ namespace PribeNex
             base.OnEmbed();
 
             // Load all config values
+            numStartupRebootDelay.Minimum = numScheduledRebootDelay.Minimum = 0m; // an earlier opening raised it; EnforcePinpadDeviceMinimums sets it again
             this.cmbRebootOnStartup.SelectedIndex = cConfiguration.PinpadStartupReboot ? 0 : 1;
             this.numStartupRebootPeriod.Value = cUtilities.safe_str_to_int(cConfiguration.PinpadStartupRebootPeriod, 0);
             this.numStartupRebootPeriodMinute.Value = cUtilities.safe_str_to_int(cConfiguration.PinpadStartupRebootPeriodMinute, 0);

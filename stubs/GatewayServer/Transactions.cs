@@ -358,7 +358,7 @@ namespace GatewayServer
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
             string s = F(form, "searchxml");
-            var rows = Ranged(user, new NameValueCollection(form) { ["siteid"] = Tag(s, "siteid"), ["clientid"] = Tag(s, "clientid") });
+            var rows = Ranged(user, new NameValueCollection(form) { ["siteid"] = Tag(s, "siteid"), ["clientid"] = Tag(s, "clientid") }).Select(Searched);
             // With reverseorder (newest first) a gateid is where a page starts: that ticket and older ones; else it and newer ones.
             bool reverse = Yes(Tag(s, "reverseorder"));
             int from = I(Tag(s, "gateid"));
@@ -384,6 +384,15 @@ namespace GatewayServer
             if (I(F(form, "maxrecords")) > 0) list = list.Take(I(F(form, "maxrecords"))).ToList();
             if (F(form, "recordcountonly") == "true") return Ok(path, "<Transactions>" + X("recordcount", list.Count) + "</Transactions>");
             return Ok(path, "<Transactions>" + string.Concat(list.Select(t => RowXml(t, "Transaction"))) + "</Transactions>");
+        }
+
+        /// <summary>A copy of the row as a search gives it: a business card's approval (B) as approved Y.</summary>
+        private static Row Searched(Row t)
+        {
+            var row = new Row();
+            foreach (var field in t) row[field.Key] = field.Value;
+            if (row.V("approved") == "B") row["approved"] = "Y";
+            return row;
         }
 
         /// <summary>The payment type a search names a row by: Check, Gift, EBT, Loyalty or Credit.</summary>

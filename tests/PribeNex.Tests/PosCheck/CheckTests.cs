@@ -270,6 +270,12 @@ namespace PribeNex.Tests.PosCheck
             SubmitToReceipt();
 
             Assert.Contains("SEC: WEB", Receipt);
+
+            // The next sale, with the default PPD shown selected, is sent as PPD.
+            Select("Sale");
+            Key("26.00");
+            SubmitToReceipt();
+            Assert.Contains("SEC: PPD", Receipt);
         }
 
         [Fact]

@@ -112,19 +112,22 @@ namespace PribeNex.Tests.ScreensTrx
             {
                 int approved = KeyedSale(global, "12.50", "4111111111111111");
                 KeyedSale(global, "20.00", "4000000000000002");
+                // A business card's sale (approved B) counts as approved; its level 2 dialog is closed.
+                Answer(d => d.Close());
+                int business = KeyedSale(global, "7.50", "4055011111111111");
 
                 var trx = OpenRecentTrx(global);
 
                 var grid = Find<DataGridView>(trx, "dgvSearchResults");
-                Assert.Equal(2, grid.Rows.Count);
-                Assert.Equal("1 Sales: " + 12.50m.ToString("C2"), Find<Label>(trx, "lblSales").Text);
+                Assert.Equal(3, grid.Rows.Count);
+                Assert.Equal("2 Sales: " + 20.00m.ToString("C2"), Find<Label>(trx, "lblSales").Text);
                 Assert.False(Find<CheckBox>(trx, "cbkAll").Visible);
                 Assert.False(Find<Button>(trx, "buExportToCsv").Visible);
 
                 // The Result filter: approved only.
                 Find<ComboBox>(trx, "cmbResult").SelectedIndex = 1;
                 Search(trx);
-                Assert.Equal(approved, ((Equin.ApplicationFramework.ObjectView<cSearchResult>)Assert.Single(grid.Rows.Cast<DataGridViewRow>()).DataBoundItem).Object.gateid);
+                Assert.Equal(new[] { approved, business }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((Equin.ApplicationFramework.ObjectView<cSearchResult>)r.DataBoundItem).Object.gateid).OrderBy(g => g));
             }
             finally
             {

@@ -164,6 +164,10 @@ namespace PribeNex.Tests.SetupPinpad
             // The stored 60 seconds is below the VeriFone minimum: raised, and counted as a change.
             Assert.Equal(120m, Find<NumericUpDown>(form, "numStartupRebootDelay").Value);
             Assert.True(form.anything_changed());
+            // Left without saving and opened again: the stored delay loads and is raised again.
+            using (new DialogAnswers("No")) Assert.True(global.ShowForm(0, "FRMPOINTOFSALE"));
+            form = Screen<frmSetupPinpadReboot>("frmSetupPinpadReboot");
+            Assert.Equal(120m, Find<NumericUpDown>(form, "numScheduledRebootDelay").Value);
 
             Find<ComboBox>(form, "cmbRebootOnStartup").SelectedIndex = 0;
             Find<ComboBox>(form, "cmbRebootOnSchedule").SelectedIndex = 0;
