@@ -492,8 +492,7 @@ namespace Augusta_config
                 else return RETURN_CODE.RETURN_CODE_ERR_INVALIDRESPONSE;
             }
             byte setting = data[5];
-            // Only the low two bits count. A value of 2 (ICC without MSR) matches no branch and
-            // leaves both ref values unchanged.
+            // Only the low two bits count. A value of 2 means ICC encryption without MSR.
             if ((setting & 0x03) == 0)
             {
                 msr = false;
@@ -503,6 +502,11 @@ namespace Augusta_config
             {
                 msr = true;
                 icc = false;
+            }
+            else if ((setting & 0x03) == 2)
+            {
+                msr = false;
+                icc = true;
             }
             else if ((setting & 0x03) == 3)
             {
