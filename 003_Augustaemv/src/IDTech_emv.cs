@@ -1948,10 +1948,12 @@ namespace Augusta_emv
             {
                 if ((response.Length == 3 || response.Length == 6 || response.Length == 7) && response[0] == 0x15)
                 {
+                    Profile.resumeListen();
                     return (RETURN_CODE)((((int)response[1]) << 8) + (int)response[2]);
                 }
                 else if (response.Length == 2 && response[0] == 0x15)
                 {
+                    Profile.resumeListen();
                     // A two-byte NAK maps to 0xBB00 plus its code byte. For example, 15 05 gives
                     // 0xBB05.
                     return (RETURN_CODE)(0xBB00 + (int)response[1]);
@@ -2759,10 +2761,17 @@ namespace Augusta_emv
 #pragma warning restore 0219, 4014
                     }
 
-                    // This NAK return leaves processingEMV set and listening paused, unlike the
+                    // This NAK return clears processingEMV and resumes listening, like the
                     // bad-response branch below.
                     if ((response.Length == 3 || response.Length == 6 || response.Length == 7) && response[0] == 0x15)
+                    {
+                        if ((comm != null))
+                            comm.processingEMV = false;
+
+                        Profile.resumeListen();
+
                         return (RETURN_CODE)((((int)response[1]) << 8) + (int)response[2]);
+                    }
                     else
                     {
                         if ((comm != null))
