@@ -184,13 +184,17 @@ namespace Augusta_KB_msr {
 			if (RC != RETURN_CODE.RETURN_CODE__DO_SUCCESS) return RC;
 
 
-			// If the reply is not an ACK, the device is closed. In either case the code then waits
+			// If the reply is an ACK, the device is closed and the code then waits
 			// for the USB disconnect and reconnect. The 500 ms pauses give the reader time to
 			// re-enumerate in its new interface mode.
 			if (data[0] != CMD_ACK)
 			{
-				IDTechSDK.Profile.closeDevice(IDT_DEVICE_Types.IDT_Device_Augusta, DEVICE_INTERFACE_Types.devicetype_aug_usbkb, "");
+				if ((data.Length == 3 || data.Length == 6) && data[0] == CMD_FMT_ERROR)
+					return (RETURN_CODE)((data[1] << 8) + data[2]);
+				else
+					return RETURN_CODE.RETURN_CODE_DO_FAIL_FORMAT_ERROR;
 			}
+			IDTechSDK.Profile.closeDevice(IDT_DEVICE_Types.IDT_Device_Augusta, DEVICE_INTERFACE_Types.devicetype_aug_usbkb, "");
 
 			Common.pause(500);
 			IDTechSDK.IDTechComm.checkForDisconect();
