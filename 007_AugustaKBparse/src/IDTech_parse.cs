@@ -302,12 +302,6 @@ namespace Augusta_KB_parse
 
         public static void processReceivedData(IDT_DEVICE_Types sender, byte[] resData )
         {
-            if (resData != null && resData.Length != 0)
-            {
-                for (int i = 0; i < resData.Length; i++)
-                    resData[i] = (byte)(resData[i] ^ 0x55);
-            }
-
             Debug.WriteLine("Process Received Data>>>>>>>>>>>>>>>>>>>>>>>>");
             int l = 0;
             if (resData.Length > 9 && resData[0] == 0x56 && resData[1] == 0x69 && resData[2] == 0x56 && resData[3] == 0x4f && resData[8] == 0x33)
@@ -1477,7 +1471,7 @@ namespace Augusta_KB_parse
                         parserPlaintextNGAMSRFormat(cData, resData);
                     }
                     cData.emv_resultCode = EMV_RESULT_CODE.EMV_RESULT_CODE_DO_FALLBACK_SWIPE;
-                    if (resData[5] == 0x11)
+                    if (increment == 1)
                         cData.emv_resultCode = EMV_RESULT_CODE.EMV_RESULT_CODE_DO_SWIPECARD;
                     cData.Event = EVENT_TRANSACTION_DATA_Types.EVENT_TRANSACTION_DATA_Types_EMV_DATA_REQ_ONLINE;
 
@@ -2459,7 +2453,7 @@ namespace Augusta_KB_parse
                                     if (resData[4] > 0)
                                     {
                                         cData.emv_hasAdvise = (resData[4] & 0x01) == 0x01;
-                                        cData.emv_hasReversal = (resData[5] & 0x02) == 0x02;
+                                        cData.emv_hasReversal = (resData[4] & 0x02) == 0x02;
                                     }
                                 }
                                 else
@@ -2468,7 +2462,7 @@ namespace Augusta_KB_parse
                                     if ((resData[14 + l] & 0x01) == 0x01 || (resData[14 + l] & 0x08) == 0x08)
                                     {
                                         if (resData[11 + l] == (byte)0x0A)
-                                            cData.emv_resultCode = EMV_RESULT_CODE.EMV_RESULT_CODE_USE_CHIP;
+                                            finalstatus = EMV_RESULT_CODE.EMV_RESULT_CODE_USE_CHIP;
                                         else
                                             finalstatus = EMV_RESULT_CODE.EMV_RESULT_CODE_DO_FALLBACK;
                                     }
