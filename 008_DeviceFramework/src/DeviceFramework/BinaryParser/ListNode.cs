@@ -73,10 +73,10 @@ namespace DeviceFramework.BinaryParser
                 var tagParsingResult = Tag.ParseAndSet(data, offset, lengths);
                 if (tagParsingResult.IsError)
                 {
-                    tagParsingResult.PrependMessage("Tag of the list, node Id " + Id + ".");
+                    return tagParsingResult.PrependMessage("Tag of the list, node Id " + Id + ".");
                 }
-                // The tag's error result is only annotated and parsing continues, so Data is cast
-                // to int even after an error.
+                // An error result of the tag ends parsing, so Data is cast to int only after
+                // a successful parse.
                 parsedLength += (int)tagParsingResult.Data;
             }
             //Length
@@ -86,7 +86,7 @@ namespace DeviceFramework.BinaryParser
                 var lenParsingResult = Length.ParseAndSet(data, offset + parsedLength, lengths);
                 if (lenParsingResult.IsError)
                 {
-                    lenParsingResult.PrependMessage("Length of the list, node Id " + Id.ToQuoted() + ".");
+                    return lenParsingResult.PrependMessage("Length of the list, node Id " + Id.ToQuoted() + ".");
                 }
                 parsedLength += (int)lenParsingResult.Data;
                 // The parsed length is registered under this node's id and TargetId so later nodes
@@ -244,6 +244,8 @@ namespace DeviceFramework.BinaryParser
                 var validatteNodes = GetCountedNodes(this, this.Id);
                 var countedSize = WhatToCount == CountType.Bytes ? 
                     validatteNodes.Aggregate(0, (totalSize, node) => totalSize + node.Size.GetValueOrDefault()) :
+                    WhatToCount == CountType.HexBytes ?
+                    validatteNodes.Aggregate(0, (totalSize, node) => totalSize + node.Size.GetValueOrDefault()) / 2 :
                     validatteNodes.Count;
                 if ((validatteNodes.Count!= 0) && (parsedListLength !=  countedSize))
                 {
@@ -344,14 +346,22 @@ namespace DeviceFramework.BinaryParser
                 }
                 // The separator goes between repeats only, never after the last planned one. If a
                 // repeat then finds no parameters, the loop breaks and a separator already written
-                // stays.
-                if (ElementsSeparator != null && ElementsSeparator.Length != 0 && (index + 1) != repeatMaxCount)
+                // is removed.
+                if (!repeatParamIsMissing && ElementsSeparator != null && ElementsSeparator.Length != 0 && (index + 1) != repeatMaxCount)
                 {
                     //appending the list elements separator
                     itemsBytes = itemsBytes.ConcatArrays(ElementsSeparator);
                 }
                 //if all the child nodes are missing, then break from the loop
-                if (repeatParamIsMissing) break;
+                if (repeatParamIsMissing)
+                {
+                    //dropping the separator written after the previous element
+                    if (index > 0 && ElementsSeparator != null && ElementsSeparator.Length != 0)
+                    {
+                        itemsBytes = itemsBytes.Take(itemsBytes.Length - ElementsSeparator.Length).ToArray();
+                    }
+                    break;
+                }
             }
             var visibleLen = 0;
             if (Length != null)
@@ -383,6 +393,12 @@ namespace DeviceFramework.BinaryParser
                     // subtree, so those targets must be built before this length; -1 means one was
                     // not.
                     countValue = this.CountBuiltSizeById(TargetId, WhatToCount);
+                    if (countValue == -1)
+                    {
+                        return
+                            ParsingResults.Invalid(
+                                $"Building Length of the List node Id {Id.ToQuoted()}. Encountered a node that wasn't built while trying to determine the list length value with the TargetId specified.");
+                    }
                 }
                 var buildLengthResult = Length.BuildAndSet(countValue);
                 if (buildLengthResult.IsError)
