@@ -565,9 +565,8 @@ namespace DeviceFramework.BinaryParser
 			//A TLV tag has an alphanumeric value
 			var val = Source.ToHex();
 			
-			// The size passed here is the hex string length, twice the byte count, so a template
-			// Size on a tag would have to be given in hex digits.
-			var result = ValidateValue(val, val.Length);
+			// The size passed here is the tag byte count, the same unit that Size is stored in.
+			var result = ValidateValue(val, tag.Count);
 			if (result.IsError)
 				return result.PrependMessage("Tag Variable validation.");
 
