@@ -61,13 +61,13 @@ namespace DeviceFramework.BinaryParser
 				if (Tag != null)	//If the item is a TLV the tag size must be added, but only if Parse() method was ran.
 				{
 					if (Tag.Size != null)
-						retSize = retSize.GetValueOrDefault() + Tag.Size.Value;
+						retSize += Tag.Size.Value;
 				}
 
 				if (Length != null)	//If the item is a TLV the length size must be added, but only if Parse() method was ran.
 				{
 					if (Length.Size != null)
-						retSize = retSize.GetValueOrDefault() + Length.Size.Value;
+						retSize += Length.Size.Value;
 				}
 
 				return retSize;
