@@ -9,10 +9,9 @@ namespace DeviceFramework.CommonTypes
 
         public bool IsPaymentSystemSpecific { get { return ((byte)(Cid & 0x30)) != 0; } }
         /// <summary>
-        /// A clear bit 0x08 means advice is required, so the check is inverted compared with the
-        /// other flags.
+        /// A set bit 0x08 means advice is required, as with the other flags.
         /// </summary>
-        public bool IsAdviceRequired        { get { return ((byte)(Cid & 0x08)) == 0; } }
+        public bool IsAdviceRequired        { get { return ((byte)(Cid & 0x08)) != 0; } }
 
         public CidType OfType
         {
