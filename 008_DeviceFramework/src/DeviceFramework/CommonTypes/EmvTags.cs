@@ -1369,7 +1369,7 @@ namespace DeviceFramework.CommonTypes
                     Name = "Verifone VSD Tag. Expiry Date",
                     Description = "Expiry Date in YYMM format.",
                     Source = "Terminal",
-                    Size = 4,
+                    Size = 2,
                     Encoding = DataEncodingType.PackedBcd,
                     Format = "datetime:yyMM"
                 },
