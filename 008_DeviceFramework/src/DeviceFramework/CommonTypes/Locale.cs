@@ -241,10 +241,8 @@ namespace DeviceFramework.CommonTypes
 
         #region Forms paths
         /// <summary>
-        /// Every form getter below calls Replace on its backing field, so reading a form whose
-        /// value was never set or was set to null throws NullReferenceException. In the English
-        /// defaults FormCardEntry, FormCardType, FormCashback, FormCashbackOther, FormTipEntry,
-        /// FormTipEntryOther and FormAddressEntry are null.
+        /// The form getters below call Replace on their backing field, so a form whose value was
+        /// never set or was set to null reads as null. All forms are null in the English defaults.
         /// </summary>
         private string _formCardEntry;
         /// <summary>
@@ -260,7 +258,7 @@ namespace DeviceFramework.CommonTypes
                 // The "{DeviceModel}" token is filled in on each read, so a later change to
                 // FormNamePrefix affects names already stored. Example:
                 // "{DeviceModel}_SCD_WELCOME" with prefix "X" reads as "X_SCD_WELCOME".
-                return _formCardEntry.Replace("{DeviceModel}", FormNamePrefix);
+                return _formCardEntry?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formCardEntry = value; }
         }
@@ -269,7 +267,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formCancelYesNoAsk.Replace("{DeviceModel}", FormNamePrefix);
+                return _formCancelYesNoAsk?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formCancelYesNoAsk = value; }
         }
@@ -279,7 +277,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formSelectButtons.Replace("{DeviceModel}", FormNamePrefix);
+                return _formSelectButtons?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formSelectButtons = value; }
         }
@@ -289,7 +287,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formAmountEntry.Replace("{DeviceModel}", FormNamePrefix);
+                return _formAmountEntry?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formAmountEntry = value; }
         }
@@ -298,7 +296,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formConfirmAmount.Replace("{DeviceModel}", FormNamePrefix);
+                return _formConfirmAmount?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formConfirmAmount = value; }
         }
@@ -307,7 +305,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formConfirmTotalAmount.Replace("{DeviceModel}", FormNamePrefix);
+                return _formConfirmTotalAmount?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formConfirmTotalAmount = value; }
         }
@@ -316,7 +314,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formSignature.Replace("{DeviceModel}", FormNamePrefix);
+                return _formSignature?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formSignature = value; }
         }
@@ -327,7 +325,7 @@ namespace DeviceFramework.CommonTypes
             {
                 // The "915" prefix is swapped for "860" for this form only. Example:
                 // "FORM_2LINE20_{DeviceModel}" with prefix "915" reads as "FORM_2LINE20_860".
-                return _formSingleLine.Replace("{DeviceModel}", FormNamePrefix == "915" ? "860" : FormNamePrefix);
+                return _formSingleLine?.Replace("{DeviceModel}", FormNamePrefix == "915" ? "860" : FormNamePrefix);
             }
             set { _formSingleLine = value; }
         }
@@ -351,7 +349,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formFourLines.Replace("{DeviceModel}", FormNamePrefix == "915" ? "860" : FormNamePrefix);
+                return _formFourLines?.Replace("{DeviceModel}", FormNamePrefix == "915" ? "860" : FormNamePrefix);
             }
             set { _formFourLines = value; }
         }
@@ -360,7 +358,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formWelcome.Replace("{DeviceModel}", FormNamePrefix);
+                return _formWelcome?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formWelcome = value; }
         }
@@ -369,7 +367,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formStartup.Replace("{DeviceModel}", FormNamePrefix);
+                return _formStartup?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formStartup = value; }
         }
@@ -378,7 +376,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formCardType.Replace("{DeviceModel}", FormNamePrefix);
+                return _formCardType?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formCardType = value; }
         }
@@ -387,7 +385,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formCashback.Replace("{DeviceModel}", FormNamePrefix);
+                return _formCashback?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formCashback = value; }
         }
@@ -396,7 +394,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formCashbackOther.Replace("{DeviceModel}", FormNamePrefix);
+                return _formCashbackOther?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formCashbackOther = value; }
         }
@@ -405,7 +403,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formTipEntry.Replace("{DeviceModel}", FormNamePrefix);
+                return _formTipEntry?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formTipEntry = value; }
         }
@@ -414,7 +412,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formTipEntryOther.Replace("{DeviceModel}", FormNamePrefix);
+                return _formTipEntryOther?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formTipEntryOther = value; }
         }
@@ -423,7 +421,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formAddressEntry.Replace("{DeviceModel}", FormNamePrefix);
+                return _formAddressEntry?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formAddressEntry = value; }
         }
@@ -432,7 +430,7 @@ namespace DeviceFramework.CommonTypes
         {
             get
             {
-                return _formZipEntry.Replace("{DeviceModel}", FormNamePrefix);
+                return _formZipEntry?.Replace("{DeviceModel}", FormNamePrefix);
             }
             set { _formZipEntry = value; }
         }
@@ -532,8 +530,7 @@ namespace DeviceFramework.CommonTypes
 
         /// <summary>
         /// Built-in English texts. Since the initializer runs after the constructor, FormNamePrefix
-        /// is "" once this returns. Unset or null fields are reported as null by their properties,
-        /// except the form properties, which throw on read.
+        /// is "" once this returns. Unset or null fields are reported as null by their properties.
         /// </summary>
         static private Locale CreateDefault()
         {
@@ -543,7 +540,7 @@ namespace DeviceFramework.CommonTypes
                     Welcome = "WELCOME\nPlease wait for cashier",
                     EnterPin = "ENTER PIN",
                     EnterPinCanBypass = "ENTER PIN OR PRESS ENTER TO CONTINUE",
-                    EnterPinLast = "ENTER PIN OR PRESS ENTER TO CONTINUE",
+                    EnterPinLast = "ENTER PIN, LAST TRY",
                     EnterPinLastCanBypass = "ENTER PIN OR PRESS ENTER TO CONTINUE, LAST TRY",
                     EnterPinProcessing = "",
                     ConfirmSale = "Sale",
