@@ -504,6 +504,8 @@ namespace DeviceFramework.Communications
                             {
                                 command.Finalized += onFinalized;
 
+                                ProcessedMessageIsFinal = false;
+
                                 // A non-positive ResponseTimeout means wait without limit, ended
                                 // only by finalization or task cancellation.
                                 var timeout = command.ResponseTimeout > 0 ? command.ResponseTimeout : Timeout.Infinite;
@@ -797,7 +799,13 @@ namespace DeviceFramework.Communications
                 {
                     // Snapshot of the pending commands, so the reinserted command can be placed
                     // ahead of them.
-                    var commandArray = CurrentCommandQueue.ToEnumerable().ToArray();
+                    var pendingCommands = new List<ICommand>();
+                    ICommand pendingCommand;
+                    while (CurrentCommandQueue.TryTake(out pendingCommand))
+                    {
+                        pendingCommands.Add(pendingCommand);
+                    }
+                    var commandArray = pendingCommands.ToArray();
                     CurrentCommandQueue.Add(command);
                     foreach (var tempCommand in commandArray)
                     {
@@ -1152,6 +1160,11 @@ namespace DeviceFramework.Communications
                 {
                     messageData = ParseAckNak(data[startIndex + Config.PacketLengthSize], Config.PacketLengthSize);
                     result.Add(messageData);
+
+                    if (messageData.UnpackResult != UnpackResult.Success)
+                    {
+                        break;
+                    }
                 }
                 else
                 {
