@@ -138,6 +138,7 @@ namespace DeviceFramework.Communications
         public async Task<IResult> ConnectAsync(CancellationToken ctx)
         {
             bool disposalSyncTaken = false;
+            Task flushTask = null;
             
             try
             {
@@ -156,17 +157,33 @@ namespace DeviceFramework.Communications
                 
                 // Flush runs before the processor starts, so the two never compete for queued
                 // bytes.
-                Flush(dataReceiverCtx);
-                
                 // If the token is already cancelled, Task.Run gives a Canceled task and
                 // DataProcessor never runs.
-                DataProcessorTask = Task.Run(() => DataProcessor(dataReceiverCtx), dataReceiverCtx);
+                var flushed = new TaskCompletionSource<bool>();
+                DataProcessorTask = Task.Run(() =>
+                {
+                    try
+                    {
+                        Flush(dataReceiverCtx);
+                    }
+                    finally
+                    {
+                        flushed.TrySetResult(true);
+                    }
+                    DataProcessor(dataReceiverCtx);
+                }, dataReceiverCtx);
+                // A task cancelled before it starts never flushes, so its end also counts.
+                flushTask = Task.WhenAny(flushed.Task, DataProcessorTask);
                 return Result.Success();
             }
             finally
             {
                 if (disposalSyncTaken)
                     DisposalSync.Release();
+                
+                // The flush ends before the caller can send, so it never discards a reply.
+                if (flushTask != null)
+                    await flushTask.ConfigureAwait(false);
             }
         }
         
@@ -310,9 +327,9 @@ namespace DeviceFramework.Communications
         {
             // NOTE: Discard incoming data until there is silence...
             int flushedBytesCount = 0;
-            // Stops at the first gap of SilenceIntervalToFlush with no byte. This runs while
-            // DisposalSync is held, so OnCommDataReceived cannot queue new bytes until
-            // ConnectAsync returns.
+            // Stops at the first gap of SilenceIntervalToFlush with no byte. This runs on the
+            // data processor task without holding DisposalSync, so OnCommDataReceived can queue
+            // bytes to be discarded.
             while (DataQueue.TryTake(out _, Config.SilenceIntervalToFlush, ctx))
             {
                 // Discard data...
@@ -380,7 +397,7 @@ namespace DeviceFramework.Communications
                     DataBuffer.AddRange(localBuffer);
                 
                 // Notify consumers that new data is available...
-                DataReceived?.Invoke(this, new DataReceivedEventArgs(localBuffer));
+                DataReceived?.Invoke(this, new DataReceivedEventArgs(new List<byte>(localBuffer)));
                 
                 // Reset...
                 localBuffer.Clear();
