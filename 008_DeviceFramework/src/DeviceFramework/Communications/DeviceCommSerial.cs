@@ -577,25 +577,30 @@ namespace DeviceFramework.Communications
                 //Unsubscribe the data during the flush so we won't couple the events
                 UnsubscribeSerialEvents();
 
-                // Stopped because the bytes it was timing are about to be discarded.
-                SerialSilenceTimer.Stop(true);
+                try
+                {
+                    // Stopped because the bytes it was timing are about to be discarded.
+                    SerialSilenceTimer.Stop(true);
 
-                // Waits until the device goes quiet, so replies still in flight are read and
-                // discarded here instead of landing in the next response. The normal read handler
-                // was unsubscribed just before this, so the flush handler is the only reader of
-                // the port.
-                DiscardDataWaitForSilence();
+                    // Waits until the device goes quiet, so replies still in flight are read and
+                    // discarded here instead of landing in the next response. The normal read handler
+                    // was unsubscribed just before this, so the flush handler is the only reader of
+                    // the port.
+                    DiscardDataWaitForSilence();
 
-                //Discard everything received
-                ComPort.BaseStream.Flush();
-                // The input buffer is discarded after the quiet wait, so nothing from that window
-                // survives. The output buffer is dropped too, so unsent bytes from an earlier
-                // request are not transmitted.
-                ComPort.DiscardInBuffer();
-                ComPort.DiscardOutBuffer();
-
-                //Subcribe back to the event
-                SubscribeSerialEvents();
+                    //Discard everything received
+                    ComPort.BaseStream.Flush();
+                    // The input buffer is discarded after the quiet wait, so nothing from that window
+                    // survives. The output buffer is dropped too, so unsent bytes from an earlier
+                    // request are not transmitted.
+                    ComPort.DiscardInBuffer();
+                    ComPort.DiscardOutBuffer();
+                }
+                finally
+                {
+                    //Subcribe back to the event
+                    SubscribeSerialEvents();
+                }
 
                 // Emptied last so the next response starts at index 0 of the buffer.
                 ReceivedDataBuffer.Clear();
