@@ -26,6 +26,8 @@ namespace DeviceFramework.Communications
 
         private SemaphoreSlim CommSync { get; set; }
 
+        private SemaphoreSlim ReceiveSync { get; } = new SemaphoreSlim(1, 1);
+
         private ILogger Log { get; set; }
 
         private SerialCommConfig SerialConfig { get; set; }
@@ -441,6 +443,7 @@ namespace DeviceFramework.Communications
                 return;
             }
 
+            await ReceiveSync.WaitAsync().ConfigureAwait(false);
             try
             {
                 int bufferSize = ComPort.ReadBufferSize;
@@ -476,6 +479,10 @@ namespace DeviceFramework.Communications
             catch (Exception ex)
             {
                 await OnConnectionErrorAsync(ConnectionErrorType.Unexpected, "Invalid parameters was passed to the Read method. " + ex.Message).ConfigureAwait(false);
+            }
+            finally
+            {
+                ReceiveSync.Release();
             }
         }
 
