@@ -454,7 +454,7 @@ namespace DeviceFramework.Communications
 
                 // TcpClient.ConnectAsync takes no token, so the timeout is a race against
                 // Task.Delay. A faulted connect also wins the race and is then reported by the
-                // connection check below. The optional delay runs first, so the longest wait is
+                // fault check below. The optional delay runs first, so the longest wait is
                 // delayAfterConnect plus connectionTimeout, e.g. 500 + 3000 = 3500 ms.
                 var sw = await Task.WhenAny(
                     new Task[] { connectionTask, Task.Delay(connectionTimeout, ctx) }).ConfigureAwait(false);
@@ -470,6 +470,15 @@ namespace DeviceFramework.Communications
                     var err = "Unable to connect to " + endPoint.Address + ":" + endPoint.Port + ". The connection attempt has timed out.";
                     Log.Write("DeviceCommTcpip.ConnectEndPoint: Warning. " + err, LogLevel.Warning);
                     return Response<TcpClient>.Failure(err);
+                }
+
+                if (connectionTask.IsFaulted)
+                {
+                    comm.Close();
+                    var faultMsg = "Connection attempt to " + endPoint.Address + ":" + endPoint.Port + " has failed. Error: " +
+                                   connectionTask.Exception?.GetBaseException().Message;
+                    Log.Write("DeviceCommTcpip.ConnectEndPoint: Warning. " + faultMsg, LogLevel.Warning);
+                    return Response<TcpClient>.Failure(faultMsg);
                 }
 
                 if (IsCommConnected(comm))
@@ -562,7 +571,7 @@ namespace DeviceFramework.Communications
                 // The handshake takes no token, so cancellation is only honoured before it starts.
                 await SocketStream.AuthenticateAsClientAsync(serverName).ConfigureAwait(false);
             }
-            catch (AuthenticationException exc)
+            catch (Exception exc)
             {
                 Log.Write("Error. Failed to establish encrypted connection. AuthenticateAsClient have failed with the exception:" +
                           Environment.NewLine + exc, LogLevel.Error);
@@ -650,6 +659,7 @@ namespace DeviceFramework.Communications
             {
                 // The SslStream is closed before the TcpClient. Closing them makes a pending read
                 // in the receiver return or fail, so the receiver can be awaited below.
+                DataReceiverCts?.Cancel();
                 if (SocketStream != null)
                 {
                     await Task.Run(() => SocketStream.Close()).ConfigureAwait(false);
@@ -774,6 +784,11 @@ namespace DeviceFramework.Communications
                 e = exc;
                 status = UNKNOWN_ERROR;
             }
+            catch (IOException exc)
+            {
+                e = exc;
+                status = CONNECTION_LOST;
+            }
             catch (Exception exc)
             {
                 // Any other exception is only logged. The status stays PROCESSED and no connection
@@ -784,9 +799,10 @@ namespace DeviceFramework.Communications
             switch (status)
             {
                 case CONNECTION_LOST:
-                    var sockExc = (SocketException)e;
+                    var sockExc = e;
+                    ctx.ThrowIfCancellationRequested();
                     Log.Write(
-                        "DeviceCommTcpip.DataReceiverAsync: SocketException: " + sockExc.Message + "; Invoking disconnection events.",
+                        "DeviceCommTcpip.DataReceiverAsync: " + sockExc.GetType().Name + ": " + sockExc.Message + "; Invoking disconnection events.",
                         LogLevel.Error);
                     await InvokeDisconnectionEventsAsync().ConfigureAwait(false);
                     break;
