@@ -864,11 +864,9 @@ namespace DeviceFramework.Data
 	    public static Image ToImage(this byte[] imageBytes)
 	    {
 		    // GDI+ needs the source stream for the life of an Image loaded from a stream.
-		    // Disposing it here can make later use of the returned image fail.
-		    using (var ms = new MemoryStream(imageBytes))
-		    {
-			    return Image.FromStream(ms);
-		    }
+		    // The stream is therefore left open here so later use of the returned image works.
+		    var ms = new MemoryStream(imageBytes);
+		    return Image.FromStream(ms);
 	    }
 
 	    public static Bitmap ToBinaryBitmap(this Bitmap sourceBitmap)
