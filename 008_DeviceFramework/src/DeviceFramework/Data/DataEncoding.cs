@@ -66,8 +66,15 @@ namespace DeviceFramework.Data
 
                 case DataEncodingType.Base64:
                     // The bytes are read as ASCII Base64 text, and the decoded raw bytes are
-                    // returned. Malformed text throws here rather than producing a failed result.
-                    return ParsingResults.Complete(System.Convert.FromBase64String(System.Text.Encoding.ASCII.GetString(data)));
+                    // returned. Malformed text produces a failed result.
+                    try
+                    {
+                        return ParsingResults.Complete(System.Convert.FromBase64String(System.Text.Encoding.ASCII.GetString(data)));
+                    }
+                    catch (System.FormatException e)
+                    {
+                        return ParsingResults.Failed("Decoding Base64. " + e.Message);
+                    }
 
                 default:
                     return ParsingResults.Invalid(
