@@ -118,7 +118,7 @@ namespace DeviceFramework.Data
                 return ParsingResults.Complete(new Parameter(justValue, null));
             }
 
-            var valueStart1 = divisorIndex + 1;
+            var valueStart1 = divisorIndex + divisor.Length;
             var id = stringValue.Substring(0, divisorIndex).Trim();
             var val = valueStart1 < stringValue.Length ? stringValue.Substring(valueStart1, stringValue.Length - valueStart1).Trim() : string.Empty;
             if (id.Length != 0)
@@ -384,7 +384,7 @@ namespace DeviceFramework.Data
             try
             {
                 var dt = (DateTime)originalDateTime;
-                return ParsingResults.Complete(dt.ToString(format));
+                return ParsingResults.Complete(dt.ToString(format, CultureInfo.InvariantCulture));
             }
             catch (Exception ex)
             {
