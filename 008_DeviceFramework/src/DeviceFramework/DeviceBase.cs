@@ -242,7 +242,14 @@ namespace DeviceFramework
                     // release blocked wait if any
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        commandFinalizedEvent.Release();
+                        try
+                        {
+                            commandFinalizedEvent.Release();
+                        }
+                        catch (SemaphoreFullException)
+                        {
+                            // Another releaser signalled first.
+                        }
                     }
                 }
             }
@@ -269,7 +276,14 @@ namespace DeviceFramework
                     // release blocked wait if any
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        commandFinalizedEvent.Release();
+                        try
+                        {
+                            commandFinalizedEvent.Release();
+                        }
+                        catch (SemaphoreFullException)
+                        {
+                            // Another releaser signalled first.
+                        }
                     }
                 }
             }
@@ -290,7 +304,14 @@ namespace DeviceFramework
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
                         this.IsTimeout = true;
-                        commandFinalizedEvent.Release();
+                        try
+                        {
+                            commandFinalizedEvent.Release();
+                        }
+                        catch (SemaphoreFullException)
+                        {
+                            // Another releaser signalled first.
+                        }
                     }
                 }
             }
@@ -621,7 +642,14 @@ namespace DeviceFramework
                 {
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        commandFinalizedEvent.Release();
+                        try
+                        {
+                            commandFinalizedEvent.Release();
+                        }
+                        catch (SemaphoreFullException)
+                        {
+                            // Another releaser signalled first.
+                        }
                     }
                 }
             }
