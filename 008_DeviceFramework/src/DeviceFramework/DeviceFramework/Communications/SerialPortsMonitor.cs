@@ -60,25 +60,28 @@ namespace DeviceFramework.DeviceFramework.Communications
         /// </summary>
         public void Dispose()
         {
-            // Acquiring the semaphore first makes disposal wait for a running add or remove pass,
-            // so it does not clear fields mid-update. Task.Run keeps the wait off the caller's
-            // context, so a wait on the UI thread does not block continuations posted there.
+            // The semaphore is only taken if it is free, so disposal never blocks the caller's
+            // thread, and fields are cleared only when no add or remove pass is running.
+            bool acquired = false;
             try
             {
-                // Wait for a possible update to end.
-                Task.Run(async () => await PortsUpdateSync.WaitAsync().ConfigureAwait(false)).Wait();
+                acquired = PortsUpdateSync.Wait(0);
                 if (UsbDeviceNotifier != null)
                 {
                     UsbDeviceNotifier.Dispose();
                     UsbDeviceNotifier = null;
                 }
-                Invoker = null;
-                Channels = null;
-                Log = null;
+                if (acquired)
+                {
+                    Invoker = null;
+                    Channels = null;
+                    Log = null;
+                }
             }
             finally
             {
-                PortsUpdateSync.Release();
+                if (acquired)
+                    PortsUpdateSync.Release();
             }
         }
 
@@ -91,6 +94,8 @@ namespace DeviceFramework.DeviceFramework.Communications
             try
             {
                 await PortsUpdateSync.WaitAsync().ConfigureAwait(false);
+                if (Channels == null)
+                    return;
                 IReadOnlyCollection<ICommChannel> presentChannels = await SerialPorts
                     .DiscoverAsync(Log)
                     .ConfigureAwait(false);
@@ -135,6 +140,8 @@ namespace DeviceFramework.DeviceFramework.Communications
                 // Maybe a new device was added while this method attempted to 
                 // remove COM port that is no longer there.
                 await PortsUpdateSync.WaitAsync().ConfigureAwait(false);
+                if (Channels == null)
+                    return;
                 IReadOnlyCollection<ICommChannel> presentChannels = await SerialPorts
                     .DiscoverAsync(Log)
                     .ConfigureAwait(false);
