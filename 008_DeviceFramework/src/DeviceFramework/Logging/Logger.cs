@@ -115,12 +115,14 @@ namespace DeviceFramework.Logging
         {
             lock (_configSync)
             {
-                Config.CopyFrom(newConfig);
-
-                if (Config.OutputTarget != newConfig.OutputTarget ||
+                bool outputChanged = Config.OutputTarget != newConfig.OutputTarget ||
                     Config.Callback != newConfig.Callback ||
                     Config.OutputDelay != newConfig.OutputDelay ||
-                    Config.MaxOutputDelay != newConfig.MaxOutputDelay)
+                    Config.MaxOutputDelay != newConfig.MaxOutputDelay;
+
+                Config.CopyFrom(newConfig);
+
+                if (outputChanged)
                 {
                     LoggerService.UpdateInstance(InstanceId, newConfig);
                 }
