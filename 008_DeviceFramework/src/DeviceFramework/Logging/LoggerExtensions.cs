@@ -89,8 +89,8 @@ namespace DeviceFramework.Logging
 
 		private static void AppendDict(this StringBuilder sb, IEnumerable<KeyValuePair<string, string>> dict, string dictName)
 		{
-			// A null dictionary throws here, unlike AppendList, which prints "[null]".
-			sb.AppendList(dict.Select(kvp => kvp.Key + "=" + kvp.Value), dictName);
+			// A null dictionary is passed on as null, so AppendList prints "[null]".
+			sb.AppendList(dict?.Select(kvp => kvp.Key + "=" + kvp.Value), dictName);
 		}
 
 		////////////////////////////////////////////////////////////////////////////////
