@@ -319,9 +319,16 @@ namespace DeviceFramework.Logging
 				// because '\' in a mutex name refers to a kernel namespace.
 				var mtxName = "RalteRen:Log:" + path.Replace('\\', '/');
 				using (var mtx = new Mutex(false, mtxName)) {
-					// An AbandonedMutexException thrown by a crashed holder is caught by the outer
-					// catch, and that chunk is dropped.
-					if (!mtx.WaitOne()) {
+					// An AbandonedMutexException thrown by a crashed holder still grants ownership,
+					// so the chunk is written and the mutex released.
+					bool acquired;
+					try {
+						acquired = mtx.WaitOne();
+					}
+					catch (AbandonedMutexException) {
+						acquired = true;
+					}
+					if (!acquired) {
 						return;
 					}
 					try {
