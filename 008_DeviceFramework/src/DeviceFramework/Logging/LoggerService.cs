@@ -20,6 +20,7 @@ namespace DeviceFramework.Logging
         private static int _instanceCounter = 0;
         private static string _publicKey;
         private static LogMessage _message;
+        private static Task _messageProcessorTask;
 
         /// <summary>Dictionary containing the logger instances.</summary>
         private static Dictionary<int, LoggerInstance> Instances { get; set; }
@@ -57,7 +58,7 @@ namespace DeviceFramework.Logging
             // The processor runs for the whole AppDomain and is stopped only through
             // MessageProcessorCancellation, so passing CancellationToken.None here means Task.Run
             // itself never cancels the start.
-            Task.Run(async () => { await MessageProcessorAsync(cancellationToken).ConfigureAwait(false); }, CancellationToken.None);
+            _messageProcessorTask = Task.Run(async () => { await MessageProcessorAsync(cancellationToken).ConfigureAwait(false); }, CancellationToken.None);
         }
 
         /// <summary>First attempts to signal cancellation to the message processor task and then disposes of the cancellation token.</summary>
@@ -69,6 +70,10 @@ namespace DeviceFramework.Logging
             // Each step is wrapped on its own so that a failure in one still lets the rest of the
             // teardown run.
             try { MessageProcessorCancellation.Cancel(); }
+            catch { /* ignore */ }
+
+            // Let the processor stop the instances before the collections are cleared.
+            try { _messageProcessorTask?.Wait(); }
             catch { /* ignore */ }
 
             try { MessageProcessorCancellation.Dispose(); }
@@ -160,10 +165,9 @@ namespace DeviceFramework.Logging
                 if (logger.WaitCount <= 0)
                 {
                     int instanceId = logger.InstanceId;
-                    // This indexer throws if the ID is not registered, for example when
-                    // UnregisterInstance was given an unknown ID. That exception leaves the
-                    // processor loop and falls into the shutdown path.
-                    Instances[instanceId].Stop();
+                    // An ID that is not registered, for example when UnregisterInstance was
+                    // given an unknown ID, is skipped.
+                    if (Instances.TryGetValue(instanceId, out var instance)) instance.Stop();
                     InstancesWaitingToStop.RemoveAt(i);
                 }
             }
