@@ -49,7 +49,7 @@ namespace DeviceFramework.Logging
 
                 // Try to connect
                 try { Client.Connect(Address); }
-                catch { return false; }
+                catch { Dispose(); return false; }
 
                 // Wait for the connection to succeed, but not forever
                 for (int iters = 0; !Client.Connected && iters < 100; iters++)
