@@ -436,13 +436,13 @@ namespace DeviceFramework
 						continue;
 					return pair.Value;
 				}
-				if (keyParts[0].Length != keyParts[1].Length)
+				if (keyParts[0].Length != keyParts[1].Length || keyParts[0].Length > bin.Length)
 					continue;
 				int len = keyParts[0].Length;
 				int binStart;
 				int lowerStart;
 				int upperStart;
-				// A bound longer than the BIN makes Substring throw, and a bound longer than 9
+				// A bound longer than the BIN skips the row, and a bound longer than 9
 				// digits fails int.TryParse.
 				if (int.TryParse(bin.Substring(0, len), out binStart) &&
 				    int.TryParse(keyParts[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out lowerStart) &&
