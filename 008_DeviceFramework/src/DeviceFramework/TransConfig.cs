@@ -47,7 +47,7 @@ namespace DeviceFramework
             IsAllowConvFeeOnCtls = ini.GetBoolean("Device", "AllowConvFeeOnCtls", true);
             IsSoundOnTransactionResult = ini.GetBoolean("Device", "SoundOnTransactionResult", true);
             AllowItemizedTotalConfirm = ini.GetBoolean("Device", "AllowItemizedTotalConfirm", true);
-            CtlsConfirmTotal = ini.GetBoolean("Device", "QuickChipConfirmTotal", false);
+            CtlsConfirmTotal = ini.GetBoolean("Device", "CtlsConfirmTotal", false);
             QuickChipConfirmTotal = ini.GetBoolean("Device", "QuickChipConfirmTotal", true);
             QuickChipConfirmSurcharge = ini.GetBoolean("Device", "QuickChipConfirmSurcharge", true);
             QuickChipConfirmConvenienceFee = ini.GetBoolean("Device", "QuickChipConfirmConvenienceFee", true);
