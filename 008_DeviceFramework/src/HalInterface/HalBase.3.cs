@@ -174,8 +174,7 @@ namespace HalInterface
         /// </summary>
         ~HalBase()
         {
-                // disposing is false, so only GC.SuppressFinalize is skipped; the rest of the
-                // cleanup is the same as Dispose.
+                // disposing is false, so no device operation or managed member is touched here.
                 this.Dispose(false);
         }
         #endregion
@@ -194,11 +193,16 @@ namespace HalInterface
         /// </summary>
         private void Dispose(bool disposing)
         {
+            if (!disposing)
+            {
+                return;
+            }
+
             try
             {
                 try
                 {
-                    // Serializes an explicit Dispose with the finalizer or another Dispose call.
+                    // Serializes an explicit Dispose with another Dispose call.
                     AsyncTask.RunSync(() => this.DisposalSync.WaitAsync());
                 }
                 catch
@@ -355,8 +359,7 @@ namespace HalInterface
                 }
                 finally
                 {
-                    // Only an explicit Dispose removes the finalizer. The finalizer path, with
-                    // disposing false, runs the same cleanup.
+                    // Only an explicit Dispose reaches this point and removes the finalizer.
                     if (disposing)
                     {
                         GC.SuppressFinalize(this);
@@ -979,6 +982,7 @@ namespace HalInterface
             }
 
             // Local \ means "Same session of the same computer"
+            this.DisposeConnectionMutex();
             this.ConnectionMutexName = @"Local\UPP:" + vpnId;
             // initiallyOwned is false, so ownership is taken only by a successful WaitOne in the
             // loop below.
