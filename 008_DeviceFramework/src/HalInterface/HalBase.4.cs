@@ -23,6 +23,7 @@ namespace HalInterface
         /// </summary>
         public async Task<IResult> DeviceDisconnectAsync(System.Threading.CancellationToken ctx)
         {
+            var connectionSyncTaken = false;
             try
             {
                 Log.Write($"{nameof(HalInterface)}.{nameof(DeviceDisconnectAsync)}: Starting.", LogLevel.Hal);
@@ -30,13 +31,17 @@ namespace HalInterface
 
                 // Ensure that no device connections are happening
                 await ConnectionSync.WaitAsync(ctx).ConfigureAwait(false);
+                connectionSyncTaken = true;
                 return await DeviceDisconnectImplAsync(ctx).ConfigureAwait(false);
             }
             finally 
             {
                 Log.Write($"{nameof(HalInterface)}.{nameof(DeviceDisconnectAsync)}: Finished.", LogLevel.Hal);
                 // Release for any other connection attempts
-                ConnectionSync.Release();
+                if (connectionSyncTaken)
+                {
+                    ConnectionSync.Release();
+                }
             }
         }
 
