@@ -1277,9 +1277,9 @@ namespace IngenicoCommands
                     // already built. For 450 characters: block 1 has index 1, block 2 has index 2
                     // and switches to 3, and block 3 has index 3 with the 50 remaining characters
                     // and expects the status response.
-                    if (total + length > encodedFile.Length)
+                    if (total + length >= encodedFile.Length)
                     {
-                        if (index == 2)
+                        if (total < encodedFile.Length)
                         {
                             index = 3; //in order to send all remaining block in just one load
                         }
