@@ -244,9 +244,8 @@ namespace IngenicoHALInterface
 			}
 			else
 			{
-				// Parsing uses the current culture, whereas the request side formats with the
-				// invariant culture.
-				transactionState.ApprovedAmount = decimal.Parse(paymentData.Where(x => x.Key.Equals("ApprovedAmt")).First().Value);
+				// Parsing uses the invariant culture, as the request side does when formatting.
+				transactionState.ApprovedAmount = decimal.Parse(paymentData.Where(x => x.Key.Equals("ApprovedAmt")).First().Value, CultureInfo.InvariantCulture);
 			}
 			// A partial approval is any positive approved amount below purchase plus cashback. The
 			// purchase is covered first and only the excess counts as cashback. For example, with
@@ -424,7 +423,7 @@ namespace IngenicoHALInterface
 			{
 				// ApprovedAmount is set only on success. On a decline it keeps its earlier value,
 				// which ReverseEMVAuthorizationRequest later reads.
-				transactionState.ApprovedAmount = decimal.Parse(paymentData.Where(x => x.Key.Equals("ApprovedAmt")).First().Value);
+				transactionState.ApprovedAmount = decimal.Parse(paymentData.Where(x => x.Key.Equals("ApprovedAmt")).First().Value, CultureInfo.InvariantCulture);
 				if (transactionState.ApprovedAmount > 0.00M && transactionState.ApprovedAmount < transactionState.Amount + transactionState.Cashback)
 				{
 					transactionState.IsPartial = true;
