@@ -249,7 +249,7 @@ namespace IngenicoHALInterface.Transactions
                         // because it is nested inside the tip check.
                         if (_transactionState.AdditionalTip > 0.00m)
                         {
-                            lineItems[++i] = $"{"Adl Tip"}: ${(_transactionState.AdditionalTip),8:###0.00}";
+                            lineItems[++i] = $"{"Adl Tip"}: ${(_transactionState.AdditionalTip),7:###0.00}";
                             lineItems[i] = new string(' ', lineItemDisplayChars - lineItems[i].Length + widthToCenter) + lineItems[i];
                         }
 
