@@ -822,9 +822,9 @@ namespace RalteRen
 
             var memberValue = value[0];
 
-            foreach (int enumValue in Enum.GetValues(typeof(T)))
+            foreach (object enumValue in Enum.GetValues(typeof(T)))
             {
-                if (enumValue == memberValue)
+                if (Convert.ToInt32(enumValue, CultureInfo.InvariantCulture) == memberValue)
                 {
                     return (T) Enum.ToObject(typeof(T), enumValue);
                 }
