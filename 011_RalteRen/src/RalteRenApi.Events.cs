@@ -145,8 +145,10 @@ namespace RalteRen
             if (cashbackNotSupported || ctlsDeclinedByTerminal)
             {
                 var locErrorForm = locale.FormSeveralLines;
-                // deviceMessage is marked as possibly null but is used here without a null check.
+                // deviceMessage is marked as possibly null, so it is set to empty before use.
                 // Only the cashback and contactless-decline paths reach this line.
+                if (deviceMessage == null)
+                    deviceMessage = string.Empty;
                 Log.Write("DisplayForm: " + locErrorForm + "; " + deviceMessage.ToLinear().ToQuoted(), LogLevel.Trace);
                 var displayFormResult = await DisplayFormAsync(locErrorForm, false, true, locale, new FormElement(FormElementType.Text, "PROMPTLINE1", deviceMessage)).ConfigureAwait(false);
                 if (displayFormResult.Result.IsNotCompleted)
