@@ -92,7 +92,7 @@ namespace RalteRen
             }
             else
             {
-                confirm = await deviceApi.ConfirmOnPosAsync(locale.ConfirmTotalPrompt, "", "Yes", "No").ConfigureAwait(continueOnCapturedContext: false);
+                confirm = await deviceApi.ConfirmOnPosAsync(locale.PromptPrintCopy, "", "Yes", "No").ConfigureAwait(continueOnCapturedContext: false);
             }
 
             if (confirm.Result.IsNotCompleted)
