@@ -35,7 +35,7 @@ namespace GalreRo
             if (string.IsNullOrWhiteSpace(amt)) amt = "0";
             // Convert.ToInt32 rounds the scaled value, so 0.125 becomes 12 or 13 by banker's
             // rounding. Amounts above int range throw here.
-            var value = Convert.ToInt32(Convert.ToDouble(amt) * 100).ToString("X2"); ;
+            var value = Convert.ToInt32(Convert.ToDouble(amt, System.Globalization.CultureInfo.InvariantCulture) * 100).ToString("X2"); ;
             // Pads to an even digit count so the hex splits into whole bytes.
             if ((value.Length % 2) == 1) value = "0" + value;
             string[] HexValuesSplit = null;
@@ -170,7 +170,7 @@ namespace GalreRo
             // Amounts above 999999.99 are sent with no amount field at all.
             if (amt <= 999999.99)
             {
-                TRXAmount = ("<FS>" + amt.ToString("0.00"));
+                TRXAmount = ("<FS>" + amt.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             }
             else
             {
