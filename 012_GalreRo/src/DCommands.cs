@@ -345,9 +345,9 @@ namespace GalreRo
         public int ByteArraySegment2Hex(byte[] ba, int start, int len, out string result)
         {
             result = "";
-            // The check is strict, so a segment that ends exactly at the last byte yields an empty
-            // string. The returned position advances by len either way.
-            if (ba.Length > (start + len))
+            // A segment that ends exactly at the last byte is still read. One that runs past the
+            // end yields an empty string. The returned position advances by len either way.
+            if (ba.Length >= (start + len))
             {
                 for (int x = start; x < start + len; x++)
                     result += Byte2HexString(ba[x]);
@@ -356,13 +356,13 @@ namespace GalreRo
         }
 
         /// <summary>
-        /// Like the hex version, a segment reaching the array end yields an empty string while the
-        /// position still advances.
+        /// Like the hex version, a segment running past the array end yields an empty string while
+        /// the position still advances.
         /// </summary>
         public int ByteArraySegment2Ascii(byte[] ba, int start, int len, out string result)
         {
             result = "";
-            if (ba.Length > (start + len))
+            if (ba.Length >= (start + len))
             {
                 for (int x = start; x < start + len; x++)
                 {
@@ -472,11 +472,11 @@ namespace GalreRo
             string Checksum = "";
             string ExpirationDate = "";
 
-            // Parsing starts after the three-character "D11". The next single byte is read as hex,
-            // and then come the length-prefixed fields.
+            // Parsing starts after the three-character "D11". The next two bytes, the body length,
+            // are read as hex, and then come the length-prefixed fields.
             int ptr = 3;   //Message header is D11
 
-            ptr = ByteArraySegment2Hex(ba, ptr, 1, out cmd);
+            ptr = ByteArraySegment2Hex(ba, ptr, 2, out cmd);
             ptr = ByteArraySegment2Ascii(ba, ptr, 3, out slenRID);
             int lenRID = 0;
             // Each field is a three-digit ASCII length followed by that many bytes. If a length
@@ -780,7 +780,7 @@ namespace GalreRo
             ptr = ByteArraySegment2Ascii(ba, ptr, 3, out PINMacroNumber);
             ptr = ByteArraySegment2Ascii(ba, ptr, 2, out PINDevriKeyFlg);
             ptr = ByteArraySegment2Ascii(ba, ptr, 3, out PINDevriMacroNum);
-            ptr = ByteArraySegment2Ascii(ba, ptr, 8, out CardStatDispFlg);
+            ptr = ByteArraySegment2Ascii(ba, ptr, 2, out CardStatDispFlg);
             TermCurrExp = ByteArray2short(ba, ptr);
             ptr += 2;
             IssAcqFlag = ByteArray2short(ba, ptr);
@@ -789,9 +789,9 @@ namespace GalreRo
             ptr += 2;
             ModCandListFlg = ByteArray2short(ba, ptr);
             ptr += 2;
-            ptr = ByteArraySegment2Ascii(ba, ptr, 24, out RFUString1);
-            ptr = ByteArraySegment2Ascii(ba, ptr, 24, out RFUString2);
-            ptr = ByteArraySegment2Ascii(ba, ptr, 24, out RFUString3);
+            ptr = ByteArraySegment2Ascii(ba, ptr, 26, out RFUString1);
+            ptr = ByteArraySegment2Ascii(ba, ptr, 26, out RFUString2);
+            ptr = ByteArraySegment2Ascii(ba, ptr, 26, out RFUString3);
             RFUShort1 = ByteArray2short(ba, ptr);
             ptr += 2;
             RFUShort2 = ByteArray2short(ba, ptr);
@@ -1241,7 +1241,7 @@ namespace GalreRo
             answer = CreateHeader("D26");
             int ptr = answer.Length;
 
-            Array.Resize(ref answer, answer.Length + 16);
+            Array.Resize(ref answer, answer.Length + 10 + req.AID.Length);
 
             ptr = MergeByteArrays(answer, ptr, AsciiStr2ByteArray(req.CardSupportedIndex.ToString("00")));
             // GS separates the card index from the record. FS ends the AID, whose length varies.
@@ -1320,7 +1320,7 @@ namespace GalreRo
             int dataLen = 1 + 1 + 1 + 1 + tl1Len +
                           1 + 1 + tl2Len +
                           1 + 1 + tl3Len +
-                          1 + 1 + tl4Len;
+                          1 + 1 + tl4Len + 1;
 
             Array.Resize(ref answer, answer.Length + dataLen);
 
@@ -1406,7 +1406,7 @@ namespace GalreRo
             int dataLen = 1 + 1 + 1 + 1 + tl1Len +
                           1 + 1 + tl2Len +
                           1 + 1 + tl3Len +
-                          1 + 1 + tl4Len;
+                          1 + 1 + tl4Len + 1;
 
             Array.Resize(ref answer, answer.Length + dataLen);
 
