@@ -54,9 +54,9 @@ namespace GalreRo
                 throw new ArgumentException("Empty form event.");
             }
             // The last two bytes are left out of the decoding. Fields are split on the FS
-            // character (0x1C), and empty fields are dropped, so an empty field moves every later
-            // field down one position.
-            var components = Encoding.UTF8.GetString(formEvent, 0, formEvent.Length-2).Split(new char[]{ '\u001C' }, StringSplitOptions.RemoveEmptyEntries);
+            // character (0x1C), and empty fields are kept, so every field stays at its own
+            // position.
+            var components = Encoding.UTF8.GetString(formEvent, 0, formEvent.Length-2).Split(new char[]{ '\u001C' }, StringSplitOptions.None);
             // The first field must be exactly "XEVT" (case-sensitive) or the event is rejected.
             if(components.Length == 0 || !components[0].Equals("XEVT"))
             {
