@@ -408,7 +408,7 @@ namespace GalreRo
                     }
                     catch (AmbiguousMatchException)
                     {
-                        formCommandResponsePI = t.GetProperty("Response", BindingFlags.DeclaredOnly);
+                        formCommandResponsePI = t.GetProperty("Response", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public);
                     }
                     PropertyInfo formCommandResponseAsHexString = null;
                     try
@@ -417,7 +417,7 @@ namespace GalreRo
                     }
                     catch (AmbiguousMatchException)
                     {
-                        formCommandResponseAsHexString = t.GetProperty("ResponseAsHexString", BindingFlags.DeclaredOnly);
+                        formCommandResponseAsHexString = t.GetProperty("ResponseAsHexString", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public);
                     }
                     PropertyInfo formCommandReturnValuePI = null;
                     try
