@@ -16,10 +16,9 @@ namespace GalreRo
                 if (value == null) throw new ArgumentNullException("Response byte array is null.", innerException: null);
                 if (value.Length < _cmdName.Length + 2)
                     throw new ArgumentException("Response byte array is to short.");
-                // Unlike the base parser, this keeps the trailing 2 bytes in the split, so they
-                // end up in the last field. Substring works in characters, so it only lines up
-                // with the byte length for single-byte text.
-                var data = Encoding.UTF8.GetString(value).Substring(_cmdName.Length + 1, value.Length - _cmdName.Length - 1).Split(new char[] { '\u001C' });
+                // The trailing 2 bytes are left out of the split. The byte range is decoded
+                // directly, so multi-byte text lines up with the byte length.
+                var data = Encoding.UTF8.GetString(value, _cmdName.Length + 1, Math.Max(0, value.Length - _cmdName.Length - 3)).Split(new char[] { '\u001C' });
                 // Rounds up so a partial last triple still gets a row. Example: 7 fields give 3
                 // rows, and the last row holds one value and two nulls.
                 int numRows = data.Length / 3;
