@@ -214,9 +214,12 @@ namespace GalreRo
                 return scd915DLLBase.scd915ErrorType.USER_CANCEL;
             }
             // Other "S01" replies are skipped. The loop clears the count and waits for the next
-            // message until one does not start with "S01". This inner wait has no timer.
+            // message until one does not start with "S01". This inner wait is limited by the same
+            // 40-second timer.
             if (badrho.Substring(0, 3) == "S01")
             {
+                NoSignatureData.Elapsed += del;
+                NoSignatureData.Enabled = true;
                 do
                 {
                     mglobals.bufferCountPublic = 0;
@@ -224,9 +227,16 @@ namespace GalreRo
                     do
                     {
                         Thread.Sleep(150);
-                    } while (mglobals.bufferCountPublic == 0);
+                    } while (mglobals.bufferCountPublic == 0 && userTimeout2 == false);
+                    if (userTimeout2) break;
                     badrho = Encoding.UTF8.GetString(sph.msgBufferPublic);
                 } while (badrho.Substring(0, 3) == "S01");
+                NoSignatureData.Enabled = false;
+                NoSignatureData.Elapsed -= del;
+                if (userTimeout2)
+                {
+                    return scd915DLLBase.scd915ErrorType.NO_USER_INPUT;
+                }
             }
             retVal = sH.UtilityCollectSignature3BA(badrho);
 
