@@ -293,6 +293,9 @@ namespace TaldeTo.Devices.Ingenico
             CONNECTION_STATUS connectionStatus = _rba.GetConnectionStatus();
             if (connectionStatus != CONNECTION_STATUS.CONNECTED)
             {
+                _connected = false;
+                if (_notConnectedMessage == "")
+                    _notConnectedMessage = "NOT CONNECTED";
                 DisconnectedMsgHandler();
             }
         }
