@@ -208,9 +208,9 @@ namespace TaldeTo.Devices
                         throw new ArgumentException("Must contain only digits.", "NumberOfBytesInSignaturBlock");
                     } 
 
-                    // The limit applied is 65000, while the error message states 1 to 1000; so
-                    // "5000" is stored and "0" is accepted too.
-                    if (Int32.Parse(value) > 65000)
+                    // The limit applied matches the error message: 1 to 1000, inclusive.
+                    int blockSize = Int32.Parse(value);
+                    if (blockSize < 1 || blockSize > 1000)
                     {
                         throw new ArgumentException("Value must be between 1 and 1000, inclusive.", "NumberOfBytesInSignaturBlock");
                     }
