@@ -68,8 +68,8 @@ namespace TaldeTo.Devices
         {
             get
             {
-                // An empty ASCII value leaves this null rather than an empty string.
-                string hexValue = null;
+                // An empty ASCII value gives an empty string.
+                string hexValue = string.Empty;
                 if (ValueFormatIsASCII)
                 {
                     for (int i = 0; i < _value.Length; i++)
@@ -149,6 +149,7 @@ namespace TaldeTo.Devices
             _tagPrefix = IsEMVTag(tagId) ? 'T' : 'D';
             _tagId = tagId.ToString("X");
             _valueLength = tagData.Length;
+            _value = string.Empty;
             if (_asciiFormatedTags.Contains(_tagId))
             {
                 _valueFormat = 'a';
