@@ -97,9 +97,9 @@ namespace GalvaTix
 
             if (request.Inputs[0].IsSignature)
             {
-                // Unlike the numeric and text branches, this reads Prompts[0] without a length
-                // check. An empty prompt text falls back to "165".
-                string promptText = request.Prompts[0].Text;
+                // Like the numeric and text branches, this reads Prompts[0] only if there is one.
+                // An empty or missing prompt text falls back to "165".
+                string promptText = (request.Prompts.Length != 0) ? request.Prompts[0].Text : string.Empty;
                 CaptureSignature = new SignatureCapture(CmdManager, request.FormName, !string.IsNullOrEmpty(promptText) ? promptText : "165");
                 // Replies for the signature come from these events, not from the response switch.
                 // The switch only forwards write-form and get-signature acknowledgements to
