@@ -1548,7 +1548,7 @@ namespace LorviRo
                 {
                     XElement root = XElement.Parse(xml);
 
-                    XElement ingenico = root.Element("Ingenico");
+                    XElement ingenico = root.Name.LocalName == "Ingenico" ? root : root.Element("Ingenico");
                     XElement config = ingenico.Element("Config");
                     XElement contact = ingenico.Element("Contact");
                     XElement contactless = ingenico.Element("Contactless");
