@@ -284,7 +284,7 @@ namespace LorviRo
         public Logger()
         {
             InstanceId = Interlocked.Increment(ref _instanceCounter);
-            InstanceIdentityData[InstanceId] = new IdentityData();
+            InstanceIdentityData[InstanceId] = new IdentityData { LastWriteTime = DateTime.Now };
             Write($"Logger instance #{InstanceId} created.");
         }
 
@@ -442,8 +442,8 @@ namespace LorviRo
                 var lastInstanceMessageTime = GetLastMessageTime(messages, instanceId);
                 var now = DateTime.Now;
                 // An instance is written when it is disposed, or its newest buffered message is
-                // older than 1000 ms, or its last save was more than 10000 ms ago. A default
-                // LastWriteTime means nothing has been saved yet, so only the first two tests
+                // older than 1000 ms, or its last save was more than 10000 ms ago. Before the
+                // first save, LastWriteTime holds the instance's creation time, so all three tests
                 // apply. For example, messages arriving every 500 ms never go quiet for 1000 ms,
                 // so they are flushed by the 10 s rule.
                 if (IsInstanceDisposed(data)
