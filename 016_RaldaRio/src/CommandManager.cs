@@ -550,8 +550,8 @@ namespace RaldaRio
                         if (command.FromTo == CommandDirection.ToService)
                         {
                             // ToService commands must be ServiceRequest instances. Any other type
-                            // throws InvalidCastException, which ends this thread through the
-                            // general handler.
+                            // throws InvalidCastException, which the general handler reports
+                            // before the loop goes on.
                             Log(new LogMessage("Spawning service request - '" + ((ServiceRequest)command).InvocationMethod.Method.Name + "'", false));
                             SpawnTask((ServiceRequest)command);
                             continue;
@@ -587,34 +587,45 @@ namespace RaldaRio
                         {
                             command = requestQueue.Take();
 
-                            if (command.FromTo == CommandDirection.LogOnly)
+                            try
                             {
+                                if (command.FromTo == CommandDirection.LogOnly)
+                                {
+                                    Log(command);
+                                    continue;
+                                }
+
+                                if (command.FromTo == CommandDirection.ToService)
+                                {
+                                    Log(new LogMessage("Spawning service request - '" + ((ServiceRequest)command).InvocationMethod.Method.Name + "'", false));
+                                    SpawnTask((ServiceRequest)command);
+                                    continue;
+                                }
+
+                                if (command.FromTo == CommandDirection.FromService)
+                                {
+                                    EnqueueResponse(command);
+                                    continue;
+                                }
+
                                 Log(command);
-                                continue;
+
+                                Execute(command);
+
+                                if (command.HasSynchronousResponse)
+                                {
+                                    command.FromTo = CommandDirection.FromDevice;
+
+                                    EnqueueResponse(command);
+                                }
                             }
-
-                            if (command.FromTo == CommandDirection.ToService)
+                            catch (Exception drainEx)
                             {
-                                Log(new LogMessage("Spawning service request - '" + ((ServiceRequest)command).InvocationMethod.Method.Name + "'", false));
-                                SpawnTask((ServiceRequest)command);
-                                continue;
-                            }
-
-                            if (command.FromTo == CommandDirection.FromService)
-                            {
-                                EnqueueResponse(command);
-                                continue;
-                            }
-
-                            Log(command);
-
-                            Execute(command);
-
-                            if (command.HasSynchronousResponse)
-                            {
-                                command.FromTo = CommandDirection.FromDevice;
-
-                                EnqueueResponse(command);
+                                if (command != null)
+                                {
+                                    command.IsFailed = true;
+                                }
+                                InvokeLogCallback($"RaldaRio.ProcessRequestQueue: Exception while draining: {drainEx}");
                             }
                         }
 
@@ -625,9 +636,8 @@ namespace RaldaRio
                     }
                     catch (Exception ex)
                     {
-                        // Any other exception is reported and then ends this thread. IsRunning
-                        // then returns false, and later requests stay in the queue without being
-                        // taken.
+                        // Any other exception is reported, and the loop then goes on with the
+                        // next request.
                         WriteLog($"RaldaRio.ProcessRequestQueue: Exception: {ex}");
                         EnqueueResponse(new LogMessage("In ProcessRequestQueue()  (" + requestQueue.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) + " unprocessed command(s))", false));
                         if (command == null)
@@ -642,7 +652,7 @@ namespace RaldaRio
                             EnqueueResponse(new ExceptionThrown(ex, command));
                         }
 
-                        return;
+                        continue;
                     }
                 }
             }
