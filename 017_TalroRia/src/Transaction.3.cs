@@ -552,7 +552,7 @@ namespace TalroRia
                         // 25.00 becomes "   2500", and zero becomes "     0". Values of 100000 or
                         // more take up more than seven characters.
                         var tLen = _state.SignatureThreshold == 0.00M ? "     0" :
-                            string.Format("{0,7:#.00}", _state.SignatureThreshold).Replace(".", "");
+                            string.Format(CultureInfo.InvariantCulture, "{0,7:#.00}", _state.SignatureThreshold).Replace(".", "");
                         iCard.SignatureThreshold = tLen;
                     }
 
@@ -566,9 +566,10 @@ namespace TalroRia
             #region set EBT cashback limit (item 90.....EBT)
             if(_state.IsMSREBTAllowed)
             {
-                // The cashback limit is set on a new structure that is never added to parms, so
-                // this block does not change what is written below.
-                var eBTCard = new CardStructure(cards.Current[2].Value); // EBT card struct
+                // The cashback limit is set on the EBT card entry, which then replaces any EBT
+                // entry already in parms.
+                var eBTValue = parms.Where(p => p.Index.Equals("0003")).Select(p => p.Value).FirstOrDefault() ?? cards.Current[2].Value;
+                var eBTCard = new CardStructure(eBTValue); // EBT card struct
                 if (_ctx.TransactionConfiguration.cfg_EBT.Equals("CB", StringComparison.InvariantCultureIgnoreCase))
                 {
                     eBTCard.CashbackLimit = "10000";
@@ -577,6 +578,8 @@ namespace TalroRia
                 {
                     eBTCard.CashbackLimit = "0";
                 }
+                parms.RemoveAll(p => p.Index.Equals("0003"));
+                parms.Add(new DFSParameter { Group = cards.DFSGroup, Index = "0003", Value = eBTCard.ToString() });
             }
             #endregion
             cards.Update(parms);
