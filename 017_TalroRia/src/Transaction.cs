@@ -224,13 +224,15 @@ namespace TalroRia
                 {
                     // With no deferred-amount event nothing is waiting, so the machine is moved
                     // straight to "End".
-                    if (_synchDeferredAmount == null)
+                    var synchDeferredAmount = _synchDeferredAmount;
+                    if (synchDeferredAmount == null)
                     {
                         _state.NextStep = new StateMachine.Data() { NextStep = "End" };
                     }
                     else
                     {
-                        _synchDeferredAmount.Set();
+                        try { synchDeferredAmount.Set(); }
+                        catch (ObjectDisposedException) { }
                     }
                 }
                 else if (_state.EMVStatus.CurrentStep.Equals("H"))
@@ -248,9 +250,11 @@ namespace TalroRia
             // releases any deferred-amount wait and ends at once.
             if (!_state.IsEMVCless)
             {
-                if (_synchDeferredAmount != null)
+                var synchDeferredAmount = _synchDeferredAmount;
+                if (synchDeferredAmount != null)
                 {
-                    _synchDeferredAmount.Set();
+                    try { synchDeferredAmount.Set(); }
+                    catch (ObjectDisposedException) { }
                 }
 
                 _state.NextStep = new StateMachine.Data() { NextStep = "End" };
@@ -758,17 +762,17 @@ namespace TalroRia
             {
                 // Cashback is added to the cashier's amount, so TotalAmount always includes any
                 // cashback that was chosen earlier.
-                _state.TotalAmount = decimal.Parse(_state.DeferredAmount.amount.Trim()) + _state.Cashback;
+                _state.TotalAmount = decimal.Parse(_state.DeferredAmount.amount.Trim(), CultureInfo.InvariantCulture) + _state.Cashback;
             }
 
             if (!string.IsNullOrWhiteSpace(_state.DeferredAmount.gratuity))
             {
-                _state.Tip = decimal.Parse(_state.DeferredAmount.gratuity.Trim());
+                _state.Tip = decimal.Parse(_state.DeferredAmount.gratuity.Trim(), CultureInfo.InvariantCulture);
             }
 
             if (!string.IsNullOrWhiteSpace(_state.DeferredAmount.surcharge))
             {
-                _state.Surcharge = decimal.Parse(_state.DeferredAmount.surcharge.Trim());
+                _state.Surcharge = decimal.Parse(_state.DeferredAmount.surcharge.Trim(), CultureInfo.InvariantCulture);
             }
 
             // The base amount is what is left after taking cashback, tip and surcharge out of the
