@@ -1150,10 +1150,10 @@ namespace LanbeNix    //2.0.2 required because of the new Start/Update(2)/LineIt
                     checkrequest.vpn_username = request.vpn_username;
                     checkrequest.vpn_password = request.vpn_password;
                     DeviceTransactionStatusReply checkreply = CheckTransactionStatus(checkrequest);
-                    // Unlike the card-present loop, every FAIL reply whose description mentions a
-                    // cancel, customer cancellations included, counts as progress here and keeps
-                    // the loop polling.
-                    if (checkreply.response.ToUpper().Contains("STATUS") || (checkreply.response.ToUpper().Contains("FAIL") && checkreply.description.ToUpper().Contains("CANCEL")))
+                    // As in the card-present loop, a FAIL reply whose description mentions a
+                    // cancel counts as progress here and keeps the loop polling, except a
+                    // customer cancellation, which ends the loop.
+                    if (checkreply.response.ToUpper().Contains("STATUS") || (checkreply.response.ToUpper().Contains("FAIL") && checkreply.description.ToUpper().Contains("CANCEL") && !checkreply.description.ToUpper().Contains("CUSTOMER CANCELLED")))
                     {
                         Log("CheckTransactionStatus returned STATUS");
                         if (statusCallback != null)
