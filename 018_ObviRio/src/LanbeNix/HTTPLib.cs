@@ -275,6 +275,11 @@ namespace LanbeNix
                 {
                     switch (mode)
                     {
+                        case parse_mode.body:
+                        {
+                            body = body + c;
+                        }
+                        break;
                         case parse_mode.probation:
                         {
                             mode = parse_mode.endtag;
@@ -318,6 +323,13 @@ namespace LanbeNix
                     case parse_mode.body:
                     {
                         body = body + c;
+                    }
+                    continue;
+                    case parse_mode.probation:
+                    {
+                        mode = parse_mode.starttag;
+                        name = c.ToString();
+                        body = "";
                     }
                     continue;
                 }
@@ -481,9 +493,9 @@ namespace LanbeNix
         /// </summary>
         private static string DecimalPlaceNoRounding(double d, int decimalPlaces = 2)
         {
-            d *= Math.Pow(10, decimalPlaces);
-            d = Math.Truncate(d);
-            d /= Math.Pow(10, decimalPlaces);
+            decimal m = (decimal)d * (decimal)Math.Pow(10, decimalPlaces);
+            m = Math.Truncate(m);
+            d = (double)(m / (decimal)Math.Pow(10, decimalPlaces));
 
             return String.Format("{0:N" + Math.Abs(decimalPlaces) + "}", d);
         }
