@@ -64,26 +64,37 @@ namespace ObviRio
 
         public void Dispose()
         {
-            if (this.TransactionSemaphore != null)
-            {
-                this.TransactionSemaphore.Dispose();
-            }
-
+            CancellationTokenSource statusCheckTokenSource;
+            Task statusCheckTaskObj;
             lock (_txnContextAccess)
             {
                 if (TxnContext == null || TxnContext.StatusCheckTokenSource == null)
                 {
-                    return;
+                    statusCheckTokenSource = null;
+                    statusCheckTaskObj = null;
                 }
-
-                // Cancelling the token ends the polling loop at its next delay or status request.
-                TxnContext.StatusCheckTokenSource.Cancel();
-                if (TxnContext.StatusCheckTaskObj != null)
+                else
                 {
-                    TxnContext.StatusCheckTaskObj.Wait();
-                    TxnContext.StatusCheckTaskObj.Dispose();
+                    statusCheckTokenSource = TxnContext.StatusCheckTokenSource;
+                    statusCheckTaskObj = TxnContext.StatusCheckTaskObj;
+                    // Cancelling the token ends the polling loop at its next delay or status request.
+                    statusCheckTokenSource.Cancel();
                 }
-                TxnContext.StatusCheckTokenSource.Dispose();
+            }
+
+            if (statusCheckTaskObj != null)
+            {
+                statusCheckTaskObj.Wait();
+                statusCheckTaskObj.Dispose();
+            }
+            if (statusCheckTokenSource != null)
+            {
+                statusCheckTokenSource.Dispose();
+            }
+            // The polling task releases the semaphore as it ends, so it is disposed only after that.
+            if (this.TransactionSemaphore != null)
+            {
+                this.TransactionSemaphore.Dispose();
             }
 
             this.WriteLog("PosVpn.Dispose: Disposed.");
