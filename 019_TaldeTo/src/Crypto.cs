@@ -747,9 +747,8 @@ namespace TaldeTo
             }
 
             /// <summary>
-            /// Only username and password are null-guarded and URL-encoded here; every other string
-            /// goes out raw, so values holding '&amp;', '=' or spaces must be encoded by the caller
-            /// or they will split the form body. Fields left null throw from ToString.
+            /// Only username and password are null-guarded here; every string value is URL-encoded
+            /// as it is added to the form body. Fields left null throw from ToString.
             /// </summary>
             public string Serialize()
             {
@@ -759,38 +758,38 @@ namespace TaldeTo
                     Utility.and(Utility.optional("clientid", clientid.ToString())) +
                     Utility.and(Utility.optional("siteid", siteid.ToString())) +
                     Utility.and(Utility.optional("priceid", priceid.ToString())) +
-                    Utility.and(Utility.optional("transtype", transtype)) +
-                    Utility.and(Utility.optional("postback_url", postback_url.ToString())) +
-                    Utility.and(Utility.optional("firstname", firstname.ToString())) +
-                    Utility.and(Utility.optional("lastname", lastname.ToString())) +
-                    Utility.and(Utility.optional("email", email.ToString())) +
-                    Utility.and(Utility.optional("amount", amount.ToString())) +
-                    Utility.and(Utility.optional("crypto_currency", crypto_currency.ToString())) +
+                    Utility.and(Utility.optional("transtype", Utility.UrlEncode(transtype))) +
+                    Utility.and(Utility.optional("postback_url", Utility.UrlEncode(postback_url.ToString()))) +
+                    Utility.and(Utility.optional("firstname", Utility.UrlEncode(firstname.ToString()))) +
+                    Utility.and(Utility.optional("lastname", Utility.UrlEncode(lastname.ToString()))) +
+                    Utility.and(Utility.optional("email", Utility.UrlEncode(email.ToString()))) +
+                    Utility.and(Utility.optional("amount", Utility.UrlEncode(amount.ToString()))) +
+                    Utility.and(Utility.optional("crypto_currency", Utility.UrlEncode(crypto_currency.ToString()))) +
                     Utility.and(Utility.optional("gateid", gateid.ToString())) +
-                    Utility.and(Utility.optional("client_transref", client_transref.ToString())) +
-                    Utility.and(Utility.optional("address", address.ToString())) +
-                    Utility.and(Utility.optional("city", city.ToString())) +
-                    Utility.and(Utility.optional("state", state.ToString())) +
-                    Utility.and(Utility.optional("zip", zip.ToString())) +
-                    Utility.and(Utility.optional("country", country.ToString())) +
-                    Utility.and(Utility.optional("phone", phone.ToString())) +
-                    Utility.and(Utility.optional("company", company.ToString())) +
-                    Utility.and(Utility.optional("customerid", customerid.ToString())) +
-                    Utility.and(Utility.optional("comment", comment.ToString())) +
-                    Utility.and(Utility.optional("crypto_label", crypto_label.ToString())) +
-                    Utility.and(Utility.optional("crypto_message", crypto_message.ToString())) +
-                    Utility.and(Utility.optional("crypto_confirmations", crypto_confirmations.ToString())) +
-                    Utility.and(Utility.optional("crypto_gas", crypto_gas.ToString())) +
-                    Utility.and(Utility.optional("convenience_fee", convenience_fee.ToString())) +
-                    Utility.and(Utility.optional("gratuity", gratuity.ToString())) +
+                    Utility.and(Utility.optional("client_transref", Utility.UrlEncode(client_transref.ToString()))) +
+                    Utility.and(Utility.optional("address", Utility.UrlEncode(address.ToString()))) +
+                    Utility.and(Utility.optional("city", Utility.UrlEncode(city.ToString()))) +
+                    Utility.and(Utility.optional("state", Utility.UrlEncode(state.ToString()))) +
+                    Utility.and(Utility.optional("zip", Utility.UrlEncode(zip.ToString()))) +
+                    Utility.and(Utility.optional("country", Utility.UrlEncode(country.ToString()))) +
+                    Utility.and(Utility.optional("phone", Utility.UrlEncode(phone.ToString()))) +
+                    Utility.and(Utility.optional("company", Utility.UrlEncode(company.ToString()))) +
+                    Utility.and(Utility.optional("customerid", Utility.UrlEncode(customerid.ToString()))) +
+                    Utility.and(Utility.optional("comment", Utility.UrlEncode(comment.ToString()))) +
+                    Utility.and(Utility.optional("crypto_label", Utility.UrlEncode(crypto_label.ToString()))) +
+                    Utility.and(Utility.optional("crypto_message", Utility.UrlEncode(crypto_message.ToString()))) +
+                    Utility.and(Utility.optional("crypto_confirmations", Utility.UrlEncode(crypto_confirmations.ToString()))) +
+                    Utility.and(Utility.optional("crypto_gas", Utility.UrlEncode(crypto_gas.ToString()))) +
+                    Utility.and(Utility.optional("convenience_fee", Utility.UrlEncode(convenience_fee.ToString()))) +
+                    Utility.and(Utility.optional("gratuity", Utility.UrlEncode(gratuity.ToString()))) +
                     Utility.and(Utility.optional("allow_duplicates", (allow_duplicates ? "yes" : "no"))) +
                     Utility.and(Utility.optional("duplicates_window", duplicates_window.ToString())) +
-                    Utility.and(Utility.optional("send_email", send_email)) +
-                    Utility.and(Utility.optional("send_cc", send_cc)) +
-                    Utility.and(Utility.optional("send_sms", send_sms)) +
-                    Utility.and(Utility.optional("cc_email", cc_email)) +
-                    Utility.and(Utility.optional("send_wallet_email", send_wallet_email)) +
-                    Utility.and(Utility.optional("send_wallet_sms", send_wallet_sms)) +
+                    Utility.and(Utility.optional("send_email", Utility.UrlEncode(send_email))) +
+                    Utility.and(Utility.optional("send_cc", Utility.UrlEncode(send_cc))) +
+                    Utility.and(Utility.optional("send_sms", Utility.UrlEncode(send_sms))) +
+                    Utility.and(Utility.optional("cc_email", Utility.UrlEncode(cc_email))) +
+                    Utility.and(Utility.optional("send_wallet_email", Utility.UrlEncode(send_wallet_email))) +
+                    Utility.and(Utility.optional("send_wallet_sms", Utility.UrlEncode(send_wallet_sms))) +
                     ""
                 ));
             }
