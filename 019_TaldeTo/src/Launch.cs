@@ -43,8 +43,8 @@ namespace TaldeTo
                 // "".
                 if (uriString.Contains("?"))
                 {
-                    // drop everything up to and including the '?'
-                    uriString = uriString.Substring((uriString.IndexOf('?')+1));
+                    // drop everything before the '?'; ParseQueryString skips the '?' itself
+                    uriString = uriString.Substring(uriString.IndexOf('?'));
 
                     // parse the rest
                     this.queryString = ParseQueryString(uriString);
@@ -149,9 +149,10 @@ namespace TaldeTo
                 // after a scheme.
                 action = uriString.Substring(idx);
 
-                split = action.Split('/');
+                idx = action.IndexOf('?');
+                split = (idx < 0 ? action : action.Substring(0, idx)).Split('/');
                 // this line copes with users:////x-callback-url/Login
-                action = split[split.GetUpperBound(0)];
+                action = split[split.GetUpperBound(0)] + (idx < 0 ? "" : action.Substring(idx));
 
                 // strip away anything after a ? symbol
                 idx = action.IndexOf('?');
