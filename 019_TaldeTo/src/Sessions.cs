@@ -959,6 +959,7 @@ namespace TaldeTo
                 corporatecardindicator = "";
                 processor_token = "";
                 surcharge = "";
+                conveniencefee = "";
                 userfields.Clear();
                 senddata = ""; recvdata = "";
             }
