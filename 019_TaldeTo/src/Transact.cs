@@ -777,6 +777,7 @@ namespace TaldeTo
                 xml(nameof(dllversion), dllversion) +
                 xml(nameof(company), company) +
                 xml(nameof(comment), comment) +
+                xml(nameof(deferred_authorization), deferred_authorization) +
                 xml("industry_specifics", Dictionary2PipeDelimitedMatchedPairs(industry_specifics));
 
                 return xml("ProcessTransactionRequest", data);
@@ -882,6 +883,7 @@ namespace TaldeTo
                 dllversion = XMLExtract(xml, nameof(dllversion));
                 company = XMLExtract(xml, nameof(company));
                 comment = XMLExtract(xml, nameof(comment));
+                deferred_authorization = XMLExtract(xml, nameof(deferred_authorization));
                 var indystring = XMLExtract(xml, nameof(industry_specifics));
                 // industry_specifics is replaced by a new dictionary, not refilled, so a reference
                 // taken before FromXML no longer tracks this request.
