@@ -642,9 +642,12 @@ namespace TaldeTo
                                 try
                                 {
                                     ret = FakeReplyImage(ret, "Success", 0, "OK", url);
-                                    // The bitmap is built from the live response stream, which is
-                                    // closed in the finally below while the image is still in use.
-                                    Image img = Image.FromStream(reqstream);
+                                    // The bitmap is built from an in-memory copy of the response
+                                    // stream, which stays open for the bitmap's lifetime.
+                                    MemoryStream mem_stream = new MemoryStream();
+                                    reqstream.CopyTo(mem_stream);
+                                    mem_stream.Position = 0;
+                                    Image img = Image.FromStream(mem_stream);
                                     Bitmap clonebitmap = (Bitmap)img;
 
                                     // Only depths 1, 4 and 16 are converted; any other value keeps
@@ -949,8 +952,8 @@ namespace TaldeTo
                             body = "";
                             break;
                         // A '<' inside a body is not yet known to start an end tag; probation
-                        // waits for a following '/'. Any other character in probation is dropped
-                        // and the mode stays in probation.
+                        // waits for a following '/'. Any other character in probation begins a
+                        // new start tag with that character.
                         case parse_mode.body:
                             mode = parse_mode.probation;
                             break;
@@ -977,6 +980,9 @@ namespace TaldeTo
                                 tag = "";
                                 body = "";
                             }
+                            break;
+                        case parse_mode.body:
+                            body += c;
                             break;
                         default:
                             break;
@@ -1009,6 +1015,12 @@ namespace TaldeTo
                         case parse_mode.body:
                             // collecting body
                             body += c;
+                            break;
+                        case parse_mode.probation:
+                            // not an end tag, so this begins a new start tag
+                            mode = parse_mode.starttag;
+                            tag = c.ToString();
+                            body = "";
                             break;
                         default:
                             break;
@@ -1176,9 +1188,9 @@ namespace TaldeTo
             // Truncates toward zero instead of rounding, e.g. 12.349 -> 1234.9 -> 1234 -> 12.34,
             // and -12.349 -> -12.34. The N format adds group separators, e.g. 1234.5 -> "1,234.50"
             // under an en-US culture.
-            d *= Math.Pow(10, decimalPlaces);
-            d = Math.Truncate(d);
-            d /= Math.Pow(10, decimalPlaces);
+            decimal m = (decimal)d * (decimal)Math.Pow(10, decimalPlaces);
+            m = Math.Truncate(m);
+            d = (double)(m / (decimal)Math.Pow(10, decimalPlaces));
             // Math.Abs keeps the format specifier valid if a negative place count is passed.
             return String.Format("{0:N" + Math.Abs(decimalPlaces) + "}", d);
         }
@@ -1224,7 +1236,7 @@ namespace TaldeTo
             foreach (PropertyInfo property in properties)
             {
                 // Get the value and skip empty
-                string value = property.GetValue(obj, null).ToString();
+                string value = Convert.ToString(property.GetValue(obj, null));
                 if (value != string.Empty)
                 {
                     values += separator + property.Name + "=" + Uri.EscapeDataString(value);
