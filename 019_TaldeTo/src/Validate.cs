@@ -191,7 +191,7 @@ namespace TaldeTo
             else
             {
                 // month is outside range
-                return true;
+                return false;
             }
         }
 
