@@ -114,13 +114,13 @@ namespace TaldeTo
                     XmlNode xmlroot = xmlSaved.SelectSingleNode(_fieldroot);
                     if (xmlroot != null)
                     {
-                        XmlNode rulenode = xmlSaved.SelectSingleNode(_subfieldname);
+                        XmlNode rulenode = xmlroot.SelectSingleNode(_subfieldname);
                         if (rulenode != null)
                         {
                             // The method returns true as soon as the section exists, even if it
                             // holds no entries.
                             _return = true;
-                            XmlNodeList nodes = rulenode.SelectNodes("Fields");
+                            XmlNodeList nodes = rulenode.SelectNodes("Fields/field");
                             foreach (XmlNode node in nodes)
                             {
                                 if (allowed)
@@ -513,6 +513,8 @@ namespace TaldeTo
                 Default_Keys(true, _return);
                 Save(true, _return);
             }
+            else
+            { _return.AddRange(AllowedKeys); }
 
             return _return;
         }
@@ -534,6 +536,8 @@ namespace TaldeTo
                 Default_Keys(false, _return);
                 Save(false, _return);
             }
+            else
+            { _return.AddRange(ForbiddenKeys); }
 
             return _return;
         }
