@@ -177,6 +177,7 @@ namespace ObteVex
                 // A missing or unnamed INI file is not an error here; every later lookup falls
                 // back to built-in defaults when ini is null.
                 var ini = (!string.IsNullOrWhiteSpace(iniFileName) && File.Exists(iniFileName)) ? new IniFile(iniFileName) : null;
+                this.Ini = ini;
                 var deviceMake = GetDeviceMake(req, dllclass, ini);
 
 			    if (string.IsNullOrWhiteSpace(deviceMake))
@@ -624,13 +625,26 @@ namespace ObteVex
             Action<DeviceTransactionReply> callback, Action<string> statusCallback,
             Func<string, Dictionary<string, string>> iiasCallback, Func<Dictionary<string, string>> iiasBINLookupCallback)
         {
-            // Fire-and-forget: an exception in the keyed path is not caught, so the callback is
-            // never invoked and the error stays in the unobserved task.
+            // Fire-and-forget: an exception in the keyed path becomes an error reply passed to
+            // the callback.
             Task.Run(() =>
             {
-                DeviceTransactionReply reply = ProcessKeyedTransactionInternal(cfg, req, statusCallback, iiasCallback, iiasBINLookupCallback);
-                if (Debug)
-                    WriteLogXml(reply);
+                DeviceTransactionReply reply;
+                try
+                {
+                    reply = ProcessKeyedTransactionInternal(cfg, req, statusCallback, iiasCallback, iiasBINLookupCallback);
+                    if (Debug)
+                        WriteLogXml(reply);
+                }
+                catch (Exception ex)
+                {
+                    reply = new DeviceTransactionReply
+                    {
+                        response = "Error",
+                        responsecode = "2",
+                        description = ex.Message
+                    };
+                }
 
                 callback?.Invoke(reply);
             });
@@ -764,8 +778,8 @@ namespace ObteVex
             Action<DeviceTransactionReply> callback, Action<string> statusCallback,
             Func<string, Dictionary<string, string>> iiasCallback, Func<Dictionary<string, string>> iiasBINLookupCallback)
         {
-            // Unlike the keyed variant, any exception becomes an error reply, and exceptions
-            // thrown by the caller's callback are swallowed.
+            // Any exception becomes an error reply, and exceptions thrown by the caller's
+            // callback are swallowed.
             Task.Run(() =>
             {
                 DeviceTransactionReply reply;
