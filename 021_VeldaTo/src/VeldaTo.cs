@@ -30,13 +30,13 @@ namespace VeldaTo
         /// </summary>
         public bool ElementsPending()
         {
-            return Elements.Count > 0;
+            lock (Elements) return Elements.Count > 0;
         }
        
         public void Push(string filename, cXMLRequest request)
         {
             cFileProcessingElement e= new cFileProcessingElement(filename, request);
-            Elements.Enqueue(e);
+            lock (Elements) Elements.Enqueue(e);
         }
 
         /// <summary>
@@ -44,11 +44,14 @@ namespace VeldaTo
         /// </summary>
         public cFileProcessingElement Pop()
         {
-            if (ElementsPending())
+            lock (Elements)
             {
-                return Elements.Dequeue();
+                if (ElementsPending())
+                {
+                    return Elements.Dequeue();
+                }
+                return null;
             }
-            return null;
         }
     }
 
@@ -244,7 +247,8 @@ namespace VeldaTo
                 Log("Request Queue Dump", false);
                 Log("-----------------", false);
 
-                for (int j = 0; j < i; j++)
+                lock (RequestQueue.Elements)
+                for (int j = 0; j < Math.Min(i, RequestQueue.Elements.Count); j++)
                 {
                     Log(RequestQueue.Elements.ElementAt(j).XmlRequest.Description(), false);
                 }
@@ -318,7 +322,7 @@ namespace VeldaTo
                                     // Counted at the claim, before the load, so files that fail to
                                     // load or are rejected as busy still count toward
                                     // MaxQueueRequests.
-                                    TotalQueueRequests++;
+                                    Interlocked.Increment(ref TotalQueueRequests);
 
                                     //84871.  Turns out the load was occurring too fast for the ACE driver to recognize the action and populate the filesize in 
                                     //-----------------------------------------------------------------
@@ -473,7 +477,7 @@ namespace VeldaTo
                                 //84856: Problem with request file name collision.  Came up with this date/time based rename routine
                                 string renamedFilename = cUtilities.SafeFileRename(Path.Combine(Watcher.Path, e.Name), Path.Combine(Watcher.Path, Path.ChangeExtension(e.Name,"yyy")), Log);
 
-                                TotalQueueRequests++;
+                                Interlocked.Increment(ref TotalQueueRequests);
 
                                 //84871.  Turns out the load was occurring too fast for the ACE driver to recognize the action and populate the filesize in 
                                 //-----------------------------------------------------------------
@@ -575,6 +579,7 @@ namespace VeldaTo
                     }
 
                     cFileProcessingElement element = RequestQueue.Pop();
+                    if (element == null) return;
 
                     Log("FileHandler_Elapsed - Popped Request File from Queue : " + element.SourceFilename, false);
                     Log("FileHandler_Elapsed - XmlRequest = " + element.XmlRequest.Description(), false);
@@ -721,7 +726,7 @@ namespace VeldaTo
                                         //84856: Problem with request file name collision.  Came up with this date/time based rename routine
                                         string renamedFilename = cUtilities.SafeFileRename(req_filename, Path.Combine(Watcher.Path, Path.ChangeExtension(request_file.Name, "yyy")), Log);
 
-                                        TotalQueueRequests++;
+                                        Interlocked.Increment(ref TotalQueueRequests);
 
                                         //84871.  Turns out the load was occurring too fast for the ACE driver to recognize the action and populate the filesize in 
                                         //-----------------------------------------------------------------
