@@ -290,7 +290,7 @@ namespace VeldaTo
                     FullXMLContents = xml;
                     Log("XMLLogon:" + "\r\n" + MaskPassword(xml));
                     // Only delete if requested
-                    if (DeleteAfterLoading || cUtilities.safe_str_to_bool(delete_on_load, false))
+                    if (DeleteAfterLoading || cUtilities.safe_str_to_bool(cUtilities.XMLExtract(xml, "delete_on_load", ""), false))
                         success = Delete(filename);
                 }
             }
