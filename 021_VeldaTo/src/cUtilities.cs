@@ -33,8 +33,8 @@ namespace VeldaTo
 				request.Method = "POST";
 				request.Timeout = 1000 * t;
 				request.ContentType = "application/x-www-form-urlencoded";
-				request.ContentLength = postData.Length;
 				byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+				request.ContentLength = byteArray.Length;
 				Stream requestStream = request.GetRequestStream();
 				requestStream.Write(byteArray, 0, byteArray.Length);
 				requestStream.Close();
@@ -102,8 +102,8 @@ namespace VeldaTo
 				request.Method = "POST";
 				request.Timeout = 1000 * t;
 				request.ContentType = "application/x-www-form-urlencoded";
-				request.ContentLength = postData.Length;
 				byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+				request.ContentLength = byteArray.Length;
 				Stream requestStream = request.GetRequestStream();
 				requestStream.Write(byteArray, 0, byteArray.Length);
 				requestStream.Close();
@@ -315,8 +315,8 @@ namespace VeldaTo
 		{
 			//*-*-*-* Allow file open by another process while still reading
 			string retval = "";
-			// FileShare.Read lets other readers open the file while it is being read.
-			System.IO.FileStream fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+			// FileShare.ReadWrite lets other processes keep the file open for reading or writing while it is being read.
+			System.IO.FileStream fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 			using (System.IO.StreamReader sr = new System.IO.StreamReader(fileStream))
 			{
 				while (!sr.EndOfStream)
@@ -372,6 +372,8 @@ namespace VeldaTo
 							body = "";
 						}
 					}
+					else if (mode == parse_mode.body)
+						body += c.ToString();
 					continue;
 				}
 				else if (c == '>')
@@ -395,6 +397,12 @@ namespace VeldaTo
 						break;
 					case parse_mode.body:
 						body += c.ToString();
+						break;
+					case parse_mode.probation:
+						// not an end tag, so this begins a new start tag
+						mode = parse_mode.starttag;
+						tag = c.ToString();
+						body = "";
 						break;
 				}
 			}
