@@ -145,7 +145,7 @@ namespace PribeNex
                 Announcement("Choice() must be provided an options list as its choices parameter", "Programming Error");
                 return -1;
             }
-            if (choices.Count > 3)
+            if (choices.Count == 0 || choices.Count > 3)
             {
                 Announcement("Choice() must be provided 1 to 3 options in its choices parameter", "Programming Error");
                 return -1;
@@ -171,6 +171,22 @@ namespace PribeNex
                 d.dgvDetails.Visible = true;
             }
 
+
+            if (choices.Count == 1)
+            {
+                d.btnYes.Visible = false;
+                d.btnNo.Visible = false;
+                d.btnOk.Text = choices[0];
+                d.ShowDialog();
+                return 0;
+            }
+            if (choices.Count == 2)
+            {
+                d.btnOk.Visible = false;
+                d.btnYes.Text = choices[0];
+                d.btnNo.Text = choices[1];
+                return (d.ShowDialog() == DialogResult.Yes) ? 0 : 1;
+            }
 
             d.btnYes.Text = choices[0];
             d.btnOk.Text = choices[1];
