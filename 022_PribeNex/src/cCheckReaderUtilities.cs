@@ -43,7 +43,7 @@ namespace PribeNex
             micrParsers.Add("UUTTUU:0:2:0:4:0:0:0:0", new dlgMICRParser(this.ParseUUTTUU));
             micrParsers.Add("UUTT:0:2:0:2:0:0:0:0", new dlgMICRParser(this.ParseUUTT));
             micrParsers.Add("UUTTU:0:2:0:3:0:0:0:0", new dlgMICRParser(this.ParseUUTTU));
-            micrParsers.Add("UUTTU:0:2:0:3:0:2:0:0", new dlgMICRParser(this.ParseUUTTU_DOLLARDOLLAR));
+            micrParsers.Add("UUTTU$$:0:2:0:3:0:2:0:0", new dlgMICRParser(this.ParseUUTTU_DOLLARDOLLAR));
         }
 
 
@@ -282,6 +282,7 @@ namespace PribeNex
             retone.RoutingNumber = micr.Substring(0, micr.IndexOf('T'));
             // The rest of the line after the second 'T' is taken whole as the account number, then
             // dashes are removed.
+            micr = micr.Substring(micr.IndexOf('T') + 1);
             retone.AccountNumber = micr;
             retone.RoutingNumber = RemoveChars(retone.RoutingNumber, '-');
             retone.AccountNumber = RemoveChars(retone.AccountNumber, '-');
