@@ -543,15 +543,15 @@ namespace PribeNex
 		public static string ToXML_General()
 		{
 			return
-				cUtilities.xml("DeviceID", device_id) + "\r\n" +
+				cUtilities.xml("DeviceID", cUtilities.Encrypt(device_id)) + "\r\n" +
 				cUtilities.xml("ProxyIP", proxy_ip) + "\r\n" +
 				cUtilities.xml("ProxyPort", proxy_port.ToString()) + "\r\n" +
-				cUtilities.xml("ProxyUsername", proxy_username) + "\r\n" +
-				cUtilities.xml("ProxyPassword", proxy_password) + "\r\n" +
+				cUtilities.xml("ProxyUsername", cUtilities.Encrypt(proxy_username)) + "\r\n" +
+				cUtilities.xml("ProxyPassword", cUtilities.Encrypt(proxy_password)) + "\r\n" +
 				cUtilities.xml("ProxyPreConfig", (proxy_preconfig ? "Y" : "N")) + "\r\n" +
 				cUtilities.xml("skip_registry_update", (skip_registry_update ? "Y" : "N")) + "\r\n" +
-				cUtilities.xml("allow_checks", (allow_checks ? "Y" : "Y")) + "\r\n" +
-				cUtilities.xml("allow_giftcards", (allow_giftcards ? "Y" : "Y")) + "\r\n" +
+				cUtilities.xml("allow_checks", (allow_checks ? "Y" : "N")) + "\r\n" +
+				cUtilities.xml("allow_giftcards", (allow_giftcards ? "Y" : "N")) + "\r\n" +
 				cUtilities.xml("allow_loyalty", (allow_loyalty ? "Y" : "N")) + "\r\n" +
 				cUtilities.xml("allow_ebt", (allow_ebt ? "Y" : "N")) + "\r\n" +
 				cUtilities.xml("update_status_mode", Convert.ToString(update_status_mode)) + "\r\n" +
@@ -849,8 +849,8 @@ namespace PribeNex
 		public static void FromXML_General(string xml)
 		{
 			var strGeneral_XML = cUtilities.XMLExtract(xml, "General");
-			// DeviceID, ProxyUsername and ProxyPassword are decrypted on load, while ToXML_General
-			// writes those same values as they are.
+			// DeviceID, ProxyUsername and ProxyPassword are decrypted on load, to match
+			// ToXML_General, which encrypts those same values.
 			device_id = cUtilities.Decrypt(cUtilities.XMLExtract(strGeneral_XML, "DeviceID"));
 			proxy_ip = cUtilities.XMLExtract(strGeneral_XML, "ProxyIP");
 			proxy_port = cUtilities.safe_str_to_int(cUtilities.XMLExtract(strGeneral_XML, "ProxyPort", "0"), 0);
@@ -875,7 +875,7 @@ namespace PribeNex
 			signature = cUtilities.safe_str_to_nullable_bool(cUtilities.XMLExtract(strMerchantConfig_XML, "Signature"), true);
 			floorLimit = cUtilities.safe_str_to_double(cUtilities.XMLExtract(strMerchantConfig_XML, "FloorLimit", "100"), 100.00);
 			signatureLimit = cUtilities.safe_str_to_double(cUtilities.XMLExtract(strMerchantConfig_XML, "SignatureLimit", "25"), 25.00);
-			accept_credit = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(strMerchantConfig_XML, "AcceptCredit"), true);
+			accept_credit = cUtilities.safe_str_to_bool(cUtilities.XMLExtract(cUtilities.XMLExtract(xml, "PinPad"), "AcceptCredit"), true);
 			allowDuplicates = cUtilities.safe_str_to_nullable_bool(cUtilities.XMLExtract(strMerchantConfig_XML, "AllowDuplicates"), false);
 			allowPartial = cUtilities.safe_str_to_nullable_bool(cUtilities.XMLExtract(strMerchantConfig_XML, "AllowPartial"), false);
 			displayPopupOnDecline = cUtilities.safe_str_to_nullable_bool(cUtilities.XMLExtract(strMerchantConfig_XML, "DisplayPopupsOnDecline"), false);
