@@ -103,8 +103,9 @@ namespace PribeNex
                 int initialstarthr  = cUtilities.safe_str_to_int(cConfiguration.PinpadScheduledRebootHour, 0);
                 int initialstartmin = cUtilities.safe_str_to_int(cConfiguration.PinpadScheduledRebootMinute, 0);
                 // This turns a 12-hour setting into 24-hour form. For example, 3 PM gives 15. 12
-                // PM stays 12, and 12 AM is left as 12 (noon).
+                // PM stays 12, and 12 AM becomes 0 (midnight).
                 if (cConfiguration.PinpadScheduledRebootAMPM.ToUpper() == "PM" && initialstarthr < 12) initialstarthr += 12;
+                else if (cConfiguration.PinpadScheduledRebootAMPM.ToUpper() == "AM" && initialstarthr == 12) initialstarthr = 0;
 
                 // An hour or minute out of range makes the DateTime constructor throw. The catch
                 // below logs it and skips the reboot.
