@@ -93,10 +93,11 @@ namespace PribeNex
             if (fontsize > 0)
             {
                 Font = new Font(Font.FontFamily, (float)fontsize);
+                lblMessage.Font = Font;
             }
             else // sets the form relative to the application's base font size, receding out of sight as size increases
             {
-                float byformsize = cConfiguration.Font_Size;
+                float byformsize = cConfiguration.Font_Size > 0 ? cConfiguration.Font_Size : 8;
                 // Large app fonts are shrunk so the dialog stays usable, e.g. 20 becomes 13, 14
                 // becomes 12.6, and 10 stays 10.
                 if (byformsize >= 18) byformsize *= .65f;
@@ -104,7 +105,7 @@ namespace PribeNex
 
                 Font = new Font(Font.FontFamily, byformsize);
                 // The label has its own font from the designer, so it only follows the form font
-                // when assigned here.
+                // when assigned explicitly.
                 lblMessage.Font = Font;
             }
         }
