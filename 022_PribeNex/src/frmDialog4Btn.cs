@@ -50,10 +50,11 @@ namespace PribeNex
             if (fontsize > 0d)
             {
                 this.Font = new Font(this.Font.FontFamily, (float)fontsize);
+                this.lblMessage.Font = this.Font;
             }
             else
             {
-                float fsize = cConfiguration.Font_Size;
+                float fsize = cConfiguration.Font_Size > 0 ? cConfiguration.Font_Size : 8;
                 // This scales the configured size down. For example, 20pt becomes 13pt and 14pt
                 // becomes 12.6pt. Sizes under 12pt are kept as they are.
                 if (fsize >= 18)  // 18pt and 20pt sizes need to be shrunk
