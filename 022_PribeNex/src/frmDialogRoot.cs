@@ -55,7 +55,7 @@ namespace PribeNex
             }
             else
             {
-                Font = new Font(Font.FontFamily, (float) cConfiguration.Font_Size);
+                Font = new Font(Font.FontFamily, (float) (cConfiguration.Font_Size > 0 ? cConfiguration.Font_Size : 8));
             }
         }
 
