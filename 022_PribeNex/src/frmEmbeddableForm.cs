@@ -235,8 +235,8 @@ namespace PribeNex
 			if (first_label != null) {
                 // The width of "_" and the height of "|" serve as a per-character cell size
                 // throughout this class.
-                CurrentFontWidth = first_label.CreateGraphics().MeasureString("_", first_label.Font).ToSize().Width;
-                CurrentFontHeight = first_label.CreateGraphics().MeasureString("|", first_label.Font).ToSize().Height;
+                CurrentFontWidth = MeasureText(first_label, "_", first_label.Font).ToSize().Width;
+                CurrentFontHeight = MeasureText(first_label, "|", first_label.Font).ToSize().Height;
 			}
 
             if (is_main_form) {
@@ -245,11 +245,17 @@ namespace PribeNex
 
         }
 
+		protected static SizeF MeasureText(Control ctrl, string text, Font font) {
+			using (Graphics g = ctrl.CreateGraphics()) {
+				return g.MeasureString(text, font);
+			}
+		}
+
 		public void Scale_A_Label(Label lbl, int new_size) {
 			lbl.Font = this.Change_Font_Size(lbl, new_size);
-			Size sz = lbl.CreateGraphics().MeasureString(lbl.Text, lbl.Font).ToSize();
-			int charwidth = lbl.CreateGraphics().MeasureString("_", lbl.Font).ToSize().Width; 
-			int charheight = lbl.CreateGraphics().MeasureString("|", lbl.Font).ToSize().Height; 
+			Size sz = MeasureText(lbl, lbl.Text, lbl.Font).ToSize();
+			int charwidth = MeasureText(lbl, "_", lbl.Font).ToSize().Width; 
+			int charheight = MeasureText(lbl, "|", lbl.Font).ToSize().Height; 
 
 			// The check uses the form width, but wrapping uses the label width. For example,
 			// charwidth 8 and label width 232 give wrap_length 200; text 450 wide gives 3 lines,
@@ -271,9 +277,9 @@ namespace PribeNex
 
 		public void Scale_A_Button(Button btn, int new_size) {
 			btn.Font = this.Change_Font_Size(btn, new_size);
-			Size sz = btn.CreateGraphics().MeasureString(btn.Text, btn.Font).ToSize();
-			int charwidth = btn.CreateGraphics().MeasureString("_", btn.Font).ToSize().Width; 
-			int charheight = btn.CreateGraphics().MeasureString("|", btn.Font).ToSize().Height; 
+			Size sz = MeasureText(btn, btn.Text, btn.Font).ToSize();
+			int charwidth = MeasureText(btn, "_", btn.Font).ToSize().Width; 
+			int charheight = MeasureText(btn, "|", btn.Font).ToSize().Height; 
 
 			// Buttons, check boxes, radio buttons and combos are all two characters tall.
 			btn.Height = (charheight * 2);
@@ -282,9 +288,9 @@ namespace PribeNex
 
 		private void Scale_A_CheckBox(CheckBox chk, int new_size) {
 			chk.Font = this.Change_Font_Size(chk, new_size);
-			Size sz = chk.CreateGraphics().MeasureString(chk.Text, chk.Font).ToSize();
-			int charwidth = chk.CreateGraphics().MeasureString("_", chk.Font).ToSize().Width; 
-			int charheight = chk.CreateGraphics().MeasureString("|", chk.Font).ToSize().Height; 
+			Size sz = MeasureText(chk, chk.Text, chk.Font).ToSize();
+			int charwidth = MeasureText(chk, "_", chk.Font).ToSize().Width; 
+			int charheight = MeasureText(chk, "|", chk.Font).ToSize().Height; 
 
 			chk.Height = (charheight * 2);
 			chk.Width = sz.Width + (charwidth * 3); 
@@ -292,9 +298,9 @@ namespace PribeNex
 
 		private void Scale_A_RadioButton(RadioButton rdb, int new_size) {
 			rdb.Font = this.Change_Font_Size(rdb, new_size);
-			Size sz = rdb.CreateGraphics().MeasureString(rdb.Text, rdb.Font).ToSize();
-			int charwidth = rdb.CreateGraphics().MeasureString("_", rdb.Font).ToSize().Width; 
-			int charheight = rdb.CreateGraphics().MeasureString("|", rdb.Font).ToSize().Height; 
+			Size sz = MeasureText(rdb, rdb.Text, rdb.Font).ToSize();
+			int charwidth = MeasureText(rdb, "_", rdb.Font).ToSize().Width; 
+			int charheight = MeasureText(rdb, "|", rdb.Font).ToSize().Height; 
 
 			rdb.Height = (charheight * 2);
 			rdb.Width = sz.Width + (charwidth * 3); 
@@ -306,14 +312,14 @@ namespace PribeNex
 
 		private void Scale_A_ComboBox(ComboBox cmb, int new_size) {
 			cmb.Font = this.Change_Font_Size(cmb, new_size);
-			Size sz = cmb.CreateGraphics().MeasureString(cmb.Text, cmb.Font).ToSize();
-            int charwidth = cmb.CreateGraphics().MeasureString("_", cmb.Font).ToSize().Width;
-            int charheight = cmb.CreateGraphics().MeasureString("|", cmb.Font).ToSize().Height;
+			Size sz = MeasureText(cmb, cmb.Text, cmb.Font).ToSize();
+            int charwidth = MeasureText(cmb, "_", cmb.Font).ToSize().Width;
+            int charheight = MeasureText(cmb, "|", cmb.Font).ToSize().Height;
 
             // The box widens to fit its widest item, not just the current text, plus four
             // characters.
             foreach (object item in cmb.Items) { 
-                int item_width = cmb.CreateGraphics().MeasureString(item.ToString(), cmb.Font).ToSize().Width;
+                int item_width = MeasureText(cmb, item.ToString(), cmb.Font).ToSize().Width;
                 if (item_width > sz.Width) { 
                     sz.Width = item_width;
                 }
@@ -325,9 +331,9 @@ namespace PribeNex
 
 		private void Scale_A_DateTimePicker(DateTimePicker dtp, int new_size) {
 			dtp.Font = this.Change_Font_Size(dtp, new_size);
-			Size sz = dtp.CreateGraphics().MeasureString(dtp.Text, dtp.Font).ToSize();
-			int charwidth = dtp.CreateGraphics().MeasureString("_", dtp.Font).ToSize().Width; 
-			int charheight = dtp.CreateGraphics().MeasureString("|", dtp.Font).ToSize().Height; 
+			Size sz = MeasureText(dtp, dtp.Text, dtp.Font).ToSize();
+			int charwidth = MeasureText(dtp, "_", dtp.Font).ToSize().Width; 
+			int charheight = MeasureText(dtp, "|", dtp.Font).ToSize().Height; 
 
 			dtp.Height = (charheight * 2);
 			// The picker width is fixed at 12 characters, whatever its text.
@@ -337,8 +343,8 @@ namespace PribeNex
 		private void Scale_A_TextBox(TextBox txt, int new_size) {
 			float height_ratio;
 			float width_ratio;
-			int charwidth = txt.CreateGraphics().MeasureString("_", txt.Font).ToSize().Width; 
-			int charheight = txt.CreateGraphics().MeasureString("|", txt.Font).ToSize().Height; 
+			int charwidth = MeasureText(txt, "_", txt.Font).ToSize().Width; 
+			int charheight = MeasureText(txt, "|", txt.Font).ToSize().Height; 
 
 			// The ratios are taken before the font changes so the box keeps the same size in
 			// characters. For example, height 20 with charheight 10 gives 2; a new charheight of
@@ -348,8 +354,8 @@ namespace PribeNex
 
 			txt.Font = this.Change_Font_Size(txt, new_size);
 
-			charwidth = txt.CreateGraphics().MeasureString("_", txt.Font).ToSize().Width; 
-			charheight = txt.CreateGraphics().MeasureString("|", txt.Font).ToSize().Height; 
+			charwidth = MeasureText(txt, "_", txt.Font).ToSize().Width; 
+			charheight = MeasureText(txt, "|", txt.Font).ToSize().Height; 
 
 			txt.Height = (int)(height_ratio * charheight);
 			txt.Width = (int)(width_ratio * charwidth);
