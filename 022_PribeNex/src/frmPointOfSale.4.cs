@@ -865,7 +865,7 @@ namespace PribeNex
         {
             // Without a payment set the result is empty. With a set but no selected type, it falls
             // back to CASHADVANCE or SALE depending on the site.
-            string transtype = (Global.Current_Site.cashadvance_enabled == true ? "CASHADVANCE" : "SALE");
+            string transtype = (Global.Current_Site != null && Global.Current_Site.cashadvance_enabled == true ? "CASHADVANCE" : "SALE");
 
             if (PaymentMethodButtonSet.Current != null)
             {
