@@ -347,9 +347,10 @@ namespace PribeNex
 							}
 							catch (Exception ex)
 							{
-								// Failures here are only logged. Execution continues to the status
-								// dialog code below.
+								// Failures here are logged and announced, and the sale is cancelled.
 								cUtilities.Log_with_no_return_value("Exception while calling procestransactionasync() : " + ex.Message, false);
+								FlatDialog.Announcement("The transaction could not be started : " + ex.Message, "Transaction Cancelled", 0, 0, 0);
+								return;
 							}
 						}
 						else
@@ -422,6 +423,8 @@ namespace PribeNex
 					catch (Exception ex)
 					{
 						cUtilities.Log_with_no_return_value("Exception while Calling ProcessTransactionAsynch(2) : " + ex.Message, false);
+						FlatDialog.Announcement("The transaction could not be started : " + ex.Message, "Transaction Cancelled", 0, 0, 0);
+						return;
 					}
 				}
 
