@@ -180,10 +180,9 @@ namespace PribeNex
             else
             {
 
-                // receiptprinter_type is called with ToUpper before any null check, so it must not
-                // be null once autoprint is on; the inner whitespace test here only guards against
-                // a blank value.
-                if(cConfiguration.autoprint && cConfiguration.receiptprinter_type.ToUpper() != "NONE")
+                // A null receiptprinter_type is treated here as not being NONE; the inner
+                // whitespace test then skips printing for a null or blank value.
+                if(cConfiguration.autoprint && (cConfiguration.receiptprinter_type ?? String.Empty).ToUpper() != "NONE")
                 {
                     //ATTENTION - THIS FUNCTION DOES STUFF !!!
                     var receiptError = Global.Load_Receipt_Lines(cUtilities.safe_str_to_int(Global.MostRecentGateId));
