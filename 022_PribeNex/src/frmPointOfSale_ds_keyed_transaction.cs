@@ -111,8 +111,8 @@ namespace PribeNex
                 TransactionConfig.cfg_tip = (cConfiguration.tip_prompt ? "1" : "0");
                 TransactionConfig.cfg_surcharge = "0";
                 // The surcharge prompt is on when the site has surcharging active and either
-                // auto-surcharge (index 0) is selected or a nonzero manual amount is entered. This
-                // branch does not set TransactionReq.surcharge.
+                // auto-surcharge (index 0) is selected or a nonzero manual amount is entered. A
+                // nonzero manual amount is also sent as TransactionReq.surcharge.
                 if (Global.Current_Site.surcharge_active)
                 {
                     if (cmbAutoSurcharge.SelectedIndex == 0)
@@ -121,9 +121,11 @@ namespace PribeNex
                     }
                     else
                     {
-                        if(cUtilities.safe_str_to_double(txtSurchargeAmount.Text,0, 2) != 0)
+                        double tmpSurchargeAmount = cUtilities.safe_str_to_double(txtSurchargeAmount.Text, 0, 2);
+                        if(tmpSurchargeAmount != 0)
                         {
                             TransactionConfig.cfg_surcharge = "1";
+                            TransactionReq.surcharge = tmpSurchargeAmount.ToString("0.00", CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -290,6 +292,8 @@ namespace PribeNex
                 catch (Exception ex)
                 {
                     cUtilities.Log("Exception while calling ProcessKeyedTransactionAsync : " + ex.Message, false, false);
+                    FlatDialog.Announcement("The transaction could not be started : " + ex.Message, "Transaction Cancelled");
+                    return;
                 }
                 frmStatus.TopMost = true;
 
