@@ -127,7 +127,7 @@ namespace PribeNex
 
                 foreach (string item in lbxReceipt.Items)
                 {
-                    int itemWidth = (int)lbxReceipt.CreateGraphics().MeasureString(item, lbxReceipt.Font).Width;
+                    int itemWidth = (int)MeasureText(lbxReceipt, item, lbxReceipt.Font).Width;
                     if (itemWidth > maxWidth)
                     {
                         maxWidth = itemWidth;
@@ -151,7 +151,7 @@ namespace PribeNex
             // The height of one bar character stands in for a text row, so every row below scales
             // with the font. Example: a height of 15 gives input rows of 35 and a button row of
             // 45.
-            micronWidth = lblTo.CreateGraphics().MeasureString("|", lblTo.Font).Height;
+            micronWidth = MeasureText(lblTo, "|", lblTo.Font).Height;
             pnlEmail.Height = (int)micronWidth * 2 + 5;
             pnlCC.Height = (int)micronWidth * 2 + 5;
             pnlCopyTo.Height = (int)micronWidth * 2 + 5; 
@@ -287,7 +287,7 @@ namespace PribeNex
                     // The call waits with a timeout of 30, passed straight to the library. The
                     // response is compared without regard to case.
                     TaldeTo.Images.SendReceiptReply ans = images.SendReceipt(req, 30);
-                    if (ans.response.ToUpper() == "SUCCESS")
+                    if (ans.response != null && ans.response.ToUpper() == "SUCCESS")
                     {
                         cUtilities.Log("Email Sent Successfully");
                         FlatDialog.Announcement("Email Sent Successfully", "Success");
