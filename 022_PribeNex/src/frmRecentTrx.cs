@@ -505,6 +505,11 @@ namespace PribeNex {
     private void bwSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
       // Keeps any later progress report from overwriting the final count.
       doNotDrawOverProgress = true;
+      if (e.Error != null) {
+        btnSearch.Text = "Search";
+        FlatDialog.Announcement("Search failed.  " + e.Error.Message, "Error", 0, 0, 0);
+        return;
+      }
       lblProgress.Text = string.Format("{0} / {1}", totalRecordCount, totalRecordsToRetrieve);
 
       // Pages arrive newest first, and the grid shows them sorted by date ascending.
