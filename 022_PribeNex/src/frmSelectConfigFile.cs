@@ -144,11 +144,10 @@ namespace PribeNex
                 else
                 {
                     // A full path that points into the executable's folder is cut to the file
-                    // name, so the saved file and the registry value both use the bare name.
+                    // name for the registry value, while the file is written at the full path.
                     if (String.Compare(newfiledir, thisexedir) == 0)
                     {
-                        newfilename = Path.GetFileName(newfilename);
-                        registerfilename = String.Copy(newfilename);
+                        registerfilename = Path.GetFileName(newfilename);
                     }
                     else
                     {
