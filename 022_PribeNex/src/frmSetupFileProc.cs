@@ -508,6 +508,7 @@ namespace PribeNex
             this.cmbFileProcessingOverwriteReceiptCount.Name = "cmbFileProcessingOverwriteReceiptCount";
             this.cmbFileProcessingOverwriteReceiptCount.Size = new System.Drawing.Size(60, 24);
             this.cmbFileProcessingOverwriteReceiptCount.TabIndex = 123;
+            this.cmbFileProcessingOverwriteReceiptCount.SelectedIndexChanged += new EventHandler(this.TextChanged);
             this.label1.Anchor = AnchorStyles.Right;
             this.label1.AutoSize = true;
             this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 10f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
