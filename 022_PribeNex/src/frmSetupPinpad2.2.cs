@@ -113,9 +113,9 @@ namespace PribeNex
 							this.lblCVV2PromptValue.Text = selectedPinPad.cfg_cvv2prompt;
 							this.lblEBTValue.Text = selectedPinPad.cfg_ebt;
 							this.lblFoodStampsValue.Text = selectedPinPad.cfg_foodstamps;
-							this.lblWIC.Text = selectedPinPad.cfg_wic;
-							if (this.lblWIC.Text.Trim() == "0")
-								this.lblWIC.Text = "";
+							this.lblWICValue.Text = selectedPinPad.cfg_wic;
+							if (this.lblWICValue.Text.Trim() == "0")
+								this.lblWICValue.Text = "";
 
 						}
 					}
@@ -661,9 +661,9 @@ namespace PribeNex
                     FlatDialog.Announcement("Unable to connect to the Pinpad:" + ex.Message, "Error");
                 }
 
-                // Read from connectReply after the inner catch, so it reflects whatever reply was
-                // last stored.
-                rt_value = (connectReply.response.ToUpper() == "SUCCESS");
+                // Read from the connection state after the inner catch, so it reflects only the
+                // attempt just made.
+                rt_value = Global.hardwareConnected;
             }
             catch (Exception ex)
             {
