@@ -395,6 +395,7 @@ namespace PribeNex
             loadingmode2 = true;
 
             pushFreezeLayout();
+            bool layoutPopped = false;
 
             try
             {
@@ -486,12 +487,17 @@ namespace PribeNex
                 SetWidth(cmbPinPadDefinitions);
 
                 popFreezeLayout();
+                layoutPopped = true;
                 // DoEvents lets the unfrozen layout repaint before control returns to the caller.
                 Application.DoEvents();
             }
             finally
             {
                 loadingmode2 = false;
+                if (!layoutPopped)
+                {
+                    popFreezeLayout();
+                }
             }
         }
 
@@ -625,6 +631,7 @@ namespace PribeNex
                     {
                         loadingmode2 = false;
                         cUtilities.ComboBox_Select_By_Value(cmbVPNIDs, cConfiguration.posvpn_vpnid, reselectIndex);
+                        old_vpnid_index = -1;
                         cmbVPNIDs_SelectedIndexChanged(cmbVPNIDs, null);
                     }
                 }
