@@ -187,8 +187,7 @@ namespace VelriDor
 		}
 		
 		/// <summary>
-		/// Unlike the post request, the outer tblRecurring element is built with the flag on as
-		/// well.
+		/// As in the post request, the outer tblRecurring element is built with the flag off.
 		/// </summary>
 		public string Serialize()
 		{
@@ -227,7 +226,7 @@ namespace VelriDor
 							Utility.xml("email"				,Email          	,true) +  
 							Utility.xml("CouponBalance"		,CouponBalance  	,true);  
 						 
-			r = Utility.xml(l,r,true);
+			r = Utility.xml(l,r,false);
 
 			return r;
 		}
