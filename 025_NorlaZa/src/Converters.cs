@@ -9,6 +9,9 @@ namespace NorlaZa
 {
     public class Converters
     {
+        [ThreadStatic]
+        private static HashSet<MemberInfo> staticMembersInProgress;
+
         public static string FromEnumToString(object enumValue)
         {
             // Takes the first member matching the enum's name and its first DescriptionAttribute;
@@ -152,6 +155,16 @@ namespace NorlaZa
             MemberInfo[] memberInfos = runtimeType.GetMembers(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance);
             foreach (MemberInfo memberInfo in memberInfos)
             {
+                bool isStatic = (memberInfo is FieldInfo && ((FieldInfo)memberInfo).IsStatic) || (memberInfo is PropertyInfo && ((PropertyInfo)memberInfo).GetAccessors().Any(m => m.IsStatic));
+                if (isStatic)
+                {
+                    if (staticMembersInProgress == null)
+                        staticMembersInProgress = new HashSet<MemberInfo>();
+                    if (!staticMembersInProgress.Add(memberInfo))
+                        continue;
+                }
+                try
+                {
                 switch (memberInfo.MemberType)
                 {
                     case MemberTypes.Field:
@@ -183,6 +196,12 @@ namespace NorlaZa
                         SerializeSetValue(xMemberElement, ((PropertyInfo)memberInfo).PropertyType, ((PropertyInfo)memberInfo).GetValue(obj));
                         xElement.Add(xMemberElement);
                         break;
+                }
+                }
+                finally
+                {
+                    if (isStatic)
+                        staticMembersInProgress.Remove(memberInfo);
                 }
             }
 
