@@ -106,6 +106,7 @@ namespace NorlaZa
             authcode = source.authcode;
             amount = source.amount;
             clienttransref = source.clienttransref;
+            gateid = source.gateid;
             po = source.po;
             salestax = source.salestax;
             salestaxtype = source.salestaxtype;
