@@ -68,6 +68,7 @@ namespace NorlaZa
             this.ip = source.ip;
             this.port = source.port;
             this.ssl = source.ssl;
+            this.mac_address = source.mac_address;
             this.profile = source.profile;
             this.vpn_id = source.vpn_id;
             this.vpn_username = source.vpn_username;
