@@ -80,7 +80,7 @@ namespace NorlaZa
             bool typeIsArray = false;
             bool typeIsList = false;
             bool typeIsIDictionary = false;
-            if (rootType.FullName.Equals("System.Array"))
+            if (rootType.FullName.Equals("System.Array") || rootType.IsArray)
             {
                 typeIsArray = true;
             }
@@ -237,7 +237,10 @@ namespace NorlaZa
                             }
                             else if ((members[i]) is PropertyInfo)
                             {
-                                ((PropertyInfo)(members[i])).SetValue(rootObject, value);
+                                if (((PropertyInfo)(members[i])).CanWrite)
+                                {
+                                    ((PropertyInfo)(members[i])).SetValue(rootObject, value);
+                                }
                                 break;
                             }
                             else
@@ -290,7 +293,12 @@ namespace NorlaZa
                 //collection or complex data type
                 default:
                     {
-                        return this.Deserialize(this.GetTypeFromName(typeName), element);
+                        Type type = this.GetTypeFromName(typeName);
+                        if (type != null && type.IsEnum)
+                        {
+                            return Enum.Parse(type, element.Value);
+                        }
+                        return this.Deserialize(type, element);
                     }
             }
         }
@@ -347,7 +355,7 @@ namespace NorlaZa
                 case "System.UInt64":
                     return UInt64.Parse(stringValue);
                 case "System.Single":
-                    return Single.Parse(stringValue);
+                    return Single.Parse(stringValue, System.Globalization.CultureInfo.InvariantCulture);
                 case "System.Double":
                     return Double.Parse(stringValue, System.Globalization.CultureInfo.InvariantCulture);
                 case "System.Decimal":
@@ -359,7 +367,7 @@ namespace NorlaZa
                 case "System.DateTimeOffset":
                     return DateTimeOffset.Parse(stringValue);
                 case "System.TimeSpan":
-                    return TimeSpan.Parse(stringValue);
+                    return System.Xml.XmlConvert.ToTimeSpan(stringValue);
                 case "System.Guid":
                     return Guid.Parse(stringValue);
                 case "Enum":
@@ -552,13 +560,13 @@ namespace NorlaZa
                         if (element == null)
                         {
                             xElement.Add(new XElement("Item", new XAttribute("Type", this.TypeName(memberType)),
-                                                              new XAttribute("GenericTypeArguments", this.GenericArgumentTypeName(memberType.GetGenericArguments())),
+                                                              new XAttribute("GenericTypeArguments", this.GenericArgumentTypeName(memberType.GetElementType().GetGenericArguments())),
                                                               new XAttribute("Value", "null")));
                         }
                         else
                         {
                             xElement.Add(new XElement("Item", new XAttribute("Type", this.TypeName(memberType)),
-                                                              new XAttribute("GenericTypeArguments", this.GenericArgumentTypeName(memberType.GetGenericArguments())),
+                                                              new XAttribute("GenericTypeArguments", this.GenericArgumentTypeName(memberType.GetElementType().GetGenericArguments())),
                                                               element));
                         }
                     }
@@ -583,7 +591,7 @@ namespace NorlaZa
                         count++;
                         if (element == null)
                         {
-                            xElement.Add(new XElement("Item", new XAttribute("Type", this.TypeName(memberType.GetElementType())),
+                            xElement.Add(new XElement("Item", new XAttribute("Type", this.TypeName(memberType.GetElementType() ?? typeof(object))),
                                                               new XAttribute("Value", "null")));
                         }
                         else
