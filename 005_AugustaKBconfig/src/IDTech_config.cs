@@ -887,9 +887,7 @@ namespace Augusta_KB_config
             }
             else
             {
-                // Only the low two bits are decoded. A value of 2 matches no branch, so msr and
-                // icc keep the caller's values, and those values are still copied into
-                // isMSREncryptionEnabled.
+                // Only the low two bits are decoded. A value of 2 means ICC encryption without MSR.
                 byte encryptStatus = dataOut[5];
 
                 if ((encryptStatus & 3) == 0)
@@ -901,6 +899,11 @@ namespace Augusta_KB_config
                 {
                     msr = true;
                     icc = false;
+                }
+                else if ((encryptStatus & 3) == 2)
+                {
+                    msr = false;
+                    icc = true;
                 }
                 else if ((encryptStatus & 3) == 3)
                 {
