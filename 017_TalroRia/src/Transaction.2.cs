@@ -215,7 +215,7 @@ namespace TalroRia
 
             try
             {
-                parsedAmt = decimal.Parse(reply.approvedamt);
+                parsedAmt = decimal.Parse(reply.approvedamt, CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
@@ -321,7 +321,7 @@ namespace TalroRia
                     {
                         // This parse repeats the one above on the same value, which may have been
                         // defaulted to "0".
-                        message = "Approved $" + decimal.Parse(reply.approvedamt).ToString("F2", CultureInfo.InvariantCulture);
+                        message = "Approved $" + decimal.Parse(reply.approvedamt, CultureInfo.InvariantCulture).ToString("F2", CultureInfo.InvariantCulture);
                     }
                     catch (Exception ex)
                     {
