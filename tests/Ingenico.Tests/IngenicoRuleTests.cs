@@ -80,6 +80,12 @@ namespace PribeNex.Tests.Ingenico
                 Assert.Equal(new[] { "1", "2", "3" }, sent.Select(p => p.Single(x => x.Key == "FileWriteREQSegmentNumber").Value));
                 Assert.Equal(new[] { 200, 200, 50 }, sent.Select(p => p.Single(x => x.Key == "FileWriteREQFileData").Value.Length));
                 sent.Clear();
+                commands.Download("EMVCLESS.XML", new string('x', 400), true);
+                Assert.Equal(new[] { "1", "3" }, sent.Select(p => p.Single(x => x.Key == "FileWriteREQSegmentNumber").Value));
+                sent.Clear();
+                commands.Download("EMVCLESS.XML", new string('x', 300), true);
+                Assert.Equal(new[] { "1", "3" }, sent.Select(p => p.Single(x => x.Key == "FileWriteREQSegmentNumber").Value));
+                sent.Clear();
                 commands.Download("SMALL.XML", "abc", false);
                 Assert.Equal("0", sent.Single().Single(x => x.Key == "FileWriteREQSegmentNumber").Value);
             }
