@@ -38,6 +38,18 @@ namespace PribeNex.Tests.RalteRenParts
         }
 
         [Fact]
+        public void SwipeSaleIsApprovedWithEightDigitBinRangesInTheIni()
+        {
+            var ini = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RalteRenBin8-" + terminal.Port + ".ini");
+            System.IO.File.WriteAllText(ini, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RalteRen.ini"))
+                + "\n[FirstData]\nSwipeCvmLimitsByBin=47617390-47617399,25.00;*,0.00\n");
+            hw.Connect(new DeviceConnectRequest { DLLclass = "RalteRen", configfile = ini, connectiontype = "TCPIP", ip = "127.0.0.1", port = terminal.Port });
+            var reply = hw.ProcessTransaction(SaleConfig(), Sale());
+            Assert.True(reply.approved == "Y", reply.description);
+            Assert.Equal("Swiped", reply.entrymode);
+        }
+
+        [Fact]
         public void ChipSaleGoesOnlineAndCompletesOnTheCardWithItsSignature()
         {
             terminal.Entry = Entry.Chip;
