@@ -25,6 +25,16 @@ namespace PribeNex.Tests.PosCheck
         [DllImport("__Internal")] private static extern void mono_dllmap_insert(IntPtr image, string dll, string func, string tdll, string tfunc);
 
         [Fact]
+        public void Micr_line_with_the_check_number_first_gives_the_account_after_the_routing_number()
+        {
+            cCheckInfo check = new cCheckReaderUtilities().Parse("U1003U T021000021T 123456789");
+
+            Assert.Equal("1003", check.CheckNumber);
+            Assert.Equal("021000021", check.RoutingNumber);
+            Assert.Equal("123456789", check.AccountNumber);
+        }
+
+        [Fact]
         public void Micr_line_from_the_serial_reader_fills_the_check_and_the_sale_is_approved()
         {
             // Mono 6.8 sets DTR and RTS when it opens a port and gives up on a pseudo-terminal, which has no modem

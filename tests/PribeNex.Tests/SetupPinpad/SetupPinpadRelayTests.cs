@@ -78,6 +78,14 @@ namespace PribeNex.Tests.SetupPinpad
         private const string RelayPinpad = "<PinPadConnection>POSVPN</PinPadConnection><PinPadDevice>VeriFone</PinPadDevice><PinPadType>Ingenico RBA-22</PinPadType>";
 
         [Fact]
+        public void Credit_turned_off_in_the_saved_pinpad_settings_stays_off_after_a_start()
+        {
+            Start("<PinPadConnection>NONE</PinPadConnection><AcceptCredit>N</AcceptCredit>");
+
+            Assert.False(cConfiguration.accept_credit);
+        }
+
+        [Fact]
         public void Pinpad_setup_on_POSVPN_lists_the_relays_pinpads_and_a_passed_test_saves_the_choice()
         {
             SignIn();

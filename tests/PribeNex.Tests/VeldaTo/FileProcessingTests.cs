@@ -71,6 +71,18 @@ namespace PribeNex.Tests.VeldaToParts
         }
 
         [Fact]
+        public void LogonFileAskingForDeleteOnLoadIsDeleted()
+        {
+            Directory.CreateDirectory(dir);
+            string logonFile = Path.Combine(dir, "XMLLogon.xml");
+            File.WriteAllText(logonFile, "<tblXMLLogon><username>tester</username><password>secret</password><delete_on_load>Y</delete_on_load></tblXMLLogon>");
+
+            Assert.True(new cXMLLogon((m, c) => { }).Load(logonFile, false));
+
+            Assert.False(File.Exists(logonFile));
+        }
+
+        [Fact]
         public void ForcedScanAnswersBlankAndOverflowRequests()
         {
             // The scan lists "*.<EXT>" upper-cased; Windows matches any case, Mono on Linux only upper case.
