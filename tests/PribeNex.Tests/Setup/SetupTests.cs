@@ -172,6 +172,21 @@ namespace PribeNex.Tests.Setup
         }
 
         [Fact]
+        public void A_changed_receipt_count_choice_is_offered_for_saving_when_leaving_the_screen()
+        {
+            Start("clerk", "Clerk#2024");
+            var screen = Screen<frmSetupFileProc>("frmSetupFileProc");
+            Control<ComboBox>(screen, "cmbFileProcessingOverwriteReceiptCount").SelectedIndex = 0;
+            var said = ScreensTrx.RecentTrxTests.Answer(d => ScreensTrx.RecentTrxTests.Press(d, "Yes"));
+
+            Assert.True(global.ShowForm(0, "frmPointOfSale"));
+
+            Assert.Single(said);
+            Assert.True(cConfiguration.IgnoreFileProcessingReceiptCounts);
+            Assert.Contains("<IgnoreFileProcessingReceiptCounts>Y</IgnoreFileProcessingReceiptCounts>", SavedSettings);
+        }
+
+        [Fact]
         public void Transaction_settings_are_saved()
         {
             Start("clerk", "Clerk#2024");
