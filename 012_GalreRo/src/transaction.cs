@@ -1259,10 +1259,10 @@ namespace GalreRo
                                 trans.req_cashback = s.Substring(index, j - index);
                                 trans.req_cashback = trans.req_cashback.PadRight(3, '0');
                                 trans.req_cashback = trans.req_cashback.Insert((req_cashback.Length - 2), ".");
-                                double cashBack = double.Parse(trans.req_cashback);
+                                double cashBack = double.Parse(trans.req_cashback, System.Globalization.CultureInfo.InvariantCulture);
                                 trans.req_cashback = trans.req_cashback.Remove(trans.req_cashback.Length - 3);
                                 trans.cashbackAmount = int.Parse(trans.req_cashback);
-                                double amount = double.Parse(req.amount) + cashBack;
+                                double amount = double.Parse(req.amount, System.Globalization.CultureInfo.InvariantCulture) + cashBack;
                                 req.amount = amount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
                                 deviceStatus = scd915DLLBase.scd915ErrorType.SUCCESS;
                             }
@@ -1354,7 +1354,7 @@ namespace GalreRo
                         // parse sets the cash back to 0.
                         int.TryParse(buttonData.controlID, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out trans.cashbackAmount);
                     }
-                    req.amount = (double.Parse(req.amount) + trans.cashbackAmount).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+                    req.amount = (double.Parse(req.amount, System.Globalization.CultureInfo.InvariantCulture) + trans.cashbackAmount).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -1374,7 +1374,7 @@ namespace GalreRo
         internal scd915DLLBase.scd915ErrorType MSRAcceptTotal(double subAmount, InternalDeviceTransactionConfig cfg, DeviceTransactionRequest req)
         {
             scd915DLLBase.scd915ErrorType deviceStatus = scd915DLLBase.scd915ErrorType.SUCCESS;
-            double amount = double.Parse(req.amount);
+            double amount = double.Parse(req.amount, System.Globalization.CultureInfo.InvariantCulture);
             mglobals.SwipeTapManualSent = false;
 
             if (dll.LIB_TYPE == "MX" && mbase.invokeFA == true)
