@@ -14,11 +14,11 @@ namespace RaldaRio.Commands
 			RequestParameterList = new List<CommandParameter> ();
 			// Amounts go out as whole cents with no separator: 12.50 becomes "1250" and 7 becomes
 			// "700".
-			RequestParameterList.Add (new CommandParameter { ParameterId = PARAMETER_ID.P86_PURCHASE_AMOUNT, Value = string.Format("{0:0.00}", amount).Replace(".", "") });
+			RequestParameterList.Add (new CommandParameter { ParameterId = PARAMETER_ID.P86_PURCHASE_AMOUNT, Value = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", amount).Replace(".", "") });
 
 			// A cashback of zero or less is left out entirely.
 			if (cashback > 0.00m) {
-				RequestParameterList.Add (new CommandParameter { ParameterId = PARAMETER_ID.P87_CASHBACK_AMOUNT, Value = string.Format("{0:0.00}", cashback).Replace(".", "") });
+				RequestParameterList.Add (new CommandParameter { ParameterId = PARAMETER_ID.P87_CASHBACK_AMOUNT, Value = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", cashback).Replace(".", "") });
 			}
 		}
 	}
