@@ -548,9 +548,10 @@ namespace IngenicoHALInterface
             var reply = new DeviceDataReply();
             try
             {
-                // The root element must contain an Ingenico element. Without one, the accesses
-                // below throw and the reply is Error.
-                var ingenico = XElement.Parse(xml).Element("Ingenico");
+                // The root element is the Ingenico element or must contain one. Without one, the
+                // accesses below throw and the reply is Error.
+                var root = XElement.Parse(xml);
+                var ingenico = root.Name.LocalName == "Ingenico" ? root : root.Element("Ingenico");
 
                 var eConfig = ingenico.Element("Config");
                 var eContact = ingenico.Element("Contact");
