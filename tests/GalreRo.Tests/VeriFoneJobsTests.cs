@@ -129,6 +129,28 @@ namespace PribeNex.Tests.GalreRoParts
         }
 
         [Fact]
+        public void ChipSaleSendsItsAmountOnAHostWithADecimalComma()
+        {
+            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            var own = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                pad.Entry = Entry.Chip;
+                Connect();
+                var cfg = SwipeConfig();
+                cfg.cfg_emvEnabled = "1";
+                hw.ProcessTransaction(cfg, Sale());
+                lock (pad.Received) Assert.Contains("\u00C1\u0002\u0003\u00E8", pad.Received.First(r => r.StartsWith("C30")));   // 10.00: 1000 cents
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = own;
+            }
+        }
+
+        [Fact]
         public void KeyedSaleSendsTheKeyedCard()
         {
             pad.Entry = Entry.Keyed;
