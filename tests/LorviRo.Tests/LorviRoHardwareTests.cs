@@ -156,6 +156,14 @@ namespace PribeNex.Tests.LorviRo
         }
 
         [Fact]
+        public void ConfigureTakesAConfigurationRootedAtIngenico()
+        {
+            Connect();
+            DeviceDataReply reply = hw.Configure("<Ingenico><Config>&lt;cfg&gt;&lt;dfs index=\"7\"&gt;&lt;p index=\"14\"&gt;2&lt;/p&gt;&lt;/dfs&gt;&lt;/cfg&gt;</Config></Ingenico>");
+            Assert.Equal("Items configured: Config", reply.description);
+        }
+
+        [Fact]
         public void FormWithButtonsReportsTheButtonPressedAndTheLineItemsShow()
         {
             Connect();
@@ -220,6 +228,16 @@ namespace PribeNex.Tests.LorviRo
             reply = Assert.IsType<DeviceFormReply>(form);
             Assert.True(reply.response == "Success", reply.description);
             Assert.Equal(1, reply.ExitCode);
+        }
+
+        [Fact]
+        public void SignatureFormWithoutPromptsIsSigned()
+        {
+            Connect();
+            var replies = new BlockingCollection<DeviceFormReplyBase>();
+            hw.ProcessFormStart(new DeviceFormRequest { FormName = "SIGN.K3Z", Inputs = new[] { new FormInput { Id = "SIG", IsSignature = true } }, Prompts = new FormPrompt[0] }, replies.Add);
+            Assert.True(replies.TryTake(out DeviceFormReplyBase form, 5000));
+            Assert.False(string.IsNullOrEmpty(Assert.IsType<DeviceFormReply>(form).Signature));
         }
 
         [Fact]
