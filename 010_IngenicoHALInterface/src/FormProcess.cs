@@ -83,9 +83,9 @@ namespace IngenicoHALInterface
                 }
                 else if (req.Inputs[0].IsSignature)
                 {
-                    // Unlike the input branches, this requires at least one prompt, and that
-                    // prompt must be a FormControl; otherwise it throws.
-                    _commands.SignatureRequest((req.Prompts[0] as NorlaZa.FormControl).Text, req.FormName);
+                    // Without a prompt the default prompt "165" is used; a prompt that is not a
+                    // FormControl throws.
+                    _commands.SignatureRequest((req.Prompts.Length != 0) ? (req.Prompts[0] as NorlaZa.FormControl).Text : "165", req.FormName);
                 }
             }
         }
