@@ -162,5 +162,19 @@ namespace PribeNex.Tests.ObviRio
             Assert.Equal("Y", result.approved);
             Assert.False(string.IsNullOrEmpty(result.gateid));
         }
+
+        [Fact]
+        public void PosVpn_Dispose_WhileStatusIsPolled_EndsThePolling()
+        {
+            var posvpn = new PosVpn(Connect("VPN1001"), statusCheckDelay: 5000);
+            typeof(PosVpnApi).GetProperty("ServiceUrl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(posvpn.Api, baseUrl);
+            var started = posvpn.ProcessTransactionAsync(Sale("4.56"), new DeviceTransactionConfig());
+            Assert.False(string.IsNullOrEmpty(started.guid));
+            Thread.Sleep(500);
+            bool disposed = System.Threading.Tasks.Task.Run(() => posvpn.Dispose()).Wait(10000);
+            // The relay's transaction is cancelled so that the pinpad is free for the other cases.
+            Client().CancelTransaction(new DeviceCancelTransactionRequest(started.guid, User, Password));
+            Assert.True(disposed, "Dispose did not return");
+        }
     }
 }
