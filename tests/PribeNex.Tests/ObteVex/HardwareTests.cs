@@ -26,6 +26,21 @@ namespace PribeNex.Tests.ObteVexParts
         }
 
         [Fact]
+        public void CapabilitiesComeFromTheIniOfTheLastConnect()
+        {
+            string ini = Path.Combine(Path.GetTempPath(), "obtevex-" + Guid.NewGuid().ToString("N") + ".ini");
+            File.WriteAllText(ini, "[Device]\r\nmake=VeriFone\r\nConnectionType=None\r\n[EntryTypes]\r\nKeyed=Enabled\r\n");
+            try
+            {
+                var hardware = new Hardware();
+                Assert.Equal("Error", hardware.Connect(new DeviceConnectRequest { DLLclass = "VeriFone", configfile = ini }).response);
+                hardware.GetDeviceCapabilities();
+                Assert.Equal(OptionState.Enabled, DeviceCapabilitiesReply.DeviceCaps._keyed);
+            }
+            finally { File.Delete(ini); }
+        }
+
+        [Fact]
         public void ConnectRefusesAVpnIdWithoutUserNameBeforeLoadingAnyDriver()
         {
             // Without a configfile the make is the DLL class's first word.
