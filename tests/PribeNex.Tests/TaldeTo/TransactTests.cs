@@ -126,5 +126,20 @@ namespace PribeNex.Tests.TaldeToParts
             Assert.Equal("No service at /nowhere/wswebservices/transact.asmx/ProcessTransaction", reply.description);
             Assert.True(reply.postfailed);
         }
+
+        [Fact]
+        public void AmountTextKeepsItsCents()
+        {
+            Assert.Equal(1.15.ToString("N2"), Utility.safe_str_to_amount(1.15.ToString(), ""));
+        }
+
+        [Fact]
+        public void ReplyFieldsUnderARootAreAllRead()
+        {
+            var fields = new System.Collections.Generic.Dictionary<string, string>();
+            Utility.XMLExtractAll("<reply><url>http://host/receipt</url><id>7</id></reply>", fields, new System.Collections.Generic.List<string>());
+            Assert.Equal("http://host/receipt", fields["url"]);
+            Assert.Equal("7", fields["id"]);
+        }
     }
 }
