@@ -760,7 +760,7 @@ namespace Augusta_KB_parse
 
             if (resData.Length == 7)
             { 
-                //Check for special purpose IPAD Bug-VIPER-323.
+                //Check for special purpose IPAD.
                 if (Common.getHexStringFromBytes(resData).ToUpper().Equals("02010006060603"))
                 {
                     if (resData != null && IDT_Device.clearArrays)
@@ -1012,7 +1012,7 @@ namespace Augusta_KB_parse
                 }
                 else if (Common.getHexStringFromBytes(resData).Equals("0204000657465047f303"))
                 { 
-                    //Return upon receiving certain Pin responses - VIPER-905.
+                    //Return upon receiving certain Pin responses.
                     if(resData != null && IDT_Device.clearArrays)
                         Array.Clear(resData, 0, resData.Length);
                     return;
@@ -2768,7 +2768,6 @@ namespace Augusta_KB_parse
                             {
                                 if (resData[resData.Length - 1] == (byte)'\r' && resData[0] != 0)
                                 { 
-                                    //	Fixed VIPER-141
                                     byte[] cloned = (byte[])resData.Clone();
                                     resData = null;
                                     resData = new byte[cloned.Length + 1];
@@ -2981,7 +2980,6 @@ namespace Augusta_KB_parse
                                                     if (!tagEE01.Equals("00"))
                                                     {
                                                         cData.isCTLS = 2; 
-                                                        // VIPER-721
                                                     }
                                                 } 
                                             } 
@@ -3195,7 +3193,7 @@ namespace Augusta_KB_parse
                                 isoRet = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
                             if (len > 3)
                             { 
-                                // Need to parse 9F36, 9F13, 9F26 & 9F27 - VIPER-334.
+                                // Need to parse 9F36, 9F13, 9F26 & 9F27.
                                 cData.msr_errorCode = resData[offset++];
                                 cData.SW1 = resData[offset++];
                                 cData.SW2 = resData[offset++];
@@ -3415,7 +3413,7 @@ namespace Augusta_KB_parse
 
                 if (cData.emv_resultCode == EMV_RESULT_CODE.EMV_RESULT_CODE_DO_SWIPECARD)
                 {
-                    // Sending only to web service uni payment - VIPER-769
+                    // Sending only to web service uni payment
                     cData.iccPresent = 2;
                     if (dict.TryGetValue("DF4A", out buff))
                     {
@@ -3525,7 +3523,7 @@ namespace Augusta_KB_parse
                     }
                     else
                     { 
-                        // EMC's emulator does not have this tag so add it anyway - VIPER-814.
+                        // EMC's emulator does not have this tag so add it anyway.
                         if (cData.emv_resultCode == EMV_RESULT_CODE.EMV_RESULT_CODE_DO_FALLBACK_SWIPE)
                             tmpDict.Add("9F39", "9010");
                     }

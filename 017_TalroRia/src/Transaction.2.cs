@@ -289,7 +289,7 @@ namespace TalroRia
 
             // This path ends the transaction here and marks it posted, so neither the quick-chip
             // message nor the EMV authorization response is sent.
-            if (state.TransactionType == TransactionType.Return && state.DispositionCard == Disposition.IgnoredByPolicy) //BUG72774 - Void into PayPal User Interrupt was thrown After removing Card
+            if (state.TransactionType == TransactionType.Return && state.DispositionCard == Disposition.IgnoredByPolicy) // Void into PayPal: User Interrupt was thrown After removing Card
             {
                 state.NextStep = new StateMachine.Data { NextStep = "End", NextStepData = null };
                 state.HasPosted = true;

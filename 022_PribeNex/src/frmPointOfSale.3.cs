@@ -75,7 +75,6 @@ namespace PribeNex
                     }
                 }
             } // for each panel on the pos
-            // Issue 6251
             if (Global.UserSettings.defaultsiteid == -1)
             {
                 // With no default site configured, site "0" is selected.
@@ -335,7 +334,7 @@ namespace PribeNex
             TxtAmountLog("frmPointOfSale.LOADFROMXMLREQUEST", false, 0d);
             txtInvoice.Text = req.client_transref;
 
-            // See Issue 4156 - Developer's Module (1.7.11 Main) Sale & Void were sometimes inconsistent about setting expiration month selection
+            // Sale & Void were sometimes inconsistent about setting expiration month selection
             var expMonth = cUtilities.safe_str_to_int(req.expmonth);
             // A missing or zero expiry month falls back to the current month instead of leaving
             // the previous selection.
@@ -381,10 +380,9 @@ namespace PribeNex
 
             txtTicket.Text = req.gateid;
 
-            // issue 5915
             if (cUtilities.safe_str_to_int(req.gateid) != 0)
             {
-                // issue 6341 - try to pick the right site based on tokenid
+                // try to pick the right site based on tokenid
                 if (string.IsNullOrWhiteSpace(req.siteid))
                 {
                     var siteid = Global.GetSiteIdFromGateId(req.gateid);
@@ -444,7 +442,6 @@ namespace PribeNex
                 FileProcessingHotel.ExtraLaundry = cUtilities.safe_str_to_bool(req.extraChargeLaundry);
                 FileProcessingHotel.PrestigiousIndicator = req.prestigiousindicator;
 
-                // Issue 5642
                 DateTime temp;
 
                 // Date and time parts that are missing or don't parse are left unset, and the load
@@ -502,7 +499,7 @@ namespace PribeNex
             {
                 FileProcessingHiddenFields = new cHiddenFields();
 
-                FileProcessingHiddenFields.country = req.country; // issue 6235
+                FileProcessingHiddenFields.country = req.country;
                 FileProcessingHiddenFields.shippingzip = req.shippingzip;
 
                 FileProcessingHiddenFields.allow_partial = req.allow_partial;
@@ -678,7 +675,6 @@ namespace PribeNex
 
                 lblTotal.Text = total != 0 ? total.ToString("0.00", CultureInfo.InvariantCulture) : "";
 
-                // Issue 4203
                 if (sender is TextBox)
                 {
                     if (cConfiguration.RequireStreet || cConfiguration.RequireZip)

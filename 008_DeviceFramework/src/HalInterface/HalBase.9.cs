@@ -161,7 +161,7 @@ namespace HalInterface
 
                 try
                 {
-                    // #20421: begin transaction
+                    // begin transaction
                     var result = await BeginTransactionAsync(txnData).ConfigureAwait(false);
                     if (result.IsNotCompleted)
                     {
@@ -169,7 +169,7 @@ namespace HalInterface
                         return;
                     }
 
-                    // #20421: prepare for transaction
+                    // prepare for transaction
                     result = await PrepareAndValidateAsync(txnData).ConfigureAwait(false);
                     if (result.IsNotCompleted)
                     {
@@ -177,7 +177,7 @@ namespace HalInterface
                         return;
                     }
 
-                    // #20421: perform transaction without card entry (void, force)
+                    // perform transaction without card entry (void, force)
                     var noCardResponse = await PerformTransactionWithoutCardEntryAsync(txnData).ConfigureAwait(false);
                     if (noCardResponse.IsFailure)
                     {
@@ -193,7 +193,7 @@ namespace HalInterface
                         return;
                     }
 
-                    // #20421: prepare the device for the transaction
+                    // prepare the device for the transaction
                     result = await PrepareDeviceForTransactionAsync(txnData).ConfigureAwait(false);
                     if (result.IsNotCompleted)
                     {
@@ -201,7 +201,7 @@ namespace HalInterface
                         return;
                     }
 
-                    // #21150: get tip
+                    // get tip
                     result = await GetTipAsync(txnData, null).ConfigureAwait(false);
                     if (result.IsNotCompleted)
                     {
@@ -209,7 +209,7 @@ namespace HalInterface
                         return;
                     }
 
-                    // #21150: get cashback
+                    // get cashback
                     result = await GetCashbackAsync(txnData, null).ConfigureAwait(false);
                     if (result.IsNotCompleted)
                     {
@@ -218,7 +218,7 @@ namespace HalInterface
                     }
 
 
-                    // #20421: accept card data
+                    // accept card data
                     CardData cardData = null;
                     var pinTryRemainder = Config.TransConfig.OnlinePinTryCount;
 
@@ -235,7 +235,7 @@ namespace HalInterface
 
                         Log.Write("ProcessTransaction: Card entry successful. Card data:" + Environment.NewLine + cardData, LogLevel.Information);
 
-                        // #23555: S300 Cashback: QuickChipReady should be called before Get Cashback
+                        // S300 Cashback: QuickChipReady should be called before Get Cashback
                         var quickChipReadyExecuted = false;
                         // When cashback is off, QuickChipReady runs straight after card entry.
                         // When cashback is on, it is postponed until after GetCashbackAsync.
@@ -252,10 +252,10 @@ namespace HalInterface
                             quickChipReadyExecuted = true;
                         }
 
-                        // if it is offline chip decline - skip this part (see #20421)
+                        // if it is offline chip decline - skip this part
                         if (!cardData.IsOfflineChipDecline)
                         {
-                            // #20421: get bin count
+                            // get bin count
                             await GetBinCountAsync(txnData, cardData).ConfigureAwait(false);
 
                             // Confirm card present
@@ -274,7 +274,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #20421: get surcharge
+                            // get surcharge
                             result = await StartSurchargeTaskAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -282,7 +282,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #21150: GetConvFeeAsync
+                            // GetConvFeeAsync
                             result = await StartConvenienceFeeTaskAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -290,7 +290,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #20421: obtain card iias data
+                            // obtain card iias data
                             result = await ObtainCardIiasDataAsync(txnData, cardData, iiasCallback, iiasFromServer).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -298,7 +298,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #21150: GetTipAsync
+                            // GetTipAsync
                             result = await GetTipAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -306,7 +306,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #21150: GetCashbackAsync
+                            // GetCashbackAsync
                             if (txnData.IsCashbackEnabled)
                             {
                                 result = await GetCashbackAsync(txnData, cardData).ConfigureAwait(false);
@@ -317,7 +317,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #23555: if it is not done before - call it now
+                            // if it is not done before - call it now
                             if (!quickChipReadyExecuted)
                             {
                                 result = await QuickChipReadySequenceAsync(txnData, cardData).ConfigureAwait(false);
@@ -328,7 +328,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #20421: get address
+                            // get address
                             result = await GetAddressAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -336,7 +336,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #20421: get zip
+                            // get zip
                             result = await GetZipAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -344,7 +344,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #13982: show surcharge on POS after the transaction is authorized and before it's finalized.
+                            // show surcharge on POS after the transaction is authorized and before it's finalized.
                             result = await ConfirmSurchargeAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -352,7 +352,7 @@ namespace HalInterface
                                 return;
                             }
 
-                            // #21150: ConfirmConvenienceFeeAsync
+                            // ConfirmConvenienceFeeAsync
                             result = await ConfirmConvenienceFeeAsync(txnData, cardData).ConfigureAwait(false);
                             if (result.IsNotCompleted)
                             {
@@ -384,7 +384,7 @@ namespace HalInterface
                             HalBase.SequenceResponse s = await PerformTransactionSequenceAsync(txnData, cardData, --pinTryRemainder).ConfigureAwait(false);
                             if (s.Result.IsNotCompleted)
                             {
-                                // #16153: if a user entered an invalid PIN we will allow to retry entering the PIN once again by asking them to swipe/dip again
+                                // if a user entered an invalid PIN we will allow to retry entering the PIN once again by asking them to swipe/dip again
                                 if ((cardData.PosEntryMode == CardEntryMode.ContactlessEmv || (cardData.PosEntryMode == CardEntryMode.ContactEmv && cardData.IsQuickChip)) 
                                     && s.TransactionResult == TransactionResult.InvalidPin
                                     && Config.DeviceConfig.IsInvalidPinRequiresCardEntry
@@ -406,7 +406,6 @@ namespace HalInterface
                                     continue;
                                 }
 
-                                // #16676
                                 await FinalizeWithErrorAsync(txnData, replyCallback, s.Result.Message, true).ConfigureAwait(false);
                                 return;
                             }
@@ -414,7 +413,7 @@ namespace HalInterface
                             // transaction completed
                             transactionReply = s.DeviceTransactionReply;
 
-                            // #20421: update the flag to indicate that we need to print a receipt
+                            // update the flag to indicate that we need to print a receipt
                             transactionReply.receiptstatus = "Needed";
 
                             // get the transaction gateway id that we will need for receipt/signature
@@ -423,7 +422,7 @@ namespace HalInterface
                             var isCaptureSignature = s.SignatureStatus == SignatureStatus.Needed;
                             if (isCaptureSignature)
                             {
-                                // #18305: if TotalAmount is less than NoSignatureThreshold skip signature obtaining
+                                // if TotalAmount is less than NoSignatureThreshold skip signature obtaining
                                 if (txnData.TotalAmount < txnData.NoSignatureThreshold)
                                 {
                                     isCaptureSignature = false;
@@ -432,7 +431,6 @@ namespace HalInterface
 
                             if (isCaptureSignature)
                             {
-                                // #17288, #18050
                                 var signatureStatus = await CaptureAndUploadSignatureAsync(txnData, cardData, gateId).ConfigureAwait(false);
                                 if (signatureStatus.IsFailure)
                                 {
@@ -461,7 +459,7 @@ namespace HalInterface
                             // to OnTransactionResultAsync.
                             if (gateId.HasValue)
                             {
-                                // #18804: we need to print the receipt - print first and then finalize
+                                // we need to print the receipt - print first and then finalize
                                 result = await GetAndPrintReceiptAsync(txnData, gateId.Value).ConfigureAwait(false);
                                 // A receipt failure is only logged. The transaction is still
                                 // finalized as completed.
@@ -478,7 +476,7 @@ namespace HalInterface
                         finally
                         {
                             // allow cancel transaction only before a post happens, on additional request after a normal sale finish post will end up with error on the device, so we won't allow a cancel after post
-                            // #17320: if cancel is allowed and user cancel processing before Post request - Wait for the command to finish
+                            // if cancel is allowed and user cancel processing before Post request - Wait for the command to finish
                             if (!transConfig.AllowCancelAfterPost)
                             {
                                 try
@@ -523,7 +521,6 @@ namespace HalInterface
         /// <param name="gateId">The transaction unique id.</param>
         async Task<ResultType> GetAndPrintReceiptAsync(HalTransactionData txnData, int gateId)
         {
-            // #18804
             if (txnData.Receipt == ReceiptType.DoNotPrint || !Config.DeviceConfig.DeviceCanPrint)
             {
                 return ResultType.Completed;
@@ -676,7 +673,7 @@ namespace HalInterface
             // we need to update the screen as cancel button might be displayed on it
             await OnStatusUpdateAsync(txnData.SelectedLocale.PosStartingTransaction).ConfigureAwait(false);
 
-            // #17153: show an error on the customer display
+            // show an error on the customer display
             txnData.StatusUpdate(errorMessage);
 
             await returnReply(new DeviceTransactionReply
@@ -706,7 +703,7 @@ namespace HalInterface
         #region private helpers
 
         /// <summary>
-        /// [async] Begins the transaction (#20421).
+        /// [async] Begins the transaction.
         /// </summary>
         /// <param name="txnData">The transaction data.</param>
         async Task<ResultType> BeginTransactionAsync(TransactionData txnData)
@@ -736,7 +733,7 @@ namespace HalInterface
         }
 
         /// <summary>
-        /// [async] Prepates the HAL for the transaction. Called from DeviceProcessKeyedTransactionAsync. (#20421)
+        /// [async] Prepates the HAL for the transaction. Called from DeviceProcessKeyedTransactionAsync.
         /// </summary>
         /// <param name="txnData">The transaction data.</param>
         async Task<ResultType> PrepareAndValidateAsync(TransactionData txnData)

@@ -52,7 +52,7 @@ namespace TalroRia.Posting
 
                 // The surcharge lookup passes 600 rather than CALL_TIMEOUT, so it may wait much
                 // longer than the authorization calls; changing CALL_TIMEOUT does not affect it.
-                Transact.GetSurchargeReply GSrsp = tcp.GetSurcharge(GSreq, 600);//BOLT-2876
+                Transact.GetSurchargeReply GSrsp = tcp.GetSurcharge(GSreq, 600);
                 Request = new GetSurchargeSvcResult(GSrsp);
             }
             catch (Exception ex)
@@ -94,7 +94,7 @@ namespace TalroRia.Posting
 
                 // The health card check also passes 600 instead of CALL_TIMEOUT, matching the
                 // surcharge lookup.
-                Transact.GetHealthCardReply GHCrsp = tcp.GetHealthCard(GHCreq, 600);//BOLT-2876
+                Transact.GetHealthCardReply GHCrsp = tcp.GetHealthCard(GHCreq, 600);
                 Request = new IsHealthCardSvcResult(GHCrsp);
             }
             catch (Exception ex)
