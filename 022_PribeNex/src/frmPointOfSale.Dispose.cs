@@ -1,0 +1,19 @@
+using System.ComponentModel;
+namespace PribeNex
+{
+	public partial class frmPointOfSale
+	{
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+	}
+}
