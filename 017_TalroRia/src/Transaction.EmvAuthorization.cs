@@ -99,16 +99,16 @@ namespace TalroRia
                     // For AMEX, when the reply has no 8A tag, its two bytes are taken from the
                     // last two bytes of tag 91. For example, a 10-byte tag 91 gives bytes 8 and 9.
                     // A tag 91 shorter than two bytes adds nothing.
-                    var is91 = replyEmvTags.FirstOrDefault(tag => tag.TagId.Equals("91"));
+                    var tag91 = replyEmvTags.FirstOrDefault(tag => tag.TagId.Equals("91"));
 
-                    if (is91 != null && is91.ValueAsByteArray != null && is91.ValueAsByteArray.Length >= 2)
+                    if (tag91 != null && tag91.ValueAsByteArray != null && tag91.ValueAsByteArray.Length >= 2)
                     {
-                        var indx = is91.ValueAsByteArray.Length - 2;
+                        var indx = tag91.ValueAsByteArray.Length - 2;
 
                         replyEmvTags.Add(
                             new EMVTag(0x8A, new[]{
-                                is91.ValueAsByteArray[indx],
-                                is91.ValueAsByteArray[++indx]}));
+                                tag91.ValueAsByteArray[indx],
+                                tag91.ValueAsByteArray[++indx]}));
                     }
                 }
             }

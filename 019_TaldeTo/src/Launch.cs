@@ -89,12 +89,12 @@ namespace TaldeTo
                 if (pair.Contains("=")) {
                     // Only the text between the first and second '=' is used, so a value must keep
                     // any '=' escaped.
-                    string[] aryduck = pair.Split('=');
-                    if (aryduck[0] == "encodedLaunchUri")
+                    string[] nameValue = pair.Split('=');
+                    if (nameValue[0] == "encodedLaunchUri")
                     {
-                        if (aryduck.GetUpperBound(0) > 0)
+                        if (nameValue.GetUpperBound(0) > 0)
                         {
-                            string someEncodedValue = Uri.UnescapeDataString(aryduck[1]);
+                            string someEncodedValue = Uri.UnescapeDataString(nameValue[1]);
                             return someEncodedValue;
                         }
                         else

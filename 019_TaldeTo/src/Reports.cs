@@ -1926,58 +1926,58 @@ namespace TaldeTo
 							// and the original copy supplies the text that is sliced. Both copies
 							// are shortened by the same length each pass, so an index found in one
 							// stays valid in the other.
-							string text2 = (this._OpenBatchReport ?? "").ToUpper();
-							string text3 = this._OpenBatchReport ?? "";
-							while (text2.Contains("</BATCHTRANSACTION>"))
+							string upperRest = (this._OpenBatchReport ?? "").ToUpper();
+							string rest = this._OpenBatchReport ?? "";
+							while (upperRest.Contains("</BATCHTRANSACTION>"))
 							{
 								// 19 is the length of "</BATCHTRANSACTION>", so the slice runs
 								// from the start of the remaining text through the end of that
 								// closing tag. For example,
 								// "<BatchTransaction>..</BatchTransaction><Batch.." yields the
 								// first record and leaves the rest.
-								string text4 = text3.Substring(0, text2.IndexOf("</BATCHTRANSACTION>") + 19);
-								text2 = text2.Remove(0, text4.Length);
-								text3 = text3.Remove(0, text4.Length);
+								string record = rest.Substring(0, upperRest.IndexOf("</BATCHTRANSACTION>") + 19);
+								upperRest = upperRest.Remove(0, record.Length);
+								rest = rest.Remove(0, record.Length);
 								Reports.BatchTransaction batchTransaction = new Reports.BatchTransaction();
 								// safe_str_to_int with 0 as the fallback, so a missing gateid or
 								// siteid gives 0 for this row instead of ending the loop.
-								batchTransaction.gateid = Utility.safe_str_to_int(Utility.XMLExtract(text4, "gateid"), 0);
-								batchTransaction.transactiondate = Utility.XMLExtract(text4, "transactiondate");
-								batchTransaction.transtype = Utility.XMLExtract(text4, "transtype");
-								batchTransaction.processor = Utility.XMLExtract(text4, "processor");
-								batchTransaction.siteid = Utility.safe_str_to_int(Utility.XMLExtract(text4, "siteid"), 0);
-								batchTransaction.batchno = Utility.XMLExtract(text4, "batchno");
-								batchTransaction.approved = Utility.XMLExtract(text4, "approved");
-								batchTransaction.cardtype = Utility.XMLExtract(text4, "cardtype");
-								batchTransaction.cardid = Utility.XMLExtract(text4, "cardid");
-								batchTransaction.cardnumber = Utility.XMLExtract(text4, "cardnumber");
-								batchTransaction.amount = Utility.XMLExtract(text4, "amount");
-								batchTransaction.authcode = Utility.XMLExtract(text4, "authcode");
-								batchTransaction.cvv2reply = Utility.XMLExtract(text4, "cvv2reply");
-								batchTransaction.avsreply = Utility.XMLExtract(text4, "avsreply");
-								batchTransaction.trackindicator = Utility.XMLExtract(text4, "trackindicator");
-								batchTransaction.voided = Utility.XMLExtract(text4, "voided");
-								batchTransaction.requestingip = Utility.XMLExtract(text4, "requestingip");
-								batchTransaction.firstname = Utility.XMLExtract(text4, "firstname");
-								batchTransaction.lastname = Utility.XMLExtract(text4, "lastname");
-								batchTransaction.address = Utility.XMLExtract(text4, "address");
-								batchTransaction.city = Utility.XMLExtract(text4, "city");
-								batchTransaction.state = Utility.XMLExtract(text4, "state");
-								batchTransaction.zip = Utility.XMLExtract(text4, "zip");
-								batchTransaction.country = Utility.XMLExtract(text4, "country");
-								batchTransaction.phone = Utility.XMLExtract(text4, "phone");
-								batchTransaction.email = Utility.XMLExtract(text4, "email");
-								batchTransaction.clerkname = Utility.XMLExtract(text4, "clerkname");
-								batchTransaction.po = Utility.XMLExtract(text4, "po");
-								batchTransaction.salestax = Utility.XMLExtract(text4, "salestax");
-								batchTransaction.salestaxtype = Utility.XMLExtract(text4, "salestaxtype");
-								batchTransaction.tip = Utility.XMLExtract(text4, "tip");
-								batchTransaction.clienttransref = Utility.XMLExtract(text4, "clienttransref");
-								batchTransaction.giftbalance = Utility.XMLExtract(text4, "giftbalance");
-								batchTransaction.cashback = Utility.XMLExtract(text4, "cashback");
-								batchTransaction.surcharge = Utility.XMLExtract(text4, "surcharge");
-								batchTransaction.conveniencefee = Utility.XMLExtract(text4, "conveniencefee");
-								batchTransaction.company = Utility.XMLExtract(text4, "company");
+								batchTransaction.gateid = Utility.safe_str_to_int(Utility.XMLExtract(record, "gateid"), 0);
+								batchTransaction.transactiondate = Utility.XMLExtract(record, "transactiondate");
+								batchTransaction.transtype = Utility.XMLExtract(record, "transtype");
+								batchTransaction.processor = Utility.XMLExtract(record, "processor");
+								batchTransaction.siteid = Utility.safe_str_to_int(Utility.XMLExtract(record, "siteid"), 0);
+								batchTransaction.batchno = Utility.XMLExtract(record, "batchno");
+								batchTransaction.approved = Utility.XMLExtract(record, "approved");
+								batchTransaction.cardtype = Utility.XMLExtract(record, "cardtype");
+								batchTransaction.cardid = Utility.XMLExtract(record, "cardid");
+								batchTransaction.cardnumber = Utility.XMLExtract(record, "cardnumber");
+								batchTransaction.amount = Utility.XMLExtract(record, "amount");
+								batchTransaction.authcode = Utility.XMLExtract(record, "authcode");
+								batchTransaction.cvv2reply = Utility.XMLExtract(record, "cvv2reply");
+								batchTransaction.avsreply = Utility.XMLExtract(record, "avsreply");
+								batchTransaction.trackindicator = Utility.XMLExtract(record, "trackindicator");
+								batchTransaction.voided = Utility.XMLExtract(record, "voided");
+								batchTransaction.requestingip = Utility.XMLExtract(record, "requestingip");
+								batchTransaction.firstname = Utility.XMLExtract(record, "firstname");
+								batchTransaction.lastname = Utility.XMLExtract(record, "lastname");
+								batchTransaction.address = Utility.XMLExtract(record, "address");
+								batchTransaction.city = Utility.XMLExtract(record, "city");
+								batchTransaction.state = Utility.XMLExtract(record, "state");
+								batchTransaction.zip = Utility.XMLExtract(record, "zip");
+								batchTransaction.country = Utility.XMLExtract(record, "country");
+								batchTransaction.phone = Utility.XMLExtract(record, "phone");
+								batchTransaction.email = Utility.XMLExtract(record, "email");
+								batchTransaction.clerkname = Utility.XMLExtract(record, "clerkname");
+								batchTransaction.po = Utility.XMLExtract(record, "po");
+								batchTransaction.salestax = Utility.XMLExtract(record, "salestax");
+								batchTransaction.salestaxtype = Utility.XMLExtract(record, "salestaxtype");
+								batchTransaction.tip = Utility.XMLExtract(record, "tip");
+								batchTransaction.clienttransref = Utility.XMLExtract(record, "clienttransref");
+								batchTransaction.giftbalance = Utility.XMLExtract(record, "giftbalance");
+								batchTransaction.cashback = Utility.XMLExtract(record, "cashback");
+								batchTransaction.surcharge = Utility.XMLExtract(record, "surcharge");
+								batchTransaction.conveniencefee = Utility.XMLExtract(record, "conveniencefee");
+								batchTransaction.company = Utility.XMLExtract(record, "company");
 								// Rows are added one at a time. If anything throws, the empty
 								// catch keeps the rows already added and drops the rest.
 								this.openauths.Add(batchTransaction);
@@ -2075,68 +2075,68 @@ namespace TaldeTo
 							this.recordcount = Utility.XMLExtract(this._Transactions, "recordcount");
 							if (string.IsNullOrWhiteSpace(this.recordcount))
 							{
-								string text2 = (this._Transactions ?? "").ToUpper();
-								string text3 = this._Transactions ?? "";
-								while (text2.Contains("</TRANSACTION>"))
+								string upperRest = (this._Transactions ?? "").ToUpper();
+								string rest = this._Transactions ?? "";
+								while (upperRest.Contains("</TRANSACTION>"))
 								{
 									// 14 is the length of "</TRANSACTION>", so each slice ends
 									// just after one closing tag.
-									string text4 = text3.Substring(0, text2.IndexOf("</TRANSACTION>") + 14);
-									text2 = text2.Remove(0, text4.Length);
-									text3 = text3.Remove(0, text4.Length);
+									string record = rest.Substring(0, upperRest.IndexOf("</TRANSACTION>") + 14);
+									upperRest = upperRest.Remove(0, record.Length);
+									rest = rest.Remove(0, record.Length);
 									Reports.Transaction transaction = new Reports.Transaction();
 									// XMLExtractI reads gateid and siteid as ints, and every other
 									// field stays as text.
-									transaction.gateid = Utility.XMLExtractI(text4, "gateid");
-									transaction.transactiondate = Utility.XMLExtract(text4, "transactiondate");
-									transaction.transtype = Utility.XMLExtract(text4, "transtype");
-									transaction.processor = Utility.XMLExtract(text4, "processor");
-									transaction.siteid = Utility.XMLExtractI(text4, "siteid");
-									transaction.approved = Utility.XMLExtract(text4, "approved");
-									transaction.cardtype = Utility.XMLExtract(text4, "cardtype");
-									transaction.cardpresent = Utility.XMLExtract(text4, "cardpresent");
-									transaction.proc_code = Utility.XMLExtract(text4, "proc_code");
-									transaction.cardid = Utility.XMLExtract(text4, "cardid");
-									transaction.cardnumber = Utility.XMLExtract(text4, "cardnumber");
-									transaction.amount = Utility.XMLExtract(text4, "amount");
-									transaction.authcode = Utility.XMLExtract(text4, "authcode");
-									transaction.cvv2reply = Utility.XMLExtract(text4, "cvv2reply");
-									transaction.avsreply = Utility.XMLExtract(text4, "avsreply");
-									transaction.checkid = Utility.XMLExtract(text4, "checkid");
-									transaction.checkno = Utility.XMLExtract(text4, "checkno");
-									transaction.routeno = Utility.XMLExtract(text4, "routeno");
-									transaction.accountnumber = Utility.XMLExtract(text4, "accountnumber");
-									transaction.trackindicator = Utility.XMLExtract(text4, "trackindicator");
-									transaction.voided = Utility.XMLExtract(text4, "voided");
-									transaction.requestingip = Utility.XMLExtract(text4, "requestingip");
-									transaction.remoteip = Utility.XMLExtract(text4, "remoteip");
-									transaction.firstname = Utility.XMLExtract(text4, "firstname");
-									transaction.lastname = Utility.XMLExtract(text4, "lastname");
-									transaction.address = Utility.XMLExtract(text4, "address");
-									transaction.city = Utility.XMLExtract(text4, "city");
-									transaction.state = Utility.XMLExtract(text4, "state");
-									transaction.zip = Utility.XMLExtract(text4, "zip");
-									transaction.country = Utility.XMLExtract(text4, "country");
-									transaction.phone = Utility.XMLExtract(text4, "phone");
-									transaction.email = Utility.XMLExtract(text4, "email");
-									transaction.proc_response = Utility.XMLExtract(text4, "proc_response");
-									transaction.clerkname = Utility.XMLExtract(text4, "clerkname");
-									transaction.po = Utility.XMLExtract(text4, "po");
-									transaction.salestax = Utility.XMLExtract(text4, "salestax");
-									transaction.salestaxtype = Utility.XMLExtract(text4, "salestaxtype");
-									transaction.tip = Utility.XMLExtract(text4, "tip");
-									transaction.clienttransref = Utility.XMLExtract(text4, "clienttransref");
-									transaction.giftbalance = Utility.XMLExtract(text4, "giftbalance");
-									transaction.cashback = Utility.XMLExtract(text4, "cashback");
-									transaction.surcharge = Utility.XMLExtract(text4, "surcharge");
-									transaction.conveniencefee = Utility.XMLExtract(text4, "conveniencefee");
-									transaction.checktype = Utility.XMLExtract(text4, "checktype");
-									transaction.statecode = Utility.XMLExtract(text4, "statecode");
-									transaction.company = Utility.XMLExtract(text4, "company");
-									transaction.comment = Utility.XMLExtract(text4, "comment");
-									transaction.merchantdescriptor = Utility.XMLExtract(text4, "merchantdescriptor");
-									transaction.merchantdescriptorcity = Utility.XMLExtract(text4, "merchantdescriptorcity");
-									transaction.merchantdescriptorstate = Utility.XMLExtract(text4, "merchantdescriptorstate");
+									transaction.gateid = Utility.XMLExtractI(record, "gateid");
+									transaction.transactiondate = Utility.XMLExtract(record, "transactiondate");
+									transaction.transtype = Utility.XMLExtract(record, "transtype");
+									transaction.processor = Utility.XMLExtract(record, "processor");
+									transaction.siteid = Utility.XMLExtractI(record, "siteid");
+									transaction.approved = Utility.XMLExtract(record, "approved");
+									transaction.cardtype = Utility.XMLExtract(record, "cardtype");
+									transaction.cardpresent = Utility.XMLExtract(record, "cardpresent");
+									transaction.proc_code = Utility.XMLExtract(record, "proc_code");
+									transaction.cardid = Utility.XMLExtract(record, "cardid");
+									transaction.cardnumber = Utility.XMLExtract(record, "cardnumber");
+									transaction.amount = Utility.XMLExtract(record, "amount");
+									transaction.authcode = Utility.XMLExtract(record, "authcode");
+									transaction.cvv2reply = Utility.XMLExtract(record, "cvv2reply");
+									transaction.avsreply = Utility.XMLExtract(record, "avsreply");
+									transaction.checkid = Utility.XMLExtract(record, "checkid");
+									transaction.checkno = Utility.XMLExtract(record, "checkno");
+									transaction.routeno = Utility.XMLExtract(record, "routeno");
+									transaction.accountnumber = Utility.XMLExtract(record, "accountnumber");
+									transaction.trackindicator = Utility.XMLExtract(record, "trackindicator");
+									transaction.voided = Utility.XMLExtract(record, "voided");
+									transaction.requestingip = Utility.XMLExtract(record, "requestingip");
+									transaction.remoteip = Utility.XMLExtract(record, "remoteip");
+									transaction.firstname = Utility.XMLExtract(record, "firstname");
+									transaction.lastname = Utility.XMLExtract(record, "lastname");
+									transaction.address = Utility.XMLExtract(record, "address");
+									transaction.city = Utility.XMLExtract(record, "city");
+									transaction.state = Utility.XMLExtract(record, "state");
+									transaction.zip = Utility.XMLExtract(record, "zip");
+									transaction.country = Utility.XMLExtract(record, "country");
+									transaction.phone = Utility.XMLExtract(record, "phone");
+									transaction.email = Utility.XMLExtract(record, "email");
+									transaction.proc_response = Utility.XMLExtract(record, "proc_response");
+									transaction.clerkname = Utility.XMLExtract(record, "clerkname");
+									transaction.po = Utility.XMLExtract(record, "po");
+									transaction.salestax = Utility.XMLExtract(record, "salestax");
+									transaction.salestaxtype = Utility.XMLExtract(record, "salestaxtype");
+									transaction.tip = Utility.XMLExtract(record, "tip");
+									transaction.clienttransref = Utility.XMLExtract(record, "clienttransref");
+									transaction.giftbalance = Utility.XMLExtract(record, "giftbalance");
+									transaction.cashback = Utility.XMLExtract(record, "cashback");
+									transaction.surcharge = Utility.XMLExtract(record, "surcharge");
+									transaction.conveniencefee = Utility.XMLExtract(record, "conveniencefee");
+									transaction.checktype = Utility.XMLExtract(record, "checktype");
+									transaction.statecode = Utility.XMLExtract(record, "statecode");
+									transaction.company = Utility.XMLExtract(record, "company");
+									transaction.comment = Utility.XMLExtract(record, "comment");
+									transaction.merchantdescriptor = Utility.XMLExtract(record, "merchantdescriptor");
+									transaction.merchantdescriptorcity = Utility.XMLExtract(record, "merchantdescriptorcity");
+									transaction.merchantdescriptorstate = Utility.XMLExtract(record, "merchantdescriptorstate");
 									this.transactions.Add(transaction);
 								}
 								// Set only after the loop finishes, so it equals the number of
@@ -2506,27 +2506,27 @@ namespace TaldeTo
 							// Upper-case copy for finding tags, original copy for slicing. Both
 							// are shortened by the same amount each pass so their indexes stay
 							// aligned.
-							string text2 = (this._Batches ?? "").ToUpper();
-							string text3 = this._Batches ?? "";
-							while (text2.Contains("</BATCHRECORD>"))
+							string upperRest = (this._Batches ?? "").ToUpper();
+							string rest = this._Batches ?? "";
+							while (upperRest.Contains("</BATCHRECORD>"))
 							{
 								// 14 is the length of "</BATCHRECORD>".
-								string text4 = text3.Substring(0, text2.IndexOf("</BATCHRECORD>") + 14);
-								text2 = text2.Remove(0, text4.Length);
-								text3 = text3.Remove(0, text4.Length);
+								string record = rest.Substring(0, upperRest.IndexOf("</BATCHRECORD>") + 14);
+								upperRest = upperRest.Remove(0, record.Length);
+								rest = rest.Remove(0, record.Length);
 								Reports.BatchRecord batchRecord = new Reports.BatchRecord();
 								// This reply uses PascalCase element names (ID, BatchDate, ...),
 								// unlike the lower-case names in the transaction reports.
-								batchRecord.id = Utility.XMLExtract(text4, "ID");
-								batchRecord.batchdate = Utility.XMLExtract(text4, "BatchDate");
-								batchRecord.merchantid = Utility.XMLExtract(text4, "MerchantID");
-								batchRecord.batchnumber = Utility.XMLExtract(text4, "BatchNumber");
-								batchRecord.recordcount = Utility.XMLExtract(text4, "RecordCount");
-								batchRecord.amount = Utility.XMLExtract(text4, "Amount");
-								batchRecord.responsecode = Utility.XMLExtract(text4, "ResponseCode");
-								batchRecord.responsetext = Utility.XMLExtract(text4, "ResponseText");
-								batchRecord.errorcodes = Utility.XMLExtract(text4, "ErrorCodes");
-								batchRecord.errordata = Utility.XMLExtract(text4, "ErrorData");
+								batchRecord.id = Utility.XMLExtract(record, "ID");
+								batchRecord.batchdate = Utility.XMLExtract(record, "BatchDate");
+								batchRecord.merchantid = Utility.XMLExtract(record, "MerchantID");
+								batchRecord.batchnumber = Utility.XMLExtract(record, "BatchNumber");
+								batchRecord.recordcount = Utility.XMLExtract(record, "RecordCount");
+								batchRecord.amount = Utility.XMLExtract(record, "Amount");
+								batchRecord.responsecode = Utility.XMLExtract(record, "ResponseCode");
+								batchRecord.responsetext = Utility.XMLExtract(record, "ResponseText");
+								batchRecord.errorcodes = Utility.XMLExtract(record, "ErrorCodes");
+								batchRecord.errordata = Utility.XMLExtract(record, "ErrorData");
 								this.batches.Add(batchRecord);
 							}
 						}
@@ -2607,21 +2607,21 @@ namespace TaldeTo
 						{
 							// Same paired upper-case and original-case scan as the other record
 							// parsers. Both strings are shortened by the length of the slice.
-							string text2 = (this._SettledBatches ?? "").ToUpper();
-							string text3 = this._SettledBatches ?? "";
-							while (text2.Contains("</SETTLEDBATCHRECORD>"))
+							string upperRest = (this._SettledBatches ?? "").ToUpper();
+							string rest = this._SettledBatches ?? "";
+							while (upperRest.Contains("</SETTLEDBATCHRECORD>"))
 							{
-								string text4 = text3.Substring(0, text2.IndexOf("</SETTLEDBATCHRECORD>") + 14);
-								text2 = text2.Remove(0, text4.Length);
-								text3 = text3.Remove(0, text4.Length);
+								string record = rest.Substring(0, upperRest.IndexOf("</SETTLEDBATCHRECORD>") + 14);
+								upperRest = upperRest.Remove(0, record.Length);
+								rest = rest.Remove(0, record.Length);
 								Reports.SettledBatchRecord settledBatchRecord = new Reports.SettledBatchRecord();
 								// Element names are PascalCase, matching the batch-history reply.
-								settledBatchRecord.id = Utility.XMLExtract(text4, "ID");
-								settledBatchRecord.batchdate = Utility.XMLExtract(text4, "BatchDate");
-								settledBatchRecord.merchantid = Utility.XMLExtract(text4, "MerchantID");
-								settledBatchRecord.batchnumber = Utility.XMLExtract(text4, "BatchNumber");
-								settledBatchRecord.recordcount = Utility.XMLExtract(text4, "RecordCount");
-								settledBatchRecord.amount = Utility.XMLExtract(text4, "Amount");
+								settledBatchRecord.id = Utility.XMLExtract(record, "ID");
+								settledBatchRecord.batchdate = Utility.XMLExtract(record, "BatchDate");
+								settledBatchRecord.merchantid = Utility.XMLExtract(record, "MerchantID");
+								settledBatchRecord.batchnumber = Utility.XMLExtract(record, "BatchNumber");
+								settledBatchRecord.recordcount = Utility.XMLExtract(record, "RecordCount");
+								settledBatchRecord.amount = Utility.XMLExtract(record, "Amount");
 								this.settledbatches.Add(settledBatchRecord);
 							}
 						}
@@ -2698,54 +2698,54 @@ namespace TaldeTo
 						{
 							// Same paired upper-case and original-case scan on BatchTransaction
 							// closing tags.
-							string text2 = (this._Batches ?? "").ToUpper();
-							string text3 = this._Batches ?? "";
-							while (text2.Contains("</BATCHTRANSACTION>"))
+							string upperRest = (this._Batches ?? "").ToUpper();
+							string rest = this._Batches ?? "";
+							while (upperRest.Contains("</BATCHTRANSACTION>"))
 							{
-								string text4 = text3.Substring(0, text2.IndexOf("</BATCHTRANSACTION>") + 14);
-								text2 = text2.Remove(0, text4.Length);
-								text3 = text3.Remove(0, text4.Length);
+								string record = rest.Substring(0, upperRest.IndexOf("</BATCHTRANSACTION>") + 14);
+								upperRest = upperRest.Remove(0, record.Length);
+								rest = rest.Remove(0, record.Length);
 								Reports.BatchTransaction batchTransaction = new Reports.BatchTransaction();
 								// gateid and siteid go through Convert.ToInt32 here rather than
 								// safe_str_to_int. If one throws, the empty catch stops parsing
 								// and keeps the rows already added.
-								batchTransaction.gateid = System.Convert.ToInt32(Utility.XMLExtract(text4, "gateid"));
-								batchTransaction.transactiondate = Utility.XMLExtract(text4, "transactiondate");
-								batchTransaction.transtype = Utility.XMLExtract(text4, "transtype");
-								batchTransaction.processor = Utility.XMLExtract(text4, "processor");
-								batchTransaction.siteid = System.Convert.ToInt32(Utility.XMLExtract(text4, "siteid"));
-								batchTransaction.batchno = Utility.XMLExtract(text4, "batchno");
-								batchTransaction.approved = Utility.XMLExtract(text4, "approved");
-								batchTransaction.cardtype = Utility.XMLExtract(text4, "cardtype");
-								batchTransaction.cardid = Utility.XMLExtract(text4, "cardid");
-								batchTransaction.cardnumber = Utility.XMLExtract(text4, "cardnumber");
-								batchTransaction.amount = Utility.XMLExtract(text4, "amount");
-								batchTransaction.authcode = Utility.XMLExtract(text4, "authcode");
-								batchTransaction.cvv2reply = Utility.XMLExtract(text4, "cvv2reply");
-								batchTransaction.avsreply = Utility.XMLExtract(text4, "avsreply");
-								batchTransaction.trackindicator = Utility.XMLExtract(text4, "trackindicator");
-								batchTransaction.voided = Utility.XMLExtract(text4, "voided");
-								batchTransaction.requestingip = Utility.XMLExtract(text4, "requestingip");
-								batchTransaction.firstname = Utility.XMLExtract(text4, "firstname");
-								batchTransaction.lastname = Utility.XMLExtract(text4, "lastname");
-								batchTransaction.address = Utility.XMLExtract(text4, "address");
-								batchTransaction.city = Utility.XMLExtract(text4, "city");
-								batchTransaction.state = Utility.XMLExtract(text4, "state");
-								batchTransaction.zip = Utility.XMLExtract(text4, "zip");
-								batchTransaction.country = Utility.XMLExtract(text4, "country");
-								batchTransaction.phone = Utility.XMLExtract(text4, "phone");
-								batchTransaction.email = Utility.XMLExtract(text4, "email");
-								batchTransaction.clerkname = Utility.XMLExtract(text4, "clerkname");
-								batchTransaction.po = Utility.XMLExtract(text4, "po");
-								batchTransaction.salestax = Utility.XMLExtract(text4, "salestax");
-								batchTransaction.salestaxtype = Utility.XMLExtract(text4, "salestaxtype");
-								batchTransaction.tip = Utility.XMLExtract(text4, "tip");
-								batchTransaction.clienttransref = Utility.XMLExtract(text4, "clienttransref");
-								batchTransaction.giftbalance = Utility.XMLExtract(text4, "giftbalance");
-								batchTransaction.cashback = Utility.XMLExtract(text4, "cashback");
-								batchTransaction.surcharge = Utility.XMLExtract(text4, "surcharge");
-								batchTransaction.conveniencefee = Utility.XMLExtract(text4, "conveniencefee");
-								batchTransaction.company = Utility.XMLExtract(text4, "company");
+								batchTransaction.gateid = System.Convert.ToInt32(Utility.XMLExtract(record, "gateid"));
+								batchTransaction.transactiondate = Utility.XMLExtract(record, "transactiondate");
+								batchTransaction.transtype = Utility.XMLExtract(record, "transtype");
+								batchTransaction.processor = Utility.XMLExtract(record, "processor");
+								batchTransaction.siteid = System.Convert.ToInt32(Utility.XMLExtract(record, "siteid"));
+								batchTransaction.batchno = Utility.XMLExtract(record, "batchno");
+								batchTransaction.approved = Utility.XMLExtract(record, "approved");
+								batchTransaction.cardtype = Utility.XMLExtract(record, "cardtype");
+								batchTransaction.cardid = Utility.XMLExtract(record, "cardid");
+								batchTransaction.cardnumber = Utility.XMLExtract(record, "cardnumber");
+								batchTransaction.amount = Utility.XMLExtract(record, "amount");
+								batchTransaction.authcode = Utility.XMLExtract(record, "authcode");
+								batchTransaction.cvv2reply = Utility.XMLExtract(record, "cvv2reply");
+								batchTransaction.avsreply = Utility.XMLExtract(record, "avsreply");
+								batchTransaction.trackindicator = Utility.XMLExtract(record, "trackindicator");
+								batchTransaction.voided = Utility.XMLExtract(record, "voided");
+								batchTransaction.requestingip = Utility.XMLExtract(record, "requestingip");
+								batchTransaction.firstname = Utility.XMLExtract(record, "firstname");
+								batchTransaction.lastname = Utility.XMLExtract(record, "lastname");
+								batchTransaction.address = Utility.XMLExtract(record, "address");
+								batchTransaction.city = Utility.XMLExtract(record, "city");
+								batchTransaction.state = Utility.XMLExtract(record, "state");
+								batchTransaction.zip = Utility.XMLExtract(record, "zip");
+								batchTransaction.country = Utility.XMLExtract(record, "country");
+								batchTransaction.phone = Utility.XMLExtract(record, "phone");
+								batchTransaction.email = Utility.XMLExtract(record, "email");
+								batchTransaction.clerkname = Utility.XMLExtract(record, "clerkname");
+								batchTransaction.po = Utility.XMLExtract(record, "po");
+								batchTransaction.salestax = Utility.XMLExtract(record, "salestax");
+								batchTransaction.salestaxtype = Utility.XMLExtract(record, "salestaxtype");
+								batchTransaction.tip = Utility.XMLExtract(record, "tip");
+								batchTransaction.clienttransref = Utility.XMLExtract(record, "clienttransref");
+								batchTransaction.giftbalance = Utility.XMLExtract(record, "giftbalance");
+								batchTransaction.cashback = Utility.XMLExtract(record, "cashback");
+								batchTransaction.surcharge = Utility.XMLExtract(record, "surcharge");
+								batchTransaction.conveniencefee = Utility.XMLExtract(record, "conveniencefee");
+								batchTransaction.company = Utility.XMLExtract(record, "company");
 								this.batches.Add(batchTransaction);
 							}
 						}
@@ -2823,57 +2823,57 @@ namespace TaldeTo
 						{
 							// Upper-case copy for the tag search, original copy for the slice.
 							// Both are advanced together.
-							string text2 = (this._OpenBatchReport ?? "").ToUpper();
-							string text3 = this._OpenBatchReport ?? "";
-							while (text2.Contains("</BATCHTRANSACTION>"))
+							string upperRest = (this._OpenBatchReport ?? "").ToUpper();
+							string rest = this._OpenBatchReport ?? "";
+							while (upperRest.Contains("</BATCHTRANSACTION>"))
 							{
 								// 19 is the length of "</BATCHTRANSACTION>".
-								string text4 = text3.Substring(0, text2.IndexOf("</BATCHTRANSACTION>") + 19);
-								text2 = text2.Remove(0, text4.Length);
-								text3 = text3.Remove(0, text4.Length);
+								string record = rest.Substring(0, upperRest.IndexOf("</BATCHTRANSACTION>") + 19);
+								upperRest = upperRest.Remove(0, record.Length);
+								rest = rest.Remove(0, record.Length);
 								Reports.BatchTransaction batchTransaction = new Reports.BatchTransaction();
 								// Convert.ToInt32, not safe_str_to_int. If it throws, the rows
 								// parsed so far are kept and the loop ends through the empty
 								// catch.
-								batchTransaction.gateid = System.Convert.ToInt32(Utility.XMLExtract(text4, "gateid"));
-								batchTransaction.transactiondate = Utility.XMLExtract(text4, "transactiondate");
-								batchTransaction.transtype = Utility.XMLExtract(text4, "transtype");
-								batchTransaction.processor = Utility.XMLExtract(text4, "processor");
-								batchTransaction.siteid = System.Convert.ToInt32(Utility.XMLExtract(text4, "siteid"));
-								batchTransaction.batchno = Utility.XMLExtract(text4, "batchno");
-								batchTransaction.approved = Utility.XMLExtract(text4, "approved");
-								batchTransaction.cardtype = Utility.XMLExtract(text4, "cardtype");
-								batchTransaction.cardid = Utility.XMLExtract(text4, "cardid");
-								batchTransaction.cardnumber = Utility.XMLExtract(text4, "cardnumber");
-								batchTransaction.amount = Utility.XMLExtract(text4, "amount");
-								batchTransaction.authcode = Utility.XMLExtract(text4, "authcode");
-								batchTransaction.cvv2reply = Utility.XMLExtract(text4, "cvv2reply");
-								batchTransaction.avsreply = Utility.XMLExtract(text4, "avsreply");
-								batchTransaction.trackindicator = Utility.XMLExtract(text4, "trackindicator");
-								batchTransaction.voided = Utility.XMLExtract(text4, "voided");
-								batchTransaction.requestingip = Utility.XMLExtract(text4, "requestingip");
-								batchTransaction.firstname = Utility.XMLExtract(text4, "firstname");
-								batchTransaction.lastname = Utility.XMLExtract(text4, "lastname");
-								batchTransaction.address = Utility.XMLExtract(text4, "address");
-								batchTransaction.city = Utility.XMLExtract(text4, "city");
-								batchTransaction.state = Utility.XMLExtract(text4, "state");
-								batchTransaction.zip = Utility.XMLExtract(text4, "zip");
-								batchTransaction.country = Utility.XMLExtract(text4, "country");
-								batchTransaction.phone = Utility.XMLExtract(text4, "phone");
-								batchTransaction.email = Utility.XMLExtract(text4, "email");
+								batchTransaction.gateid = System.Convert.ToInt32(Utility.XMLExtract(record, "gateid"));
+								batchTransaction.transactiondate = Utility.XMLExtract(record, "transactiondate");
+								batchTransaction.transtype = Utility.XMLExtract(record, "transtype");
+								batchTransaction.processor = Utility.XMLExtract(record, "processor");
+								batchTransaction.siteid = System.Convert.ToInt32(Utility.XMLExtract(record, "siteid"));
+								batchTransaction.batchno = Utility.XMLExtract(record, "batchno");
+								batchTransaction.approved = Utility.XMLExtract(record, "approved");
+								batchTransaction.cardtype = Utility.XMLExtract(record, "cardtype");
+								batchTransaction.cardid = Utility.XMLExtract(record, "cardid");
+								batchTransaction.cardnumber = Utility.XMLExtract(record, "cardnumber");
+								batchTransaction.amount = Utility.XMLExtract(record, "amount");
+								batchTransaction.authcode = Utility.XMLExtract(record, "authcode");
+								batchTransaction.cvv2reply = Utility.XMLExtract(record, "cvv2reply");
+								batchTransaction.avsreply = Utility.XMLExtract(record, "avsreply");
+								batchTransaction.trackindicator = Utility.XMLExtract(record, "trackindicator");
+								batchTransaction.voided = Utility.XMLExtract(record, "voided");
+								batchTransaction.requestingip = Utility.XMLExtract(record, "requestingip");
+								batchTransaction.firstname = Utility.XMLExtract(record, "firstname");
+								batchTransaction.lastname = Utility.XMLExtract(record, "lastname");
+								batchTransaction.address = Utility.XMLExtract(record, "address");
+								batchTransaction.city = Utility.XMLExtract(record, "city");
+								batchTransaction.state = Utility.XMLExtract(record, "state");
+								batchTransaction.zip = Utility.XMLExtract(record, "zip");
+								batchTransaction.country = Utility.XMLExtract(record, "country");
+								batchTransaction.phone = Utility.XMLExtract(record, "phone");
+								batchTransaction.email = Utility.XMLExtract(record, "email");
 								// In this report the clerk name comes from an element named
 								// "Clerk", not "clerkname".
-								batchTransaction.clerkname = Utility.XMLExtract(text4, "Clerk");
-								batchTransaction.po = Utility.XMLExtract(text4, "po");
-								batchTransaction.salestax = Utility.XMLExtract(text4, "salestax");
-								batchTransaction.salestaxtype = Utility.XMLExtract(text4, "salestaxtype");
-								batchTransaction.tip = Utility.XMLExtract(text4, "tip");
-								batchTransaction.clienttransref = Utility.XMLExtract(text4, "clienttransref");
-								batchTransaction.giftbalance = Utility.XMLExtract(text4, "giftbalance");
-								batchTransaction.cashback = Utility.XMLExtract(text4, "cashback");
-								batchTransaction.surcharge = Utility.XMLExtract(text4, "surcharge");
-								batchTransaction.conveniencefee = Utility.XMLExtract(text4, "conveniencefee");
-								batchTransaction.company = Utility.XMLExtract(text4, "company");
+								batchTransaction.clerkname = Utility.XMLExtract(record, "Clerk");
+								batchTransaction.po = Utility.XMLExtract(record, "po");
+								batchTransaction.salestax = Utility.XMLExtract(record, "salestax");
+								batchTransaction.salestaxtype = Utility.XMLExtract(record, "salestaxtype");
+								batchTransaction.tip = Utility.XMLExtract(record, "tip");
+								batchTransaction.clienttransref = Utility.XMLExtract(record, "clienttransref");
+								batchTransaction.giftbalance = Utility.XMLExtract(record, "giftbalance");
+								batchTransaction.cashback = Utility.XMLExtract(record, "cashback");
+								batchTransaction.surcharge = Utility.XMLExtract(record, "surcharge");
+								batchTransaction.conveniencefee = Utility.XMLExtract(record, "conveniencefee");
+								batchTransaction.company = Utility.XMLExtract(record, "company");
 								this.openbatchs.Add(batchTransaction);
 							}
 						}
