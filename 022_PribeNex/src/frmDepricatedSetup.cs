@@ -247,7 +247,7 @@ namespace PribeNex
             // The list is cleared after saving so that a later OnUnEmbed does not ask again about
             // values already stored.
             ChangedFields.Clear();
-            this.Global.ShowForm(53, "FRMPOINTOFSALE");
+            this.Global.ShowForm(SCD_FORM.GEST_SAVE, "FRMPOINTOFSALE");
         }
         //==
         private void btnCancel_Click(object sender, EventArgs e)
@@ -255,7 +255,7 @@ namespace PribeNex
             // Clearing first lets the switch to the point-of-sale form pass through OnUnEmbed
             // without the save prompt, dropping the edits.
             this.ChangedFields.Clear();
-            this.Global.ShowForm(54, "FRMPOINTOFSALE");
+            this.Global.ShowForm(SCD_FORM.GEST_CANCEL, "FRMPOINTOFSALE");
         }
         //==
         //==

@@ -139,13 +139,13 @@ namespace PribeNex
                             if(cConfiguration.receiptprinter_numcopies > 0)
                             {
                                 Global.Previous_Embedded_Form_Name = "frmPointOfSale";
-                                Global.ShowForm(34, "frmReceipt");
+                                Global.ShowForm((int)cGlobal.Forms.RECEIPT, "frmReceipt");
                             }
                         }
                         else if(cUtilities.safe_str_to_int(Global.xmllogon.print_copies, 0) > 0)
                         {
                             Global.Previous_Embedded_Form_Name = "frmPointOfSale";
-                            Global.ShowForm(34, "frmReceipt");
+                            Global.ShowForm((int)cGlobal.Forms.RECEIPT, "frmReceipt");
                         }
                         else if(cUtilities.safe_str_to_int(Global.XMLRequest.printcopies, 0) > 0)
                         {

@@ -240,7 +240,7 @@ namespace PribeNex
             // call and after the dirty list is cleared.
             cUtilities.Save("", true);
             this.ChangedFields.Clear();
-            base.Global.ShowForm(53, this.nextFormName);
+            base.Global.ShowForm(SCD_FORM.GEST_SAVE, this.nextFormName);
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
@@ -248,7 +248,7 @@ namespace PribeNex
             this.ChangedFields.Clear();
             // Cancel discards the edits without touching cConfiguration. The next OnEmbed reloads
             // the controls from the stored values.
-            base.Global.ShowForm(54, this.nextFormName);
+            base.Global.ShowForm(SCD_FORM.GEST_CANCEL, this.nextFormName);
         }
 
         private void cmbAutoClose_SelectedIndexChanged(object sender, EventArgs e)

@@ -210,7 +210,7 @@ namespace PribeNex
 
             // After saving, control goes to whichever form was requested when leaving, or to the
             // point-of-sale screen by default.
-            Global.ShowForm(53, nextFormName);
+            Global.ShowForm(SCD_FORM.GEST_SAVE, nextFormName);
 
         }
 
@@ -219,7 +219,7 @@ namespace PribeNex
             // Cancel writes nothing to the configuration. Edited control values stay on screen
             // until the next OnEmbed reloads them.
             ChangedFields.Clear();
-            Global.ShowForm(54, nextFormName);
+            Global.ShowForm(SCD_FORM.GEST_CANCEL, nextFormName);
         }
 
         private void updateStartupFieldVisibility()

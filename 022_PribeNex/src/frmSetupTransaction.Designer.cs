@@ -216,13 +216,13 @@ namespace PribeNex
 
             cUtilities.Save("",true);
             ChangedFields.Clear();
-            Global.ShowForm(53, nextFormName);
+            Global.ShowForm(SCD_FORM.GEST_SAVE, nextFormName);
         }
 
         private void btnCancel_Click(object sender, System.EventArgs e)
         {
             ChangedFields.Clear();
-            Global.ShowForm(54, nextFormName);
+            Global.ShowForm(SCD_FORM.GEST_CANCEL, nextFormName);
         }
 
         protected override void Dispose(bool disposing)
