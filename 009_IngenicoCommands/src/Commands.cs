@@ -110,9 +110,9 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Reboot);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>());
+            request.Add(0, new List<ValueParameter>());
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
             _ingenico.Execute(cmd_ids, request, null, response);
         }
 
@@ -155,7 +155,7 @@ namespace IngenicoCommands
             cmd_ids.Add(CommandId.CardRead);
 
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() 
+            request.Add(0, new List<ValueParameter>() 
             { 
                 new ValueParameter{ ParameterId = ParameterId.CardReadREQParseFlag, Value = "1"},
                 new ValueParameter{ ParameterId = ParameterId.CardReadREQMSRFlag, Value = msr.HasValue ? (msr.Value ? "1" : "0") : "2"},
@@ -164,7 +164,7 @@ namespace IngenicoCommands
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -188,10 +188,10 @@ namespace IngenicoCommands
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
             ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.CardStatusREQEnablePaymentArray, Value = allowedPaymentsString});
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -205,14 +205,14 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Online);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.OnlineREQAppId, Value = "0000"},
                 new ValueParameter{ ParameterId = ParameterId.OnlineREQParamId, Value = "0000"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.OnlineRESAppId
+            response.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.OnlineRESAppId
                         }, new ValueParameter {
                             ParameterId = ParameterId.OnlineRESParamId
                         } });
@@ -230,13 +230,13 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Offline);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.OfflineREQReasonCode, Value = "0000"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -246,12 +246,12 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Status);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.StatusREQGetCurrentFormName, Value = "01"}
             });
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>()   { new ValueParameter { ParameterId = ParameterId.StatusRESStatusIndicator
+            response.Add(0, new List<ValueParameter>()   { new ValueParameter { ParameterId = ParameterId.StatusRESStatusIndicator
                         }, new ValueParameter {
                             ParameterId = ParameterId.StatusRESCurrentDisplayText
                         }, new ValueParameter {
@@ -271,13 +271,13 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.HardReset);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.HardResetREQClearLineDisplay, Value = "1"}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -290,13 +290,13 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.SoftReset);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.SoftResetREQResetType, Value =( (int)resetType).ToString()}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -314,7 +314,7 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.EMVTransactionInitiation);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQStatus, Value = "00"},
                 new ValueParameter{ ParameterId = ParameterId.EMVInitiationREQCurrentPacketNbr, Value = "0"},
@@ -324,7 +324,7 @@ namespace IngenicoCommands
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVInitiationRESStatus
+            response.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVInitiationRESStatus
                         }, new ValueParameter {
                             ParameterId = ParameterId.EMVInitiationRESCurrentPacketNbr
                         }, new ValueParameter {
@@ -346,7 +346,7 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.EMVStatus);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>()
+            request.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter{ ParameterId = ParameterId.EMVStatusREQStatus, Value = "00"},
                 new ValueParameter{ ParameterId = ParameterId.EMVStatusREQCurrentPacketNbr, Value = "0"},
@@ -356,7 +356,7 @@ namespace IngenicoCommands
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVStatusRESStatus
+            response.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.EMVStatusRESStatus
                         }, new ValueParameter {
                             ParameterId = ParameterId.EMVStatusRESCurrentPacketNbr
                         }, new ValueParameter {
@@ -452,10 +452,10 @@ namespace IngenicoCommands
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PaymentTypeREQType, Value = paymentType.ToString() });
             if (amount != null)
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.PaymentTypeREQAmount, Value = amount.Remove(amount.Length - 3, 1) });//Amounts must be sent without dot or comma.
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.PaymentTypeRESForceType
+            response.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.PaymentTypeRESForceType
                         }, new ValueParameter {
                             ParameterId = ParameterId.PaymentTypeRESType
                         }, new ValueParameter {
@@ -474,10 +474,10 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.TransactionType);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.TransactionTypeREQTransactionType, Value = transactionType } });
+            request.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.TransactionTypeREQTransactionType, Value = transactionType } });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -494,10 +494,10 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Amount);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.AmountREQAmount, Value = amount.Remove(amount.Length - 3, 1) } });//Amounts must be sent without dot or comma.
+            request.Add(0, new List<ValueParameter>() { new ValueParameter { ParameterId = ParameterId.AmountREQAmount, Value = amount.Remove(amount.Length - 3, 1) } });//Amounts must be sent without dot or comma.
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -515,14 +515,14 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.Signature);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() 
+            request.Add(0, new List<ValueParameter>() 
             {
                 new ValueParameter{ ParameterId = ParameterId.SignatureREQPromptIndex, Value = promptIndex},
                 new ValueParameter{ ParameterId = ParameterId.SignatureREQFormName, Value = formName}
             });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -540,7 +540,7 @@ namespace IngenicoCommands
             cmd_ids.Add(CommandId.EMVTerminalCapabilities);
 
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() 
+            request.Add(0, new List<ValueParameter>() 
             {
                 new ValueParameter{ ParameterId = ParameterId.EMVTerminalCapabilitiesREQStatus, Value = "00"},
                 new ValueParameter{ ParameterId = ParameterId.EMVTerminalCapabilitiesREQCurrentPacketNbr, Value = "0"},
@@ -548,10 +548,10 @@ namespace IngenicoCommands
             });
 
             Dictionary<int, List<Tag>> add_request = new Dictionary<int, List<Tag>>();
-            add_request.Add((int)0, tags);
+            add_request.Add(0, tags);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, add_request, response);
         }
@@ -561,10 +561,10 @@ namespace IngenicoCommands
             List<CommandId> cmd_ids = new List<CommandId>();
             cmd_ids.Add(CommandId.ApplicationId);
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
-            request.Add((int)0, new List<ValueParameter>() { });
+            request.Add(0, new List<ValueParameter>() { });
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>()
+            response.Add(0, new List<ValueParameter>()
             {
                 new ValueParameter() {ParameterId = ParameterId.ApplicationIdRESApplicationName}, 
                 new ValueParameter() {ParameterId = ParameterId.ApplicationIdRESApplicationVersion}
@@ -592,10 +592,10 @@ namespace IngenicoCommands
             if (discretionaryData != null && discretionaryData.Length > 0)
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQDiscretionaryData, Value = discretionaryData });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AccountREQCVVNumber, Value = cvv });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>()
+            response.Add(0, new List<ValueParameter>()
             { 
                 new ValueParameter{ ParameterId = ParameterId.AccountRESStatus}
             });
@@ -623,11 +623,11 @@ namespace IngenicoCommands
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQCommandType, Value = commandType});
             foreach (string tagId in tagIds)
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVSetTagDAtaREQTagList, Value = tagId });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
             
             {
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { 
+            response.Add(0, new List<ValueParameter>() { 
                 new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESStatus},
                 new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESCurrentPacketNbr},
                 new ValueParameter {ParameterId = ParameterId.EMVSetTagDAtaRESPacketType}
@@ -654,10 +654,10 @@ namespace IngenicoCommands
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQPacketType, Value = "0" });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQCommandType, Value = commandType });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.EMVGetTagDAtaREQTagList, Value = tagId });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() {
+            response.Add(0, new List<ValueParameter>() {
                 new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESStatus},
                 new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESCurrentPacketNbr},
                 new ValueParameter {ParameterId = ParameterId.EMVGetTagDAtaRESPacketType},
@@ -685,10 +685,10 @@ namespace IngenicoCommands
             if (!String.IsNullOrWhiteSpace(formatSpecifier))
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQFormatSpecifier, Value = formatSpecifier });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.NumericInputREQFormSpecificIndex, Value = formName });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -711,10 +711,10 @@ namespace IngenicoCommands
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQTextElementId, Value = textElement });
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQPromptIdx, Value = prompt });
             }
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -743,10 +743,10 @@ namespace IngenicoCommands
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQButtonId, Value = buttonId[i] });
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FormEntryREQButtonState, Value = buttonState[i] });
             }
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -765,10 +765,10 @@ namespace IngenicoCommands
             if (signatureOnRequest)
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQSignaturePromptIdx, Value = signaturePromptIdx.ToString() });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.TermsAndConditionsREQFormInfo, Value = formName });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -789,10 +789,10 @@ namespace IngenicoCommands
             if (!String.IsNullOrWhiteSpace(formatSpecifier))
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQFormatSpecifier, Value = formatSpecifier });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.AlphaInputREQFormSpecificId, Value = formName });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -815,10 +815,10 @@ namespace IngenicoCommands
                 ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.UpdateFormElementREQNewFieldData, Value = elementData[i] });
 
             }
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>());
+            response.Add(0, new List<ValueParameter>());
 
             _ingenico.Execute(cmd_ids, request, null, response);
 
@@ -900,10 +900,10 @@ namespace IngenicoCommands
                 Value = dispositionText
             });
 
-            request_values.Add((int)0, ValueParameters);
+            request_values.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response_values = new Dictionary<int, List<ValueParameter>>();
-            response_values.Add((int)0, new List<ValueParameter>() { });
+            response_values.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request_values, null, response_values);
 
@@ -925,7 +925,7 @@ namespace IngenicoCommands
             ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.EMVAuthorizationResponseRESCurrentPacketNbr, Value = "0" });
             ValueParameters.Add(new ValueParameter() { ParameterId = ParameterId.EMVAuthorizationResponseRESPacketType, Value = "0" });
 
-            request_values.Add((int)0, ValueParameters);
+            request_values.Add(0, ValueParameters);
 
             Dictionary<int, List<Tag>> tag_request = new Dictionary<int, List<Tag>>();
             List<Tag> TagParmeters = GetTagList(disposition, response);
@@ -959,10 +959,10 @@ namespace IngenicoCommands
                 TagParmeters.Add(new Tag(4113, approvalStatus));
             }
 
-            tag_request.Add((int)0, TagParmeters);
+            tag_request.Add(0, TagParmeters);
 
             Dictionary<int, List<ValueParameter>> response_values = new Dictionary<int, List<ValueParameter>>();
-            response_values.Add((int)0, new List<ValueParameter>() { });
+            response_values.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request_values, tag_request, response_values);
         }
@@ -1065,10 +1065,10 @@ namespace IngenicoCommands
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.GetVariableREQVariableId, Value = ((int)variableId).ToString("D6") });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { 
+            response.Add(0, new List<ValueParameter>() { 
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESStatus},
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableId},
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableData} ,
@@ -1118,10 +1118,10 @@ namespace IngenicoCommands
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQResponseType, Value = "1" });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQVariableId, Value = variableId.ToString("D6") });
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.SetVariableREQVariableData, Value = data });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { });
+            response.Add(0, new List<ValueParameter>() { });
 
             _ingenico.Execute(cmd_ids, request, null, response);
         }
@@ -1142,10 +1142,10 @@ namespace IngenicoCommands
             Dictionary<int, List<ValueParameter>> request = new Dictionary<int, List<ValueParameter>>();
             List<ValueParameter> ValueParameters = new List<ValueParameter>();
             ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.GetVariableREQVariableId, Value = variableId.ToString("D6") });
-            request.Add((int)0, ValueParameters);
+            request.Add(0, ValueParameters);
 
             Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
-            response.Add((int)0, new List<ValueParameter>() { 
+            response.Add(0, new List<ValueParameter>() { 
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESStatus},
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableId},
                 new ValueParameter{ ParameterId = ParameterId.GetVariableRESVariableData} ,
@@ -1269,7 +1269,7 @@ namespace IngenicoCommands
                     ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQFileName, Value = fileName });
                     ValueParameters.Add(new ValueParameter { ParameterId = ParameterId.FileWriteREQFileData, Value = toDownload });
 
-                    request.Add((int)0, ValueParameters);
+                    request.Add(0, ValueParameters);
 
                     Dictionary<int, List<ValueParameter>> response = new Dictionary<int, List<ValueParameter>>();
                     ValueParameters = new List<ValueParameter>();
@@ -1294,7 +1294,7 @@ namespace IngenicoCommands
                     {
                         index = 2;
                     }
-                    response.Add((int)0, ValueParameters);
+                    response.Add(0, ValueParameters);
 
                     _ingenico.Execute(cmd_ids, request, null, response);
                 } while (total < encodedFile.Length);

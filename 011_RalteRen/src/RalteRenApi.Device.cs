@@ -240,7 +240,7 @@ namespace RalteRen
             {
                 Result = read.Result,
                 PAN = read.PAN,
-                ExpirationDate = read.Result.IsCompleted ? read.ExpirationDate : (DateTime?)null
+                ExpirationDate = read.Result.IsCompleted ? read.ExpirationDate : null
             };
         }
 

@@ -94,7 +94,7 @@ namespace RalteRen
             // Cashback counts as refused only when a non-null, non-zero cashback amount was asked
             // for and the card did not prompt for it. A null amount and a zero amount are treated
             // the same way.
-            var cashbackNotSupported = ((TransactionAmounts)txnData).CashbackAmount != null && ((TransactionAmounts)txnData).CashbackAmount != 0 && !cardData.PromptForCashback;
+            var cashbackNotSupported = txnData.CashbackAmount != null && txnData.CashbackAmount != 0 && !cardData.PromptForCashback;
             var ctlsDeclinedByTerminal = entryMode == CardEntryMode.ContactlessEmv && cardData.CardEntryData.CardReadResult == CardReadResultType.DeclinedByTerminal;
 
             if (cashbackNotSupported || ctlsDeclinedByTerminal)

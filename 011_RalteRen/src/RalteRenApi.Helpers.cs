@@ -599,7 +599,7 @@ namespace RalteRen
             if (cvmResult == null || cvmResult.Length == 0)
                 return null;
             var method = (byte)(cvmResult[0] & 0x3F);
-            return Enum.IsDefined(typeof(CvmMethodType), method) ? (CvmMethodType)method : (CvmMethodType?)null;
+            return Enum.IsDefined(typeof(CvmMethodType), method) ? (CvmMethodType)method : null;
         }
 
         private static IReadOnlyCollection<Parameter> GetPreparedTags(List<Parameter> tags)

@@ -275,13 +275,13 @@ namespace TalroRia
             // First throws if 9F26, 9F27 or 95 is missing from the confirmation response. The
             // three tags are joined in this fixed order.
             var emvTag = _state.EMVAuthorizationConfirmationResponse.First(x => x.TagId.Equals("9F26"));
-            string emvTagValues = ((object)emvTag).ToString();
+            string emvTagValues = emvTag.ToString();
 
             emvTag = _state.EMVAuthorizationConfirmationResponse.First(x => x.TagId.Equals("9F27"));
-            emvTagValues += ((object)emvTag).ToString();
+            emvTagValues += emvTag.ToString();
 
             emvTag = _state.EMVAuthorizationConfirmationResponse.First(x => x.TagId.Equals("95"));
-            emvTagValues += ((object)emvTag).ToString();
+            emvTagValues += emvTag.ToString();
 
             _state.GatewayCompletionRequest.gateid = _state.GatewayID;
             _state.GatewayCompletionRequest.emvtags = emvTagValues;

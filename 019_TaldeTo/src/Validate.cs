@@ -65,7 +65,7 @@ namespace TaldeTo
         {
             // Eliminate all non-numeric characters
             creditCardNumber = Regex.Replace(creditCardNumber, @"[^0-9]", "");
-            int cardLen = ((string)creditCardNumber).Length;
+            int cardLen = creditCardNumber.Length;
             // cardLen is now an integer, because Length returns an integer
             if ((13 <= cardLen) && (cardLen <= 16))
             {
@@ -77,7 +77,7 @@ namespace TaldeTo
 
                 // The array built above is replaced here, so only this copy is used; reversing it
                 // puts the check digit at index 0.
-                revCharArray = ((string)creditCardNumber).ToCharArray();
+                revCharArray = creditCardNumber.ToCharArray();
                 Array.Reverse(revCharArray, 0, cardLen);
                 for (int i = 0; i < cardLen; i++)
                 {

@@ -329,7 +329,7 @@ namespace PribeNex
             this.pnlControls.Size = new System.Drawing.Size(762, 20);
             this.pnlControls.TabIndex = 35;
             this.picThumb.Dock = DockStyle.Right;
-            this.picThumb.Image = (System.Drawing.Image)Properties.Resources.resize;
+            this.picThumb.Image = Properties.Resources.resize;
             this.picThumb.Location = new System.Drawing.Point(742, 0);
             this.picThumb.Name = "picThumb";
             this.picThumb.Size = new System.Drawing.Size(20, 20);

@@ -82,7 +82,7 @@ namespace Equin.ApplicationFramework
 
             public ViewProperty(PropertyDescriptor inner) : base(inner) { this.inner = inner; }
 
-            private static object Target(object component) { var view = component as ObjectView<T>; return view != null ? (object)view.Object : component; }
+            private static object Target(object component) { var view = component as ObjectView<T>; return view != null ? view.Object : component; }
 
             public override Type ComponentType { get { return typeof(ObjectView<T>); } }
             public override bool IsReadOnly { get { return inner.IsReadOnly; } }

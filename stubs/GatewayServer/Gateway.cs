@@ -214,7 +214,7 @@ namespace GatewayServer
 
         private static DateTime? Date(string s) =>
             DateTime.TryParseExact(s, new[] { "MM/dd/yy", "MM/dd/yyyy", "M/d/yy", "M/d/yyyy", "yyyy-MM-dd", "MM/dd/yyyy HH:mm:ss" },
-                CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d) ? d : (DateTime?)null;
+                CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d) ? d : null;
 
         #endregion
 

@@ -381,7 +381,7 @@ namespace RBA_SDK
         private byte[] Cryptogram(string kind)
         {
             int h = (kind + PAN + _amount + _atc).Aggregate(17, (a, c) => a * 31 + c);
-            return BitConverter.GetBytes((long)h * 2654435761L);
+            return BitConverter.GetBytes(h * 2654435761L);
         }
 
         private static string Bcd(string cents)
