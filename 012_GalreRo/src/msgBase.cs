@@ -557,14 +557,11 @@ namespace GalreRo
 
                             // The TCP branches return without updating errorVerbage, so
                             // getLastError still holds the text from an earlier call.
-                            scd915DLLBase.scd915ErrorType err20 = scd915DLLBase.scd915ErrorType.SUCCESS;
-                            return err20;
+                            return scd915DLLBase.scd915ErrorType.SUCCESS;
                         }
 
 
-                        scd915DLLBase.scd915ErrorType err21 = scd915DLLBase.scd915ErrorType.BAD_COMMS_INIT;
-
-                        return err21;
+                        return scd915DLLBase.scd915ErrorType.BAD_COMMS_INIT;
                     }
 
                     dll.errorVerbage = "Unsupported Connection Type";

@@ -91,8 +91,7 @@ namespace LorviRo
                         start = start + keySize;
                     }
 
-                    byte[] combinedData = msData.ToArray();
-                    return combinedData;
+                    return msData.ToArray();
                 }
             }
 

@@ -160,10 +160,7 @@ namespace RaldaRio
         {
             // Drops the final character, then makes the control characters visible as [STX],
             // [ETX], [FS], [GS].
-            var strMsg = msg.Substring(0, msg.Length - 1).Replace(Constants.STX_STRING, "[STX]").Replace(Constants.ETX_STRING, "[ETX]").Replace(Constants.FS_STRING, "[FS]").Replace(Constants.GS_STRING, "[GS]");
-
-
-            return strMsg;
+            return msg.Substring(0, msg.Length - 1).Replace(Constants.STX_STRING, "[STX]").Replace(Constants.ETX_STRING, "[ETX]").Replace(Constants.FS_STRING, "[FS]").Replace(Constants.GS_STRING, "[GS]");
         }
     }
 }

@@ -94,8 +94,7 @@ namespace TaldeTo
                     {
                         if (nameValue.GetUpperBound(0) > 0)
                         {
-                            string someEncodedValue = Uri.UnescapeDataString(nameValue[1]);
-                            return someEncodedValue;
+                            return Uri.UnescapeDataString(nameValue[1]);
                         }
                         else
                         {

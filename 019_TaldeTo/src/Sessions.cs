@@ -285,8 +285,7 @@ namespace TaldeTo
         /// </summary>
         public string ShowSessionURL(string SessionId)
         {
-            string result = statsURL + "/soft/showsession.asp?sessionid=" + SessionId;
-            return result;
+            return statsURL + "/soft/showsession.asp?sessionid=" + SessionId;
         }
 
         public CheckSessionReply CheckSession(CheckSessionRequest request, int timeout = 60)
@@ -530,8 +529,7 @@ namespace TaldeTo
             string post = "";
             post = post + "sessionid=" + Utility.UrlEncode(request.sessionid);
             post = post + "&amount=" + Utility.UrlEncode(request.amount);
-            string result = url + "?" + post;
-            return result;
+            return url + "?" + post;
         }
 
 

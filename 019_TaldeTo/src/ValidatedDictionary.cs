@@ -76,8 +76,7 @@ namespace TaldeTo
             // The file sits beside the executing assembly, not in the working directory, so every
             // program that uses this assembly from the same folder shares one file.
             string path = Path.GetDirectoryName(Path.GetFullPath(Assembly.GetExecutingAssembly().Location));
-            string FileName = path + "\\FieldDefinitions.cfg";
-            return FileName;
+            return path + "\\FieldDefinitions.cfg";
         }
         /// <summary>
         /// Load a set of persotent rules from disk if they exist.

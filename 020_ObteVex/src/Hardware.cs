@@ -225,8 +225,7 @@ namespace ObteVex
 
                 // set image locations and connect
                 this.DeviceInterface.DeviceInitialize(StatsUrl, TransUrl, GetDataLists(ini), WriteLog, false, null);
-				var toReturn = this.DeviceInterface.DeviceConnect(req);
-                return toReturn;
+				return this.DeviceInterface.DeviceConnect(req);
 		    }
 		    catch (Exception)
             {

@@ -860,8 +860,7 @@ namespace VeldaTo
         {
             try
             {
-                var newest_file = dir.GetFiles(mask).OrderByDescending(f => f.LastWriteTime).First();
-                return newest_file;
+                return dir.GetFiles(mask).OrderByDescending(f => f.LastWriteTime).First();
             }
             catch (Exception e)
             {

@@ -28,8 +28,7 @@ namespace ObviRio
                 return new VpnBox[] { };
             }
 
-            var parsedVpnIds = xml.Elements().Select(vpnBoxElement => new VpnBox().SetObjectValues(vpnBoxElement)).ToArray();
-            return parsedVpnIds;
+            return xml.Elements().Select(vpnBoxElement => new VpnBox().SetObjectValues(vpnBoxElement)).ToArray();
         }
 
         public static VpnPinPad[] ParseVpnPinPads(string pinPadsData)
@@ -41,8 +40,7 @@ namespace ObviRio
                 return new VpnPinPad[] { };
             }
 
-            var parsedVpnPinPads = xml.Elements().Select(vpnBoxElement => new VpnPinPad().SetObjectValues(vpnBoxElement)).ToArray();
-            return parsedVpnPinPads;
+            return xml.Elements().Select(vpnBoxElement => new VpnPinPad().SetObjectValues(vpnBoxElement)).ToArray();
         }
 
         public static GetFormRepliesReply ParseFormReplies(string response)
