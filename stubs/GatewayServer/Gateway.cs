@@ -180,12 +180,12 @@ namespace GatewayServer
 
         #region Replies and request values
 
-        public static string X(string tag, object value) =>
+        public static string Xml(string tag, object value) =>
             "<" + tag + ">" + SecurityElement.Escape(Convert.ToString(value, CultureInfo.InvariantCulture) ?? "") + "</" + tag + ">";
 
         public static string Reply(string response, string code, string description, string url, string datablock) =>
-            "<?xml version=\"1.0\" encoding=\"utf-8\"?><reply>" + X("response", response) + X("responsecode", code) +
-            X("description", description) + X("responseurl", url) + "<datablock>" + datablock + "</datablock></reply>";
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><reply>" + Xml("response", response) + Xml("responsecode", code) +
+            Xml("description", description) + Xml("responseurl", url) + "<datablock>" + datablock + "</datablock></reply>";
 
         private static string Ok(string path, string datablock, string description = "OK") => Reply("SUCCESS", "0", description, path, datablock);
 
@@ -202,11 +202,11 @@ namespace GatewayServer
             return e < 0 ? "" : WebUtility.HtmlDecode(xml.Substring(s, e - s).Trim());
         }
 
-        private static string F(NameValueCollection form, string key) => (form[key] ?? "").Trim();
+        private static string Field(NameValueCollection form, string key) => (form[key] ?? "").Trim();
 
-        private static int I(string s) => int.TryParse(s, out int v) ? v : 0;
+        private static int ToInt(string s) => int.TryParse(s, out int v) ? v : 0;
 
-        private static decimal D(string s) => decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal v) ? v : 0m;
+        private static decimal ToDecimal(string s) => decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal v) ? v : 0m;
 
         private static string Money(decimal d) => d.ToString("0.00", CultureInfo.InvariantCulture);
 
@@ -224,7 +224,7 @@ namespace GatewayServer
             data.Elements("user").FirstOrDefault(u => string.Equals((string)u.Attribute("username"), username, StringComparison.OrdinalIgnoreCase)
                                                    && (string)u.Attribute("password") == password);
 
-        private XElement User(NameValueCollection form) => User(F(form, "username"), F(form, "password"));
+        private XElement User(NameValueCollection form) => User(Field(form, "username"), Field(form, "password"));
 
         private IEnumerable<XElement> Clients(XElement user) =>
             data.Elements("client").Where(c => ((string)user.Attribute("clients") ?? "").Split(',').Contains((string)c.Attribute("clientid")));

@@ -40,23 +40,23 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            Row t = Find(user, I(F(form, "gateid")));
-            if (t == null) return Error(path, "Transaction " + F(form, "gateid") + " not found");
-            if (F(form, "imagedata") == "") return Error(path, "No image data");
-            images[kind + ":" + t.V("gateid")] = new Row { ["filetype"] = F(form, "filetype"), ["imagedata"] = F(form, "imagedata") };
-            return Ok(path, X("gateid", t.V("gateid")) + X("fileformat", Format(F(form, "imagedata"))), kind + " stored");
+            Row t = Find(user, ToInt(Field(form, "gateid")));
+            if (t == null) return Error(path, "Transaction " + Field(form, "gateid") + " not found");
+            if (Field(form, "imagedata") == "") return Error(path, "No image data");
+            images[kind + ":" + t.Value("gateid")] = new Row { ["filetype"] = Field(form, "filetype"), ["imagedata"] = Field(form, "imagedata") };
+            return Ok(path, Xml("gateid", t.Value("gateid")) + Xml("fileformat", Format(Field(form, "imagedata"))), kind + " stored");
         }
 
         private Row Stored(XElement user, string kind, NameValueCollection form) =>
-            user != null && Find(user, I(F(form, "gateid"))) != null && images.TryGetValue(kind + ":" + I(F(form, "gateid")), out Row r) ? r : null;
+            user != null && Find(user, ToInt(Field(form, "gateid"))) != null && images.TryGetValue(kind + ":" + ToInt(Field(form, "gateid")), out Row r) ? r : null;
 
         private string Download(string path, string kind, NameValueCollection form)
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
             Row r = Stored(user, kind, form);
-            if (r == null) return Error(path, "No " + kind + " for transaction " + F(form, "gateid"));
-            return Ok(path, X("filetype", r.V("filetype")) + X("fileformat", Format(r.V("imagedata"))) + X("imagedata", r.V("imagedata")));
+            if (r == null) return Error(path, "No " + kind + " for transaction " + Field(form, "gateid"));
+            return Ok(path, Xml("filetype", r.Value("filetype")) + Xml("fileformat", Format(r.Value("imagedata"))) + Xml("imagedata", r.Value("imagedata")));
         }
 
         private static Answer Image(Bitmap bmp, string filetype)
@@ -73,18 +73,18 @@ namespace GatewayServer
         private Answer SignatureImage(NameValueCollection form)
         {
             Row r = Stored(User(form), "signature", form);
-            if (r == null || Format(r.V("imagedata")) == "RAW") return Text("No signature image for transaction " + F(form, "gateid"), 404, "text/plain");
-            using (var src = new Bitmap(new MemoryStream(Convert.FromBase64String(r.V("imagedata")))))
+            if (r == null || Format(r.Value("imagedata")) == "RAW") return Text("No signature image for transaction " + Field(form, "gateid"), 404, "text/plain");
+            using (var src = new Bitmap(new MemoryStream(Convert.FromBase64String(r.Value("imagedata")))))
             {
-                int edge = I(F(form, "edge"));
-                int w = I(F(form, "width")) > 0 ? I(F(form, "width")) : src.Width + 2 * edge, h = I(F(form, "height")) > 0 ? I(F(form, "height")) : src.Height + 2 * edge;
+                int edge = ToInt(Field(form, "edge"));
+                int w = ToInt(Field(form, "width")) > 0 ? ToInt(Field(form, "width")) : src.Width + 2 * edge, h = ToInt(Field(form, "height")) > 0 ? ToInt(Field(form, "height")) : src.Height + 2 * edge;
                 using (var bmp = new Bitmap(w, h))
                 using (var g = Graphics.FromImage(bmp))
                 {
-                    g.Clear(Yes(F(form, "transparent")) ? Color.Transparent : Color.White);
+                    g.Clear(Yes(Field(form, "transparent")) ? Color.Transparent : Color.White);
                     g.DrawImage(src, new Rectangle(edge, edge, Math.Max(1, w - 2 * edge), Math.Max(1, h - 2 * edge)));
-                    if (Yes(F(form, "border"))) g.DrawRectangle(new Pen(Color.Black, Math.Max(1, I(F(form, "penwidth")))), 0, 0, w - 1, h - 1);
-                    return Image(bmp, F(form, "filetype"));
+                    if (Yes(Field(form, "border"))) g.DrawRectangle(new Pen(Color.Black, Math.Max(1, ToInt(Field(form, "penwidth")))), 0, 0, w - 1, h - 1);
+                    return Image(bmp, Field(form, "filetype"));
                 }
             }
         }
@@ -92,24 +92,24 @@ namespace GatewayServer
         /// <summary>The receipt of a transaction as text lines, null when the user can't see it.</summary>
         private List<string> Receipt(XElement user, NameValueCollection form)
         {
-            Row t = user == null ? null : Find(user, I(F(form, "gateid")));
+            Row t = user == null ? null : Find(user, ToInt(Field(form, "gateid")));
             if (t == null) return null;
-            XElement site = Sites(user).First(s => Attr(s, "siteid") == t.V("siteid"));
+            XElement site = Sites(user).First(s => Attr(s, "siteid") == t.Value("siteid"));
             var lines = new List<string> { Attr(site, "dba"), Attr(site, "address1"), Attr(site, "city") + ", " + Attr(site, "state") + " " + Attr(site, "zip"), "",
-                t.V("transactiondate"), t.V("transtype"), t.V("cardtype") + " " + t.V("cardnumber") + t.V("accountnumber") };
+                t.Value("transactiondate"), t.Value("transtype"), t.Value("cardtype") + " " + t.Value("cardnumber") + t.Value("accountnumber") };
             // The amount already holds the tip, surcharge and convenience fee (the program and the drivers add them in).
-            decimal total = D(t.V("amount"));
+            decimal total = ToDecimal(t.Value("amount"));
             foreach (string extra in new[] { "tip", "cashback", "surcharge", "conveniencefee" })
-                if (D(t.V(extra)) != 0) { lines.Add(extra.ToUpperInvariant() + ": " + Money(D(t.V(extra)))); if (extra == "cashback") total += D(t.V(extra)); }
-            lines.Add("AMOUNT: " + t.V("amount"));
+                if (ToDecimal(t.Value(extra)) != 0) { lines.Add(extra.ToUpperInvariant() + ": " + Money(ToDecimal(t.Value(extra)))); if (extra == "cashback") total += ToDecimal(t.Value(extra)); }
+            lines.Add("AMOUNT: " + t.Value("amount"));
             lines.Add("TOTAL: " + Money(total));
-            if (t.V("giftbalance") != "") lines.Add(t.V("_loyalty") == "Yes" ? "POINTS: " + D(t.V("giftbalance")).ToString("0.##", CultureInfo.InvariantCulture) : "BALANCE: " + t.V("giftbalance"));
-            if (t.V("achcode") != "") lines.Add("SEC: " + t.V("achcode"));
+            if (t.Value("giftbalance") != "") lines.Add(t.Value("_loyalty") == "Yes" ? "POINTS: " + ToDecimal(t.Value("giftbalance")).ToString("0.##", CultureInfo.InvariantCulture) : "BALANCE: " + t.Value("giftbalance"));
+            if (t.Value("achcode") != "") lines.Add("SEC: " + t.Value("achcode"));
             foreach (var (end, caption) in new[] { ("CheckIn", "CHECK IN"), ("CheckOut", "CHECK OUT") })
-                if (t.V(end + "Month") != "")
-                    lines.Add(caption + ": " + t.V(end + "Month") + "/" + t.V(end + "Day") + "/" + t.V(end + "Year") + " " + t.V(end + "Hour") + ":" + t.V(end + "Minute") + " " + t.V(end + "AMPM"));
-            lines.Add("AUTH: " + t.V("authcode") + "  GATEID: " + t.V("gateid"));
-            lines.Add(t.V("voided") == "Yes" ? "VOIDED" : t.V("proc_response"));
+                if (t.Value(end + "Month") != "")
+                    lines.Add(caption + ": " + t.Value(end + "Month") + "/" + t.Value(end + "Day") + "/" + t.Value(end + "Year") + " " + t.Value(end + "Hour") + ":" + t.Value(end + "Minute") + " " + t.Value(end + "AMPM"));
+            lines.Add("AUTH: " + t.Value("authcode") + "  GATEID: " + t.Value("gateid"));
+            lines.Add(t.Value("voided") == "Yes" ? "VOIDED" : t.Value("proc_response"));
             lines.AddRange(Enumerable.Range(1, 5).Select(n => Attr(user, "messageline" + n)).Where(s => s != ""));
             return lines;
         }
@@ -117,35 +117,35 @@ namespace GatewayServer
         private Answer ReceiptText(NameValueCollection form)
         {
             var lines = Receipt(User(form), form);
-            return lines == null ? Text("No receipt for transaction " + F(form, "gateid"), 404, "text/plain") : Text(string.Join("\r\n", lines), 200, "text/plain; charset=utf-8");
+            return lines == null ? Text("No receipt for transaction " + Field(form, "gateid"), 404, "text/plain") : Text(string.Join("\r\n", lines), 200, "text/plain; charset=utf-8");
         }
 
         private Answer ReceiptImage(NameValueCollection form)
         {
             XElement user = User(form);
             var lines = Receipt(user, form);
-            if (lines == null) return Text("No receipt for transaction " + F(form, "gateid"), 404, "text/plain");
+            if (lines == null) return Text("No receipt for transaction " + Field(form, "gateid"), 404, "text/plain");
             Row stored = Stored(user, "receipt", form);
             Answer a;
-            if (stored != null && Format(stored.V("imagedata")) != "RAW")
-                a = new Answer { ContentType = "image/" + Format(stored.V("imagedata")).ToLowerInvariant(), Body = Convert.FromBase64String(stored.V("imagedata")) };
+            if (stored != null && Format(stored.Value("imagedata")) != "RAW")
+                a = new Answer { ContentType = "image/" + Format(stored.Value("imagedata")).ToLowerInvariant(), Body = Convert.FromBase64String(stored.Value("imagedata")) };
             else
             {
-                float size = D(F(form, "fontsize")) > 0 ? (float)D(F(form, "fontsize")) : 10f;
-                using (var font = new Font(F(form, "fontface") == "" ? FontFamily.GenericMonospace.Name : F(form, "fontface"), size))
+                float size = ToDecimal(Field(form, "fontsize")) > 0 ? (float)ToDecimal(Field(form, "fontsize")) : 10f;
+                using (var font = new Font(Field(form, "fontface") == "" ? FontFamily.GenericMonospace.Name : Field(form, "fontface"), size))
                 {
-                    int w = I(F(form, "width")) > 0 ? I(F(form, "width")) : 300, lh = (int)Math.Ceiling(font.GetHeight()) + 1;
-                    int h = I(F(form, "height")) > 0 ? I(F(form, "height")) : lh * lines.Count + 2 * I(F(form, "topedge"));
+                    int w = ToInt(Field(form, "width")) > 0 ? ToInt(Field(form, "width")) : 300, lh = (int)Math.Ceiling(font.GetHeight()) + 1;
+                    int h = ToInt(Field(form, "height")) > 0 ? ToInt(Field(form, "height")) : lh * lines.Count + 2 * ToInt(Field(form, "topedge"));
                     using (var bmp = new Bitmap(w, h))
                     using (var g = Graphics.FromImage(bmp))
                     {
-                        g.Clear(Yes(F(form, "transparent")) ? Color.Transparent : Color.White);
-                        for (int i = 0; i < lines.Count; i++) g.DrawString(lines[i], font, Brushes.Black, I(F(form, "sideedge")), I(F(form, "topedge")) + i * lh);
-                        a = Image(bmp, F(form, "filetype"));
+                        g.Clear(Yes(Field(form, "transparent")) ? Color.Transparent : Color.White);
+                        for (int i = 0; i < lines.Count; i++) g.DrawString(lines[i], font, Brushes.Black, ToInt(Field(form, "sideedge")), ToInt(Field(form, "topedge")) + i * lh);
+                        a = Image(bmp, Field(form, "filetype"));
                     }
                 }
             }
-            string b64 = F(form, "asbase64").ToLowerInvariant();
+            string b64 = Field(form, "asbase64").ToLowerInvariant();
             return b64 == "1" || b64 == "yes" || b64 == "true" ? Text(Convert.ToBase64String(a.Body), 200, "text/plain") : a;
         }
 
@@ -154,17 +154,17 @@ namespace GatewayServer
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
             var lines = Receipt(user, form);
-            if (lines == null) return Error(path, "Transaction " + F(form, "gateid") + " not found");
-            Row t = Find(user, I(F(form, "gateid")));
+            if (lines == null) return Error(path, "Transaction " + Field(form, "gateid") + " not found");
+            Row t = Find(user, ToInt(Field(form, "gateid")));
             string block = "", failed = "";
-            foreach (var (flag, element, to) in new[] { ("send_email", "email_result", F(form, "email") != "" ? F(form, "email") : t.V("email")),
-                                                        ("send_cc", "cc_result", F(form, "cc_email") != "" ? F(form, "cc_email") : Attr(user, "cc_email")),
-                                                        ("send_sms", "sms_result", F(form, "phone") != "" ? F(form, "phone") : t.V("phone")) })
+            foreach (var (flag, element, to) in new[] { ("send_email", "email_result", Field(form, "email") != "" ? Field(form, "email") : t.Value("email")),
+                                                        ("send_cc", "cc_result", Field(form, "cc_email") != "" ? Field(form, "cc_email") : Attr(user, "cc_email")),
+                                                        ("send_sms", "sms_result", Field(form, "phone") != "" ? Field(form, "phone") : t.Value("phone")) })
             {
-                if (!Yes(F(form, flag))) continue;
+                if (!Yes(Field(form, flag))) continue;
                 if (to == "") failed += element + ": no address. ";
                 else SentReceipts.Add(new KeyValuePair<string, string>(to, string.Join("\n", lines)));
-                block += "<" + element + ">" + X("status", to == "" ? "ERROR" : "SUCCESS") + X("info", to == "" ? "No address to send to" : "Sent to " + to) + "</" + element + ">";
+                block += "<" + element + ">" + Xml("status", to == "" ? "ERROR" : "SUCCESS") + Xml("info", to == "" ? "No address to send to" : "Sent to " + to) + "</" + element + ">";
             }
             // The call succeeds once the receipt is handled; each channel's result tells whether it went out.
             if (block == "") return Error(path, "Nothing to send");

@@ -10,7 +10,7 @@ namespace GatewayServer
     public partial class Gateway
     {
         private static string Attrs(XElement e, params string[] skip) =>
-            string.Concat(e.Attributes().Where(a => !skip.Contains(a.Name.LocalName)).Select(a => X(a.Name.LocalName, a.Value)));
+            string.Concat(e.Attributes().Where(a => !skip.Contains(a.Name.LocalName)).Select(a => Xml(a.Name.LocalName, a.Value)));
 
         private string UserSettings(string path, NameValueCollection form)
         {
@@ -29,11 +29,11 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            int clientid = I(F(form, "clientid")), siteid = I(F(form, "siteid"));
+            int clientid = ToInt(Field(form, "clientid")), siteid = ToInt(Field(form, "siteid"));
             var sites = Sites(user).Where(s => (clientid == 0 || (int)s.Parent.Attribute("clientid") == clientid) && (siteid == 0 || (int)s.Attribute("siteid") == siteid)).ToList();
             if (sites.Count == 0) return Error(path, "No site " + siteid + " of client " + clientid + " for this user");
             return Ok(path, "<sitelist>" + string.Concat(sites.Select(s =>
-                "<Site>" + X("clientid", Attr(s.Parent, "clientid")) + X("clientname", Attr(s.Parent, "company")) + Attrs(s) +
+                "<Site>" + Xml("clientid", Attr(s.Parent, "clientid")) + Xml("clientname", Attr(s.Parent, "company")) + Attrs(s) +
                 string.Concat(s.Elements().Select(b => "<" + b.Name.LocalName + ">" + Attrs(b) + "</" + b.Name.LocalName + ">")) + "</Site>")) + "</sitelist>");
         }
     }

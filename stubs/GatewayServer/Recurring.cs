@@ -26,16 +26,16 @@ namespace GatewayServer
         private XElement RecurUser(string xml)
         {
             XElement user = User(Tag(xml, "username"), Tag(xml, "password"));
-            int clientid = I(Tag(xml, "clientid"));
+            int clientid = ToInt(Tag(xml, "clientid"));
             return user != null && (clientid == 0 || Clients(user).Any(c => (int)c.Attribute("clientid") == clientid)) ? user : null;
         }
 
         private IEnumerable<Row> Mine(XElement user, string xml, IEnumerable<Row> rows)
         {
             var clients = Clients(user).Select(c => (string)c.Attribute("clientid")).ToList();
-            int clientid = I(Tag(xml, "clientid")), siteid = I(Tag(xml, "siteid"));
-            return rows.Where(r => clients.Contains(r.V("clientid")) && (clientid == 0 || r.V("clientid") == clientid.ToString())
-                                   && (siteid == 0 || r.V("siteid") == siteid.ToString()));
+            int clientid = ToInt(Tag(xml, "clientid")), siteid = ToInt(Tag(xml, "siteid"));
+            return rows.Where(r => clients.Contains(r.Value("clientid")) && (clientid == 0 || r.Value("clientid") == clientid.ToString())
+                                   && (siteid == 0 || r.Value("siteid") == siteid.ToString()));
         }
 
         private string PostRecurring(string path, string xml)
@@ -43,74 +43,74 @@ namespace GatewayServer
             XElement user = RecurUser(xml);
             if (user == null) return Error(path, "Invalid username, password or client");
             Row s;
-            int recurid = I(Tag(xml, "recurid"));
+            int recurid = ToInt(Tag(xml, "recurid"));
             if (recurid > 0)
             {
-                s = Mine(user, "", schedules).FirstOrDefault(r => r.V("recurid") == recurid.ToString());
+                s = Mine(user, "", schedules).FirstOrDefault(r => r.Value("recurid") == recurid.ToString());
                 if (s == null) return Error(path, "Recurring record " + recurid + " not found");
             }
             else
             {
-                Row ticket = Find(user, I(Tag(xml, "ticket")));
+                Row ticket = Find(user, ToInt(Tag(xml, "ticket")));
                 if (ticket == null) return Error(path, "Ticket " + Tag(xml, "ticket") + " not found");
                 s = new Row
                 {
-                    ["recurid"] = (nextRecurId++).ToString(), ["clientid"] = ticket.V("clientid"), ["siteid"] = ticket.V("siteid"), ["ticket"] = ticket.V("gateid"),
-                    ["cardnumber"] = ticket.V("cardnumber") + ticket.V("accountnumber"), ["cardid"] = ticket.V("cardid"), ["checkid"] = ticket.V("checkid"),
-                    ["firstname"] = ticket.V("firstname"), ["lastname"] = ticket.V("lastname"), ["amtcharged"] = "0.00", ["attempts"] = "0",
+                    ["recurid"] = (nextRecurId++).ToString(), ["clientid"] = ticket.Value("clientid"), ["siteid"] = ticket.Value("siteid"), ["ticket"] = ticket.Value("gateid"),
+                    ["cardnumber"] = ticket.Value("cardnumber") + ticket.Value("accountnumber"), ["cardid"] = ticket.Value("cardid"), ["checkid"] = ticket.Value("checkid"),
+                    ["firstname"] = ticket.Value("firstname"), ["lastname"] = ticket.Value("lastname"), ["amtcharged"] = "0.00", ["attempts"] = "0",
                     ["rebillcount"] = "0", ["CouponBalance"] = "0.00", ["setupdate"] = DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)
                 };
             }
             foreach (string tag in new[] { "priceid", "rebillamt", "numofpayments", "expdate", "active", "clientip", "rebillcycle", "rebillmonth", "rebillday", "invoice", "email", "rebillcount" })
                 if (Tag(xml, tag) != "") s[tag] = Tag(xml, tag);
             if (Tag(xml, "startmonthyear") != "") s["startmmyy"] = Tag(xml, "startmonthyear");
-            if (D(s.V("rebillamt")) <= 0) return Error(path, "Invalid rebill amount");
-            s["amountowed"] = I(s.V("numofpayments")) > 0 ? Money(D(s.V("rebillamt")) * I(s.V("numofpayments")) - D(s.V("amtcharged"))) : "";
+            if (ToDecimal(s.Value("rebillamt")) <= 0) return Error(path, "Invalid rebill amount");
+            s["amountowed"] = ToInt(s.Value("numofpayments")) > 0 ? Money(ToDecimal(s.Value("rebillamt")) * ToInt(s.Value("numofpayments")) - ToDecimal(s.Value("amtcharged"))) : "";
             if (recurid == 0)
             {
                 schedules.Add(s);
-                string mmyy = s.V("startmmyy");
-                bool started = mmyy.Length != 4 || new DateTime(2000 + I(mmyy.Substring(2)), Math.Max(1, Math.Min(12, I(mmyy.Substring(0, 2)))), 1) <= DateTime.Today;
-                if (Yes(s.V("active")) && started) Bill(user, s);
+                string mmyy = s.Value("startmmyy");
+                bool started = mmyy.Length != 4 || new DateTime(2000 + ToInt(mmyy.Substring(2)), Math.Max(1, Math.Min(12, ToInt(mmyy.Substring(0, 2)))), 1) <= DateTime.Today;
+                if (Yes(s.Value("active")) && started) Bill(user, s);
             }
-            return Ok(path, RecurXml(s), "Recurring record " + s.V("recurid") + " saved");
+            return Ok(path, RecurXml(s), "Recurring record " + s.Value("recurid") + " saved");
         }
 
         /// <summary>One billing of a schedule: a SALE of its rebill amount on its ticket's card or check.</summary>
         private void Bill(XElement user, Row s)
         {
-            XElement site = Sites(user).First(x => Attr(x, "siteid") == s.V("siteid"));
-            string reply = Transact("", user, site, X("transtype", "SALE") + X("amount", s.V("rebillamt")) + X("gateid", s.V("ticket")) +
-                                                     X("recurid", s.V("recurid")) + X("client_transref", s.V("invoice")));
+            XElement site = Sites(user).First(x => Attr(x, "siteid") == s.Value("siteid"));
+            string reply = Transact("", user, site, Xml("transtype", "SALE") + Xml("amount", s.Value("rebillamt")) + Xml("gateid", s.Value("ticket")) +
+                                                     Xml("recurid", s.Value("recurid")) + Xml("client_transref", s.Value("invoice")));
             string today = DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             bool approved = Tag(reply, "approved") == "Y" || Tag(reply, "approved") == "B";
-            s["attempts"] = (I(s.V("attempts")) + 1).ToString();
+            s["attempts"] = (ToInt(s.Value("attempts")) + 1).ToString();
             s["lastrecurdate"] = today;
             s["lastresult"] = Tag(reply, "description");
             if (!approved) return;
             s["lastbillingdate"] = today;
-            s["amtcharged"] = Money(D(s.V("amtcharged")) + D(Tag(reply, "approvedamt")));
-            s["rebillcount"] = (I(s.V("rebillcount")) + 1).ToString();
-            if (s.V("amountowed") != "") s["amountowed"] = Money(D(s.V("amountowed")) - D(Tag(reply, "approvedamt")));
+            s["amtcharged"] = Money(ToDecimal(s.Value("amtcharged")) + ToDecimal(Tag(reply, "approvedamt")));
+            s["rebillcount"] = (ToInt(s.Value("rebillcount")) + 1).ToString();
+            if (s.Value("amountowed") != "") s["amountowed"] = Money(ToDecimal(s.Value("amountowed")) - ToDecimal(Tag(reply, "approvedamt")));
             DateTime next = DateTime.Today.AddMonths(1);
-            int day = Math.Min(I(s.V("rebillday")) > 0 ? I(s.V("rebillday")) : next.Day, DateTime.DaysInMonth(next.Year, next.Month));
+            int day = Math.Min(ToInt(s.Value("rebillday")) > 0 ? ToInt(s.Value("rebillday")) : next.Day, DateTime.DaysInMonth(next.Year, next.Month));
             s["nextbillingdate"] = new DateTime(next.Year, next.Month, day).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
         }
 
-        private static string RecurXml(Row s) => "<tblRecurring>" + string.Concat(ScheduleTags.Select(t => X(t, s.V(t)))) + "</tblRecurring>";
+        private static string RecurXml(Row s) => "<tblRecurring>" + string.Concat(ScheduleTags.Select(t => Xml(t, s.Value(t)))) + "</tblRecurring>";
 
         private string GetRecurring(string path, string xml, bool all, bool single)
         {
             XElement user = RecurUser(xml);
             if (user == null) return Error(path, "Invalid username, password or client");
-            int start = I(Tag(xml, "startrecurid"));
-            var rows = Mine(user, xml, schedules).Where(s => single ? I(s.V("recurid")) == start : I(s.V("recurid")) >= start);
-            if (!all) rows = rows.Where(s => Yes(s.V("active")) == Yes(Tag(xml, "active")));
+            int start = ToInt(Tag(xml, "startrecurid"));
+            var rows = Mine(user, xml, schedules).Where(s => single ? ToInt(s.Value("recurid")) == start : ToInt(s.Value("recurid")) >= start);
+            if (!all) rows = rows.Where(s => Yes(s.Value("active")) == Yes(Tag(xml, "active")));
             if (Tag(xml, "first4digits") != "")
-                rows = rows.Where(s => (transactions.FirstOrDefault(t => t.V("gateid") == s.V("ticket"))?.V("_pan") ?? "").StartsWith(Tag(xml, "first4digits")));
-            if (Tag(xml, "rebillday") != "") rows = rows.Where(s => I(s.V("rebillday")) == I(Tag(xml, "rebillday")));
+                rows = rows.Where(s => (transactions.FirstOrDefault(t => t.Value("gateid") == s.Value("ticket"))?.Value("_pan") ?? "").StartsWith(Tag(xml, "first4digits")));
+            if (Tag(xml, "rebillday") != "") rows = rows.Where(s => ToInt(s.Value("rebillday")) == ToInt(Tag(xml, "rebillday")));
             var list = rows.ToList();
-            if (I(Tag(xml, "maxrecords")) > 0) list = list.Take(I(Tag(xml, "maxrecords"))).ToList();
+            if (ToInt(Tag(xml, "maxrecords")) > 0) list = list.Take(ToInt(Tag(xml, "maxrecords"))).ToList();
             if (single && list.Count == 0) return Error(path, "Recurring record " + start + " not found");
             return Ok(path, string.Concat(list.Select(RecurXml)), list.Count + " records");
         }
@@ -121,16 +121,16 @@ namespace GatewayServer
             if (user == null) return Error(path, "Invalid username, password or client");
             string idTag = checks ? "checkid" : "cardid";
             DateTime since = Date(Tag(xml, "datetime")) ?? DateTime.MinValue;
-            var rows = Mine(user, xml, transactions).Where(t => t.V("recurid") != "" && (t.V("cardtype") == "CHECK") == checks)
-                .Where(t => I(t.V("gateid")) >= I(Tag(xml, "startgateid")) && Date(t.V("transactiondate")) >= since)
-                .Where(t => Tag(xml, idTag) == "" || t.V(idTag) == Tag(xml, idTag))
-                .Where(t => Tag(xml, "approved") == "" || (t.V("approved") == "N" ? "N" : "Y") == Tag(xml, "approved").ToUpperInvariant());
+            var rows = Mine(user, xml, transactions).Where(t => t.Value("recurid") != "" && (t.Value("cardtype") == "CHECK") == checks)
+                .Where(t => ToInt(t.Value("gateid")) >= ToInt(Tag(xml, "startgateid")) && Date(t.Value("transactiondate")) >= since)
+                .Where(t => Tag(xml, idTag) == "" || t.Value(idTag) == Tag(xml, idTag))
+                .Where(t => Tag(xml, "approved") == "" || (t.Value("approved") == "N" ? "N" : "Y") == Tag(xml, "approved").ToUpperInvariant());
             return Ok(path, string.Concat(rows.Select(t => "<tblRecurTrans>" +
-                X("ticketnumber", t.V("gateid")) + X("recurdate", t.V("transactiondate")) + X("approved", t.V("approved")) + X("transtype", t.V("transtype")) +
-                X("amount", t.V("amount")) + X("cardnumber", t.V("cardnumber") + t.V("accountnumber")) + X("processresponse", t.V("proc_response")) +
-                X("invoice", t.V("clienttransref")) + X("firstname", t.V("firstname")) + X("lastname", t.V("lastname")) + X("clientid", t.V("clientid")) +
-                X("siteid", t.V("siteid")) + X("sitename", Attr(Sites(user).FirstOrDefault(x => Attr(x, "siteid") == t.V("siteid")), "sitename")) +
-                X("recurid", t.V("recurid")) + X(idTag, t.V(idTag)) + "</tblRecurTrans>")));
+                Xml("ticketnumber", t.Value("gateid")) + Xml("recurdate", t.Value("transactiondate")) + Xml("approved", t.Value("approved")) + Xml("transtype", t.Value("transtype")) +
+                Xml("amount", t.Value("amount")) + Xml("cardnumber", t.Value("cardnumber") + t.Value("accountnumber")) + Xml("processresponse", t.Value("proc_response")) +
+                Xml("invoice", t.Value("clienttransref")) + Xml("firstname", t.Value("firstname")) + Xml("lastname", t.Value("lastname")) + Xml("clientid", t.Value("clientid")) +
+                Xml("siteid", t.Value("siteid")) + Xml("sitename", Attr(Sites(user).FirstOrDefault(x => Attr(x, "siteid") == t.Value("siteid")), "sitename")) +
+                Xml("recurid", t.Value("recurid")) + Xml(idTag, t.Value(idTag)) + "</tblRecurTrans>")));
         }
     }
 }

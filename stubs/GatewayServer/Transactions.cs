@@ -16,7 +16,7 @@ namespace GatewayServer
         private class Row : Dictionary<string, string>
         {
             public Row() : base(StringComparer.OrdinalIgnoreCase) { }
-            public string V(string key) => TryGetValue(key, out string v) ? v ?? "" : "";
+            public string Value(string key) => TryGetValue(key, out string v) ? v ?? "" : "";
         }
 
         private readonly List<Row> transactions = new List<Row>();
@@ -39,7 +39,7 @@ namespace GatewayServer
         };
 
         private static string RowXml(Row t, string element) =>
-            "<" + element + ">" + string.Concat(RowTags.Select(tag => X(tag, t.V(tag)))) + "</" + element + ">";
+            "<" + element + ">" + string.Concat(RowTags.Select(tag => Xml(tag, t.Value(tag)))) + "</" + element + ">";
 
         private static string Mask(string number) => number.Length <= 4 ? number : new string('*', number.Length - 4) + number.Substring(number.Length - 4);
 
@@ -65,15 +65,15 @@ namespace GatewayServer
         private IEnumerable<Row> Visible(XElement user)
         {
             var clients = Clients(user).Select(c => (string)c.Attribute("clientid")).ToList();
-            return transactions.Where(t => clients.Contains(t.V("clientid")));
+            return transactions.Where(t => clients.Contains(t.Value("clientid")));
         }
 
-        private Row Find(XElement user, int gateid) => Visible(user).FirstOrDefault(t => t.V("gateid") == gateid.ToString());
+        private Row Find(XElement user, int gateid) => Visible(user).FirstOrDefault(t => t.Value("gateid") == gateid.ToString());
 
-        private static bool Counted(Row t) => (t.V("approved") == "Y" || t.V("approved") == "B") && t.V("voided") != "Yes";
+        private static bool Counted(Row t) => (t.Value("approved") == "Y" || t.Value("approved") == "B") && t.Value("voided") != "Yes";
 
         private static decimal Net(IEnumerable<Row> rows) =>
-            rows.Where(Counted).Sum(t => t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" || t.V("transtype") == "CASHADVANCE" ? D(t.V("amount")) : t.V("transtype") == "CREDIT" ? -D(t.V("amount")) : 0m);
+            rows.Where(Counted).Sum(t => t.Value("transtype") == "SALE" || t.Value("transtype") == "FORCE" || t.Value("transtype") == "CASHADVANCE" ? ToDecimal(t.Value("amount")) : t.Value("transtype") == "CREDIT" ? -ToDecimal(t.Value("amount")) : 0m);
 
         private int OpenBatchNo(int siteid) => openBatch.TryGetValue(siteid, out int b) ? b : openBatch[siteid] = 1;
 
@@ -83,12 +83,12 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            string req = F(form, "XMLData");
-            int siteid = I(Tag(req, "siteid"));
-            XElement site = Site(user, siteid > 0 ? siteid : I(Attr(user, "defaultsiteid")));
+            string req = Field(form, "XMLData");
+            int siteid = ToInt(Tag(req, "siteid"));
+            XElement site = Site(user, siteid > 0 ? siteid : ToInt(Attr(user, "defaultsiteid")));
             if (site == null) return Error(path, "Site " + siteid + " is not available to this user");
             string clientid = Attr(site.Parent, "clientid");
-            if (I(Tag(req, "clientid")) > 0 && Tag(req, "clientid") != clientid) return Error(path, "Client " + Tag(req, "clientid") + " is not the site's client");
+            if (ToInt(Tag(req, "clientid")) > 0 && Tag(req, "clientid") != clientid) return Error(path, "Client " + Tag(req, "clientid") + " is not the site's client");
             return Transact(path, user, site, req);
         }
 
@@ -100,18 +100,18 @@ namespace GatewayServer
             if (type == "RETURN" || type == "REFUND" || type == "CREDIT/ADD") type = "CREDIT";
             if (!new[] { "SALE", "AUTH", "FORCE", "CREDIT", "VOID", "UPDATE", "BALANCE", "ACTIVATE", "CASHADVANCE", "DEACTIVATE", "REDEEM", "REPLACE", "TIPEDIT", "OFFLINE" }.Contains(type)) return Error(path, "Unknown transtype " + type);
 
-            int gateid = I(Tag(req, "gateid"));
+            int gateid = ToInt(Tag(req, "gateid"));
             Row orig = gateid > 0 ? Find(user, gateid) : null;
             if ((type == "VOID" || type == "UPDATE" || type == "TIPEDIT") && orig == null) return Error(path, "Transaction " + gateid + " not found");
-            if (orig != null && orig.V("siteid") != Attr(site, "siteid")) return Error(path, "Transaction " + gateid + " belongs to another site");
+            if (orig != null && orig.Value("siteid") != Attr(site, "siteid")) return Error(path, "Transaction " + gateid + " belongs to another site");
 
             if (type == "TIPEDIT")
             {
                 // Only the tip changes; the amount charged moves with it.
-                decimal tip = D(Tag(req, "gratuity"));
-                orig["amount"] = Money(D(orig.V("amount")) - D(orig.V("tip")) + tip);
+                decimal tip = ToDecimal(Tag(req, "gratuity"));
+                orig["amount"] = Money(ToDecimal(orig.Value("amount")) - ToDecimal(orig.Value("tip")) + tip);
                 orig["tip"] = Money(tip);
-                return Ok(path, X("gateid", orig.V("gateid")) + X("approved", orig.V("approved")) + X("authcode", orig.V("authcode")) + X("approvedamt", orig.V("amount")));
+                return Ok(path, Xml("gateid", orig.Value("gateid")) + Xml("approved", orig.Value("approved")) + Xml("authcode", orig.Value("authcode")) + Xml("approvedamt", orig.Value("amount")));
             }
             if (type == "UPDATE")
             {
@@ -119,9 +119,9 @@ namespace GatewayServer
                     if (Tag(req, tag) != "") orig[tag] = Tag(req, tag);
                 if (Tag(req, "gratuity") != "") orig["tip"] = Tag(req, "gratuity");
                 if (Tag(req, "client_transref") != "") orig["clienttransref"] = Tag(req, "client_transref");
-                return Ok(path, X("gateid", orig.V("gateid")) + X("approved", orig.V("approved")) + X("authcode", orig.V("authcode")) + X("approvedamt", orig.V("amount")));
+                return Ok(path, Xml("gateid", orig.Value("gateid")) + Xml("approved", orig.Value("approved")) + Xml("authcode", orig.Value("authcode")) + Xml("approvedamt", orig.Value("amount")));
             }
-            if (type == "VOID" && orig.V("voided") == "Yes") return Error(path, "Transaction " + gateid + " is already voided");
+            if (type == "VOID" && orig.Value("voided") == "Yes") return Error(path, "Transaction " + gateid + " is already voided");
 
             var t = new Row { ["transtype"] = type, ["siteid"] = Attr(site, "siteid"), ["clientid"] = Attr(site.Parent, "clientid"), ["processor"] = "STANDIN" };
             string[] copied = { "firstname", "lastname", "address", "city", "state", "zip", "country", "phone", "email", "clerkname", "po", "salestax",
@@ -130,10 +130,10 @@ namespace GatewayServer
             // A lodging sale's stay, sent among its industry specifics, for its receipt.
             foreach (string end in new[] { "CheckIn", "CheckOut" })
                 foreach (string part in new[] { "Month", "Day", "Year", "Hour", "Minute", "AMPM" }) t[end + part] = Tag(req, end + part);
-            if (t.V("clerkname") == "") t["clerkname"] = Attr(user, "username");
+            if (t.Value("clerkname") == "") t["clerkname"] = Attr(user, "username");
             t["firstname"] = Tag(req, "first_name");
             t["lastname"] = Tag(req, "last_name");
-            t["tip"] = Money(D(Tag(req, "gratuity")));
+            t["tip"] = Money(ToDecimal(Tag(req, "gratuity")));
             t["clienttransref"] = Tag(req, "client_transref");
             t["requestingip"] = Tag(req, "clientip");
             // A loyalty card (industry cardtype LC) keeps points in the gift balance.
@@ -142,17 +142,17 @@ namespace GatewayServer
             string pan = Pan(Tag(req, "cardnumber"), Tag(req, "trackdata"), Tag(req, "processor_token"));
             string account = Tag(req, "accountno");
             if (pan == "") pan = EmvPan(Tag(req, "emvtags"));
-            if (pan == "" && account == "" && orig != null) { pan = orig.V("_pan"); account = orig.V("_account"); }
+            if (pan == "" && account == "" && orig != null) { pan = orig.Value("_pan"); account = orig.Value("_account"); }
             var track1 = Regex.Match(Tag(req, "trackdata"), @"\^([^/^]*)/([^^]*)\^");
-            if (track1.Success && t.V("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
-            if (orig != null && t.V("lastname") == "") { t["firstname"] = orig.V("firstname"); t["lastname"] = orig.V("lastname"); }
+            if (track1.Success && t.Value("lastname") == "") { t["lastname"] = track1.Groups[1].Value.Trim(); t["firstname"] = track1.Groups[2].Value.Trim(); }
+            if (orig != null && t.Value("lastname") == "") { t["firstname"] = orig.Value("firstname"); t["lastname"] = orig.Value("lastname"); }
             // A check BALANCE (ECC) names no account but a report day (its reportdate, CCYYMMDD): the site's checks
             // of that day are counted and netted into the messages of its ECCresponse.
             string reportdate = Tag(req, "reportdate");
             if (type == "BALANCE" && pan == "" && account == "" && reportdate.Length == 8)
             {
-                var day = transactions.Where(r => r.V("siteid") == Attr(site, "siteid") && r.V("cardtype") == "CHECK" && r.V("transactiondate").StartsWith(reportdate.Substring(4, 2) + "/" + reportdate.Substring(6, 2) + "/" + reportdate.Substring(0, 4))).ToList();
-                return Ok(path, "<ECCresponse>" + X("message1", day.Count + " checks") + X("message2", "Net " + Money(Net(day))) + X("message3", "Site " + Attr(site, "siteid")) + "</ECCresponse>");
+                var day = transactions.Where(r => r.Value("siteid") == Attr(site, "siteid") && r.Value("cardtype") == "CHECK" && r.Value("transactiondate").StartsWith(reportdate.Substring(4, 2) + "/" + reportdate.Substring(6, 2) + "/" + reportdate.Substring(0, 4))).ToList();
+                return Ok(path, "<ECCresponse>" + Xml("message1", day.Count + " checks") + Xml("message2", "Net " + Money(Net(day))) + Xml("message3", "Site " + Attr(site, "siteid")) + "</ECCresponse>");
             }
             if (pan == "" && account == "") return Error(path, "No card or account data");
 
@@ -168,7 +168,7 @@ namespace GatewayServer
                 t["checkno"] = Tag(req, "checkno"); t["checkid"] = Id(checkIds, account); t["cardtype"] = "CHECK";
             }
 
-            decimal amount = type == "VOID" ? D(orig.V("amount")) : D(Tag(req, "amount"));
+            decimal amount = type == "VOID" ? ToDecimal(orig.Value("amount")) : ToDecimal(Tag(req, "amount"));
             if (type != "BALANCE" && type != "DEACTIVATE" && amount <= 0) return Error(path, "Invalid amount");
             if (type == "FORCE" && Tag(req, "authcode") == "" && orig == null) return Error(path, "A FORCE needs an authcode");
             if (new[] { "BALANCE", "ACTIVATE", "DEACTIVATE", "REDEEM", "REPLACE" }.Contains(type) && kind != "Gift") return Error(path, "Not a gift card");
@@ -176,7 +176,7 @@ namespace GatewayServer
             int id = nextGateId++;
             t["gateid"] = id.ToString();
             t["transactiondate"] = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-            t["batchno"] = OpenBatchNo(I(t["siteid"])).ToString();
+            t["batchno"] = OpenBatchNo(ToInt(t["siteid"])).ToString();
             t["amount"] = Money(amount);
 
             string approved = kind == "Business" ? "B" : "Y", message = "APPROVED";
@@ -192,7 +192,7 @@ namespace GatewayServer
                 giftBalances.TryGetValue(pan, out decimal balance);
                 if (type == "ACTIVATE" || type == "CREDIT" || type == "REPLACE") balance += amount;
                 else if (type == "DEACTIVATE") balance = 0;
-                else if (type == "VOID") balance += orig.V("transtype") == "CREDIT" || orig.V("transtype") == "ACTIVATE" ? -amount : amount;
+                else if (type == "VOID") balance += orig.Value("transtype") == "CREDIT" || orig.Value("transtype") == "ACTIVATE" ? -amount : amount;
                 else if (type == "SALE" || type == "AUTH" || type == "FORCE" || type == "REDEEM")
                 {
                     if (balance >= amount) balance -= amount;
@@ -217,13 +217,13 @@ namespace GatewayServer
             transactions.Add(t);
 
             string emv = Tag(req, "emvtags") == "" ? "" : "8A02" + (approved == "N" ? "3035" : "3030");
-            string block = X("authcode", t["authcode"]) + X("approved", approved) + X("cvv2reply", t["cvv2reply"]) + X("avsreply", t["avsreply"]) +
-                           X("gateid", id) + X("corporatecardindicator", kind == "Business" ? "Y" : "N") + X("invoiceno", t["clienttransref"]) +
-                           X("firstname", t["firstname"]) + X("lastname", t["lastname"]) + X("cardtype", t["cardtype"]) +
-                           X("last4", number.Length >= 4 ? number.Substring(number.Length - 4) : number) +
-                           X("expmonth", Tag(req, "expmonth")) + X("expyear", Tag(req, "expyear")) +
-                           X("processor_token", pan != "" ? "TK" + t["cardid"] : "") + X("approvedamt", approved == "N" ? "" : Money(approvedAmt)) +
-                           X("bal", bal) + X("emvreplytags", emv);
+            string block = Xml("authcode", t["authcode"]) + Xml("approved", approved) + Xml("cvv2reply", t["cvv2reply"]) + Xml("avsreply", t["avsreply"]) +
+                           Xml("gateid", id) + Xml("corporatecardindicator", kind == "Business" ? "Y" : "N") + Xml("invoiceno", t["clienttransref"]) +
+                           Xml("firstname", t["firstname"]) + Xml("lastname", t["lastname"]) + Xml("cardtype", t["cardtype"]) +
+                           Xml("last4", number.Length >= 4 ? number.Substring(number.Length - 4) : number) +
+                           Xml("expmonth", Tag(req, "expmonth")) + Xml("expyear", Tag(req, "expyear")) +
+                           Xml("processor_token", pan != "" ? "TK" + t["cardid"] : "") + Xml("approvedamt", approved == "N" ? "" : Money(approvedAmt)) +
+                           Xml("bal", bal) + Xml("emvreplytags", emv);
             return Reply(approved == "N" ? "ERROR" : "SUCCESS", approved == "N" ? "2" : "0", message, path, block);
         }
 
@@ -231,21 +231,21 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            XElement site = Site(user, I(F(form, "siteid")));
-            if (site == null) return Error(path, "Site " + F(form, "siteid") + " is not available to this user");
-            int siteid = I(F(form, "siteid")), batchno = OpenBatchNo(siteid);
-            if (F(form, "batchnumber") != "" && I(F(form, "batchnumber")) != batchno) return Error(path, "Batch " + F(form, "batchnumber") + " is not the open batch");
-            var rows = transactions.Where(t => t.V("siteid") == siteid.ToString() && t.V("batchno") == batchno.ToString() && t.V("_closed") == "").ToList();
+            XElement site = Site(user, ToInt(Field(form, "siteid")));
+            if (site == null) return Error(path, "Site " + Field(form, "siteid") + " is not available to this user");
+            int siteid = ToInt(Field(form, "siteid")), batchno = OpenBatchNo(siteid);
+            if (Field(form, "batchnumber") != "" && ToInt(Field(form, "batchnumber")) != batchno) return Error(path, "Batch " + Field(form, "batchnumber") + " is not the open batch");
+            var rows = transactions.Where(t => t.Value("siteid") == siteid.ToString() && t.Value("batchno") == batchno.ToString() && t.Value("_closed") == "").ToList();
             rows.ForEach(t => t["_closed"] = (closedBatches.Count + 1).ToString());
-            var counted = rows.Where(t => Counted(t) && (t.V("transtype") == "SALE" || t.V("transtype") == "FORCE" || t.V("transtype") == "CREDIT")).ToList();
+            var counted = rows.Where(t => Counted(t) && (t.Value("transtype") == "SALE" || t.Value("transtype") == "FORCE" || t.Value("transtype") == "CREDIT")).ToList();
             var batch = new Row
             {
                 ["ID"] = (closedBatches.Count + 1).ToString(), ["BatchDate"] = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture),
                 ["MerchantID"] = Attr(site, "merchantid"), ["BatchNumber"] = batchno.ToString(), ["RecordCount"] = counted.Count.ToString(),
-                ["Amount"] = Money(Net(rows)), ["SalesCount"] = counted.Count(t => t.V("transtype") != "CREDIT").ToString(),
-                ["SalesAmount"] = Money(Net(counted.Where(t => t.V("transtype") != "CREDIT"))),
-                ["RefundCount"] = counted.Count(t => t.V("transtype") == "CREDIT").ToString(),
-                ["RefundAmount"] = Money(-Net(counted.Where(t => t.V("transtype") == "CREDIT"))),
+                ["Amount"] = Money(Net(rows)), ["SalesCount"] = counted.Count(t => t.Value("transtype") != "CREDIT").ToString(),
+                ["SalesAmount"] = Money(Net(counted.Where(t => t.Value("transtype") != "CREDIT"))),
+                ["RefundCount"] = counted.Count(t => t.Value("transtype") == "CREDIT").ToString(),
+                ["RefundAmount"] = Money(-Net(counted.Where(t => t.Value("transtype") == "CREDIT"))),
                 ["ResponseCode"] = "A", ["ResponseText"] = "ACCEPTED", ["ErrorCodes"] = "", ["ErrorData"] = "", ["_siteid"] = siteid.ToString()
             };
             closedBatches.Add(batch);
@@ -254,7 +254,7 @@ namespace GatewayServer
         }
 
         private static string BatchXml(Row b, string element) =>
-            "<" + element + ">" + string.Concat(b.Where(kv => !kv.Key.StartsWith("_")).Select(kv => X(kv.Key, kv.Value))) + "</" + element + ">";
+            "<" + element + ">" + string.Concat(b.Where(kv => !kv.Key.StartsWith("_")).Select(kv => Xml(kv.Key, kv.Value))) + "</" + element + ">";
 
         #endregion
 
@@ -264,10 +264,10 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            Row t = Find(user, I(F(form, "gateid")));
-            if (t == null) return Error(path, "Transaction " + F(form, "gateid") + " not found");
-            t["_completion"] = F(form, "emvtags");
-            return Ok(path, X("gateid", t.V("gateid")), "Completion recorded");
+            Row t = Find(user, ToInt(Field(form, "gateid")));
+            if (t == null) return Error(path, "Transaction " + Field(form, "gateid") + " not found");
+            t["_completion"] = Field(form, "emvtags");
+            return Ok(path, Xml("gateid", t.Value("gateid")), "Completion recorded");
         }
 
         /// <summary>The site and card number of a card-level request; null site when refused.</summary>
@@ -276,12 +276,12 @@ namespace GatewayServer
             pan = "";
             XElement user = User(form);
             if (user == null) return null;
-            int siteid = I(F(form, "siteid"));
-            XElement site = Site(user, siteid > 0 ? siteid : I(Attr(user, "defaultsiteid")));
-            Row earlier = I(F(form, "gateid")) > 0 ? Find(user, I(F(form, "gateid"))) : null;
-            pan = Pan(F(form, "cardnumber"), F(form, "trackdata"));
-            if (pan == "") pan = EmvPan(F(form, "emvtags"));
-            if (pan == "" && earlier != null) pan = earlier.V("_pan");
+            int siteid = ToInt(Field(form, "siteid"));
+            XElement site = Site(user, siteid > 0 ? siteid : ToInt(Attr(user, "defaultsiteid")));
+            Row earlier = ToInt(Field(form, "gateid")) > 0 ? Find(user, ToInt(Field(form, "gateid"))) : null;
+            pan = Pan(Field(form, "cardnumber"), Field(form, "trackdata"));
+            if (pan == "") pan = EmvPan(Field(form, "emvtags"));
+            if (pan == "" && earlier != null) pan = earlier.Value("_pan");
             return site;
         }
 
@@ -296,15 +296,15 @@ namespace GatewayServer
         {
             XElement site = CardRequest(form, out string pan);
             if (site == null) return Error(path, "Invalid username, password or site");
-            decimal amount = D(F(form, "amount"));
-            string kind = Kind(pan), type = F(form, "transtype").ToUpperInvariant();
+            decimal amount = ToDecimal(Field(form, "amount"));
+            string kind = Kind(pan), type = Field(form, "transtype").ToUpperInvariant();
             bool applies = Yes(Attr(site, "surcharge_active")) && pan != "" && (kind == "Credit" || kind == "Business")
                            && (type == "" || type == "SALE" || type == "AUTH" || type == "FORCE");
-            decimal pct = applies ? D(CardType(pan) == "AMEX" && Attr(site, "amex_percentage") != "" ? Attr(site, "amex_percentage") : Attr(site, "surcharge_percentage")) : 0m;
+            decimal pct = applies ? ToDecimal(CardType(pan) == "AMEX" && Attr(site, "amex_percentage") != "" ? Attr(site, "amex_percentage") : Attr(site, "surcharge_percentage")) : 0m;
             decimal surcharge = Math.Round(amount * pct / 100m, 2, MidpointRounding.AwayFromZero);
             string message = applies ? "A " + Money(pct) + "% surcharge of " + Money(surcharge) + " applies" : "No surcharge applies";
             // amount is the total to charge, the surcharge included.
-            return Ok(path, X("amount", Money(amount + surcharge)) + X("surcharge", Money(surcharge)) + X("surcharge_message", message));
+            return Ok(path, Xml("amount", Money(amount + surcharge)) + Xml("surcharge", Money(surcharge)) + Xml("surcharge_message", message));
         }
 
         private string ConvenienceFee(string path, NameValueCollection form)
@@ -312,12 +312,12 @@ namespace GatewayServer
             XElement site = CardRequest(form, out string pan);
             if (site == null) return Error(path, "Invalid username, password or site");
             bool applies = Yes(Attr(site, "conveniencefee_enabled"));
-            decimal fee = applies ? D(Attr(site, "conveniencefee_amount")) : 0m;
+            decimal fee = applies ? ToDecimal(Attr(site, "conveniencefee_amount")) : 0m;
             string label = Attr(site, "conveniencefee_receiptlabel") == "" ? "Convenience Fee:" : Attr(site, "conveniencefee_receiptlabel");
             // amount is the total to charge, the fee included.
-            return Ok(path, X("amount", Money(D(F(form, "amount")) + fee)) + X("conveniencefee", Money(fee)) +
-                            X("conveniencefee_message", applies ? "A convenience fee of " + Money(fee) + " applies" : "No convenience fee applies") +
-                            X("conveniencefee_receiptlabel", label));
+            return Ok(path, Xml("amount", Money(ToDecimal(Field(form, "amount")) + fee)) + Xml("conveniencefee", Money(fee)) +
+                            Xml("conveniencefee_message", applies ? "A convenience fee of " + Money(fee) + " applies" : "No convenience fee applies") +
+                            Xml("conveniencefee_receiptlabel", label));
         }
 
         private string BinCount(string path, NameValueCollection form)
@@ -327,8 +327,8 @@ namespace GatewayServer
             if (pan == "") return Error(path, "No card data");
             var kinds = Kinds(pan).DefaultIfEmpty("Credit").ToList();
             string counts = string.Concat(new[] { "Debit", "Check", "Credit", "Prepaid", "Business", "International", "Gift", "EBT", "Health", "WIC" }
-                .Select(k => X(k + "Count", kinds.Count(x => x == k))));
-            return Ok(path, X("message", "BIN " + pan.Substring(0, Math.Min(6, pan.Length)) + ": " + string.Join(", ", kinds)) + X("NRecords", kinds.Count) + counts);
+                .Select(k => Xml(k + "Count", kinds.Count(x => x == k))));
+            return Ok(path, Xml("message", "BIN " + pan.Substring(0, Math.Min(6, pan.Length)) + ": " + string.Join(", ", kinds)) + Xml("NRecords", kinds.Count) + counts);
         }
 
         private string HealthCard(string path, NameValueCollection form)
@@ -337,7 +337,7 @@ namespace GatewayServer
             if (site == null) return Error(path, "Invalid username, password or site");
             if (pan == "") return Error(path, "No card data");
             bool health = Kinds(pan).Contains("Health");
-            return Ok(path, X("message", health ? "Health card" : "Not a health card") + X("NRecords", Kinds(pan).Count()) + X("HealthCard", health ? "Yes" : "No"));
+            return Ok(path, Xml("message", health ? "Health card" : "Not a health card") + Xml("NRecords", Kinds(pan).Count()) + Xml("HealthCard", health ? "Yes" : "No"));
         }
 
         #endregion
@@ -347,42 +347,42 @@ namespace GatewayServer
         /// <summary>Transactions of the user's clients, of one site unless siteid is 0, within the form's dates.</summary>
         private IEnumerable<Row> Ranged(XElement user, NameValueCollection form)
         {
-            DateTime start = Date(F(form, "startdate")) ?? DateTime.MinValue, end = Date(F(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
-            int siteid = I(F(form, "siteid")), clientid = I(F(form, "clientid"));
-            return Visible(user).Where(t => (siteid == 0 || t.V("siteid") == siteid.ToString()) && (clientid == 0 || t.V("clientid") == clientid.ToString()))
-                .Where(t => { DateTime d = Date(t.V("transactiondate")).Value; return d >= start && d < end; });
+            DateTime start = Date(Field(form, "startdate")) ?? DateTime.MinValue, end = Date(Field(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
+            int siteid = ToInt(Field(form, "siteid")), clientid = ToInt(Field(form, "clientid"));
+            return Visible(user).Where(t => (siteid == 0 || t.Value("siteid") == siteid.ToString()) && (clientid == 0 || t.Value("clientid") == clientid.ToString()))
+                .Where(t => { DateTime d = Date(t.Value("transactiondate")).Value; return d >= start && d < end; });
         }
 
         private string Search(string path, NameValueCollection form)
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            string s = F(form, "searchxml");
+            string s = Field(form, "searchxml");
             var rows = Ranged(user, new NameValueCollection(form) { ["siteid"] = Tag(s, "siteid"), ["clientid"] = Tag(s, "clientid") }).Select(Searched);
             // With reverseorder (newest first) a gateid is where a page starts: that ticket and older ones; else it and newer ones.
             bool reverse = Yes(Tag(s, "reverseorder"));
-            int from = I(Tag(s, "gateid"));
-            if (from > 0) rows = rows.Where(t => reverse ? I(t.V("gateid")) <= from : I(t.V("gateid")) >= from);
+            int from = ToInt(Tag(s, "gateid"));
+            if (from > 0) rows = rows.Where(t => reverse ? ToInt(t.Value("gateid")) <= from : ToInt(t.Value("gateid")) >= from);
             if (Tag(s, "paymenttype") != "") rows = rows.Where(t => string.Equals(PaymentType(t), Tag(s, "paymenttype"), StringComparison.OrdinalIgnoreCase));
             foreach (string tag in new[] { "transtype", "approved", "clienttransref", "cardid", "recurid", "state", "zip" })
             {
                 string want = Tag(s, tag);
-                if (want != "" && want != "0") rows = rows.Where(t => string.Equals(t.V(tag), want, StringComparison.OrdinalIgnoreCase));
+                if (want != "" && want != "0") rows = rows.Where(t => string.Equals(t.Value(tag), want, StringComparison.OrdinalIgnoreCase));
             }
             foreach (string tag in new[] { "firstname", "lastname", "city", "company", "email" })
             {
                 string want = Tag(s, tag);
-                if (want != "") rows = rows.Where(t => t.V(tag).IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0);
+                if (want != "") rows = rows.Where(t => t.Value(tag).IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0);
             }
-            if (Tag(s, "server") != "") rows = rows.Where(t => string.Equals(t.V("clerkname"), Tag(s, "server"), StringComparison.OrdinalIgnoreCase));
-            if (Tag(s, "amount") != "") rows = rows.Where(t => D(t.V("amount")) == D(Tag(s, "amount")));
+            if (Tag(s, "server") != "") rows = rows.Where(t => string.Equals(t.Value("clerkname"), Tag(s, "server"), StringComparison.OrdinalIgnoreCase));
+            if (Tag(s, "amount") != "") rows = rows.Where(t => ToDecimal(t.Value("amount")) == ToDecimal(Tag(s, "amount")));
             string digits = Regex.Replace(Tag(s, "cardnumber") + Tag(s, "cardpart"), "[^0-9]", "");
-            if (digits.Length >= 4) rows = rows.Where(t => (t.V("_pan") + t.V("_account")).EndsWith(digits.Substring(digits.Length - 4)));
-            if (Yes(Tag(s, "hide_voids"))) rows = rows.Where(t => t.V("voided") != "Yes" && t.V("transtype") != "VOID");
+            if (digits.Length >= 4) rows = rows.Where(t => (t.Value("_pan") + t.Value("_account")).EndsWith(digits.Substring(digits.Length - 4)));
+            if (Yes(Tag(s, "hide_voids"))) rows = rows.Where(t => t.Value("voided") != "Yes" && t.Value("transtype") != "VOID");
             var list = rows.ToList();
             if (reverse) list.Reverse();
-            if (I(F(form, "maxrecords")) > 0) list = list.Take(I(F(form, "maxrecords"))).ToList();
-            if (F(form, "recordcountonly") == "true") return Ok(path, "<Transactions>" + X("recordcount", list.Count) + "</Transactions>");
+            if (ToInt(Field(form, "maxrecords")) > 0) list = list.Take(ToInt(Field(form, "maxrecords"))).ToList();
+            if (Field(form, "recordcountonly") == "true") return Ok(path, "<Transactions>" + Xml("recordcount", list.Count) + "</Transactions>");
             return Ok(path, "<Transactions>" + string.Concat(list.Select(t => RowXml(t, "Transaction"))) + "</Transactions>");
         }
 
@@ -391,28 +391,28 @@ namespace GatewayServer
         {
             var row = new Row();
             foreach (var field in t) row[field.Key] = field.Value;
-            if (row.V("approved") == "B") row["approved"] = "Y";
+            if (row.Value("approved") == "B") row["approved"] = "Y";
             return row;
         }
 
         /// <summary>The payment type a search names a row by: Check, Gift, EBT, Loyalty or Credit.</summary>
         private string PaymentType(Row t) =>
-            t.V("cardtype") == "CHECK" ? "Check" : new[] { "Gift", "EBT", "Loyalty" }.FirstOrDefault(k => k == Kind(t.V("_pan"))) ?? "Credit";
+            t.Value("cardtype") == "CHECK" ? "Check" : new[] { "Gift", "EBT", "Loyalty" }.FirstOrDefault(k => k == Kind(t.Value("_pan"))) ?? "Credit";
 
         private string Details(string path, NameValueCollection form)
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            Row t = Find(user, I(F(form, "gateid")));
-            return t == null ? Error(path, "Transaction " + F(form, "gateid") + " not found") : Ok(path, RowXml(t, "Transaction"));
+            Row t = Find(user, ToInt(Field(form, "gateid")));
+            return t == null ? Error(path, "Transaction " + Field(form, "gateid") + " not found") : Ok(path, RowXml(t, "Transaction"));
         }
 
         private string OpenBatch(string path, NameValueCollection form)
         {
             XElement user = User(form);
-            if (user == null || Site(user, I(F(form, "siteid"))) == null) return Error(path, "Invalid username, password or site");
-            string siteid = F(form, "siteid"), batchno = OpenBatchNo(I(siteid)).ToString();
-            var rows = transactions.Where(t => t.V("siteid") == siteid && t.V("batchno") == batchno && t.V("_closed") == "");
+            if (user == null || Site(user, ToInt(Field(form, "siteid"))) == null) return Error(path, "Invalid username, password or site");
+            string siteid = Field(form, "siteid"), batchno = OpenBatchNo(ToInt(siteid)).ToString();
+            var rows = transactions.Where(t => t.Value("siteid") == siteid && t.Value("batchno") == batchno && t.Value("_closed") == "");
             return Ok(path, "<openbatchreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</openbatchreport>");
         }
 
@@ -420,7 +420,7 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            var rows = Ranged(user, form).Where(t => t.V("transtype") == "AUTH" && Counted(t) && t.V("_captured") == "");
+            var rows = Ranged(user, form).Where(t => t.Value("transtype") == "AUTH" && Counted(t) && t.Value("_captured") == "");
             return Ok(path, "<openauthreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</openauthreport>");
         }
 
@@ -428,18 +428,18 @@ namespace GatewayServer
         {
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
-            int siteid = I(F(form, "siteid"));
-            var rows = Visible(user).Where(t => t.V("_closed") == F(form, "batchid") && (siteid == 0 || t.V("siteid") == siteid.ToString()));
+            int siteid = ToInt(Field(form, "siteid"));
+            var rows = Visible(user).Where(t => t.Value("_closed") == Field(form, "batchid") && (siteid == 0 || t.Value("siteid") == siteid.ToString()));
             return Ok(path, "<closebatchreport>" + string.Concat(rows.Select(t => RowXml(t, "BatchTransaction"))) + "</closebatchreport>");
         }
 
         private IEnumerable<Row> Batches(XElement user, NameValueCollection form)
         {
-            DateTime start = Date(F(form, "startdate")) ?? DateTime.MinValue, end = Date(F(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
+            DateTime start = Date(Field(form, "startdate")) ?? DateTime.MinValue, end = Date(Field(form, "enddate"))?.AddDays(1) ?? DateTime.MaxValue;
             var sites = Sites(user).Select(s => (string)s.Attribute("siteid")).ToList();
-            int siteid = I(F(form, "siteid"));
-            return closedBatches.Where(b => sites.Contains(b.V("_siteid")) && (siteid == 0 || b.V("_siteid") == siteid.ToString()))
-                .Where(b => { DateTime d = Date(b.V("BatchDate")).Value; return d >= start && d < end && I(b.V("ID")) > I(F(form, "previousbatchid")); });
+            int siteid = ToInt(Field(form, "siteid"));
+            return closedBatches.Where(b => sites.Contains(b.Value("_siteid")) && (siteid == 0 || b.Value("_siteid") == siteid.ToString()))
+                .Where(b => { DateTime d = Date(b.Value("BatchDate")).Value; return d >= start && d < end && ToInt(b.Value("ID")) > ToInt(Field(form, "previousbatchid")); });
         }
 
         private string BatchHistory(string path, NameValueCollection form, string list, string element)
@@ -454,7 +454,7 @@ namespace GatewayServer
             XElement user = User(form);
             if (user == null) return Error(path, "Invalid username or password");
             var b = Batches(user, form).ToList();
-            return Ok(path, X("batches", b.Count) + X("recordcount", b.Sum(x => I(x.V("RecordCount")))) + X("amount", Money(b.Sum(x => D(x.V("Amount"))))));
+            return Ok(path, Xml("batches", b.Count) + Xml("recordcount", b.Sum(x => ToInt(x.Value("RecordCount")))) + Xml("amount", Money(b.Sum(x => ToDecimal(x.Value("Amount"))))));
         }
 
         private string DailySummary(string path, NameValueCollection form)
@@ -463,15 +463,15 @@ namespace GatewayServer
             if (user == null) return Error(path, "Invalid username or password");
             var rows = Ranged(user, form).Where(Counted).ToList();
             Func<Func<Row, bool>, string> net = pick => Money(Net(rows.Where(pick)));
-            return Ok(path, X("totaltransactions", rows.Count) + X("salesamount", Money(Net(rows.Where(t => t.V("transtype") != "CREDIT")))) +
-                X("creditamount", Money(-Net(rows.Where(t => t.V("transtype") == "CREDIT")))) + X("netamount", Money(Net(rows))) +
-                X("netvisa", net(t => t.V("cardtype") == "VISA")) + X("netmastercard", net(t => t.V("cardtype") == "MC")) +
-                X("netamex", net(t => t.V("cardtype") == "AMEX")) + X("netdiscover", net(t => t.V("cardtype") == "DISC")) +
-                X("netdiners", net(t => t.V("cardtype") == "DINERS")) + X("netjcb", net(t => t.V("cardtype") == "JCB")) +
-                X("netpindebit", net(t => Kind(t.V("_pan")) == "Debit" && t.V("_pan") != "")) +
-                X("netpaperchecks", net(t => t.V("cardtype") == "CHECK" && t.V("checkno") != "")) +
-                X("netelectronicchecks", net(t => t.V("cardtype") == "CHECK" && t.V("checkno") == "")) +
-                X("netgiftcards", net(t => t.V("cardtype") == "GIFT")));
+            return Ok(path, Xml("totaltransactions", rows.Count) + Xml("salesamount", Money(Net(rows.Where(t => t.Value("transtype") != "CREDIT")))) +
+                Xml("creditamount", Money(-Net(rows.Where(t => t.Value("transtype") == "CREDIT")))) + Xml("netamount", Money(Net(rows))) +
+                Xml("netvisa", net(t => t.Value("cardtype") == "VISA")) + Xml("netmastercard", net(t => t.Value("cardtype") == "MC")) +
+                Xml("netamex", net(t => t.Value("cardtype") == "AMEX")) + Xml("netdiscover", net(t => t.Value("cardtype") == "DISC")) +
+                Xml("netdiners", net(t => t.Value("cardtype") == "DINERS")) + Xml("netjcb", net(t => t.Value("cardtype") == "JCB")) +
+                Xml("netpindebit", net(t => Kind(t.Value("_pan")) == "Debit" && t.Value("_pan") != "")) +
+                Xml("netpaperchecks", net(t => t.Value("cardtype") == "CHECK" && t.Value("checkno") != "")) +
+                Xml("netelectronicchecks", net(t => t.Value("cardtype") == "CHECK" && t.Value("checkno") == "")) +
+                Xml("netgiftcards", net(t => t.Value("cardtype") == "GIFT")));
         }
 
         #endregion
