@@ -11,7 +11,7 @@ namespace PribeNex.Tests.TaldeToParts
     public class ReportsImagesLoginTests : IClassFixture<GatewayFixture>
     {
         private readonly global::TaldeTo.TaldeTo taldeTo;
-        private const string U = GatewayFixture.User, P = GatewayFixture.Password;
+        private const string User = GatewayFixture.User, Password = GatewayFixture.Password;
 
         public ReportsImagesLoginTests(GatewayFixture fx)
         {
@@ -30,12 +30,12 @@ namespace PribeNex.Tests.TaldeToParts
         {
             int gateid = Sale("4111111111119876", "7.25");
             var search = taldeTo.Reports.SearchTransactions(new Reports.SearchTransactionsRequest
-            { username = U, password = P, siteid = GatewayFixture.Site, cardpart = "9876" });
+            { username = User, password = Password, siteid = GatewayFixture.Site, cardpart = "9876" });
             Assert.Equal("SUCCESS", search.response);
             var row = Assert.Single(search.transactions);
             Assert.Equal(gateid, row.gateid);
 
-            var details = taldeTo.Reports.GetTransactionDetails(new Reports.GetTransactionDetailsRequest(U, P, gateid));
+            var details = taldeTo.Reports.GetTransactionDetails(new Reports.GetTransactionDetailsRequest(User, Password, gateid));
             Assert.Equal("7.25", details.transaction.amount);
             Assert.Equal("Lovelace", details.transaction.lastname);
             Assert.Equal("************9876", details.transaction.cardnumber);
@@ -56,15 +56,15 @@ namespace PribeNex.Tests.TaldeToParts
                 bmp.Save(ms, ImageFormat.Png);
                 png = Convert.ToBase64String(ms.ToArray());
             }
-            var upload = taldeTo.Images.UploadSignature(new Images.UploadSignatureRequest(U, P, GatewayFixture.Site, gateid, "PNG", png));
+            var upload = taldeTo.Images.UploadSignature(new Images.UploadSignatureRequest(User, Password, GatewayFixture.Site, gateid, "PNG", png));
             Assert.Equal("SUCCESS", upload.response);
 
-            var image = taldeTo.Images.GetSignatureImage(new Images.GetSignatureImageRequest(U, P, gateid, "PNG", 120, 40, 1, false, 2, true, false));
+            var image = taldeTo.Images.GetSignatureImage(new Images.GetSignatureImageRequest(User, Password, gateid, "PNG", 120, 40, 1, false, 2, true, false));
             Assert.Equal("Success", image.response);
             Assert.Equal(120, image.image.Width);
             Assert.Equal(40, image.image.Height);
 
-            var none = taldeTo.Images.GetSignatureImage(new Images.GetSignatureImageRequest(U, P, gateid + 1, "PNG", 120, 40, 1, false, 2, true, false));
+            var none = taldeTo.Images.GetSignatureImage(new Images.GetSignatureImageRequest(User, Password, gateid + 1, "PNG", 120, 40, 1, false, 2, true, false));
             Assert.Null(none.image);
             Assert.Equal("Error", none.response);
         }
@@ -73,18 +73,18 @@ namespace PribeNex.Tests.TaldeToParts
         public void ReceiptIsWrittenFromTheTransactionAndSent()
         {
             int gateid = Sale("4111111111111111", "15.00");
-            var receipt = taldeTo.Images.GetReceipt(new Images.GetReceiptRequest(U, P, gateid));
+            var receipt = taldeTo.Images.GetReceipt(new Images.GetReceiptRequest(User, Password, gateid));
             Assert.Equal("Success", receipt.response);
             Assert.Contains("Harbor Street Market", receipt.receipttext);
             Assert.Contains("AMOUNT: 15.00", receipt.receipttext);
             Assert.Contains("GATEID: " + gateid, receipt.receipttext);
 
-            var sent = taldeTo.Images.SendReceipt(new Images.SendReceiptRequest(U, P, gateid, "No", "", "Yes", "", "No", ""));
+            var sent = taldeTo.Images.SendReceipt(new Images.SendReceiptRequest(User, Password, gateid, "No", "", "Yes", "", "No", ""));
             Assert.Equal("SUCCESS", sent.response);
             Assert.Equal("SUCCESS", sent.email_result.status);
             Assert.Contains("ada@example.com", sent.email_result.info);
 
-            var sms = taldeTo.Images.SendReceipt(new Images.SendReceiptRequest(U, P, gateid, "Yes", "", "No", "", "No", ""));
+            var sms = taldeTo.Images.SendReceipt(new Images.SendReceiptRequest(User, Password, gateid, "Yes", "", "No", "", "No", ""));
             Assert.Equal("SUCCESS", sms.response);
             Assert.Equal("ERROR", sms.sms_result.status);
             Assert.Equal("", sms.email_result.status);
@@ -93,16 +93,16 @@ namespace PribeNex.Tests.TaldeToParts
         [Fact]
         public void LoginReturnsTheUsersSettingsClientsAndSites()
         {
-            var settings = taldeTo.Login.GetUserSettings(U, P);
+            var settings = taldeTo.Login.GetUserSettings(User, Password);
             Assert.Equal("SUCCESS", settings.response);
             Assert.Equal("A", settings.usertype);
             Assert.True(settings.allowcredit);
             Assert.Equal(GatewayFixture.Site, settings.defaultsiteid);
 
-            var clients = taldeTo.Login.GetUserClients(U, P);
+            var clients = taldeTo.Login.GetUserClients(User, Password);
             Assert.Equal(new[] { "1001", "1002" }, clients.clients.Select(c => c.clientid));
 
-            var sites = taldeTo.Login.GetUserClientSite(U, P, GatewayFixture.Client, 0);
+            var sites = taldeTo.Login.GetUserClientSite(User, Password, GatewayFixture.Client, 0);
             Assert.Equal(new[] { 2001, 2002 }, sites.sites.Select(s => s.siteid));
             Assert.Equal("Harbor Street Market", sites.sites[0].dba);
             Assert.Equal("3.00", sites.sites[0].surcharge_percentage);
@@ -112,7 +112,7 @@ namespace PribeNex.Tests.TaldeToParts
         [Fact]
         public void LoginRefusesUnknownUsersAndOtherClients()
         {
-            Assert.Equal("ERROR", taldeTo.Login.GetUserSettings(U, "wrong").response);
+            Assert.Equal("ERROR", taldeTo.Login.GetUserSettings(User, "wrong").response);
             Assert.Equal("ERROR", taldeTo.Login.GetUserClientSite("clerk", "Clerk#2024", 1002, 0).response);
         }
     }
