@@ -1,5 +1,5 @@
 // Stand-in for the IDTech reader SDK's Common helpers (IDTechSDK.dll, not in the tree or on NuGet):
-// only the hex and tag encoders that 001_Augusta calls.
+// only the hex and tag encoders that Augusta calls.
 using System;
 using System.Collections.Generic;
 
