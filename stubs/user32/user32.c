@@ -1,4 +1,4 @@
-/* Stand-in for the few user32 window functions that 022_PribeNex calls through
+/* Stand-in for the few user32 window functions that PribeNex calls through
  * [DllImport("user32.dll")] (cFormSizeManager: ShowWindow, SetActiveWindow, PostMessage, SendMessage;
  * frmEmbeddableForm: SendMessage with WM_SETREDRAW), which Linux lacks. Mono's Windows Forms draws through
  * X11 and has no Win32 window messages, so this plain stand-in only lets those calls return: it changes
