@@ -242,14 +242,7 @@ namespace DeviceFramework
                     // release blocked wait if any
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        try
-                        {
-                            commandFinalizedEvent.Release();
-                        }
-                        catch (SemaphoreFullException)
-                        {
-                            // Another releaser signalled first.
-                        }
+                        ReleaseCommandFinalizedEvent(commandFinalizedEvent);
                     }
                 }
             }
@@ -276,19 +269,26 @@ namespace DeviceFramework
                     // release blocked wait if any
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        try
-                        {
-                            commandFinalizedEvent.Release();
-                        }
-                        catch (SemaphoreFullException)
-                        {
-                            // Another releaser signalled first.
-                        }
+                        ReleaseCommandFinalizedEvent(commandFinalizedEvent);
                     }
                 }
             }
             finally
             {
+            }
+        }
+
+        // Two handlers can both see a count of 0 and release; the later one finds the
+        // semaphore already signalled.
+        private static void ReleaseCommandFinalizedEvent(SemaphoreSlim commandFinalizedEvent)
+        {
+            try
+            {
+                commandFinalizedEvent.Release();
+            }
+            catch (SemaphoreFullException)
+            {
+                // Another releaser signalled first.
             }
         }
 
@@ -304,14 +304,7 @@ namespace DeviceFramework
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
                         this.IsTimeout = true;
-                        try
-                        {
-                            commandFinalizedEvent.Release();
-                        }
-                        catch (SemaphoreFullException)
-                        {
-                            // Another releaser signalled first.
-                        }
+                        ReleaseCommandFinalizedEvent(commandFinalizedEvent);
                     }
                 }
             }
@@ -642,14 +635,7 @@ namespace DeviceFramework
                 {
                     if (commandFinalizedEvent.CurrentCount == 0)
                     {
-                        try
-                        {
-                            commandFinalizedEvent.Release();
-                        }
-                        catch (SemaphoreFullException)
-                        {
-                            // Another releaser signalled first.
-                        }
+                        ReleaseCommandFinalizedEvent(commandFinalizedEvent);
                     }
                 }
             }
