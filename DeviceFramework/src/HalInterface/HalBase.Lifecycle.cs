@@ -360,10 +360,7 @@ namespace HalInterface
                 finally
                 {
                     // Only an explicit Dispose reaches this point and removes the finalizer.
-                    if (disposing)
-                    {
-                        GC.SuppressFinalize(this);
-                    }
+                    GC.SuppressFinalize(this);
 
                     // Indicate that the instance has been disposed.
                     this.Disposed = true;
