@@ -64,16 +64,11 @@ namespace ObviRio
 
         public void Dispose()
         {
-            CancellationTokenSource statusCheckTokenSource;
-            Task statusCheckTaskObj;
+            CancellationTokenSource statusCheckTokenSource = null;
+            Task statusCheckTaskObj = null;
             lock (_txnContextAccess)
             {
-                if (TxnContext == null || TxnContext.StatusCheckTokenSource == null)
-                {
-                    statusCheckTokenSource = null;
-                    statusCheckTaskObj = null;
-                }
-                else
+                if (TxnContext != null && TxnContext.StatusCheckTokenSource != null)
                 {
                     statusCheckTokenSource = TxnContext.StatusCheckTokenSource;
                     statusCheckTaskObj = TxnContext.StatusCheckTaskObj;
