@@ -4,7 +4,8 @@ using RBA_SDK;
 namespace RaldaRio.Commands
 {
     /// <summary>
-    /// Writes tags to the card kernel; the tag list itself is not used in this constructor.
+    /// Writes tags to the card kernel; the tag list goes to the base constructor with the fixed
+    /// request parameters below.
     /// </summary>
     public class EMVSetTagData : CommandEMV
     {
@@ -12,7 +13,7 @@ namespace RaldaRio.Commands
         /// Constructor
         /// </summary>
         public EMVSetTagData( EMVCommandType emvCommandType, List<EMVTag> emvTags )
-            : base( MESSAGE_ID.M33_09_EMV_SET_TAG_DATA, true, CommandDirection.ToDevice )
+            : base( MESSAGE_ID.M33_09_EMV_SET_TAG_DATA, emvTags, true, CommandDirection.ToDevice )
         {
             RequestParameterList = new List<CommandParameter>();
 
