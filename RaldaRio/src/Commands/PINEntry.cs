@@ -18,7 +18,7 @@ namespace RaldaRio.Commands
 			RequestParameterList.Add(new CommandParameter { ParameterId = PARAMETER_ID.P193_ENTRY_VALIDATION, Value = "*" });
 			RequestParameterList.Add(new CommandParameter { ParameterId = PARAMETER_ID.P194_PREFIX, Value = "14" }); // Synchronize
 			RequestParameterList.Add(new CommandParameter { ParameterId = PARAMETER_ID.P195_ACCOUNT_NUMBER, Value = accountNumber });
-			RequestParameterList.Add(new CommandParameter { ParameterId = PARAMETER_ID.P195_ACCOUNT_NUMBER, Value = "pin.K3Z" });
+			RequestParameterList.Add(new CommandParameter { ParameterId = PARAMETER_ID.P196_FORM_NAME, Value = "pin.K3Z" });
 		}
 
 		/// <summary>
