@@ -124,8 +124,8 @@ namespace RaldaRio
                 else {
                     _rbaName = 1;
                 }
-                // The name is the counter as a decimal string, e.g. "1", "2". It is also the
-                // CommandManagers key.
+                // The name is the counter as a decimal string, e.g. "1", "2". Padded to two
+                // digits ("01", "02"), it is also the CommandManagers key.
                 return new RBA_API.RBASDK(_rbaName.ToString(CultureInfo.InvariantCulture));
             }
         }
@@ -146,8 +146,10 @@ namespace RaldaRio
         internal static void Logger(string msg)
         {
             CommandManager rbaInstance;
-            // The rbaName is read from the two characters starting at position 3
-            var init = msg.Substring(3, 2);
+            // The rbaName is the run of digits starting at position 3 ("1", "12", "100"...). It is
+            // looked up as CommandManager keys it, padded to two digits, so "1" is found as "01".
+            int id;
+            var init = int.TryParse(new string(msg.Skip(3).TakeWhile(char.IsDigit).ToArray()), NumberStyles.None, CultureInfo.InvariantCulture, out id) ? id.ToString("D2", CultureInfo.InvariantCulture) : string.Empty;
 
             // Log lines with no matching manager are dropped.
             if (CommandManagers.TryGetValue(init, out rbaInstance))
