@@ -234,7 +234,7 @@ namespace TalroRia
                 // 40.00 is above 30.00 and so enters this branch.
                 if (parsedAmt > state.TotalAmount - state.Cashback)
                 {
-                    cashbackAmt = parsedAmt - state.TotalAmount;
+                    cashbackAmt = parsedAmt - (state.TotalAmount - state.Cashback);
                 }
             }
             else
