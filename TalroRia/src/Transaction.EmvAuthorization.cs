@@ -453,7 +453,7 @@ namespace TalroRia
                     break;
             }
 
-            if (state.SignatureStatus == SignatureStatus.Captured)
+            if (status == SignatureStatus.Captured)
             {
                 if (commandManager.IsIPP || commandManager.IsICM || commandManager.IsIUP)
                     return SignatureStatus.Needed;
