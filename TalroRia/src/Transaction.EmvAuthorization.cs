@@ -115,57 +115,6 @@ namespace TalroRia
 
             #endregion
 
-            // This must run before the 8A and 1011 defaults below, because they depend on
-            // DispositionHost. It may already add a 1011 tag, which stops the EMV default from
-            // adding a second one.
-            SetDispositionHostAndAddResultTags(state, replyEmvTags, reply);
-
-            // Add special tag required by BEG for EMV transactions where
-            // the special tag was not included in the EMV reply tags.
-            if (replyEmvTags.FirstOrDefault(tag => tag != null && tag.TagId.Equals("8A")) == null)
-            {
-                switch (state.DispositionHost)
-                {
-                    case Disposition.Approved:
-
-                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'0', (byte)'0' }));
-                        break;
-
-                    case Disposition.UnableToConnect:
-
-                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'Z', (byte)'3' }));
-                        break;
-
-                    default:
-
-                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'0', (byte)'5' }));
-                        break;
-                }
-            }
-
-            // Add special tag required by BEG for EMV transactions where
-            // the special tag was not included in the EMV reply tags.
-            if (state.CardSource == CardSource.EMV)
-            {
-                // Only Approved and Declined get a default 1011 tag. Other outcomes either
-                // received their own 1011 tag when the disposition was set, or get none.
-                if (replyEmvTags.FirstOrDefault(tag => tag != null && tag.TagId.Equals("1011")) == null)
-                {
-                    switch (state.DispositionHost)
-                    {
-                        case Disposition.Approved:
-
-                            replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'0' }));
-                            break;
-
-                        case Disposition.Declined:
-
-                            replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'5' }));
-                            break;
-                    }
-                }
-            }
-
             #region Extra response property assignments
 
             reply.responseurl = responseParms.GetValue("responseurl|", reply.responseurl);
@@ -253,6 +202,57 @@ namespace TalroRia
             reply.bal = reply.bal = responseParms.GetValue("bal|", reply.bal);
 
             #endregion
+
+            // This must run before the 8A and 1011 defaults below, because they depend on
+            // DispositionHost, and after the partial approval is known above. It may already add a
+            // 1011 tag, which stops the EMV default from adding a second one.
+            SetDispositionHostAndAddResultTags(state, replyEmvTags, reply);
+
+            // Add special tag required by BEG for EMV transactions where
+            // the special tag was not included in the EMV reply tags.
+            if (replyEmvTags.FirstOrDefault(tag => tag != null && tag.TagId.Equals("8A")) == null)
+            {
+                switch (state.DispositionHost)
+                {
+                    case Disposition.Approved:
+
+                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'0', (byte)'0' }));
+                        break;
+
+                    case Disposition.UnableToConnect:
+
+                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'Z', (byte)'3' }));
+                        break;
+
+                    default:
+
+                        replyEmvTags.Add(new EMVTag(0x8A, new[] { (byte)'0', (byte)'5' }));
+                        break;
+                }
+            }
+
+            // Add special tag required by BEG for EMV transactions where
+            // the special tag was not included in the EMV reply tags.
+            if (state.CardSource == CardSource.EMV)
+            {
+                // Only Approved and Declined get a default 1011 tag. Other outcomes either
+                // received their own 1011 tag when the disposition was set, or get none.
+                if (replyEmvTags.FirstOrDefault(tag => tag != null && tag.TagId.Equals("1011")) == null)
+                {
+                    switch (state.DispositionHost)
+                    {
+                        case Disposition.Approved:
+
+                            replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'0' }));
+                            break;
+
+                        case Disposition.Declined:
+
+                            replyEmvTags.Add(new EMVTag(0x1011, new[] { (byte)'0', (byte)'5' }));
+                            break;
+                    }
+                }
+            }
 
             #region entrymode/quickchip
 
