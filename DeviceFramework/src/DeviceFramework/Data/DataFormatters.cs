@@ -472,7 +472,7 @@ namespace DeviceFramework.Data
                 return data;
             }
 
-            return (alignValue == Align.Left
+            return (alignValue == Align.Right
                 ? data.SkipWhile(bt => bt == paddingByte.Value)
                 : data.Reverse().SkipWhile(bt => bt == paddingByte.Value).Reverse()).ToArray();
         }
