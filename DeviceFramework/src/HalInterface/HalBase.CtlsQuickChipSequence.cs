@@ -254,6 +254,8 @@ namespace HalInterface
                         Result = beginSubmitResult,
                         TransactionResult = TransactionResult.Error,
                         SignatureStatus = SignatureStatus.NotNeeded,
+                        DeviceTransactionReply = deviceTransactionReply,
+                        GateId = gateId,
                         DeviceMessage = GetDeviceErrorMessage(beginSubmitResult.Code, locale),
                         HostTags = hostTags
                     };

@@ -196,6 +196,8 @@ namespace HalInterface
                     return new SequenceResponse
                     {
                         Result = result,
+                        DeviceTransactionReply = deviceTransactionReply,
+                        GateId = gateId,
                         TransactionResult = TransactionResult.Error,
                         SignatureStatus = SignatureStatus.NotNeeded,
                         TransactionInitiationResponse = firstGenAcResponse,

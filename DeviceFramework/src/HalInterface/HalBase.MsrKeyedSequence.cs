@@ -313,6 +313,8 @@ namespace HalInterface
                     {
                         Result = response, TransactionResult = TransactionResult.Error,
                         SignatureStatus = SignatureStatus.NotNeeded,
+                        DeviceTransactionReply = serverResponse,
+                        GateId = gateId,
                         DeviceMessage = GetDeviceErrorMessage(response.Code, locale)
                     };
         }
@@ -428,6 +430,8 @@ namespace HalInterface
                         Result = response,
                         TransactionResult = TransactionResult.Error,
                         SignatureStatus = SignatureStatus.NotNeeded,
+                        DeviceTransactionReply = serverResponse,
+                        GateId = gateId,
                         DeviceMessage = GetDeviceErrorMessage(response.Code, locale)
                     };
                 }
