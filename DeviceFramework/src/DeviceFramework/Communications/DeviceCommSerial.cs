@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Management;
 using System.Threading;
@@ -630,16 +631,18 @@ namespace DeviceFramework.Communications
             try
             {
                 Boolean isDataReceivedDuringInterval;
+                Stopwatch waited = Stopwatch.StartNew();
 
                 do
                 {
                     // WaitOne returns true whenever the flush handler completed a read during the
-                    // interval. The loop therefore ends only after one full interval with no data.
-                    // With a 100 ms interval and bytes arriving every 50 ms it keeps waiting, and
-                    // there is no overall limit.
+                    // interval. The loop therefore ends after one full interval with no data, or
+                    // once ten intervals have passed in all, so a device that streams without
+                    // pause (bytes every 50 ms with a 100 ms interval) cannot hold the flush and
+                    // its semaphore forever; what it sent is discarded by the caller.
                     isDataReceivedDuringInterval = DataReceivedDuringFlush.WaitOne(SerialConfig.SilenceIntervalToFlush);
                 }
-                while (isDataReceivedDuringInterval);
+                while (isDataReceivedDuringInterval && waited.ElapsedMilliseconds < 10L * SerialConfig.SilenceIntervalToFlush);
             }
             finally
             {
