@@ -29,6 +29,19 @@ namespace PribeNex.Tests.RalteRenParts
         }
 
         [Fact]
+        public void AVpnIdIsFreeAgainOnceItsConnectionIsClosed()
+        {
+            var request = new NorlaZa.DeviceConnectRequest { DLLclass = "RalteRen", configfile = "RalteRen.ini", connectiontype = "TCPIP", ip = "127.0.0.1", port = terminal.Port, vpn_id = "7001", vpn_username = "clerk" };
+            Assert.Equal("0", hw.Connect(request).responsecode);
+            hw.Disconnect();
+            using (var other = new System.Threading.Semaphore(1, 1, @"Local\UPP:7001"))
+            {
+                Assert.True(other.WaitOne(0));
+                other.Release();
+            }
+        }
+
+        [Fact]
         public void CardDeclinedByTheHostIsReportedAndTheTerminalReset()
         {
             terminal.Pan = "4761739001010002";

@@ -131,9 +131,11 @@ namespace HalInterface
 
         /// <summary>
         /// Held for as long as the connection for that VPN id is kept. Released and disposed in
-        /// DisposeConnectionMutex.
+        /// DisposeConnectionMutex. A semaphore of one, not a Mutex: it is taken on a pool thread
+        /// and released from whichever thread disposes or reconnects, and a semaphore, unlike a
+        /// mutex, may be released by any thread.
         /// </summary>
-        private Mutex ConnectionMutex { get; set; }
+        private Semaphore ConnectionMutex { get; set; }
 
         #endregion
 
@@ -374,9 +376,8 @@ namespace HalInterface
         }
 
         /// <summary>
-        /// Idempotent: returns at once when no mutex is held. ReleaseMutex throws when the current
-        /// thread does not own the mutex, which is ignored so the handle is still disposed and
-        /// cleared.
+        /// Idempotent: returns at once when no mutex is held. A failing Release is ignored so the
+        /// handle is still disposed and cleared.
         /// </summary>
         private void DisposeConnectionMutex()
         {
@@ -387,7 +388,7 @@ namespace HalInterface
 
             try
             {
-                this.ConnectionMutex.ReleaseMutex();
+                this.ConnectionMutex.Release();
             }
             catch (Exception)
             {
@@ -966,8 +967,8 @@ namespace HalInterface
         }
 
         /// <summary>
-        /// Takes a named mutex per VPN id so only one connection per id runs at a time among the
-        /// processes that share the "Local\" namespace. On success the mutex stays in
+        /// Takes a named semaphore of one per VPN id so only one connection per id runs at a time
+        /// among the processes that share the "Local\" namespace. On success it stays in
         /// ConnectionMutex until DisposeConnectionMutex runs. An empty or null id fails at once
         /// without creating a mutex.
         /// </summary>
@@ -981,15 +982,14 @@ namespace HalInterface
             // Local \ means "Same session of the same computer"
             this.DisposeConnectionMutex();
             this.ConnectionMutexName = @"Local\UPP:" + vpnId;
-            // initiallyOwned is false, so ownership is taken only by a successful WaitOne in the
+            // Created with its one count free, so it is taken only by a successful WaitOne in the
             // loop below.
-            this.ConnectionMutex = new Mutex(false, this.ConnectionMutexName);
+            this.ConnectionMutex = new Semaphore(1, 1, this.ConnectionMutexName);
 
             // Try to obtain the mutex 10 times max.
             int attempts = 10;
 
             bool mutexObtained = false;
-            bool mutexWasAbandoned = false;
 
             try
             {
@@ -1007,15 +1007,6 @@ namespace HalInterface
                     }
                 }
             }
-            catch (AbandonedMutexException)
-            {
-                // The mutex is owned now. Just continue.
-                mutexWasAbandoned = true;
-                // AbandonedMutexException means the previous owner ended without releasing. The
-                // wait still succeeds and this thread now owns the mutex, so it counts as obtained
-                // and is only flagged in the log.
-                mutexObtained = true;
-            }
             catch (Exception)
             {
             }
@@ -1025,7 +1016,7 @@ namespace HalInterface
                 // Dispose the mutex and set it to null.
                 try
                 {
-                    // Disposed without ReleaseMutex because it was never owned here.
+                    // Disposed without Release because it was never taken here.
                     this.ConnectionMutex.Dispose();
                 }
                 catch (Exception exc)
@@ -1043,11 +1034,6 @@ namespace HalInterface
             }
 
             string msg = "TryObtainMutex: ConnectionMutex Obtained. Mutex Name: '" + this.ConnectionMutexName + "'.";
-
-            if (mutexWasAbandoned)
-            {
-                msg += " (Warning: The mutex was abandoned)";
-            }
 
             this.Log.Write(msg, LogLevel.Trace);
 
