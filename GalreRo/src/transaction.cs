@@ -333,15 +333,15 @@ namespace GalreRo
 			scd915DLLBase.scd915ErrorType deviceStatus;
             
             // With contactless off, the card is read by the keyed or swipe prompt. Only the
-            // manual-enabled branch marks the entry as manual; a swipe sets its own mode when the
-            // reply is parsed.
+            // manual-enabled branch marks the entry as manual, before the read, so a card swiped
+            // instead of keyed keeps the swiped mode it sets when the reply is parsed.
             if (cfg.cfg_contactlessMode.ToLower() == "none")
             {
                 if (cfg.cfg_manualEnabled == "1" || cfg.cfg_manualEnabled.ToLower() == "yes")
                 {
                     statusCallback("Enter Card on PIN Pad");
-                    deviceStatus = trans.SwipeKeyCardData(cfg);
                     mglobals.posEntryMode = mglobals.manualMode;
+                    deviceStatus = trans.SwipeKeyCardData(cfg);
                 }
                 else
                 {

@@ -160,5 +160,14 @@ namespace PribeNex.Tests.GalreRoParts
             Assert.Equal("Keyed", reply.entrymode);
             Assert.Equal("M", reply.cvv2reply);
         }
+
+        [Fact]
+        public void ACardSwipedAtTheKeyedPromptIsSentAsSwiped()
+        {
+            Connect();
+            var reply = hw.ProcessKeyedTransaction(new DeviceKeyedTransactionConfig { cfg_requireEncryption = "0" }, Sale());
+            Assert.Equal("Y", reply.approved);
+            Assert.Equal("Swiped", reply.entrymode);
+        }
     }
 }
