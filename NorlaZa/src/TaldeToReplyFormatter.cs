@@ -133,6 +133,11 @@ namespace NorlaZa
                     elementType = elementType.MakeGenericType(types);
                 } 
 
+                if (typeIsArray ? (rootType.IsArray && !rootType.GetElementType().IsAssignableFrom(elementType)) : !rootType.IsAssignableFrom(elementType))
+                {
+                    throw (new InvalidOperationException());
+                }
+
                 if (typeIsArray)
                 {
                     int arrayCount = int.Parse(root.Attribute("Count").Value);
@@ -155,7 +160,7 @@ namespace NorlaZa
 
                         if (!rootIsNull)
                         {
-                            value = GetValue(xchild, rootTypeName, genericTypeArguments);
+                            value = GetValue(xchild, rootTypeName, genericTypeArguments, typeIsArray ? elementType : (elementType.IsGenericType ? elementType.GetGenericArguments()[0] : typeof(object)));
                         }                       
 
                         if (typeIsArray)
@@ -174,11 +179,11 @@ namespace NorlaZa
 
                         ElementKey = xchild.Element("Key");
                         rootTypeName = ElementKey.Attribute("Type").Value;
-                        object key = GetValue(ElementKey, rootTypeName, null);
+                        object key = GetValue(ElementKey, rootTypeName, null, elementType.IsGenericType ? elementType.GetGenericArguments()[0] : typeof(object));
 
                         ElementValue = xchild.Element("Value");
                         rootTypeName = ElementValue.Attribute("Type").Value;
-                        object value = GetValue(ElementValue, rootTypeName, null);
+                        object value = GetValue(ElementValue, rootTypeName, null, elementType.IsGenericType ? elementType.GetGenericArguments()[1] : typeof(object));
 
                         ((IDictionary)rootObject).Add(key, value);
                     }
@@ -227,7 +232,7 @@ namespace NorlaZa
 
                             if (!rootIsNull)
                             {
-                                value = GetValue(xchild, rootTypeName, genericTypeArguments);
+                                value = GetValue(xchild, rootTypeName, genericTypeArguments, (members[i] as FieldInfo)?.FieldType ?? (members[i] as PropertyInfo)?.PropertyType);
                             }
 
                             if ((members[i]) is FieldInfo)
@@ -254,7 +259,7 @@ namespace NorlaZa
             }
         }
 
-        private object GetValue(XElement element, string typeName, string[] genericTypeArgument)
+        private object GetValue(XElement element, string typeName, string[] genericTypeArgument, Type expectedType)
         {
             switch (typeName)
             {
@@ -290,11 +295,19 @@ namespace NorlaZa
                     {
                         return Deserialize(typeof(Array), element);
                     }
-                //collection or complex data type
+                //collection or complex data type: only the expected type or one derived from it is built
                 default:
                     {
                         Type type = this.GetTypeFromName(typeName);
-                        if (type != null && type.IsEnum)
+                        if (type != null && type.IsGenericTypeDefinition && expectedType != null && expectedType.IsGenericType && expectedType.GetGenericTypeDefinition() == type)
+                        {
+                            type = expectedType;
+                        }
+                        if (type == null || expectedType == null || !expectedType.IsAssignableFrom(type))
+                        {
+                            throw (new InvalidOperationException());
+                        }
+                        if (type.IsEnum)
                         {
                             return Enum.Parse(type, element.Value);
                         }
