@@ -106,7 +106,7 @@ namespace VeldaTo
 
         /// <summary>
         /// When true, or when MaxQueueDepth is 1, TransactionInProcess acts as a lock. The timer
-        /// hands out a new request only after OnResponse or a non-busy error answer clears it.
+        /// hands out a new request only after OnResponse for the request in process clears it.
         /// </summary>
         public bool ProtectAgainstSimultaneousFileDrops = true;
 
@@ -385,8 +385,8 @@ namespace VeldaTo
                                             Log("Request File : " + renamedFilename + " : Load Error : " + loadError, false);
                                             // The error answer is named after the .yyy file.
                                             // GenerateErrorAnswerFile also calls OnResponse here,
-                                            // which deletes that file and clears the transaction
-                                            // lock.
+                                            // which deletes that file. The transaction lock stays
+                                            // with the request in process.
                                             GenerateErrorAnswerFile(renamedFilename, "OnRename() : " + loadError);
                                         }
                                     }
@@ -596,10 +596,11 @@ namespace VeldaTo
 
         /// <summary>
         /// Writes the answer for a finished request: it deletes the claimed request file, then
-        /// publishes the answer. It always releases the transaction lock in finally, even after an
-        /// exception, so one failed request cannot stall the queue.
+        /// publishes the answer. Unless ReleaseTransactionLock is false, as for error answers to
+        /// files that were never handed to OnRequest, it releases the transaction lock in finally,
+        /// even after an exception, so one failed request cannot stall the queue.
         /// </summary>
-        public void OnResponse(string filename, cXMLAnswer answer, string reqfilename)
+        public void OnResponse(string filename, cXMLAnswer answer, string reqfilename, bool ReleaseTransactionLock = true)
         {
             Log("Entering TaldeToFileWatcher.OnResponse()", false);
 
@@ -662,7 +663,7 @@ namespace VeldaTo
                 {
                     // OnResponse is suppressed here, which stops the error path from calling back
                     // into this method.
-                    GenerateErrorAnswerFile(reqfilename, "OnResponse() : " + ex.Message, true);
+                    GenerateErrorAnswerFile(reqfilename, "OnResponse() : " + ex.Message, true, ReleaseTransactionLock);
                 }
             }
             finally
@@ -671,7 +672,7 @@ namespace VeldaTo
                 //Re-Enable Before we start processing a new event.....in case we get into an error condition
                 //     ... this way we don't shut down the program.  
                 //------------------------------------------------------------------------------------------
-                if (ProtectAgainstSimultaneousFileDrops || (MaxQueueDepth == 1))
+                if (ReleaseTransactionLock && (ProtectAgainstSimultaneousFileDrops || (MaxQueueDepth == 1)))
                 {
                     Log("Setting Simultaneous Transaction Lock to False", false);
                     TransactionInProcess = false;
@@ -833,8 +834,8 @@ namespace VeldaTo
 
             if (CreateAnswerFile)
             {
-                // The reason must contain BUSY. GenerateErrorAnswerFile uses that word to leave
-                // the transaction lock untouched.
+                // Like every answer to a file that never reached OnRequest, this busy answer
+                // leaves the transaction lock untouched.
                 GenerateErrorAnswerFile(req_filename, "Credit Card Software Is Busy", true);
             }
 
@@ -875,11 +876,12 @@ namespace VeldaTo
         //(1) Create anser file with error when request file fails to load for data errors
         //(2) Drop the request file so that it is not re-processed
         //84959: Added reason with default to we can send to terminal appearing in a message box and put in log written in message
-        public void GenerateErrorAnswerFile(string requestfilename, string reason, bool SuppressOnResponseCall = false)
+        public void GenerateErrorAnswerFile(string requestfilename, string reason, bool SuppressOnResponseCall = false, bool ReleaseTransactionLock = false)
         {
-            // Busy answers are written while another transaction is being processed. They must not
-            // release the lock that belongs to that transaction.
-            if (!reason.ToUpper().Contains("BUSY"))
+            // Busy and load-error answers are written for files that never reached OnRequest, while
+            // another transaction may be in process. They must not release the lock that belongs to
+            // that transaction; only OnResponse's own error answer passes ReleaseTransactionLock.
+            if (ReleaseTransactionLock && !reason.ToUpper().Contains("BUSY"))
             {
                 //------------------------------------------------------------------------------------------
                 //Re-Enable Before we start processing a new event.....in case we get into an error condition
@@ -919,10 +921,11 @@ namespace VeldaTo
             }
 
             // Unless suppressed, OnResponse deletes the request file and writes the same answer
-            // again through the .zzz temp file. It also clears the lock in its finally block.
+            // again through the .zzz temp file. It clears the lock in its finally block only when
+            // ReleaseTransactionLock is set.
             if (!SuppressOnResponseCall)
             {
-                OnResponse(answer_filename, answer, requestfilename);
+                OnResponse(answer_filename, answer, requestfilename, ReleaseTransactionLock);
             }
         }
 

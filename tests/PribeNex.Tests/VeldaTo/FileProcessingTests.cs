@@ -100,6 +100,7 @@ namespace PribeNex.Tests.VeldaToParts
             Assert.Equal("E", error.approved);
             Assert.StartsWith("Forced_File_Detection() : Xml Contents Are Blank", error.description);
             Assert.False(File.Exists(Path.Combine(scans, "blank.yyy")));
+            Assert.True(w.TransactionInProcess); // the answer to a file that never loaded keeps the lock of the one in process
 
             // with a depth of 1, one request waits and the next is turned away as busy
             w.MaxQueueDepth = 1;
