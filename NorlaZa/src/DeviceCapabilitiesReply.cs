@@ -12,11 +12,13 @@ namespace NorlaZa
         {
             public class PaymentTypes
             {
+                internal DeviceCaps caps;
+
                 public OptionState credit
                 {
                     get
                     {
-                        return DeviceCaps._credit;
+                        return caps._credit;
                     }
                 }
 
@@ -24,7 +26,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._debit;
+                        return caps._debit;
                     }
                 }
 
@@ -32,7 +34,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._gift;
+                        return caps._gift;
                     }
                 }
 
@@ -40,7 +42,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._loyalty;
+                        return caps._loyalty;
                     }
                 }
 
@@ -48,20 +50,22 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._checks;
+                        return caps._checks;
                     }
                 }
             }
 
-            public PaymentTypes paymenttypes;
+            public PaymentTypes paymenttypes { get; }
 
             public class EntryTypes
             {
+                internal DeviceCaps caps;
+
                 public OptionState keyed
                 {
                     get
                     {
-                        return DeviceCaps._keyed;
+                        return caps._keyed;
                     }
                 }
 
@@ -69,7 +73,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._swiped;
+                        return caps._swiped;
                     }
                 }
 
@@ -77,7 +81,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._emv;
+                        return caps._emv;
                     }
                 }
 
@@ -85,7 +89,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._PIN;
+                        return caps._PIN;
                     }
                 }
 
@@ -93,7 +97,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._contactlessmsr;
+                        return caps._contactlessmsr;
                     }
                 }
 
@@ -101,20 +105,22 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._contactlessemv;
+                        return caps._contactlessemv;
                     }
                 }
             }
 
-            public EntryTypes entrytypes;
+            public EntryTypes entrytypes { get; }
 
             public class TransactionFlow
             {
+                internal DeviceCaps caps;
+
                 public OptionState surcharge
                 {
                     get
                     {
-                        return DeviceCaps._surcharge;
+                        return caps._surcharge;
                     }
                 }
 
@@ -122,7 +128,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._conveniencefee;
+                        return caps._conveniencefee;
                     }
                 }
 
@@ -130,7 +136,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._tip;
+                        return caps._tip;
                     }
                 }
 
@@ -138,7 +144,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._cashback;
+                        return caps._cashback;
                     }
                 }
 
@@ -146,7 +152,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._tax;
+                        return caps._tax;
                     }
                 }
 
@@ -154,14 +160,14 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._signature;
+                        return caps._signature;
                     }
                 }
                 public OptionState receipt
                 {
                     get
                     {
-                        return DeviceCaps._receipt;
+                        return caps._receipt;
                     }
                 }
 
@@ -169,7 +175,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._customform;
+                        return caps._customform;
                     }
                 }
 
@@ -177,7 +183,7 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._customprompt;
+                        return caps._customprompt;
                     }
                 }
 
@@ -185,60 +191,62 @@ namespace NorlaZa
                 {
                     get
                     {
-                        return DeviceCaps._customsignature;
+                        return caps._customsignature;
                     }
                 }
             }
 
-            public TransactionFlow transactionflow;
+            public TransactionFlow transactionflow { get; }
 
             public struct Encryption
             {
+                internal DeviceCaps caps;
+
                 private string carddata
                 {
                     get
                     {
-                        return DeviceCaps._carddata;
+                        return caps._carddata;
                     }
                 }
             }
 
-            public Encryption encryption;
+            public Encryption encryption { get; }
 
-            public static OptionState _credit;
-            public static OptionState _debit;
-            public static OptionState _gift;
-            public static OptionState _loyalty;
-            public static OptionState _checks;
+            public OptionState _credit;
+            public OptionState _debit;
+            public OptionState _gift;
+            public OptionState _loyalty;
+            public OptionState _checks;
             
-            public static OptionState _keyed;
-            public static OptionState _swiped;
-            public static OptionState _emv;
-            public static OptionState _PIN;
-            public static OptionState _contactlessmsr;
-            public static OptionState _contactlessemv;
+            public OptionState _keyed;
+            public OptionState _swiped;
+            public OptionState _emv;
+            public OptionState _PIN;
+            public OptionState _contactlessmsr;
+            public OptionState _contactlessemv;
             
-            public static OptionState _surcharge;            
-            public static OptionState _conveniencefee;
-            public static OptionState _tip;
-            public static OptionState _cashback;
-            public static OptionState _tax;
-            public static OptionState _signature;
-            public static OptionState _receipt;
-            public static OptionState _customform;
-            public static OptionState _customprompt;
-            public static OptionState _customsignature;
+            public OptionState _surcharge;            
+            public OptionState _conveniencefee;
+            public OptionState _tip;
+            public OptionState _cashback;
+            public OptionState _tax;
+            public OptionState _signature;
+            public OptionState _receipt;
+            public OptionState _customform;
+            public OptionState _customprompt;
+            public OptionState _customsignature;
                        
 
-            public static string _carddata;
+            public string _carddata;
 
 
             public DeviceCaps()
             {
-                paymenttypes = new PaymentTypes();
-                entrytypes = new EntryTypes();
-                transactionflow = new TransactionFlow();
-                encryption = new Encryption();
+                paymenttypes = new PaymentTypes { caps = this };
+                entrytypes = new EntryTypes { caps = this };
+                transactionflow = new TransactionFlow { caps = this };
+                encryption = new Encryption { caps = this };
             }
         }
 

@@ -534,38 +534,39 @@ namespace ObteVex
         // read device capabilities (payment methods/entry methods/features this hardware supports)
         public DeviceCapabilitiesReply GetDeviceCapabilities()
         {
-            // define capabilities per INI file
-            DeviceCapabilitiesReply.DeviceCaps._credit			= GetIniOptionState("PaymentTypes", "Credit", OptionState.AlwaysOn);
-            DeviceCapabilitiesReply.DeviceCaps._debit 			= GetIniOptionState("PaymentTypes", "Debit", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._gift	 		= GetIniOptionState("PaymentTypes", "Gift", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._loyalty 		= GetIniOptionState("PaymentTypes", "Loyalty", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._checks	 		= GetIniOptionState("PaymentTypes", "Checks", OptionState.Enabled);
-
-            DeviceCapabilitiesReply.DeviceCaps._keyed			= GetIniOptionState("EntryTypes", "Keyed", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._swiped			= GetIniOptionState("EntryTypes", "Swiped", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._emv 			= GetIniOptionState("EntryTypes", "EMV", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._PIN	 			= GetIniOptionState("EntryTypes", "PIN", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._contactlessmsr 	= GetIniOptionState("EntryTypes", "ContactlessMSR", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._contactlessemv 	= GetIniOptionState("EntryTypes", "ContactlessEMV", OptionState.NotSupported);
-
-            DeviceCapabilitiesReply.DeviceCaps._surcharge 		= GetIniOptionState("TransactionFlow", "Surcharge", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._tip 			= GetIniOptionState("TransactionFlow", "Tip", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._cashback 		= GetIniOptionState("TransactionFlow", "CashBack", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._tax 			= GetIniOptionState("TransactionFlow", "Tax", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._signature 		= GetIniOptionState("TransactionFlow", "Signature", OptionState.NotSupported);
-            DeviceCapabilitiesReply.DeviceCaps._receipt 		= GetIniOptionState("TransactionFlow", "Receipt", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._customform 		= GetIniOptionState("TransactionFlow", "CustomForm", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._customprompt	= GetIniOptionState("TransactionFlow", "CustomPrompt", OptionState.Enabled);
-            DeviceCapabilitiesReply.DeviceCaps._customsignature	= GetIniOptionState("TransactionFlow", "CustomSignature", OptionState.Enabled);
-            
-            // Encryption field will always be "None" if it is missing from INI file
-            DeviceCapabilitiesReply.DeviceCaps._carddata		= this.Ini != null ? this.Ini.GetProfileString("Encryption", "CardData", "None") : "None";
-            return new DeviceCapabilitiesReply
+            DeviceCapabilitiesReply reply = new DeviceCapabilitiesReply
             {
                 response = "Success",
                 responsecode = "0",
                 description = "OK"
             };
+            // define capabilities per INI file
+            reply.capabilities._credit			= GetIniOptionState("PaymentTypes", "Credit", OptionState.AlwaysOn);
+            reply.capabilities._debit 			= GetIniOptionState("PaymentTypes", "Debit", OptionState.NotSupported);
+            reply.capabilities._gift	 		= GetIniOptionState("PaymentTypes", "Gift", OptionState.NotSupported);
+            reply.capabilities._loyalty 		= GetIniOptionState("PaymentTypes", "Loyalty", OptionState.NotSupported);
+            reply.capabilities._checks	 		= GetIniOptionState("PaymentTypes", "Checks", OptionState.Enabled);
+
+            reply.capabilities._keyed			= GetIniOptionState("EntryTypes", "Keyed", OptionState.NotSupported);
+            reply.capabilities._swiped			= GetIniOptionState("EntryTypes", "Swiped", OptionState.Enabled);
+            reply.capabilities._emv 			= GetIniOptionState("EntryTypes", "EMV", OptionState.NotSupported);
+            reply.capabilities._PIN	 			= GetIniOptionState("EntryTypes", "PIN", OptionState.NotSupported);
+            reply.capabilities._contactlessmsr 	= GetIniOptionState("EntryTypes", "ContactlessMSR", OptionState.NotSupported);
+            reply.capabilities._contactlessemv 	= GetIniOptionState("EntryTypes", "ContactlessEMV", OptionState.NotSupported);
+
+            reply.capabilities._surcharge 		= GetIniOptionState("TransactionFlow", "Surcharge", OptionState.NotSupported);
+            reply.capabilities._tip 			= GetIniOptionState("TransactionFlow", "Tip", OptionState.Enabled);
+            reply.capabilities._cashback 		= GetIniOptionState("TransactionFlow", "CashBack", OptionState.NotSupported);
+            reply.capabilities._tax 			= GetIniOptionState("TransactionFlow", "Tax", OptionState.Enabled);
+            reply.capabilities._signature 		= GetIniOptionState("TransactionFlow", "Signature", OptionState.NotSupported);
+            reply.capabilities._receipt 		= GetIniOptionState("TransactionFlow", "Receipt", OptionState.Enabled);
+            reply.capabilities._customform 		= GetIniOptionState("TransactionFlow", "CustomForm", OptionState.Enabled);
+            reply.capabilities._customprompt	= GetIniOptionState("TransactionFlow", "CustomPrompt", OptionState.Enabled);
+            reply.capabilities._customsignature	= GetIniOptionState("TransactionFlow", "CustomSignature", OptionState.Enabled);
+            
+            // Encryption field will always be "None" if it is missing from INI file
+            reply.capabilities._carddata		= this.Ini != null ? this.Ini.GetProfileString("Encryption", "CardData", "None") : "None";
+            return reply;
         }
         /// <summary>
         /// The INI value may be the enum's integer value or its name in any case; blank, unknown or

@@ -34,8 +34,9 @@ namespace PribeNex.Tests.ObteVexParts
             {
                 var hardware = new Hardware();
                 Assert.Equal("Error", hardware.Connect(new DeviceConnectRequest { DLLclass = "VeriFone", configfile = ini }).response);
-                hardware.GetDeviceCapabilities();
-                Assert.Equal(OptionState.Enabled, DeviceCapabilitiesReply.DeviceCaps._keyed);
+                DeviceCapabilitiesReply reply = hardware.GetDeviceCapabilities();
+                new Hardware().GetDeviceCapabilities(); // another device's reply, from no INI, does not change this one
+                Assert.Equal(OptionState.Enabled, reply.capabilities.entrytypes.keyed);
             }
             finally { File.Delete(ini); }
         }
