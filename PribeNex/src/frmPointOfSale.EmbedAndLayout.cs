@@ -550,7 +550,7 @@ namespace PribeNex
                 }
                 else if (Global.Current_Site != null)
                 {
-                    if (!string.IsNullOrWhiteSpace(Global.Current_Site.creditroute) ||
+                    if (!string.IsNullOrWhiteSpace(Global.Current_Site.creditroute) &&
                         Global.Current_Site.creditroute != "XXX" &&
                         Global.Current_Site.creditroute != "YYY" &&
                         Global.Current_Site.creditroute != "ZZZ")

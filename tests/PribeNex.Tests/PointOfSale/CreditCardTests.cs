@@ -362,6 +362,22 @@ namespace PribeNex.Tests.PointOfSale
         }
 
         [Fact]
+        public void Site_on_an_excluded_credit_route_leaves_keyed_mode_on_a_site_change_and_a_return_to_the_screen()
+        {
+            Start("manager", "Manager#2024");
+            pos.btnModeKeyed.PerformClick();
+            Assert.True(pos.KeyedTransactionMode);
+            global.Current_Site.creditroute = "XXX";
+
+            pos.OnSiteChanged(global.Current_Site_Id);
+            Assert.True(pos.KeyedTransactionMode);
+
+            global.ShowForm(0, "frmRecentTrx");
+            BackToPos();
+            Assert.True(pos.KeyedTransactionMode);
+        }
+
+        [Fact]
         public void Font_size_labels_grow_and_shrink_the_screen()
         {
             Start("manager", "Manager#2024");
