@@ -529,10 +529,6 @@ namespace PribeNex
                 // the request carries any tax or PO data.
                 if (isL2 || cUtilities.safe_str_to_int(req.salestaxtype) > 0 || !string.IsNullOrWhiteSpace(req.salestax) || !string.IsNullOrWhiteSpace(req.po))
                 {
-                    // salestaxtype is used directly as a combo box index, so it must fall inside
-                    // the range of cmbTaxType's items.
-                    cmbTaxType.SelectedIndex = cUtilities.safe_str_to_int(req.salestaxtype);
-
                     txtTaxAmount.Text = req.salestax;
 
                     // Enforce a signal value for sales tax
@@ -540,6 +536,10 @@ namespace PribeNex
                     {
                         req.salestaxtype = "1";
                     }
+
+                    // salestaxtype is used directly as a combo box index, so it must fall inside
+                    // the range of cmbTaxType's items.
+                    cmbTaxType.SelectedIndex = cUtilities.safe_str_to_int(req.salestaxtype);
 
                     txtPurchaseOrder.Text = req.po;
 

@@ -378,6 +378,18 @@ namespace PribeNex.Tests.PointOfSale
         }
 
         [Fact]
+        public void Request_file_with_a_sales_tax_amount_and_no_tax_type_shows_the_tax_amount_type()
+        {
+            Start("manager", "Manager#2024");
+
+            pos.LoadFromXMLRequest(new VeldaTo.cXMLRequest("<XMLVPOS><paymenttype>CREDIT</paymenttype><transtype>SALE</transtype><amount>20.00</amount>"
+                + "<salestax>1.50</salestax></XMLVPOS>", null, 1, 0, 1, 0));
+
+            Assert.Equal("1.50", Field<TextBox>(pos, "txtTaxAmount").Text);
+            Assert.Equal(1, Field<ComboBox>(pos, "cmbTaxType").SelectedIndex);
+        }
+
+        [Fact]
         public void Font_size_labels_grow_and_shrink_the_screen()
         {
             Start("manager", "Manager#2024");
