@@ -547,7 +547,7 @@ namespace PribeNex
 
                 // The cache is emptied before the request. If the request returns nothing, the
                 // cache stays empty, so the next Fast_Load call fetches again.
-                Global.VPNIDPinPads.Clear();
+                Global.VPNIDPinPads = new Dictionary<string, System.Collections.Generic.List<LanbeNix.VPNPinpad>>();
 
                 cmbVPNIDs.Items.Clear();
                 cmbVPNIDs.SelectedIndex = -1;

@@ -110,6 +110,19 @@ namespace PribeNex.Tests.SetupPinpad
         }
 
         [Fact]
+        public void Pinpad_setup_on_POSVPN_with_no_cached_lists_fetches_them_from_the_relay()
+        {
+            SignIn();
+            global.VPNIDPinPads = null;
+            var form = Screen<frmSetupPinpad2>("frmSetupPinpad");
+
+            Find<ComboBox>(form, "cmbPinPadConnection").SelectedIndex = 5;   // POSVPN
+
+            Assert.Equal(new[] { "VPN1001" }, Values(Find<ComboBox>(form, "cmbVPNIDs")));
+            Assert.Equal("1: Ingenico RBA-22 - Lane 1", Find<ComboBox>(form, "cmbPinPadDefinitions").Text);
+        }
+
+        [Fact]
         public void Pinpad_setup_reloads_the_boxes_of_other_VPN_credentials_and_resets_and_reboots_through_the_relay()
         {
             SignIn();
