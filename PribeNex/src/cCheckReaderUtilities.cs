@@ -297,9 +297,8 @@ namespace PribeNex
             micr = micr.Substring(micr.IndexOf('T') + 1);
             retone.RoutingNumber = micr.Substring(0, micr.IndexOf('T'));
             micr = micr.Substring(micr.IndexOf('T') + 1);
-            // The account number is the text after the next 'U'. If there is no 'U', IndexOf gives
-            // -1 and the whole remainder is taken.
-            retone.AccountNumber = micr.Substring(micr.IndexOf('U') + 1);
+            // The account number is the text up to the next 'U'.
+            retone.AccountNumber = micr.Substring(0, micr.IndexOf('U'));
             retone.RoutingNumber = RemoveChars(retone.RoutingNumber, '-');
             retone.AccountNumber = RemoveChars(retone.AccountNumber, '-');
             return retone;
@@ -313,11 +312,11 @@ namespace PribeNex
             micr = micr.Substring(micr.IndexOf('T') + 1);
             retone.RoutingNumber = micr.Substring(0, micr.IndexOf('T'));
             micr = micr.Substring(micr.IndexOf('T') + 1);
-            retone.AccountNumber = micr.Substring(micr.IndexOf('U') + 1);
+            retone.AccountNumber = micr.Substring(0, micr.IndexOf('U'));
             // The account number was cut from a copy, so the search for '$' here starts again from
-            // the text after the second 'T'.
+            // the text after the second 'T'. The serial number lies between the two '$' marks.
             micr = micr.Substring(micr.IndexOf('$') + 1);
-            retone.SerialNumber = micr.Substring(micr.IndexOf('$') + 1);
+            retone.SerialNumber = micr.Substring(0, micr.IndexOf('$'));
             retone.RoutingNumber = RemoveChars(retone.RoutingNumber, '-');
             retone.AccountNumber = RemoveChars(retone.AccountNumber, '-');
             return retone;

@@ -35,6 +35,22 @@ namespace PribeNex.Tests.PosCheck
         }
 
         [Fact]
+        public void Micr_line_with_the_check_number_first_and_an_on_us_mark_after_the_account_gives_the_account()
+        {
+            cCheckInfo check = new cCheckReaderUtilities().Parse("U1003U T021000021T 123456789U");
+
+            Assert.Equal("1003", check.CheckNumber);
+            Assert.Equal("021000021", check.RoutingNumber);
+            Assert.Equal("123456789", check.AccountNumber);
+
+            check = new cCheckReaderUtilities().Parse("U1003U T021000021T 123456789U $7001$");
+
+            Assert.Equal("1003", check.CheckNumber);
+            Assert.Equal("123456789", check.AccountNumber);
+            Assert.Equal("7001", check.SerialNumber);
+        }
+
+        [Fact]
         public void Micr_line_from_the_serial_reader_fills_the_check_and_the_sale_is_approved()
         {
             // Mono 6.8 sets DTR and RTS when it opens a port and gives up on a pseudo-terminal, which has no modem
