@@ -73,7 +73,8 @@ namespace PribeNex.Tests.LorviRo
 
             Assert.Equal("N", reply.approved);
             Assert.Equal("NotNeeded", reply.signaturestatus);
-            Assert.Contains(log, l => l.Contains("==> AuthorizationRequest") && l.Contains("P239_AUTH_RESPONSE_CODE=E?"));
+            // The decline goes to the terminal on its request queue, which may log it after the reply is back.
+            WaitFor(() => log.Any(l => l.Contains("==> AuthorizationRequest") && l.Contains("P239_AUTH_RESPONSE_CODE=E?")));
             Assert.DoesNotContain(log, l => l.Contains("==> SignatureRequest"));
         }
 
