@@ -183,9 +183,10 @@ namespace PribeNex.Tests.LorviRo
             Assert.Equal("BYES", reply.ButtonStates[0].Id);
 
             hw.ProcessFormLineItem(new DeviceFormLineItemRequest { ClearDisplay = true, LineItems = new[] { new FormLineItem { LineNumber = 0, Text = "Coffee 2.50" } } }, replies.Add);
+            // Each form call runs on its own task, so the line item is seen on the terminal before the form is ended.
+            WaitFor(() => log.Any(l => l.Contains("==> SetVariableRequest") && l.Contains("P183_VARIABLE_INDEX=000111") && l.Contains("Coffee 2.50")));
             hw.ProcessFormEnd(replies.Add);
             Assert.False(replies.TryTake(out form, 1500), form?.response + " " + form?.description);
-            Assert.Contains(log, l => l.Contains("==> SetVariableRequest") && l.Contains("P183_VARIABLE_INDEX=000111") && l.Contains("Coffee 2.50"));
         }
 
         [Fact]
