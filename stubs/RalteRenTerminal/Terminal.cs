@@ -39,6 +39,7 @@ namespace RalteRenTerminal
         public string Screen { get; private set; } = "";
         public long AmountCents { get; private set; }
         public bool Online { get; private set; }
+        public bool HostClosed { get; private set; }   // the host closed its end of the connection
         public int Port { get; private set; }
 
         TcpListener listener;
@@ -101,7 +102,7 @@ namespace RalteRenTerminal
                 while (true)
                 {
                     int n = s.Read(chunk, 0, chunk.Length);
-                    if (n <= 0) break;
+                    if (n <= 0) { HostClosed = true; break; }
                     buffer.AddRange(chunk.Take(n));
                     while (buffer.Count > 0)
                     {

@@ -21,6 +21,7 @@ namespace PribeNex.Tests.RalteRenParts
             Assert.True(terminal.WasReceived("07.") && terminal.Online);
             Assert.Equal("0", hw.Disconnect().responsecode);
             Assert.False(terminal.Online);
+            WaitFor(() => terminal.HostClosed);
         }
 
         [Fact]

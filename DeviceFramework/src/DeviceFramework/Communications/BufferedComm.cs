@@ -12,7 +12,7 @@ using TaldeTo;
 
 namespace DeviceFramework.Communications
 {
-    public class BufferedComm : IBufferedComm
+    public class BufferedComm : IBufferedComm, IDisposable
     {
         private SemaphoreSlim DisposalSync { get; set; }
         private readonly object _dataBufferSync = new object();
