@@ -737,13 +737,13 @@ namespace TaldeTo
                 string result = "";
                 // Builds the form post with the filters packed into one XML value named searchxml.
                 // Only username, startdate and enddate use required; password falls back to an
-                // empty default.
+                // empty default. Each value, searchxml included, is URL-encoded.
                 result = Utility.parameters(
-                    Utility.required("username", username) +
-                    Utility.and(Utility.defaulted("password", password, "")) +
-                    Utility.and(Utility.required("startdate", startdate)) +
-                    Utility.and(Utility.required("enddate", enddate)) +
-                    Utility.and(Utility.required("searchxml",
+                    Utility.required("username", Utility.UrlEncode(username)) +
+                    Utility.and(Utility.defaulted("password", Utility.UrlEncode(password), "")) +
+                    Utility.and(Utility.required("startdate", Utility.UrlEncode(startdate))) +
+                    Utility.and(Utility.required("enddate", Utility.UrlEncode(enddate))) +
+                    Utility.and(Utility.required("searchxml", Utility.UrlEncode(
                         Utility.xml("search",
                             Utility.xml("clientid", clientid.ToString(), true) +
                             Utility.xml("siteid", siteid.ToString(), true) +
@@ -758,7 +758,7 @@ namespace TaldeTo
                             Utility.xml("cancelled", cancelled.ToString(), true) +
                             Utility.xml("reverseorder", "1", true),
                             false
-                            )
+                            ))
                         )));
                 return result;
             }

@@ -34,11 +34,15 @@ namespace PribeNex.Tests.TaldeToParts
             Assert.Equal("SUCCESS", search.response);
             var row = Assert.Single(search.transactions);
             Assert.Equal(gateid, row.gateid);
+            // A filter holding "&" stays one filter: this sale's company is empty, so nothing matches.
+            Assert.Empty(taldeTo.Reports.SearchTransactions(new Reports.SearchTransactionsRequest
+            { username = User, password = Password, siteid = GatewayFixture.Site, cardpart = "9876", company = "Smith & Sons" }).transactions);
 
             var details = taldeTo.Reports.GetTransactionDetails(new Reports.GetTransactionDetailsRequest(User, Password, gateid));
             Assert.Equal("7.25", details.transaction.amount);
             Assert.Equal("Lovelace", details.transaction.lastname);
             Assert.Equal("************9876", details.transaction.cardnumber);
+            Assert.Equal(User, details.transaction.clerkname);
 
             var otherUser = taldeTo.Reports.GetTransactionDetails(new Reports.GetTransactionDetailsRequest("clerk", "Clerk#2024", 999999));
             Assert.Equal("ERROR", otherUser.response);
