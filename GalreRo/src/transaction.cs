@@ -665,8 +665,8 @@ namespace GalreRo
 
         /// <summary>
         /// Asks the PIN pad for a keyed or swiped card. Keyed entries fill the manual account,
-        /// expiry and CVV fields; swipes fill tracks 1 and 2. Every card field is cleared first, so
-        /// a failed read leaves nothing from the last card.
+        /// expiry and CVV fields; swipes fill tracks 1 and 2 and the service code. Every card
+        /// field is cleared first, so a failed read leaves nothing from the last card.
         /// </summary>
         private scd915DLLBase.scd915ErrorType SwipeKeyCardData(InternalDeviceTransactionConfig cfg)
         {
@@ -848,6 +848,7 @@ namespace GalreRo
                         mbase.track1Flag = track1temp.Substring(0, j + 1);
                     }
                     mglobals.posEntryMode = mglobals.swipedMode;
+                    trans.serviceCode = mbase.track2Flag != string.Empty ? mbase.getMSRServiceCode() : string.Empty;
                 }
             }
             return deviceStatus;
@@ -1756,14 +1757,14 @@ namespace GalreRo
                 if ((amount_d <= 0 && (req.transtype.ToUpper() == "SALE" || req.transtype.ToUpper() == "CREDIT" || req.transtype.ToUpper() == "VOID")) ||
                 (amount_d < 0 && req.transtype.ToUpper() == "AUTH"))
                 {
-                    return new DeviceTransactionReply { response = "Error", responsecode = "2", description = "Invalid Amount" };
+                    return xactReplyToClient = new DeviceTransactionReply { response = "Error", responsecode = "2", description = "Invalid Amount" };
                 }
             }
 
             // Nothing is built or sent until the device library reports itself initialised.
             if (!mbase.isInitialized)
             {
-                return new DeviceTransactionReply { response = "Error", responsecode = "2", description = "Initialization Error" };
+                return xactReplyToClient = new DeviceTransactionReply { response = "Error", responsecode = "2", description = "Initialization Error" };
             }
 
             TaldeTo.Transact.ProcessTransactionRequest transRequest = (TaldeTo.Transact.ProcessTransactionRequest)NorlaZa.Converters.FromDictionaryToObject(
