@@ -1055,17 +1055,18 @@ namespace PribeNex
 			if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay ||
 				scheduledDelayF == 0 || scheduledDelayF == verifone_delay || scheduledDelayF == ingenico_delay)
 			{
-				// This is a substring test on the joined list, not a match against whole names.
-				// "MX915" matches, and so does any fragment of the list, such as "MX9" or an empty
-				// type. pinpad_type must not be null here, because ToUpper is called on it.
-				if ("MX915|MX915WITHFORMS|MX925|MX925WITHFORMS|VX8XX".Contains(pinpad_type.ToUpper()))
+				// Whole names only: a model name, or the INI file that
+				// UpgradePinPadSettingsIfNeeded turns it into. A fragment such as "MX9", or an empty
+				// type, matches neither family. pinpad_type must not be null here, because ToUpper
+				// is called on it.
+				if (Array.IndexOf("MX915|MX915WITHFORMS|MX925|MX925WITHFORMS|VX8XX|VERIFONEMX915.INI|VERIFONEMX915WFA.INI|VERIFONEMX925.INI|VERIFONEMX925WFA.INI|VERIFONEVX.INI".Split('|'), pinpad_type.ToUpper()) >= 0)
 				{
 					if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay)
 						PinpadStartupRebootDelay = verifone_delay.ToString();
 					if (scheduledDelayF == 0 || scheduledDelayF == verifone_delay || scheduledDelayF == ingenico_delay)
 						PinpadScheduledRebootDelay = verifone_delay.ToString();
 				}
-				else if ("INGENICO".Contains(pinpad_type.ToUpper()))
+				else if (Array.IndexOf("INGENICO|INGENICO.INI".Split('|'), pinpad_type.ToUpper()) >= 0)
 				{
 					if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay)
 						PinpadStartupRebootDelay = ingenico_delay.ToString();

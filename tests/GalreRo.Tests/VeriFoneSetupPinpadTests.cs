@@ -62,6 +62,8 @@ namespace PribeNex.Tests.GalreRoParts
         {
             global = Program.Start(config);
             PosScreenTest.SignIn(global);
+            // No pinpad type yet, so no family's reboot delay replaces the unset one.
+            Assert.Equal("0", cConfiguration.PinpadStartupRebootDelay);
             Assert.True(global.ShowForm(0, "frmSetupPinpad"));
             var form = (frmSetupPinpad2)global.Instantiated_Forms["FRMSETUPPINPAD"];
 
@@ -69,6 +71,8 @@ namespace PribeNex.Tests.GalreRoParts
             var device = Find<ComboBox>(form, "cmbDevice");
             device.SelectedIndex = device.Items.Cast<cComboboxItem>().ToList().FindIndex(i => i.Value == "VeriFone");
             Assert.Equal("MX915", Find<ComboBox>(form, "cmbPinPadType").Text);
+            // Its INI file names a VeriFone model, whose reboot delay it takes.
+            Assert.Equal("60", cConfiguration.PinpadStartupRebootDelay);
             Find<TextBox>(form, "txtPinPadIPAddress").Text = "127.0.0.1";
             Find<TextBox>(form, "txtPinPadIPPort").Text = pad.Port.ToString();
 

@@ -182,7 +182,7 @@ namespace PribeNex.Tests.SetupPinpad
             SignIn();
             global.DeviceMake = "VeriFone";
             var form = Screen<frmSetupPinpadReboot>("frmSetupPinpadReboot");
-            // The stored 60 seconds is below the VeriFone minimum: raised, and counted as a change.
+            // The unset (0) delay is below the VeriFone minimum: raised, and counted as a change.
             Assert.Equal(120m, Find<NumericUpDown>(form, "numStartupRebootDelay").Value);
             Assert.True(form.anything_changed());
             // Left without saving and opened again: the stored delay loads and is raised again.
