@@ -26,6 +26,13 @@ namespace PribeNex
 		/// replaceable default when loading.
 		/// </summary>
 		public const int ingenico_delay = 120;
+		/// <summary>
+		/// The pin pad types, upper-cased, that take verifone_delay and ingenico_delay: each model
+		/// name and the INI file that UpgradePinPadSettingsIfNeeded turns it into.
+		/// </summary>
+		public static readonly string[] verifone_types = { "MX915", "MX915WITHFORMS", "MX925", "MX925WITHFORMS", "VX8XX",
+			"VERIFONEMX915.INI", "VERIFONEMX915WFA.INI", "VERIFONEMX925.INI", "VERIFONEMX925WFA.INI", "VERIFONEVX.INI" };
+		public static readonly string[] ingenico_types = { "INGENICO", "INGENICO.INI" };
 
 		#endregion
 
@@ -1055,18 +1062,17 @@ namespace PribeNex
 			if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay ||
 				scheduledDelayF == 0 || scheduledDelayF == verifone_delay || scheduledDelayF == ingenico_delay)
 			{
-				// Whole names only: a model name, or the INI file that
-				// UpgradePinPadSettingsIfNeeded turns it into. A fragment such as "MX9", or an empty
-				// type, matches neither family. pinpad_type must not be null here, because ToUpper
-				// is called on it.
-				if (Array.IndexOf("MX915|MX915WITHFORMS|MX925|MX925WITHFORMS|VX8XX|VERIFONEMX915.INI|VERIFONEMX915WFA.INI|VERIFONEMX925.INI|VERIFONEMX925WFA.INI|VERIFONEVX.INI".Split('|'), pinpad_type.ToUpper()) >= 0)
+				// Whole names only, from verifone_types and ingenico_types. A fragment such as
+				// "MX9", or an empty type, matches neither family. pinpad_type must not be null here,
+				// because ToUpper is called on it.
+				if (Array.IndexOf(verifone_types, pinpad_type.ToUpper()) >= 0)
 				{
 					if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay)
 						PinpadStartupRebootDelay = verifone_delay.ToString();
 					if (scheduledDelayF == 0 || scheduledDelayF == verifone_delay || scheduledDelayF == ingenico_delay)
 						PinpadScheduledRebootDelay = verifone_delay.ToString();
 				}
-				else if (Array.IndexOf("INGENICO|INGENICO.INI".Split('|'), pinpad_type.ToUpper()) >= 0)
+				else if (Array.IndexOf(ingenico_types, pinpad_type.ToUpper()) >= 0)
 				{
 					if (startupDelayF == 0 || startupDelayF == verifone_delay || startupDelayF == ingenico_delay)
 						PinpadStartupRebootDelay = ingenico_delay.ToString();

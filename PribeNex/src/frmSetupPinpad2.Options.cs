@@ -242,10 +242,10 @@ namespace PribeNex {
             // scheduled delay changes, to 60.
             if (startup == 0 || startup == 60 || startup == 120 || scheduled == 0 || scheduled == 60 || scheduled == 120) {
 
-                // Whole names only, as in cConfiguration.ApplyPinpadRebootDefaults: a model name or
-                // its INI file, which is what the config file box holds. A fragment such as "MX9",
-                // or an empty type, matches neither family.
-                if (Array.IndexOf("MX915|MX915WITHFORMS|MX925|MX925WITHFORMS|VX8XX|VERIFONEMX915.INI|VERIFONEMX915WFA.INI|VERIFONEMX925.INI|VERIFONEMX925WFA.INI|VERIFONEVX.INI".Split('|'), pinpad_type.ToUpper()) >= 0) {
+                // Whole names only, from cConfiguration's type lists: a model name or its INI file,
+                // which is what the config file box holds. A fragment such as "MX9", or an empty
+                // type, matches neither family.
+                if (Array.IndexOf(cConfiguration.verifone_types, pinpad_type.ToUpper()) >= 0) {
                     if (startup == 0 || startup == 60 || startup == 120) {
                         cConfiguration.PinpadStartupRebootDelay = 60.ToString();
                     }
@@ -254,7 +254,7 @@ namespace PribeNex {
                     }
                 } else
 
-                if (Array.IndexOf("INGENICO|INGENICO.INI".Split('|'), pinpad_type.ToUpper()) >= 0) {
+                if (Array.IndexOf(cConfiguration.ingenico_types, pinpad_type.ToUpper()) >= 0) {
                     if (startup == 0 || startup == 60 || startup == 120) {
                         cConfiguration.PinpadStartupRebootDelay = 120.ToString();
                     }
